@@ -1,0 +1,40 @@
+using System;
+using System.Windows.Forms;
+
+namespace Elredor.Common.Controls
+{
+    public class DateTimeControl : MaskedTextBox
+    {
+        public DateTimeControl()
+            : base()
+        {
+            
+        }
+        
+        /// <summary>
+        /// Text that cannot be parsed, including an empty mask, yields DateTime.MinValue. Parsing
+        /// uses the current culture. The setter drops the time part, and "/" becomes the culture's
+        /// date separator.
+        /// </summary>
+        public DateTime Value
+        {
+            get 
+            {
+                DateTime data_ret = new DateTime();
+                string s = this.Text;
+                if (!DateTime.TryParse(s, out data_ret))
+                {
+                    s = null;
+                    data_ret = DateTime.MinValue;
+                }
+                return data_ret;
+            }
+            set 
+            {
+                string s = String.Empty;
+                s = value.ToString("dd/MM/yyyy");
+                this.Text = s;
+            }
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using Elredor.Firebird_BBDD;
+using Elredor.Neutral_BBDD;
+using Elredor.Neutral_BBDD.Estructuras;
+using Elredor.Neutral_BBDD.Enumerados;
+
+namespace Elredor.DBF_EXE_BBDD
+{
+	public partial class DbfExe : INeutral_BBDD
+	{
+		ParametrosConexion param_con_actual;
+		ParametrosConexion parametrosConexionBD;
+
+        Firebird_BBDD.Firebird_BBDD oFireBird;
+
+        bool isTransactional;
+
+		public DbfExe(){
+			oFireBird = new Firebird_BBDD.Firebird_BBDD();
+			isTransactional = false;
+		}
+		public void Dispose()
+		{
+			GC.SuppressFinalize(this);
+		}
+
+		public bool connectDataBase(ParametrosConexion parametrosConexion){
+            
+			return false;
+
+		}
+        public bool connectDataBase(List<ParametrosConexion> parametrosConexion)
+        {
+            isTransactional = true;
+			param_con_actual = parametrosConexion[0];
+            parametrosConexionBD = parametrosConexion[1];
+            return oFireBird.connectDataBase(parametrosConexionBD);
+        }
+        public bool disconnectDataBase()
+        {
+            isTransactional = false;
+            
+            return oFireBird.disconnectDataBase();
+        }
+        public bool consulta(string sqlQuery, string tabla_puente, DataTable dataResult)
+        {
+			bool result = true;
+			Guid guid;
+			string sNombreFicheroAuxiliar;
+			string sNombreFicheroAuxiliarEscape;
+			string str_cabecera;
+			Process Param_exe;
+			string query_crear_puente;
+			string query_borrar_puente;
+
+			guid = Guid.NewGuid();
+			sNombreFicheroAuxiliar = guid.ToString();
+
+            str_cabecera = @"'{0}' {1} '{2}' '{3}' {4} {5} {6} {7} {8} {9} {10}";
+
+            sNombreFicheroAuxiliarEscape = string.Format(str_cabecera, param_con_actual.baseDatos, isTransactional? @"""-d""" : @"""--""", sqlQuery, sNombreFicheroAuxiliar, parametrosConexionBD.usuario, parametrosConexionBD.password, parametrosConexionBD.servidor, parametrosConexionBD.puerto, parametrosConexionBD.charset, tabla_puente, parametrosConexionBD.dominio + parametrosConexionBD.baseDatos);
+
+			sNombreFicheroAuxiliarEscape = sNombreFicheroAuxiliarEscape.Replace('\r', ' ');
+			sNombreFicheroAuxiliarEscape = sNombreFicheroAuxiliarEscape.Replace('\n', ' ');
+
+			Param_exe = new Process();
+			Param_exe.StartInfo.FileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"libs\DBF_EXE_BBDD.EXE";
+			Param_exe.StartInfo.Arguments = sNombreFicheroAuxiliarEscape;
+
+			if (Param_exe.StartInfo.EnvironmentVariables.ContainsKey("FB_CLIENT")){
+				Param_exe.StartInfo.EnvironmentVariables["FB_CLIENT"] = "fbclient.dll";
+			}else{
+				Param_exe.StartInfo.EnvironmentVariables.Add("FB_CLIENT", "fbclient.dll");
+			}
+
+			Param_exe.StartInfo.UseShellExecute = false;
+			Param_exe.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+			Param_exe.StartInfo.CreateNoWindow = true;
+			Param_exe.StartInfo.RedirectStandardOutput = true;
+
+			Param_exe.Start();
+            Param_exe.WaitForExit();
+
+			result = Param_exe.ExitCode == 0;
+			if (result)
+			{
+                query_crear_puente = string.Format(@"SELECT Codigo_Error, Texto_Error, Columnas FROM {0} WHERE NOMBRE = '{1}'", tabla_puente, sNombreFicheroAuxiliar);
+				result = oFireBird.consulta(query_crear_puente, dataResult);
+			}
+
+			if (result)
+			{
+				query_borrar_puente = string.Format(@"DELETE FROM {0} WHERE NOMBRE = '{1}'", tabla_puente, sNombreFicheroAuxiliar);
+                result = oFireBird.ejecutaCommando(query_borrar_puente);
+			}
+			return result;
+        }
+
+        public bool ActualizarDataSet(DataSet ds, string strInsert, string strUpdate, string strDelete, 
+									  List<ParametroBBDD> paramsInsert, List<ParametroBBDD> paramsUpdate, List<ParametroBBDD> paramsDelete, string nombreTabla)
+        {
+            
+			return false;
+        }
+		public ParametroBBDD CrearParametro(string nombreParametro, Neutral_BBDD.Enumerados.DbType tipoDato, int tamanyo, string columnaFuente)
+        {
+            ParametroBBDD param;
+
+			param = new ParametroBBDD();
+			param.nombreParametro = nombreParametro;
+			param.tamanyo = tamanyo;
+			param.nombreParametro = nombreParametro;
+			param.columnaFuente = columnaFuente;
+
+			return (param);
+        }
+	}
+}

@@ -1,0 +1,50 @@
+namespace Elredor.DocumentRepository.IndexBBDDImplements.Properties
+{
+  [System.CodeDom.Compiler.GeneratedCode( "System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0" )]
+  [System.Diagnostics.DebuggerNonUserCode]
+  internal class Resources
+  {
+    private static System.Resources.ResourceManager resourceMan;
+    private static System.Globalization.CultureInfo resourceCulture;
+
+    internal Resources()
+    {
+    }
+
+    [System.ComponentModel.EditorBrowsable( System.ComponentModel.EditorBrowsableState.Advanced )]
+    internal static System.Resources.ResourceManager ResourceManager
+    {
+      get
+      {
+        if ( object.ReferenceEquals( resourceMan, null ) )
+        {
+          System.Resources.ResourceManager temp = new System.Resources.ResourceManager( "Elredor.DocumentRepository.IndexBBDDImplements.Properties.Resources", typeof( Resources ).Assembly );
+          resourceMan = temp;
+        }
+        return resourceMan;
+      }
+    }
+
+    [System.ComponentModel.EditorBrowsable( System.ComponentModel.EditorBrowsableState.Advanced )]
+    internal static System.Globalization.CultureInfo Culture
+    {
+      get
+      {
+        return resourceCulture;
+      }
+      set
+      {
+        resourceCulture = value;
+      }
+    }
+
+    internal static byte[] EMPTY_REPOSITORY
+    {
+      get
+      {
+        object obj = ResourceManager.GetObject( "EMPTY_REPOSITORY", resourceCulture );
+        return ( (byte[])( obj ) );
+      }
+    }
+  }
+}
