@@ -5,7 +5,7 @@ using System.Data;
 using System.Drawing;
 using C1.Win.C1FlexGrid;
 using Elredor.Import_Export;
-using Elredor.Import_Export.Interfaces;
+using static Elredor.Import_Export.Interfaces;
 namespace Elredor.DTS
 {
     /// <summary>

@@ -8,7 +8,7 @@ using Elredor.ContamaticaUtils;
 using Elredor.DocumentRepository;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using O2S.Components.PDFRender4NET;
 using Elredor.NavegaDoc.Data.Fields;
 using Elredor.JalveZo;

@@ -1,5 +1,5 @@
 using O2S.Components.PDFRender4NET;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.Interfaces.IBatchManager;
 using Elredor.DocumentRepository;
 using Elredor.ContamaticaUtils;

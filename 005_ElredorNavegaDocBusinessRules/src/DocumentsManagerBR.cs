@@ -10,7 +10,7 @@ using Elredor.NavegaDoc.Data;
 using Elredor.DocumentRepository;
 using DocumentEnums = Elredor.NavegaDoc.Data.DocumentEnums;
 using NavegaDocEnums = Elredor.NavegaDoc.Data.NavegaDocEnums;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.Neutral_BBDD;
 using static System.Xml.XPath.Extensions;
 using Elredor.NavegaDoc.Utils;

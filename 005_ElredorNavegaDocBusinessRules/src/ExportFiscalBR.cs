@@ -8,7 +8,7 @@ using ContamaticaWebHelper.Utils;
 using System.Xml;
 using ElredorHelper;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.NavegaDoc.Utils;
 using System.Linq;
 using Elredor.NavegaDoc.Data;

@@ -6,13 +6,13 @@ using Elredor.ContamaticaUtils;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 
 using System.Xml.Linq;
 using Elredor.DocumentRepository;
 using Elredor.ContamaticaUtils.Data.InvoiceFiscalContextData;
 using Elredor.NavegaDoc.Data.FiscalInvoiceData;
-using Elredor.ContamaticaUtils.AccountingExpert;
+using static Elredor.ContamaticaUtils.AccountingExpert;
 
 namespace Elredor.NavegaDoc.BusinessRules
 {

@@ -11,7 +11,7 @@ using Elredor.ContamaticaUtils.Data;
 using Elredor.DocumentRepository;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 
 namespace Elredor.NavegaDoc.BusinessRules
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Elredor.NavegaDoc.Data;
 using Elredor.DocumentRepository;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.NavegaDoc.Utils;
 
 namespace Elredor.NavegaDoc.BusinessRules

@@ -6,7 +6,7 @@ using Elredor.DocumentRepository;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.JalveZo;
 using Elredor.WebHelper;
 

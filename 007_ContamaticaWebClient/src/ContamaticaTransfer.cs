@@ -1,6 +1,6 @@
 using Elredor.Contamatica.ContamaticaWebClient;
 using Elredor.ContamaticaUtils;
-using Elredor.Interfaces.IBatchManager.Enumerados;
+using static Elredor.Interfaces.IBatchManager.Enumerados;
 using System;
 using System.IO;
 using System.Xml.Serialization;

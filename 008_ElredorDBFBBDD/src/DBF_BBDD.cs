@@ -5,8 +5,8 @@ using System.Data;
 using System.Data.OleDb;
 
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
-using Elredor.Neutral_BBDD.Enumerados;
+using static Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Enumerados;
 using DbType = Elredor.Neutral_BBDD.Enumerados.DbType;
 
 namespace Elredor.DBF_BBDD

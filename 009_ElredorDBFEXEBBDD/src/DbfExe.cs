@@ -4,8 +4,8 @@ using System.Data;
 using System.Diagnostics;
 using Elredor.Firebird_BBDD;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
-using Elredor.Neutral_BBDD.Enumerados;
+using static Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Enumerados;
 
 namespace Elredor.DBF_EXE_BBDD
 {

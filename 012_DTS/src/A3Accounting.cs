@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Elredor.Import_Export.Interfaces;
+using static Elredor.Import_Export.Interfaces;
 using System.Xml;
 using System.Windows.Forms;
 using System.Data.OleDb;

@@ -1,5 +1,5 @@
 using Elredor.DTS.Alritra.Properties;
-using Elredor.Import_Export.Interfaces;
+using static Elredor.Import_Export.Interfaces;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
 using System.Data;

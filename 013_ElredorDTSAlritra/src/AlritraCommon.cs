@@ -1,6 +1,6 @@
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Enumerados;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Enumerados;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.NavegaDoc.Utils;
 using System;
 using System.IO;

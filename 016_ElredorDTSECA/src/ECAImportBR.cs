@@ -1,6 +1,6 @@
 using Elredor.NavegaDoc.Data;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using System;
 using System.Collections.Generic;
 using System.Data;

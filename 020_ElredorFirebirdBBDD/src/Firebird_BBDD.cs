@@ -12,8 +12,8 @@ using FirebirdSql.Data.Common;
 using FirebirdSql.Data.FirebirdClient;
 
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Enumerados;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Enumerados;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.Neutral_BBDD.Interfaces;
 
 namespace Elredor.Firebird_BBDD

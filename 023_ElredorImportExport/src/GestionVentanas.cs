@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Xml.XPath;
 using System.Data;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.Import_Export;
 
 namespace Elredor.Import_Export

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Elredor.ContamaticaUtils;
-using Elredor.ContamaticaUtils.AccountingExpert;
+using static Elredor.ContamaticaUtils.AccountingExpert;
 using System.Drawing;
 using System.Data;
 using Elredor.ContamaticaUtils.Data;

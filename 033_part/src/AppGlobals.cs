@@ -13,7 +13,7 @@ using Elredor.Interfaces.IBatchManager;
 using Elredor.Neutral_BBDD;
 using Elredor.IUJalveZo;
 using Elredor.Import_Export;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 
 /// <summary>
 /// Process-wide state shared by every caller; none of these members are guarded by a lock.

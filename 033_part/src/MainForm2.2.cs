@@ -13,7 +13,7 @@ using Elredor.NavegaDoc.BusinessRules;
 using Elredor.IUNavegadoc;
 using Elredor.IULanrato;
 using Elredor.IUJalveZo;
-using Elredor.Import_Export.Interfaces;
+using static Elredor.Import_Export.Interfaces;
 
 using ContamaticaStatus = Elredor.NavegaDoc.Data.DocumentEnums.ContamaticaStatus;
 using ExportState = Elredor.NavegaDoc.Data.DocumentEnums.ExportState;

@@ -18,7 +18,7 @@ using Elredor.IULanrato;
 using Elredor.Interfaces.IBatchManager;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Utils;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.JalveZo;
 using Elredor.UpdateManager;
 

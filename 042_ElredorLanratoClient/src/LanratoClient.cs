@@ -7,7 +7,7 @@ using System.Xml.XPath;
 using Elredor.NavegaDoc.Data;
 using Elredor.DocumentRepository.Interfaces;
 using Elredor.Interfaces.ILanratoClient;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.DocumentRepository;
 using System.Linq;
 using Elredor.Interfaces;

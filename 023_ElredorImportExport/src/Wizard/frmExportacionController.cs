@@ -8,7 +8,7 @@ using System.Security.Permissions;
 using System.Security.Policy;
 using System.Security.Principal;
 using Elredor.Import_Export;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.Import_Export.Wizard;
 using DocumentRepository;
 using Elredor.ContamaticaUtils;

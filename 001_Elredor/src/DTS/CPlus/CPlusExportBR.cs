@@ -9,7 +9,7 @@ using Microsoft.Win32;
 using System.Reflection;
 using Elredor.NavegaDoc.Utils;
 using Elredor.Neutral_BBDD;
-using Elredor.Neutral_BBDD.Estructuras;
+using static Elredor.Neutral_BBDD.Estructuras;
 using System.Data;
 using Elredor.Import_Export.Data;
 using Elredor.Import_Export.Common;

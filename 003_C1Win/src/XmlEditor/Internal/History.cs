@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 
 using C1.Win.XmlEditor.Internal.HTML;
-using C1.Win.XmlEditor.Internal.Const;
+using static C1.Win.XmlEditor.Internal.Const;
 
 using CmdID = C1.Win.XmlEditor.Internal.Const.IDs;
 using MSH = C1.Win.XmlEditor.Internal.Const.MSHTMLSpecialActions;

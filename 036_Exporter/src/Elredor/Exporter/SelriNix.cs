@@ -9,7 +9,7 @@ using System.Xml;
 using C1.C1Excel;
 using Multilenguaje;
 using Elredor.Import_Export.Data;
-using Elredor.Import_Export.Interfaces;
+using static Elredor.Import_Export.Interfaces;
 
 namespace Elredor.Exporter
 {

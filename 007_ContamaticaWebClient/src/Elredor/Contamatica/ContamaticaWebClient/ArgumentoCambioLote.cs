@@ -1,4 +1,4 @@
-using Elredor.Interfaces.IBatchManager.Enumerados;
+using static Elredor.Interfaces.IBatchManager.Enumerados;
 using System;
 using System.Data;
 using System.IO;

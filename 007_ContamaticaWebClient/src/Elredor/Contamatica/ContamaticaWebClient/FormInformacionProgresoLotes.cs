@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using Multilenguaje;
 using Elredor.Interfaces.IBatchManager;
-using Elredor.Interfaces.IBatchManager.Enumerados;
+using static Elredor.Interfaces.IBatchManager.Enumerados;
 using Elredor.IUJalveZo;
 
 namespace Elredor.Contamatica.ContamaticaWebClient

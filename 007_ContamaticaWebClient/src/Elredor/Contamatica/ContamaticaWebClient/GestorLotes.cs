@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Data;
 using Elredor.ContamaticaUtils;
 using Elredor.JalveZo;
-using Elredor.Interfaces.IBatchManager.Enumerados;
+using static Elredor.Interfaces.IBatchManager.Enumerados;
 using Elredor.Multilenguaje;
 using Elredor.Interfaces.IBatchManager;
 
