@@ -47,7 +47,7 @@ namespace FirebirdElredorInstance {
                 // After the registration is removed, the server from this install is killed
                 // directly.
                 fb.KillProcess("fbserver", DirInstalazione + "Firebird\\bin\\fbserver.exe");
-                fb.KillProcess(AppDomain.CurrentDomain.FriendlyName);
+                fb.KillProcess(System.IO.Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName));
                 return;
             }
 
@@ -58,7 +58,7 @@ namespace FirebirdElredorInstance {
 
                 FBElredor fb = new FBElredor();
                 fb.KillProcess("fbserver", DirInstalazione + "Firebird\\bin\\fbserver.exe");
-                fb.KillProcess(AppDomain.CurrentDomain.FriendlyName);
+                fb.KillProcess(System.IO.Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName));
                 return;
             } 
             #endregion

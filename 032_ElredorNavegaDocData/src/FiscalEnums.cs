@@ -27,7 +27,11 @@ namespace Elredor.NavegaDoc.Data
             Correcto = 1,
             CamposSugeridos = 2,
             FaltanDatos = 3,
-            Error = 4
+            Error = 4,
+            // Names the fiscal validation (005 FiscalBR) stores as ints.
+            SUCCESS = Correcto,
+            FAILED = Error,
+            NOT_PROCESSED = 5
         }
 
         #endregion

@@ -117,7 +117,21 @@ namespace Elredor.NavegaDoc.Data
             Alritra,
             EvdeNia,
             A3Software,
-            Ninguno
+            Ninguno,
+            // Other names callers give the same packages.
+            ContaPlus = Contaplus,
+            dbcontaplus = Contaplus,
+            A3 = A3Software,
+            ALRITRA = Alritra,
+            ECA = EvdeNia,
+            Desconocido = Ninguno,
+            Contamatica,
+            Sage,
+            Gescon,
+            Navision,
+            Dynamics,
+            Excel,
+            lloyd
         }
 
         public enum TipoOrigenImportacion
@@ -128,7 +142,32 @@ namespace Elredor.NavegaDoc.Data
             GestorDocumental,
             Contable,
             Fiscal,
-            Ninguno
+            Ninguno,
+            // Other names callers give the same origins.
+            APLICACION_CONTABLE = Contable,
+            CreacionManualEjercicio,
+            Manual = CreacionManualEjercicio,
+            Desconocido = Ninguno,
+            OCR_CONTAMATICA,
+            Master,
+            Instance,
+            Client
+        }
+
+        public enum ContextItemTypes
+        {
+            CompanyPeriod
+        }
+
+        public enum UserLevel
+        {
+            User,
+            Supervisor
+        }
+
+        public enum ValidationType
+        {
+            Automatica
         }
     }
 }

@@ -1,0 +1,87 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+namespace Parts.Tests
+{
+    public class ServiceToolsTests
+    {
+        [Fact]
+        public void ExecProcess_reports_a_finished_program_and_one_that_cannot_start()
+        {
+            var u = new FirebirdElredorInstance.Utilidad();
+            Assert.True(u.ExecProcess("true", ""));
+            Assert.False(u.ExecProcess("no-such-program-here", ""));
+        }
+
+        // LorviTec's Program is internal to its exe.
+        private static MethodInfo LorviTec(string name)
+        {
+            return Assembly.Load("LorviTec").GetType("LorviTec.Program")
+                .GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+
+        [Fact]
+        public void LorviTec_reports_a_service_it_cannot_control_as_not_done()
+        {
+            Assert.False((bool)LorviTec("StartService").Invoke(null, new object[] { "nosuchservice" }));
+            Assert.False((bool)LorviTec("StopService").Invoke(null, new object[] { "nosuchservice" }));
+        }
+
+        [Fact]
+        public void LorviTec_given_another_action_does_nothing_and_exits()
+        {
+            MethodInfo main = LorviTec("Main");
+            var watch = Stopwatch.StartNew();
+            main.Invoke(null, new object[] { new[] { "RESTART", "nosuchservice" } });
+            // START and STOP on a service that can't be controlled wait a second before their retry.
+            Assert.True(watch.ElapsedMilliseconds < 1000);
+        }
+    }
+
+    public class ThirdPartybridgeTests
+    {
+        // Runs IsCallerThirdParty in a domain whose base folder ends with a separator, as a program's does.
+        private static bool IsCallerThirdPartyIn(string baseDir)
+        {
+            var setup = new AppDomainSetup { ApplicationBase = baseDir + Path.DirectorySeparatorChar };
+            AppDomain domain = AppDomain.CreateDomain("bridge", null, setup);
+            try
+            {
+                domain.DoCallBack(Ask);
+                return (bool)domain.GetData("answer");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void Ask()
+        {
+            AppDomain.CurrentDomain.SetData("answer", Elredor.ThirdPartybridge.ThirdPartybridge.IsCallerThirdParty());
+        }
+
+        [Fact]
+        public void IsCallerThirdParty_follows_config_AppSettings_when_there_is_no_InteropPS()
+        {
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            string file = Path.Combine(baseDir, "config", "AppSettings.xml");
+            if (File.Exists(file)) File.Delete(file);
+            Assert.False(IsCallerThirdPartyIn(baseDir));
+            Assert.Equal(string.Empty, Elredor.ThirdPartybridge.ThirdPartybridge.GetCuentaCliente());
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<AppSettings/>");
+            try
+            {
+                Assert.True(IsCallerThirdPartyIn(baseDir));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
