@@ -153,7 +153,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             MemoryStream strContent = new MemoryStream(statArray);
             strContent.Seek(0, SeekOrigin.Begin);
 
-            WebWrapper web = new WebWrapper(@"http://stats.example/stat");
+            WebWrapper web = new WebWrapper(System.Configuration.ConfigurationManager.AppSettings["StatisticsUrl"] ?? @"http://stats.example/stat");
             web.InvocarAsincrono(Acciones.Post, string.Empty, string.Empty, strContent, ContentType.XML, this);
 
 

@@ -385,8 +385,8 @@ namespace Elredor.ContamaticaUtils
                     // comp counts only the withholdings that were not skipped, and it indexes
                     // asientoCpto and contraCta in parallel. Both tables need at least that many
                     // rows.
-                    DataRow drCuenta = metaAccountingData.Tables["asientoCpto"].Rows[comp];
-                    DataRow drContracta = metaAccountingData.Tables["contraCta"].Rows[comp];
+                    DataRow drCuenta = auxData.Tables["asientoCpto"].Rows[comp];
+                    DataRow drContracta = auxData.Tables["contraCta"].Rows[comp];
                     auxIdCodSubcta.idSubcta = Convert.ToInt32(drContracta["IDSUBCTA"]);
                     auxIdCodSubcta.codSubcta = drContracta["COD_SUBCTA"].ToString().Trim();
                     dupIdCodSubctaRec.idSubcta = Convert.ToInt32(drCuenta["IDSUBCTA"]);
@@ -1125,7 +1125,7 @@ namespace Elredor.ContamaticaUtils
                     dr.FECHA_EX = aux_fecha_ex;
                 }
             }
-            else if (dsContamativa.Tables.IndexOf("ASIENTOS") != -1 && dsContamativa.ASIENTO.Rows.Count > 0)
+            else if (dsContamativa.Tables.IndexOf("ASIENTO") != -1 && dsContamativa.ASIENTO.Rows.Count > 0)
             {
                 int replaceValue;
                 EntriesDS.ASIENTORow drAuxDs = (EntriesDS.ASIENTORow)dsContamativa.ASIENTO.Rows[0];

@@ -22,8 +22,13 @@ namespace Elredor.ContamaticaUtils
         {
             Invoice = 0,
             Plain_text = 1,
-            Validation = 2
+            Validation = 2,
+            image = Plain_text,
+            computed = 3
         }
+
+        public const string FIELD_ISSUERSCIFNIF = "InvoiceVendorVATID";
+        public const string FIELD_INVOICETOTALTAXESAMOUNT = "InvoiceTotalTaxesAmount";
 
         // Owner node of the field values
         private XmlNode oField;				
@@ -88,7 +93,7 @@ namespace Elredor.ContamaticaUtils
             if ((SemanticRegions != null) && (use_semantic_info))
             {
                 setField("Name", name);
-                SemanticRegions.RenameField(this, name, row_num);
+                SemanticRegions.UpdateFieldPair(this, name, row_num);
             }
             else
             {

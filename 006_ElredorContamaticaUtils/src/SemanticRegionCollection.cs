@@ -66,7 +66,7 @@ namespace Elredor.ContamaticaUtils
                 if (m_dom == null)
                     return null;
 
-                return m_dom.SelectSingleNode("fields");
+                return m_dom.SelectSingleNode("imagedata/fields");
             }
         }
 
@@ -77,7 +77,7 @@ namespace Elredor.ContamaticaUtils
                 if (m_dom == null)
                     return null;
 
-                return m_dom.SelectSingleNode("ocrfields");
+                return m_dom.SelectSingleNode("imagedata/ocrfields");
             }
         }
 
@@ -88,7 +88,7 @@ namespace Elredor.ContamaticaUtils
                 if (m_dom == null)
                     return null;
 
-                return m_dom.SelectSingleNode("imageinf");
+                return m_dom.SelectSingleNode("imagedata/imageinf");
             }
         }
 
@@ -132,7 +132,7 @@ namespace Elredor.ContamaticaUtils
                 {
                     field = finfo;
                     finfo.Value = finfo.OcrValue = finfo.ValidatorValue = SecurityElement.Escape(field_value.ToString());
-                    finfo.SetZone(zone);
+                    finfo.setZone(zone);
                 }
                 else
                 {
@@ -298,14 +298,14 @@ namespace Elredor.ContamaticaUtils
 
             m_Index_Name2Field.Remove(old_name);
 
-            field.SetRealFieldName("unknown", 0, false);
-            XmlNode node = field.GetNode();
+            field.setName("unknown", 0, false);
+            XmlNode node = field.getXmlNode();
             if (node != null)
                 node.ParentNode.RemoveChild(node);
 
             if (field.Source != FieldInfo.FieldSource.Validation && field.Zone != Rectangle.Empty)
             {
-                field.SetSource(FieldInfo.FieldSource.Plain_text);
+                field.setSource(FieldInfo.FieldSource.Plain_text);
                 OcrFields.AppendChild(node);
             }
 
@@ -329,7 +329,7 @@ namespace Elredor.ContamaticaUtils
             }
 
             // Imposta il nome del campo
-            field.SetRealFieldName(name, row_num, false);
+            field.setName(name, row_num, false);
             ReorderFieldAsInvoice(field);
 
             return true;
@@ -348,7 +348,7 @@ namespace Elredor.ContamaticaUtils
                 rect.Width = (int)((rect.Width * factor));
                 rect.Height = (int)((rect.Height * factor));
 
-                field.SetZone(rect);
+                field.setZone(rect);
 
                 if (!m_Index_Rect2Field.ContainsKey(rect))
                 {
@@ -388,13 +388,13 @@ namespace Elredor.ContamaticaUtils
 
         private void ReorderFieldAsInvoice(FieldInfo field)
         {
-            XmlNode nodo_da_spostare = field.GetNode();
+            XmlNode nodo_da_spostare = field.getXmlNode();
             nodo_da_spostare.ParentNode.RemoveChild(nodo_da_spostare);
 
             XmlNode target = GetOrCreateRow(field);
             target.AppendChild(nodo_da_spostare);
 
-            field.SetSource(FieldInfo.FieldSource.Invoice); // Fix bug sulla Type mantenuta in memoria.
+            field.setSource(FieldInfo.FieldSource.Invoice); // Fix bug sulla Type mantenuta in memoria.
             string name = field.GetIndexFieldName();
             m_Index_Name2Field.Add(name, field);
         }
@@ -458,7 +458,7 @@ namespace Elredor.ContamaticaUtils
                     m_Index_Rect2Field.Add(field.Zone, field);
             }
 
-            field.Owner = this;
+            field.SemanticRegions = this;
             m_Index_Fields.Add(field);
             return field;
         }

@@ -5,7 +5,7 @@
 // class via a tool like ResGen or Visual Studio.
 [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-internal sealed class ResourceStrings {
+internal sealed partial class ResourceStrings {
 
     private static global::System.Resources.ResourceManager resourceMan;
 

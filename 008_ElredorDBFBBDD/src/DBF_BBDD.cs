@@ -431,6 +431,16 @@ namespace Elredor.DBF_BBDD
             return param;
 
         }
+
+        public int getNewId(string nombreTabla, string nombreCampo)
+        {
+            return -1;
+        }
+
+        public string getLastError()
+        {
+            return string.Empty;
+        }
         #endregion
 
         #endregion

@@ -112,7 +112,7 @@ namespace Elredor.DBF_EXE_BBDD
 			param = new ParametroBBDD();
 			param.nombreParametro = nombreParametro;
 			param.tamanyo = tamanyo;
-			param.nombreParametro = nombreParametro;
+			param.tipoDato = tipoDato;
 			param.columnaFuente = columnaFuente;
 
 			return (param);

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Elredor.DocumentRepository.Common;
 using System.Xml.Linq;
 using System.IO;
 using System.Xml;

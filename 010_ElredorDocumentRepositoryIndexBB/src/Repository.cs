@@ -300,8 +300,8 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
         #region operaciones
         /// <summary>
         /// Folder and files are written first and the index row is added only if that succeeded.
-        /// Logging, metadata and notification still run when an exception occurs; the event fires
-        /// only while res is true.
+        /// Logging and metadata still run when an exception occurs; the event fires only while res
+        /// is true, so a failed add returns false and is not announced.
         /// </summary>
         private bool AddDocument(XElement document)
         {
@@ -312,8 +312,6 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
             try
             {
-                // An exception here leaves res at its initial true, so the event can still fire
-                // with Error set on the operation.
                 res = SaveNewDocument(doc_helper, current_operation);
 
                 if (res)
@@ -323,6 +321,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
             }
             catch (Exception ex)
             {
+                res = false;
                 message = ex.Message;
                 current_operation.Error = ex;
             }

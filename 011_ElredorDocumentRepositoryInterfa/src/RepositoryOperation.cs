@@ -10,14 +10,32 @@ namespace Elredor.DocumentRepository.Interfaces
         delete,
         restore,
         removedefinitely,
-        none
+        none,
+        DeleteAttachment,
+        Move,
+        AttachmenttMove,
+
+        // Names the other parts use for the same operations.
+        Add = add,
+        create = add,
+        Create = add,
+        Edit = update,
+        Update = update,
+        Delete = delete,
+        RestoreDeleted = restore,
+        DeleteDefinitely = removedefinitely
     }
 
     public enum RepositoryOperationTargetEnum
     {
         document,
         image,
-        none
+        none,
+
+        // Names the other parts use for the same targets.
+        Document = document,
+        Image = image,
+        Page = image
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ namespace FiScnLib {
     /// list ended by a double null. FLicensed means creation may require a license key.
     /// </summary>
     [ComImport, Guid("383DF553-B568-4E66-99C6-8ABBEE951537"), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("FiScnLib._DFiScnEvents\0\0"), TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FLicensed | TypeLibTypeFlags.FControl)]
-    public class FiScnClass : _DFiScn, FiScn, _DFiScnEvents_Event {
+    public partial class FiScnClass : _DFiScn, FiScn, _DFiScnEvents_Event {
         /// <summary>
         /// Each extern member dispatches to the COM object. PreserveSig passes the native result
         /// through without raising an exception, so callers must check the returned codes

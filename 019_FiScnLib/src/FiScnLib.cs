@@ -13,7 +13,7 @@ namespace FiScnLib
 	[Guid("383DF551-B568-4E66-99C6-8ABBEE951537")]
 	[ComImport()]
 	[InterfaceType(((short)2))]
-	public interface _DFiScn
+	public partial interface _DFiScn
 	{
 		/// <summary>
 		/// PreserveSig keeps the control's return value as is, so failures arrive as return codes

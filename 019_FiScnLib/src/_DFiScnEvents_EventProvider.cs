@@ -419,7 +419,7 @@ namespace FiScnLib
 
         public void Dispose()
         {
-            this.Finalize();
+            this.ReleaseSinks();
             GC.SuppressFinalize(this);
         }
     }

@@ -14,7 +14,6 @@ using FirebirdSql.Data.FirebirdClient;
 using Elredor.Neutral_BBDD;
 using static Elredor.Neutral_BBDD.Enumerados;
 using static Elredor.Neutral_BBDD.Estructuras;
-using Elredor.Neutral_BBDD.Interfaces;
 
 namespace Elredor.Firebird_BBDD
 {
@@ -446,10 +445,12 @@ namespace Elredor.Firebird_BBDD
             DataTable dt = new DataTable();
             // Names are upper-cased and single quotes doubled so they fit in SQL string literals,
             // e.g. cli'a becomes 'CLI''A'. Any trigger on the table whose source contains
-            // NEW.<field> matches. Only the first row is used.
-            string query = "Select RDB$MODIFIER_NAME nombre from RDB$TRIGGERS where "
-                            + "RDB$RELATION_NAME = '" + nombreTabla.ToUpper().Replace("'", "''") + "' and "
-                            + "RDB$TRIGGER_SOURCE like '%NEW." + nombreCampo.ToUpper().Replace("'", "''") + "%'";
+            // NEW.<field> matches, and the generator that trigger depends on gives the id. Only the
+            // first row is used.
+            string query = "Select d.RDB$DEPENDED_ON_NAME nombre from RDB$TRIGGERS t join RDB$DEPENDENCIES d "
+                            + "on d.RDB$DEPENDENT_NAME = t.RDB$TRIGGER_NAME and d.RDB$DEPENDED_ON_TYPE = 14 where "
+                            + "t.RDB$RELATION_NAME = '" + nombreTabla.ToUpper().Replace("'", "''") + "' and "
+                            + "t.RDB$TRIGGER_SOURCE like '%NEW." + nombreCampo.ToUpper().Replace("'", "''") + "%'";
             if (consulta(query, dt))
             {
                 if (dt.Rows.Count > 0)
@@ -501,7 +502,7 @@ namespace Elredor.Firebird_BBDD
             if (!Int32.TryParse(ParametrosConexion.puerto, out puerto))
                 puerto = 3069;
 
-            string charset = ParametrosConexion.charset != null ? ParametrosConexion.charset : "EUC_EU";
+            string charset = ParametrosConexion.charset != null ? ParametrosConexion.charset : "NONE";
 
             FbConnectionStringBuilder stringConnecBuilder = new FbConnectionStringBuilder();
             stringConnecBuilder.UserID = user;
@@ -550,7 +551,7 @@ namespace Elredor.Firebird_BBDD
                 {
                     // Each parameter takes its value from the column columnaFuente of the row
                     // being saved.
-                    insertCommand.Parameters.Add(new FbParameter(parametro.nombreParametro, parametro.tipoDato, parametro.tamanyo, parametro.columnaFuente));
+                    insertCommand.Parameters.Add(new FbParameter(parametro.nombreParametro, PasoDeParametroA_FB(parametro.tipoDato), parametro.tamanyo, parametro.columnaFuente));
                 }
             }
             if (paramsUpdate != null)
@@ -560,7 +561,7 @@ namespace Elredor.Firebird_BBDD
                 updateCommand.Transaction = this._dbTransaction;
                 foreach (ParametroBBDD parametro in paramsUpdate)
                 {
-                    updateCommand.Parameters.Add(new FbParameter(parametro.nombreParametro, parametro.tipoDato, parametro.tamanyo, parametro.columnaFuente));
+                    updateCommand.Parameters.Add(new FbParameter(parametro.nombreParametro, PasoDeParametroA_FB(parametro.tipoDato), parametro.tamanyo, parametro.columnaFuente));
                 }
             }
             if (paramsDelete != null)
@@ -570,7 +571,7 @@ namespace Elredor.Firebird_BBDD
                 deleteCommand.Transaction = this._dbTransaction;
                 foreach (ParametroBBDD parametro in paramsDelete)
                 {
-                    deleteCommand.Parameters.Add(new FbParameter(parametro.nombreParametro, parametro.tipoDato, parametro.tamanyo, parametro.columnaFuente));
+                    deleteCommand.Parameters.Add(new FbParameter(parametro.nombreParametro, PasoDeParametroA_FB(parametro.tipoDato), parametro.tamanyo, parametro.columnaFuente));
                 }
             }
 
@@ -617,6 +618,25 @@ namespace Elredor.Firebird_BBDD
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Maps the neutral type to the FbDbType of the parameters ActualizarDataSet builds.
+        /// </summary>
+        public FbDbType PasoDeParametroA_FB(Elredor.Neutral_BBDD.Enumerados.DbType tipoDato)
+        {
+            switch (tipoDato)
+            {
+                case Elredor.Neutral_BBDD.Enumerados.DbType.Decimal:
+                    return FbDbType.Decimal;
+                case Elredor.Neutral_BBDD.Enumerados.DbType.Date:
+                    return FbDbType.Date;
+                case Elredor.Neutral_BBDD.Enumerados.DbType.DateTime:
+                    return FbDbType.TimeStamp;
+                case Elredor.Neutral_BBDD.Enumerados.DbType.String:
+                default:
+                    return FbDbType.VarChar;
+            }
         }
 
         /// <summary> Devuelve una estructura del tipo "ParametroBBDD" para ser utilizada en operaciones CRUD </summary>

@@ -117,7 +117,21 @@ namespace Elredor.Interfaces.IBatchManager
             Recibido,
             Finalizando,
             Terminado,
-            NoExiste
+            NoExiste,
+            EnCola,
+            EnProgreso,
+            Finalizado,
+            VisualizandoResultado,
+            EnPausa,
+            Inactivo,
+            Interrumpiendo,
+            LoteInterrumpido,
+            SinElementos,
+            NoDisponible,
+            FinalizandoLote,
+            LoteTerminado,
+            ErrorGenerandoElemento,
+            SinDatosGestionarPorApp
         }
 
         public enum TipoContenidoElemento

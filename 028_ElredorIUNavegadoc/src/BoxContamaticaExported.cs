@@ -20,6 +20,7 @@ namespace Elredor.IUNavegadoc
     using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
     using Multilenguaje = Multilenguaje.Multilenguaje;
     using Resources = Elredor.IUNavegadoc.Properties.Resources;
+    using VisualStyle = C1.Win.C1Command.VisualStyle;
     using Utils = Elredor.NavegaDoc.Utils.Utils;
 
     public partial class BoxContamaticaExported : UserControl, IModuleContract

@@ -7,11 +7,15 @@ namespace Elredor.NavegaDoc.Data
     /// </summary>
     public static class DocumentEnums
     {
+        /// <summary>
+        /// 026 SemanticInvoiceEditor lists the names by value in a combo and takes index i as
+        /// value i+1: Accounted, NotAccounted, Pending and Revision are 1 to 4 and nothing is 0.
+        /// </summary>
         public enum AccountingStatus
         {
-            Pending,
-            Accounted,
+            Accounted = 1,
             NotAccounted,
+            Pending,
             Revision,
             Contabilizado,
             Apta,

@@ -162,7 +162,7 @@ public sealed partial class LicenseActivationForm : C1RibbonForm
         // Version de la aplicacion
         versionLabel.Text += AppState.getDocumentRepositoryVersion();
 
-        _jalveZoBaseUrl = DefaultServiceBaseUrl;
+        _jalveZoBaseUrl = System.Configuration.ConfigurationManager.AppSettings["LicenseServiceUrl"] ?? DefaultServiceBaseUrl;
         _webWrapper = new Elredor.WebHelper.WebWrapper(_jalveZoBaseUrl);
         _webWrapper.OnCambioPeticion += (OnWebCallback);
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Elredor.INeutral_BBDD;
 using System.Data;
 
 namespace Elredor.Neutral_BBDD
@@ -94,9 +93,10 @@ namespace Elredor.Neutral_BBDD
             // callers then return false without connecting.
             switch(servidor)
             {
-                // DBF_DISERT and JAVA share the direct dBase backend.
+                // DBF_DISERT, JAVA and DBC_TEXT share the direct dBase backend.
                 case Enumerados.TipoServidorBBDD.DBF_DISERT:
                 case Enumerados.TipoServidorBBDD.JAVA:
+                case Enumerados.TipoServidorBBDD.DBC_TEXT:
                     objeto = new Elredor.DBF_BBDD.DBF_BBDD();
                     // Both fields point to the same instance: objeto is kept for disposal and
                     // servidor for calls through the common interface.
@@ -113,8 +113,17 @@ namespace Elredor.Neutral_BBDD
                     this.servidor = (INeutral_BBDD)objeto;
                     break;
 
+                // Access files of every kind go through the Jet backend.
                 case Enumerados.TipoServidorBBDD.JET:
+                case Enumerados.TipoServidorBBDD.ACCESS:
+                case Enumerados.TipoServidorBBDD.AccessJet4:
+                case Enumerados.TipoServidorBBDD.OleDb:
                     objeto = new Elredor.JET_BBDD.JET_BBDD();
+                    this.servidor = (INeutral_BBDD)objeto;
+                    break;
+
+                case Enumerados.TipoServidorBBDD.MYSQL:
+                    objeto = new Elredor.MySQL_BBDD.MySQL_BBDD();
                     this.servidor = (INeutral_BBDD)objeto;
                     break;
             }

@@ -31,7 +31,11 @@ namespace Elredor.JalveZo
             /// <summary>
             /// Restricted user
             /// </summary>
-            UsuarioRestringido = 3
+            UsuarioRestringido = 3,
+            Visualización = 4,
+            Edición = 5,
+            userAdmin = Administrador,
+            USU = Usuario
         }
 
         /// <summary>

@@ -330,7 +330,7 @@ namespace Elredor.JalveZo
     /// <summary>
     /// Clase encargada de controlar el estado de la sesion actual
     /// </summary>
-    public class Session
+    public partial class Session
     {
 
         #region Miembros a nivel de clase
@@ -395,7 +395,9 @@ namespace Elredor.JalveZo
             Session,
             Logout,
             PasswordReset,
-            Desconocido
+            Desconocido,
+            Login = Loging,
+            ResetPassword = PasswordReset
         }
 
         public event EventHandler<EventArgs> LoseSession;
@@ -1095,7 +1097,7 @@ namespace Elredor.JalveZo
         {
             try
             {
-                System.Net.Dns.GetHostEntry(Common.Site);
+                System.Net.Dns.GetHostEntry(new Uri(Common.Site).Host);
                 return true;
             }
             catch

@@ -13,7 +13,7 @@ namespace C1.Win.XmlEditor.Internal
   internal class NotifyDropEventArgs : EventArgs
   {
     private DataObject _dataObject;
-    private IDropTarget _dropTarget;
+    private HTML.IDropTarget _dropTarget;
     private uint _grfKeyState;
     private uint _pdwEffect;
     private tagPOINT _point;
@@ -23,7 +23,7 @@ namespace C1.Win.XmlEditor.Internal
 		/// Ctor
 		/// </summary>
     public NotifyDropEventArgs(DataObject dataObject,
-      IDropTarget dropTarget,
+      HTML.IDropTarget dropTarget,
       uint grfKeyState,
       tagPOINT point,
       uint pdwEffect)
@@ -44,7 +44,7 @@ namespace C1.Win.XmlEditor.Internal
 		/// <summary>
 		/// Get current drop target
 		/// </summary>
-    public IDropTarget DropTarget { get { return _dropTarget; } }
+    public HTML.IDropTarget DropTarget { get { return _dropTarget; } }
 		/// <summary>
 		/// Get key states(Shift|Ctrl|Alt)
 		/// </summary>

@@ -10,7 +10,6 @@ using C1.Win.Util;
 using C1.Win.Util.Sgml;
 
 using C1.Win.XmlEditor.Internal.HTML;
-using C1.Win.XmlEditor.Internal.Collections;
 
 using C1.Win.XmlEditor.Resources;
 

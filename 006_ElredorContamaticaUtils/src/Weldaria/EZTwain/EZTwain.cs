@@ -9,7 +9,7 @@ namespace Weldaria.EZTwain
 	/// <summary>
 	/// Base class containing wrappers around functions that return strings.
 	/// </summary>
-	public abstract class EZTwain   // abstract to keep people from creating an instance of EZTwain
+	public abstract partial class EZTwain   // abstract to keep people from creating an instance of EZTwain
 	{
 		//
 		// Static conversion methods (wrappers around DIB_ToImage, TWAIN_FromStream)

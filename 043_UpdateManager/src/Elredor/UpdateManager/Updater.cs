@@ -38,7 +38,7 @@ namespace Elredor.UpdateManager
     {
         private static int NUMERO_MAXIMO_INTENTOS = 3;
         private int numero_intentos_descarga = 0;
-        private static string SERVER_URL_UPDATE = "https://updates.example/";
+        private static string SERVER_URL_UPDATE = System.Configuration.ConfigurationManager.AppSettings["UpdateServerUrl"] ?? "https://updates.example/";
         private static string NOMBRE_DIRECTORIO_TEMPORAL = ".TmpUpd";
         private static string FICHERO_XML_LEER_UPDATES = "update.dat.xml";
         private static string EXT_LOG = "log";

@@ -1,5 +1,4 @@
 using C1.Win.XmlEditor.Internal.HTML;
-using C1.Win.XmlEditor.Internal.Security;
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;

@@ -1,0 +1,163 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using Elredor.JalveZo;
+using Xunit;
+
+namespace Web.Tests
+{
+    /// <summary>Uses the stand-in on 127.0.0.1:8085, starting one in-process if none answers.</summary>
+    public class StandIn
+    {
+        public const int Port = 8085;
+
+        public StandIn()
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", Port).Close();
+            }
+            catch (SocketException)
+            {
+                new WebServices.Server(Port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.xml")).Start();
+            }
+        }
+    }
+
+    public class JalveZoTests : IClassFixture<StandIn>
+    {
+        public JalveZoTests(StandIn standIn) { }
+
+        /// <summary>Logs in through Session.Login and waits for its login event.</summary>
+        private static Session Login(string user, string password, out string info)
+        {
+            Session session = new Session("MAQUINA-TEST");
+            string received = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            session.StatusUpdater += (s, type, extra) => { if (type == Session.EventType.Login) { received = extra; done.Set(); } };
+            session.Login(user, password);
+            Assert.True(done.WaitOne(15000), "no login answer");
+            info = received;
+            return session;
+        }
+
+        [Fact]
+        public void Login_GoodCredentials_OpensOnlineSession()
+        {
+            string info;
+            Session session = Login("admin@elredor.test", "admin", out info);
+            Assert.True(session.isLogged);
+            Assert.False(session.logginOffLine);
+            Assert.Equal("1001", session.IdCuentaCliente);
+            Assert.Equal(ElredorUser.Rol.Administrador, session.Rol);
+        }
+
+        [Fact]
+        public void Login_BadCredentials_IsRefused()
+        {
+            string info;
+            Session session = Login("admin@elredor.test", "wrong", out info);
+            Assert.False(session.isLogged);
+            Assert.Contains("incorrectos", info);
+        }
+
+        [Fact]
+        public void CheckSession_HoldsAfterLogin_EndsAfterLogout()
+        {
+            string info;
+            Session session = Login("admin@elredor.test", "admin", out info);
+            string token = session.Token;
+            Assert.True(session.checkSession());
+
+            ManualResetEvent done = new ManualResetEvent(false);
+            session.StatusUpdater += (s, type, extra) => done.Set();
+            session.Logout();
+            Assert.True(done.WaitOne(15000), "no logout answer");
+            Assert.False(session.checkSession());
+
+            // The server itself has dropped the token.
+            Session reused = new Session();
+            reused.Token = token;
+            Assert.False(reused.checkSession());
+        }
+
+        [Fact]
+        public void Balance_IsUnpaid()
+        {
+            string info;
+            Session session = Login("admin@elredor.test", "admin", out info);
+            Saldo saldo = new Saldo(session);
+            saldo.UpdateSaldo(true);
+            Assert.Equal(0m, saldo.saldoActual);
+            Assert.False(saldo.AvailableContamaticaPlus);
+        }
+
+        [Fact]
+        public void PromoCode_Unknown_IsRefused()
+        {
+            string info;
+            Session session = Login("admin@elredor.test", "admin", out info);
+            Reseller reseller = new Reseller(session);
+            DataSet reply = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            reseller.StatusUpdater += (s, ds, extra) => { reply = ds; done.Set(); };
+            reseller.ValidateCode("NOEXISTE-123");
+            Assert.True(done.WaitOne(15000), "no promo answer");
+            DataRow message = reply.Tables["Message"].Rows[0];
+            Assert.Equal("error", message["TYPE"]);
+            Assert.Equal("00E0", message["CODE"]);
+        }
+
+        [Fact]
+        public void Users_OfAccount_AndPermissionsOfRestrictedUser()
+        {
+            string info;
+            Session admin = Login("admin@elredor.test", "admin", out info);
+            var accountUsers = new ElredorUser(admin).LoadByCustomerAccount("1001");
+            Assert.Equal(new[] { "1", "2" }, accountUsers.Rows.Cast<DataRow>().Select(r => (string)r["user_remote_id"]).OrderBy(x => x));
+            Assert.Null(admin.PermisosUsuario);
+
+            Session restricted = Login("usuario@elredor.test", "usuario", out info);
+            Assert.Equal(ElredorUser.Rol.UsuarioRestringido, restricted.Rol);
+            var permissions = restricted.PermisosUsuario;
+            Assert.Equal(2, permissions.Rows.Count);
+            Assert.Equal("EMP-0001", permissions.Rows[0]["IdSociedad"]);
+            Assert.Equal("PER-2026", permissions.Rows[1]["IdPeriodo"]);
+            Assert.Equal("Period", permissions.Rows[1]["type"]);
+        }
+
+        /// <summary>Points JalveZo.Site elsewhere for this run (the loaded appSettings are made writable).</summary>
+        private static void SetSite(string url)
+        {
+            var settings = ConfigurationManager.AppSettings;
+            typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(settings, false);
+            settings["JalveZo.Site"] = url;
+        }
+
+        [Fact]
+        public void Login_ServerUnreachable_FallsBackToOfflineFile()
+        {
+            string info;
+            string site = ConfigurationManager.AppSettings["JalveZo.Site"];
+            Assert.True(Login("admin@elredor.test", "admin", out info).isLogged);
+            SetSite("http://servidor.invalid/jalvezo/");
+            try
+            {
+                Session offline = Login("admin@elredor.test", "admin", out info);
+                Assert.True(offline.isLogged, "info=" + info + " site=" + Common.Site);
+                Assert.True(offline.logginOffLine);
+                Assert.Equal("1001", offline.IdCuentaCliente);
+                Assert.False(Login("admin@elredor.test", "otra", out info).isLogged);
+            }
+            finally
+            {
+                SetSite(site);
+            }
+        }
+    }
+}
