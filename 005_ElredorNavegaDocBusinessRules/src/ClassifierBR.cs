@@ -10,19 +10,14 @@ using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
 using static Elredor.Neutral_BBDD.Estructuras;
 using O2S.Components.PDFRender4NET;
-using Elredor.NavegaDoc.Data.Fields;
 using Elredor.JalveZo;
-using Repositorio;
 using System.Data;
 using Elredor.Interfaces.IBatchManager;
-using Elredor.NavegaDoc.Utils.Multilingual;
-using WebHelper;
-using Elredor.NavegaDoc.BusinessRules.Utils;
 
 
 namespace Elredor.NavegaDoc.BusinessRules
 {
-    public class ClassifierBR : AsyncInvoker, IDocumentImagesBR
+    public class ClassifierBR : Utils.AsyncInvoker, IDocumentImagesBR
     {
         private RepositoryHelper m_workingRepository;
         private ParametrosConexion m_connection_params;

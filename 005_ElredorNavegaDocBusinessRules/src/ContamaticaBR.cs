@@ -5,7 +5,6 @@ using Elredor.DocumentRepository;
 using Elredor.ContamaticaUtils;
 using Elredor.ContamaticaUtils.Data;
 using Elredor.NavegaDoc.Data;
-using Elredor.NavegaDoc.Data.DocumentsManager;
 using Elredor.NavegaDoc.Utils;
 using Elredor.JalveZo;
 using Elredor.JalveZo.Data;

@@ -1,12 +1,7 @@
-using ContamaticaUtils;
 using System;
 using System.IO;
 using System.Data;
-using Elredor.InterfazLanrato_ALRITRA;
-using Elredor.NavegaDoc.Data.Lanrato;
-using ContamaticaWebHelper.Utils;
 using System.Xml;
-using ElredorHelper;
 using Elredor.Neutral_BBDD;
 using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.NavegaDoc.Utils;

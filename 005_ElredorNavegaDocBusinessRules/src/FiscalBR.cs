@@ -10,8 +10,8 @@ using static Elredor.Neutral_BBDD.Estructuras;
 
 using System.Xml.Linq;
 using Elredor.DocumentRepository;
-using Elredor.ContamaticaUtils.Data.InvoiceFiscalContextData;
-using Elredor.NavegaDoc.Data.FiscalInvoiceData;
+using static Elredor.ContamaticaUtils.Data.InvoiceFiscalContextData;
+using static Elredor.NavegaDoc.Data.FiscalInvoiceData;
 using static Elredor.ContamaticaUtils.AccountingExpert;
 
 namespace Elredor.NavegaDoc.BusinessRules

@@ -84,7 +84,13 @@ namespace Elredor.ContamaticaUtils
             /// <summary>
             /// Invoice type not defined.
             /// </summary>
-            non_defined
+            non_defined,
+            sales = emitida,
+            INGRESO = emitida,
+            purchase = recibida,
+            GASTO = recibida,
+            unknown = non_defined,
+            NONE = non_defined
         }
 
         /// <summary>
@@ -99,7 +105,9 @@ namespace Elredor.ContamaticaUtils
             /// <summary>
             /// Invoice recipient.
             /// </summary>
-            receptor
+            receptor,
+            CLIENT = emisor,
+            SUPPLIER = receptor
         }
 
         /// <summary>
@@ -120,7 +128,9 @@ namespace Elredor.ContamaticaUtils
             /// <summary>
             /// Rol de ninguno (por defecto para cliente y proveedor).
             /// </summary>
-            Ninguno  
+            Ninguno,
+            vendor = Proveedor,
+            recipient = Cliente
         }
 
         /// <summary>
@@ -1051,21 +1061,20 @@ namespace Elredor.ContamaticaUtils
 
                 if (rolNIF == TerceroType.emisor)
                 {
-                    // The EMISOR/RECEPTOR constants use CODIGOSUBCTA, and SUBCTA_ENTIDAD is
-                    // filtered here on a CUENTA column and on NIF. The column names are rewritten
-                    // to match those.
-                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_EMISOR.Replace("CODIGOSUBCTA", "CUENTA") + ")";
+                    // The EMISOR/RECEPTOR constants use CODIGOSUBCTA, the account column of
+                    // SUBCTA_ENTIDAD.
+                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_EMISOR + ")";
                 }
                 else if(rolNIF == TerceroType.receptor)
                 {
-                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_RECEPTOR.Replace("CODIGOSUBCTA", "CUENTA") + ")";
+                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_RECEPTOR + ")";
                 }
                 else
                 {
                     accountFilter = string.Empty;
                 }
 
-                DataRow[] rows =mContextData.SUBCTA_ENTIDAD.Select("NIF = " + "'" + NIF + "'" + accountFilter);
+                DataRow[] rows =mContextData.SUBCTA_ENTIDAD.Select("CODIGOENTIDAD = " + "'" + NIF + "'" + accountFilter);
                 // Returns false when the context data did not load, instead of querying empty
                 // tables.
                 return rows.Length > 0 ? true : false;

@@ -181,33 +181,29 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
         {
             List<string> statements = Encoding.UTF8.GetString(Resources.EMPTY_REPOSITORY).Split(';').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
 
+            // Every single-value index shares the GENERAL_INDEX table; each multi-value index has
+            // a table of its own.
+            List<string> general_columns = new List<string>();
+            general_columns.Add("ID_DOC VARCHAR(100) NOT NULL PRIMARY KEY");
+            general_columns.Add("DOC_TYPE VARCHAR(100)");
+
             foreach (XElement index in behavior.GetIndexes().Elements())
             {
-                List<string> columns = new List<string>();
-                columns.Add("ID_DOC VARCHAR(100) NOT NULL");
+                List<string> columns = index.Elements().Select(field => String.Format("{0} {1}", behavior.GetFieldIndexName(field), GetColumnType(behavior.GetIndexValueType(field)))).ToList();
 
-                bool single_value = behavior.GetIndexType(index) == BehaviorHelper.IndexType.SingleValueIndex;
-                if (single_value)
+                if (behavior.GetIndexType(index) == BehaviorHelper.IndexType.SingleValueIndex)
                 {
-                    columns.Add("DOC_TYPE VARCHAR(100)");
-                }
-
-                foreach (XElement field in index.Elements())
-                {
-                    columns.Add(String.Format("{0} {1}", behavior.GetFieldIndexName(field), GetColumnType(behavior.GetIndexValueType(field))));
-                }
-
-                string table = behavior.GetIndexRoleName(index);
-                if (single_value)
-                {
-                    statements.Add(String.Format("CREATE TABLE {0} ({1}, PRIMARY KEY (ID_DOC))", table, String.Join(", ", columns)));
+                    general_columns.AddRange(columns);
                 }
                 else
                 {
-                    statements.Add(String.Format("CREATE TABLE {0} ({1})", table, String.Join(", ", columns)));
+                    string table = behavior.GetIndexRoleName(index);
+                    statements.Add(String.Format("CREATE TABLE {0} (ID_DOC VARCHAR(100) NOT NULL, {1})", table, String.Join(", ", columns)));
                     statements.Add(String.Format("CREATE INDEX {0}_ID_DOC ON {0} (ID_DOC)", table));
                 }
             }
+
+            statements.Add(String.Format("CREATE TABLE {0} ({1})", Common.GENERAL_INDEX, String.Join(", ", general_columns)));
 
             foreach (string statement in statements)
             {

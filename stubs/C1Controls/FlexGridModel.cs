@@ -106,7 +106,7 @@ namespace C1.Win.C1FlexGrid
         }
     }
 
-    public class CellStyleCollection : IEnumerable<CellStyle>
+    public class CellStyleCollection
     {
         readonly Dictionary<string, CellStyle> styles = new Dictionary<string, CellStyle>(StringComparer.OrdinalIgnoreCase);
         readonly C1FlexGrid grid;
@@ -156,9 +156,6 @@ namespace C1.Win.C1FlexGrid
             }
             grid.Invalidate();
         }
-
-        public IEnumerator<CellStyle> GetEnumerator() { return styles.Values.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     /// <summary>Common part of rows and columns.</summary>
@@ -199,7 +196,7 @@ namespace C1.Win.C1FlexGrid
         public bool ImageAndText { get; set; } = true;
         public int Index { get { return grid == null ? -1 : grid.Cols.IndexOf(this); } }
         public int Width { get { return width; } set { width = value; grid?.Relayout(); } }
-        public int WidthDisplay { get { return !Visible ? 0 : width >= 0 ? width : grid?.Cols.DefaultSize ?? 80; } set { Width = value; } }
+        public int WidthDisplay { get { return !Visible ? 0 : width >= 0 ? width : grid != null && Index < grid.Cols.Fixed ? 20 : grid?.Cols.DefaultSize ?? 80; } set { Width = value; } }
         internal DataColumn boundColumn;
 
         /// <summary>Moves the column to another position.</summary>
@@ -262,7 +259,7 @@ namespace C1.Win.C1FlexGrid
 
         internal void SetValue(Column col, object value)
         {
-            if (!isNode && DataSource is DataRowView drv && col.boundColumn != null && col.boundColumn.Table == drv.Row.Table)
+            if (DataSource is DataRowView drv && col.boundColumn != null && col.boundColumn.Table == drv.Row.Table)
             {
                 drv.Row[col.boundColumn] = value ?? DBNull.Value;
                 return;

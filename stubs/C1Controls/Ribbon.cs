@@ -84,6 +84,7 @@ namespace C1.Win.C1Ribbon
             view.Available = _visible;
             view.Enabled = _enabled;
             if (Font != null) view.Font = Font;
+            view.ImageScaling = ToolStripItemImageScaling.None;
             if (!(view is ToolStripControlHost))
                 view.Image = (view.Owner is ToolStripDropDown || view.Owner is StatusStrip ? _small ?? _large : _large ?? _small);
         }
@@ -168,7 +169,7 @@ namespace C1.Win.C1Ribbon
 
         internal override ToolStripItem CreateView(bool inMenu)
         {
-            CheckBox box = new CheckBox { AutoSize = true, BackColor = Color.Transparent };
+            CheckBox box = new CheckBox { AutoSize = true };
             box.CheckedChanged += (s, e) => Checked = box.Checked;
             box.Click += (s, e) => OnClick(e);
             return new ToolStripControlHost(box);
@@ -468,7 +469,7 @@ namespace C1.Win.C1Ribbon
 
         Control BuildGroup(RibbonGroup group)
         {
-            ToolStrip strip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Fill, RenderMode = ToolStripRenderMode.System, CanOverflow = false, AutoSize = true };
+            ToolStrip strip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.None, RenderMode = ToolStripRenderMode.System, CanOverflow = false, AutoSize = true, Location = Point.Empty };
             foreach (RibbonItem item in group.Items)
             {
                 item.changed = Rebuild;
@@ -478,10 +479,12 @@ namespace C1.Win.C1Ribbon
             }
             Label caption = new Label { Dock = DockStyle.Bottom, Text = group.Text, TextAlign = ContentAlignment.MiddleCenter, Height = 16, ForeColor = SystemColors.GrayText };
             group.captionLabel = caption;
-            Panel panel = new Panel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle, Margin = new Padding(2), Name = group.Name };
+            Panel panel = new Panel { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle, Margin = new Padding(2), Name = group.Name };
             panel.Controls.Add(strip);
             panel.Controls.Add(caption);
-            panel.MinimumSize = new Size(Math.Max(60, TextRenderer.MeasureText(group.Text, caption.Font).Width + 8), 0);
+            Size pref = strip.GetPreferredSize(Size.Empty);
+            strip.Size = pref;
+            panel.Size = new Size(Math.Max(pref.Width, TextRenderer.MeasureText(group.Text, caption.Font).Width + 8) + 4, Math.Max(pref.Height, 56) + caption.Height + 4);
             return panel;
         }
     }

@@ -68,7 +68,8 @@ namespace WebServices
             string email = c.Between("Email", "TimeStamp");
             if (users.Any(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase)))
                 return Reply.Xml(Resp("ResetPassword", null, new XAttribute("EmailCuentaCliente", "SinPassword")));
-            return Reply.Xml(Resp("ResetPassword", "ERROR", new XAttribute("Token", ""), new XAttribute("InfoExtra", "No existe el correo " + email)));
+            // Without Estado, so that a signed-in session keeps its token.
+            return Reply.Xml(Resp("ResetPassword", null, new XAttribute("InfoExtra", "No existe el correo " + email)));
         }
 
         private Reply Logout(Call c)

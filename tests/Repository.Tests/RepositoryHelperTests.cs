@@ -15,18 +15,30 @@ namespace Repository.Tests
 {
     /// <summary>
     /// Each test makes its own repository, whose index the Firebird server creates in the Index
-    /// folder; the folder is opened to the server's user first.
+    /// folder; the folder is opened to the server's user first. The repositories are removed
+    /// afterwards.
     /// </summary>
-    public class RepositoryHelperTests
+    public class RepositoryHelperTests : IDisposable
     {
         private const string USER = "tester";
+        private readonly List<string> created = new List<string>();
 
-        private static string CreateRepository()
+        public void Dispose()
+        {
+            FirebirdSql.Data.FirebirdClient.FbConnection.ClearAllPools();
+            foreach (string name in created)
+            {
+                Directory.Delete(Path.Combine(Common.GetRepositoryBaseDir(), name), true);
+            }
+        }
+
+        private string CreateRepository()
         {
             string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
             string index_dir = Path.Combine(Common.GetRepositoryBaseDir(), name, "Index");
             Directory.CreateDirectory(index_dir);
             Process.Start("chmod", "777 " + index_dir).WaitForExit();
+            created.Add(name);
 
             Assert.NotNull(new RepositoryFactory().Create(name, USER));
 

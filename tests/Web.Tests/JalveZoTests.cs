@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -130,33 +129,36 @@ namespace Web.Tests
             Assert.Equal("Period", permissions.Rows[1]["type"]);
         }
 
-        /// <summary>Points JalveZo.Site elsewhere for this run (the loaded appSettings are made writable).</summary>
-        private static void SetSite(string url)
+        /// <summary>Logs in from another AppDomain whose config points JalveZo.Site at a host that does not resolve.</summary>
+        public class UnreachableSite : MarshalByRefObject
         {
-            var settings = ConfigurationManager.AppSettings;
-            typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(settings, false);
-            settings["JalveZo.Site"] = url;
+            public string LoginResult(string user, string password)
+            {
+                string info;
+                Session session = Login(user, password, out info);
+                return session.isLogged + " " + session.logginOffLine + " " + session.IdCuentaCliente;
+            }
         }
 
         [Fact]
         public void Login_ServerUnreachable_FallsBackToOfflineFile()
         {
             string info;
-            string site = ConfigurationManager.AppSettings["JalveZo.Site"];
             Assert.True(Login("admin@elredor.test", "admin", out info).isLogged);
-            SetSite("http://servidor.invalid/jalvezo/");
+
+            string config = Path.Combine(Path.GetTempPath(), "web-tests-offline.config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"JalveZo.Site\" value=\"http://servidor.invalid/jalvezo/\" /></appSettings></configuration>");
+            AppDomain domain = AppDomain.CreateDomain("offline", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             try
             {
-                Session offline = Login("admin@elredor.test", "admin", out info);
-                Assert.True(offline.isLogged, "info=" + info + " site=" + Common.Site);
-                Assert.True(offline.logginOffLine);
-                Assert.Equal("1001", offline.IdCuentaCliente);
-                Assert.False(Login("admin@elredor.test", "otra", out info).isLogged);
+                var offline = (UnreachableSite)domain.CreateInstanceAndUnwrap(typeof(UnreachableSite).Assembly.FullName, typeof(UnreachableSite).FullName);
+                Assert.Equal("True True 1001", offline.LoginResult("admin@elredor.test", "admin"));
+                Assert.Equal("False False ", offline.LoginResult("admin@elredor.test", "otra"));
             }
             finally
             {
-                SetSite(site);
+                AppDomain.Unload(domain);
             }
         }
     }

@@ -1,0 +1,88 @@
+using System;
+using System.Xml.Linq;
+using Elredor.NavegaDoc.Data;
+using Xunit;
+
+namespace SharedData.Tests
+{
+    public class DocumentWraperTests
+    {
+        [Fact]
+        public void CreatedDocument_ReadsBackWhatWasSet()
+        {
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, "doc-1", "cab", "master", "user", 3, "desc", new DateTime(2020, 1, 2));
+            // Through a save and reload, as the repository stores it.
+            document = XElement.Parse(document.ToString());
+
+            Assert.Equal("doc-1", DocumentWraper.GetGuid(document));
+            Assert.Equal(DocumentEnums.Type.Document, DocumentWraper.GetType(document));
+            Assert.Equal(3, DocumentWraper.GetImportOrder(document));
+            Assert.Equal("desc", DocumentWraper.GetDescription(document));
+
+            Assert.True(DocumentWraper.SetContamaticaState(document, DocumentEnums.ContamaticaStatus.ESPERANDO_CONFIRMACION));
+            DocumentWraper.SetVerified(document, DocumentEnums.Verified.No);
+            DocumentWraper.SetTitularParty(document, "B123", "Titular SL");
+            DocumentWraper.SetCompanyGUID(document, "company-guid");
+            DocumentWraper.SetPeriod(document, "period-guid");
+            DocumentWraper.SetDocumentDate(document, "2020-03-04");
+
+            Assert.Equal(DocumentEnums.ContamaticaStatus.ESPERANDO_CONFIRMACION, DocumentWraper.GetContamaticaState(document));
+            Assert.Equal(DocumentEnums.Verified.No, DocumentWraper.GetVerified(document));
+            Assert.Equal("B123", DocumentWraper.GetTitularPartyVatId(document));
+            Assert.Equal("Titular SL", DocumentWraper.GetTitularPartyName(document));
+            Assert.Equal("company-guid", DocumentWraper.GetGUIDCompany(document));
+            Assert.Equal("period-guid", DocumentWraper.GetGUIDPeriod(document));
+            Assert.Equal(new DateTime(2020, 3, 4), DocumentWraper.GetDocumentDate(document));
+
+            DocumentWraper.ClearMasters(document);
+            Assert.Equal(string.Empty, DocumentWraper.GetGUIDCompany(document));
+        }
+
+        [Fact]
+        public void Pages_AreCountedFromOneAndHoldTheirOCRData()
+        {
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.INVOICE, "doc-2", null, null, null, 0, null, DateTime.Now);
+            Assert.Equal(0, DocumentWraper.GetPageCount(document));
+            Assert.Null(DocumentWraper.GetOCRData(document, 1));
+
+            DocumentWraper.AddPage(document, DocumentPageWrapper.CreatePage("p1", null));
+            DocumentWraper.AddPage(document, DocumentPageWrapper.CreatePage("p2", null));
+            Assert.Equal(2, DocumentWraper.GetPageCount(document));
+            Assert.Equal("p1", DocumentPageWrapper.GetGuid(DocumentWraper.GetPage(document, DocumentEnums.Page.PAGE_1)));
+            Assert.Equal("p2", DocumentPageWrapper.GetGuid(DocumentWraper.GetPage(document, 2)));
+            Assert.Null(DocumentWraper.GetPage(document, 3));
+
+            Assert.True(DocumentWraper.SetOCRData(document, 2, new XElement("Factura", new XElement("Numero", "F-7"))));
+            Assert.Null(DocumentWraper.GetOCRData(document, 1));
+            Assert.Equal("F-7", DocumentWraper.GetOCRData(document, 2).Element("Numero").Value);
+            Assert.False(DocumentWraper.SetOCRData(document, 5, new XElement("x")));
+
+            DocumentWraper.CleanAllPages(document);
+            Assert.Equal(0, DocumentWraper.GetPageCount(document));
+        }
+
+        [Fact]
+        public void States_MissingOrUnknown_ReadAsTheirDefaults()
+        {
+            XElement document = DocumentWraper.CreateEmptyDocument();
+            Assert.Equal(DocumentEnums.Verified.No, DocumentWraper.GetVerified(document));
+            Assert.Equal(DocumentEnums.AccountingStatus.NOT_ASSIGNED, DocumentWraper.GetAccountingStatus(document));
+            Assert.Equal(DateTime.MinValue, DocumentWraper.GetDocumentDate(document));
+
+            // Names that differ only in case keep their own value.
+            DocumentWraper.SetVerified(document, DocumentEnums.Verified.NO);
+            Assert.Equal(DocumentEnums.Verified.NO, DocumentWraper.GetVerified(document));
+        }
+
+        [Fact]
+        public void Enums_KeepTheValuesCallersStoreAndCompare()
+        {
+            // 026 lists AccountingStatus names in a combo and takes index i as value i+1.
+            Assert.Equal(new[] { "Accounted", "NotAccounted", "Pending", "Revision" }, new ArraySegment<string>(Enum.GetNames(typeof(DocumentEnums.AccountingStatus)), 0, 4));
+            Assert.Equal(0, (int)DocumentEnums.Verified.No);
+            Assert.Equal(NavegaDocEnums.SoftwareGestion.ECA, NavegaDocEnums.ObtenerSoftwareGestionFromGuid(FiscalEnums.GUID_ECA));
+            Assert.Equal(NavegaDocEnums.SoftwareGestion.ALRITRA, NavegaDocEnums.ObtenerSoftwareGestionFromGuid(FiscalEnums.GUID_ALRITRA));
+            Assert.Equal(NavegaDocEnums.SoftwareGestion.Desconocido, NavegaDocEnums.ObtenerSoftwareGestionFromGuid("other"));
+        }
+    }
+}
