@@ -9,7 +9,8 @@ namespace Elredor.Common.Controls
     {
         nocollapsable,
         collapsable,
-        simplepanel
+        simplepanel,
+        Collapsed
     }
     /// <summary>
     /// Interfaz obligatoria para el tratamiento de paneles colapsables y controles parecidos.

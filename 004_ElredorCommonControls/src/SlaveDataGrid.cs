@@ -169,7 +169,7 @@ namespace Elredor.Common.Controls
         /// automatic picks per search: text that parses as an invariant-culture decimal uses start
         /// (prefix match), anything else uses contains.
         /// </summary>
-        public enum SearchTypeEnum { contains, start, automatic }
+        public enum SearchTypeEnum { contains, start, automatic, byFirstCharactersANDbyTextContent = automatic }
 
         #endregion
 

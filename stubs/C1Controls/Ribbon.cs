@@ -84,9 +84,15 @@ namespace C1.Win.C1Ribbon
             view.Available = _visible;
             view.Enabled = _enabled;
             if (Font != null) view.Font = Font;
-            view.ImageScaling = ToolStripItemImageScaling.None;
             if (!(view is ToolStripControlHost))
                 view.Image = (view.Owner is ToolStripDropDown || view.Owner is StatusStrip ? _small ?? _large : _large ?? _small);
+            if (view.Image != null && view.TextImageRelation == System.Windows.Forms.TextImageRelation.ImageAboveText && view.Owner != null && !(view.Owner is ToolStripDropDown))
+            {
+                // A large button: image over its caption, sized here since the strip's layout leaves it one line high.
+                Size text = TextRenderer.MeasureText(_text, view.Font);
+                view.AutoSize = false;
+                view.Size = new Size(Math.Max(text.Width, view.Image.Width) + 12, view.Image.Height + text.Height + 8);
+            }
         }
 
         internal virtual void AfterCreate() { }
@@ -469,13 +475,13 @@ namespace C1.Win.C1Ribbon
 
         Control BuildGroup(RibbonGroup group)
         {
-            ToolStrip strip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.None, RenderMode = ToolStripRenderMode.System, CanOverflow = false, AutoSize = true, Location = Point.Empty };
+            ToolStrip strip = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.None, RenderMode = ToolStripRenderMode.System, CanOverflow = false, AutoSize = true, Location = Point.Empty, ImageScalingSize = new Size(32, 32) };
             foreach (RibbonItem item in group.Items)
             {
                 item.changed = Rebuild;
                 if (item is RibbonToolBar bar)
-                    foreach (RibbonItem sub in bar.Items) { sub.changed = Rebuild; strip.Items.Add(sub.GetView(false)); }
-                else strip.Items.Add(item.GetView(false));
+                    foreach (RibbonItem sub in bar.Items) { sub.changed = Rebuild; strip.Items.Add(sub.GetView(false)); sub.Sync(); }
+                else { strip.Items.Add(item.GetView(false)); item.Sync(); }
             }
             Label caption = new Label { Dock = DockStyle.Bottom, Text = group.Text, TextAlign = ContentAlignment.MiddleCenter, Height = 16, ForeColor = SystemColors.GrayText };
             group.captionLabel = caption;

@@ -97,8 +97,9 @@ namespace SharedData.Tests
         [Fact]
         public void AsyncInvoker_RaisesProcessFinishWithResultIdAndUnwrappedError()
         {
-            // A failed call is logged under the application's temp folder before it is reported.
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "temp"));
+            // A failed call is logged in <base directory>temp before it is reported (the test host's
+            // base directory has no trailing separator).
+            System.IO.Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "temp");
             AsyncInvoker invoker = new AsyncInvoker();
             List<AsyncInvokerEventArgs> results = new List<AsyncInvokerEventArgs>();
             using (CountdownEvent done = new CountdownEvent(2))
@@ -106,8 +107,7 @@ namespace SharedData.Tests
                 invoker.ProcessFinish += delegate (AsyncInvokerEventArgs e) { lock (results) results.Add(e); done.Signal(); };
                 Assert.True(invoker.Invoke(delegate { return 42; }, "ok"));
                 Assert.True(invoker.Invoke(delegate { throw new System.Reflection.TargetInvocationException(new InvalidOperationException("inner")); }, "fail"));
-                bool all = done.Wait(10000);
-                Assert.True(all, "results: " + results.Count + " " + AppDomain.CurrentDomain.BaseDirectory);
+                Assert.True(done.Wait(10000));
             }
 
             AsyncInvokerEventArgs ok = results.Find(r => r.InvokeId == "ok");

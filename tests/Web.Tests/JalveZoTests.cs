@@ -129,6 +129,43 @@ namespace Web.Tests
             Assert.Equal("Period", permissions.Rows[1]["type"]);
         }
 
+        [Fact]
+        public void Referral_InviteThenList()
+        {
+            string info;
+            Referral referral = new Referral(Login("admin@elredor.test", "admin", out info));
+            string email = Guid.NewGuid().ToString("N") + "@amigo.test", result = null;
+            AutoResetEvent done = new AutoResetEvent(false);
+            referral.Invited += (s, e) => { result = e.Result; done.Set(); };
+            referral.ReferralReceived += (s, e) => done.Set();
+            referral.EnviarInvitacion(email);
+            Assert.True(done.WaitOne(15000), "no invitation answer");
+            Assert.Equal("0", result);
+            referral.GetReferral();
+            Assert.True(done.WaitOne(15000), "no referral list");
+            Assert.Contains(email, referral.referrals.Rows.Cast<DataRow>().Select(r => (string)r["email"]));
+        }
+
+        [Fact]
+        public void Users_AddSaveDelete_WithPermissions()
+        {
+            string info;
+            ElredorUser admin = new ElredorUser(Login("admin@elredor.test", "admin", out info));
+            var user = new Elredor.JalveZo.Data.UserData().Usuario;
+            user.Rows.Add(null, null, "nuevo@elredor.test", "nuevo@elredor.test", "UsuarioRestringido");
+            var added = admin.Add(user);
+            string id = (string)added[0]["user_remote_id"];
+            added[0]["email"] = "cambiado@elredor.test";
+            Assert.Equal("cambiado@elredor.test", admin.Save(added)[0]["email"]);
+
+            var permissions = new Elredor.JalveZo.Data.PermisosUsuarios.PermisosUsuariosDataTable();
+            permissions.Rows.Add("EMP-0001", "", "", "", "", "Company", "7");
+            Assert.Equal("7", admin.SavePermissions(id, permissions, null).Rows[0]["element_id"]);
+
+            Assert.True(admin.Delete(id));
+            Assert.Equal(0, admin.LoadByUser(id).Rows.Count);
+        }
+
         /// <summary>Logs in from another AppDomain whose config points JalveZo.Site at a host that does not resolve.</summary>
         public class UnreachableSite : MarshalByRefObject
         {

@@ -1,0 +1,6 @@
+namespace Elredor.NavegaDoc.BusinessRules
+{
+    public partial class AccountingExpertBR
+    {
+    }
+}
