@@ -33,7 +33,7 @@ namespace Elredor.NavegaDoc.BusinessRules
         }
         #region VARIABLES
         Elredor.DocumentRepository.RepositoryHelper working_repository = null; 
-        ParametrosConexion connection_params = null; 
+        ParametrosConexion connection_params; 
         Elredor.Neutral_BBDD.Neutral_BBDD current_bd_client = null;
         Session session = null;
         AccountingEntryGenerator entries_generator = null;
@@ -176,7 +176,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             all_interesting_labels.Add(FiltersHelper.LabelTagName);
             all_interesting_labels.Add(DocumentWraper.XP_CABINETDATA_CONTAMATICA);
             all_interesting_labels.Add(DocumentWraper.XP_CABINETDATA_DOCUMENT_VERIFIED);
-            DocumentEnums.ContamaticaStatus contamatica_state = Utils.GetContamaticaStateFromFilter(contamatica_filter);
+            DocumentEnums.ContamaticaStatus contamatica_state = Utils.Utils.GetContamaticaStateFromFilter(contamatica_filter);
             if (contamatica_state != DocumentEnums.ContamaticaStatus.TODOS)
             {
                 all_interesting_labels.Add(DocumentWraper.XP_CABINETDATA_METADATA); //metadatos
@@ -1268,7 +1268,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                     StadisticsBR stadisticsBR = new StadisticsBR(this.working_repository, this.session, this.connection_params);
                     stadisticsBR.Invoke(new Elredor.JalveZo.AsyncInvoker.MethodInvoker(() =>
                     {
-                         stadisticsBR.GenerateRecivedOCRStadistics(batch_guid, numero_documentos, documentos_ok, documentos_error, idEmpresa, idPerido);
+                         return stadisticsBR.GenerateRecivedOCRStadistics(batch_guid, numero_documentos, idEmpresa, idPerido, documentos_ok, documentos_error);
                     }), nameof(StadisticsBR.GenerateRecivedOCRStadistics));
                 }
             }
@@ -2160,8 +2160,8 @@ namespace Elredor.NavegaDoc.BusinessRules
                 // Statistics are sent through the asynchronous invoker, so any failure there does
                 // not affect the result that is returned.
                 stadisticsBR.Invoke(new Elredor.JalveZo.AsyncInvoker.MethodInvoker(() => {
-                    stadisticsBR.GenerateSendedOCRStadistics(id_lote, selected_guid_documents_to_send, guidCompany, guidPeriod);
-                }), nameof(StadisticsBR.GenerateSendedOCRStadistics));
+                    return stadisticsBR.GenerateSendOCRStadistics(id_lote, selected_guid_documents_to_send.Count, guidCompany, guidPeriod);
+                }), nameof(StadisticsBR.GenerateSendOCRStadistics));
 
             }
             return result;
@@ -2965,8 +2965,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         {
             string sqlModif = @"UPDATE SOFTWARE.dbo.EMPRESA_PERIODO SET Field01=? WHERE GUID_INSTANCE_SWG=?";
             List<Object> parametrosUpdate = new List<Object>();
-            parametrosUpdate.Add(guidInstance);
             parametrosUpdate.Add(field01);
+            parametrosUpdate.Add(guidInstance);
             this.current_bd_client.ejecutaCommando(sqlModif, parametrosUpdate);
         }
 

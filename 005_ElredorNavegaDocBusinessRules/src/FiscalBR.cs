@@ -22,6 +22,8 @@ namespace Elredor.NavegaDoc.BusinessRules
     /// </summary>
     public class FiscalBR : AsyncInvoker
     {
+        public const string ID_FISCAL_INVOICEDATA_COLUMN = "FISCALSTATUS";
+
         #region Atributos
         private Neutral_BBDD.Neutral_BBDD _working_database;
         private ParametrosConexion _working_database_par_con;

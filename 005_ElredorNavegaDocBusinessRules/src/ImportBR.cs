@@ -790,7 +790,7 @@ namespace Elredor.NavegaDoc.BusinessRules
 
                         XElement ereceptor = Elredor.NavegaDoc.Data.DocumentWraper.GetAccountingMetadata(info);
 
-                        Utils.XElementToStream(ereceptor, smilestone);
+                        Utils.Utils.XElementToStream(ereceptor, smilestone);
 
                         smilestone.Seek(0, SeekOrigin.Begin);
 

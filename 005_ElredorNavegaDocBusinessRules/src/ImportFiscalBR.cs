@@ -118,8 +118,7 @@ namespace Elredor.NavegaDoc.BusinessRules
 
         /// <summary>
         /// Finds the import id for this software and instance pair, creating one if it is missing.
-        /// The new id is the current maximum itself, not maximum plus one: with ids 1..5 stored,
-        /// the new row also gets 5, and on an empty table it gets 0.
+        /// The new id is the current maximum plus one (1 on an empty table).
         /// </summary>
         bool LoadTableImportDataFiscal_IdInSWG(ImportDataFiscal.EmpresaRow empresa,ImportDataFiscal.SoftwareFiscalRow software)
         {
@@ -132,7 +131,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             if (resScript == null || resScript == DBNull.Value)
             {
                 string consultaMaxId = @"select coalesce(max(idempresadata),0) from empresadataimport";
-                 idInSWG = Convert.ToInt32(_localDB.ejecutaScript(consultaMaxId));
+                 idInSWG = Convert.ToInt32(_localDB.ejecutaScript(consultaMaxId)) + 1;
                 string insertSelect = @"INSERT INTO EMPRESADATAIMPORT (IDEMPRESADATA, GUIDSOFTWARE, GUID_INSTANCESWG, PATHINSWG) VALUES 
                                 ({0}, '{1}', '{2}', '{3}')";
                 string insert = string.Format(insertSelect, idInSWG, EscapeSql(software.GUIDSoftware), EscapeSql(empresa.Guid_InstanceSWG), EscapeSql(pathInSWG));
@@ -281,8 +280,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         }
 
         /// <summary>
-        /// The existence check counts rows in Tercero, but the insert and update target
-        /// TABLE_DATOSCOMPRAS. When both settings rows are null nothing is written and the method
+        /// The row of the third party in TABLE_DATOSCOMPRAS is inserted or, when it exists,
+        /// updated. When both settings rows are null nothing is written and the method
         /// returns true. TipoGasto and OrigenGasto are written unquoted as numbers, while
         /// TipoIngreso and OperacionEspecifica are written quoted.
         /// </summary>
@@ -290,7 +289,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                                                 ImportDataFiscal.DatosVentasRow datosVentasRow)
         {
             bool ret = true;
-            string queryBusquedaTercero = string.Format(@"select count(idTercero) from Tercero where idTercero ={0}", terceroRow.IDTERCERO);
+            string queryBusquedaTercero = string.Format(@"select count(idTercero) from TABLE_DATOSCOMPRAS where idTercero ={0}", terceroRow.IDTERCERO);
             object resQuery = _localDB.ejecutaScript(queryBusquedaTercero);
             int numeroTerceros = Convert.ToInt32(resQuery);
 

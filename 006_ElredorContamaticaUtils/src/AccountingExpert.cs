@@ -90,7 +90,10 @@ namespace Elredor.ContamaticaUtils
             purchase = recibida,
             GASTO = recibida,
             unknown = non_defined,
-            NONE = non_defined
+            NONE = non_defined,
+            Venta = emitida,
+            Compra = recibida,
+            Unknown = non_defined
         }
 
         /// <summary>
@@ -618,19 +621,17 @@ namespace Elredor.ContamaticaUtils
 
                 if (invoiceType == InvoiceType.emitida)
                 {
-                    // The emitida and recibida lists are wrapped in parentheses, and the recibida
-                    // list also carries a trailing ';'. The non_defined list has no parentheses.
-                    // These strings are concatenated straight after "IN ", so their exact text
-                    // decides whether Select can parse the expression.
+                    // Each list is wrapped in parentheses, because it is concatenated straight
+                    // after "IN ".
                     filterCoincidence = "('61','71','33','323','7093') ";
                 }
                 else if (invoiceType == InvoiceType.recibida)
                 {
-                    filterCoincidence = "('60','70','32','322');";
+                    filterCoincidence = "('60','70','32','322')";
                 }
                 else
                 {
-                    filterCoincidence = "'60','70','32','322','61','71','33','323','7093'";
+                    filterCoincidence = "('60','70','32','322','61','71','33','323','7093')";
                 }
 
                 //fitro de coincidencia para los criterios de la ficha

@@ -5,8 +5,8 @@ using System.Xml.Linq;
 namespace Elredor.ContamaticaUtils
 {
     /// <summary>
-    /// The user's Contamatica options, kept as the section Name of the user profile: one element per
-    /// option, and the concept lists of purchases and sales.
+    /// The user's Contamatica options, kept in the element of the user profile's section Name (changed
+    /// in place): one element per option, and the concept lists of purchases and sales.
     /// </summary>
     public class ContamaticaUserProfileOptions
     {
@@ -45,12 +45,6 @@ namespace Elredor.ContamaticaUtils
         public ContamaticaUserProfileOptions(XElement section)
         {
             options = section ?? new XElement(Name);
-        }
-
-        /// <summary>The section as it is to be stored in the user profile.</summary>
-        public XElement Section
-        {
-            get { return options; }
         }
 
         public List<string> GetConfigConcepto(TiposConcepto tipo)

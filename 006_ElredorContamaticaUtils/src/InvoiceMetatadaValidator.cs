@@ -110,13 +110,13 @@ namespace Elredor.ContamaticaUtils
             {
                 result.AddError(new ValidationResult.Error(ValidationResult.ErrorType.GenericMissingField, total_name));
                 if (any_group && user_profile.GetAllowAmountSugestions())
-                    result.SuggestedValues[total_name] = computed_total.ToString(CultureInfo.InvariantCulture);
+                    result.SuggestedValues[total_name] = computed_total.ToString(CultureInfo.CurrentCulture);
             }
             else if (any_group && Math.Abs(total - computed_total) > AMOUNT_TOLERANCE)
             {
                 result.AddError(new ValidationResult.Error(ValidationResult.ErrorType.GenericWrongField, total_name));
                 if (user_profile.GetAllowAmountSugestions())
-                    result.SuggestedValues[total_name] = computed_total.ToString(CultureInfo.InvariantCulture);
+                    result.SuggestedValues[total_name] = computed_total.ToString(CultureInfo.CurrentCulture);
             }
 
             result.AllRight = result.ErrorList.Count == 0;
@@ -303,7 +303,7 @@ namespace Elredor.ContamaticaUtils
             {
                 result.AddError(new ValidationResult.Error(has_amount ? ValidationResult.ErrorType.GenericWrongField : ValidationResult.ErrorType.GenericMissingField, amount_name));
                 if (user_profile.GetAllowAmountSugestions())
-                    result.SuggestedValues[amount_name] = computed.ToString(CultureInfo.InvariantCulture);
+                    result.SuggestedValues[amount_name] = computed.ToString(CultureInfo.CurrentCulture);
                 return computed;
             }
             return amount;
@@ -314,7 +314,7 @@ namespace Elredor.ContamaticaUtils
             value = 0;
             FieldInfo field = group == 0 ? fields.FindField(name) : fields.FindField(name, group);
             return field != null && !string.IsNullOrEmpty(field.Value)
-                && decimal.TryParse(field.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out value);
+                && decimal.TryParse(field.Value, NumberStyles.Number, CultureInfo.CurrentCulture, out value);
         }
     }
 }

@@ -28,7 +28,16 @@ namespace Elredor.ContamaticaUtils
             InvoiceRecipientName,
             InvoiceRecipientVATID,
             InvoiceElredorType,
-            InvoiceSerial
+            InvoiceSerial,
+            NUM_IN_EDOC,
+            VATIDInvoiceParty,
+            VATIDReceiptParty,
+            VATIdVendor,
+            VendorName,
+            VendorVATID,
+            RecipientName,
+            RecipientVATID,
+            Retention
         }
 
         List<FieldInfo> m_Index_Fields = null;
@@ -137,7 +146,7 @@ namespace Elredor.ContamaticaUtils
                 else
                 {
                     XmlNode node = DomData.CreateNode(XmlNodeType.Element, "Field", node_fields.NamespaceURI);
-                    string sXML = string.Format("<Name>{0}</Name><Value>{1}</Value><Confidence>{2}</Confidence><Zone>{3}</Zone>",
+                    string sXML = string.Format("<Name>{0}</Name><Value>{1}</Value><OcrValue>{1}</OcrValue><ValidatorValue>{1}</ValidatorValue><Confidence>{2}</Confidence><Zone>{3}</Zone>",
                                                                             name,
                                                                             SecurityElement.Escape(field_value.ToString()),
                                                                             100,

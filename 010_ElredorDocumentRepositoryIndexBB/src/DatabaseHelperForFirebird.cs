@@ -657,7 +657,10 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
         private string GetFieldCondition(XElement field, string sql_operator, object value, FbCommand command)
         {
-            string condition = String.Format("{0} {1} {2}", behavior.GetFieldIndexName(field), sql_operator, AddParameter(command, value));
+            // Empty values are indexed as NULL: equal to an empty value is IS NULL, not equal IS NOT NULL.
+            string condition = value == DBNull.Value && (sql_operator == "=" || sql_operator == "<>")
+                ? String.Format("{0} IS {1}NULL", behavior.GetFieldIndexName(field), sql_operator == "=" ? String.Empty : "NOT ")
+                : String.Format("{0} {1} {2}", behavior.GetFieldIndexName(field), sql_operator, AddParameter(command, value));
 
             if (behavior.GetIndexType(field.Parent) == BehaviorHelper.IndexType.SingleValueIndex)
             {

@@ -72,8 +72,27 @@ namespace Elredor.DocumentRepository
             return repository.Get(document_id);
         }
 
+        /// <summary>
+        /// The expressions of a CabinetData element at the top of the query (ContamaticaBR puts
+        /// its metadata condition there) are ANDed with the Filter.
+        /// </summary>
         public XElement Query(XElement query)
         {
+            XElement cabinet_data = query.Element("CabinetData");
+            if (cabinet_data != null && cabinet_data.HasElements)
+            {
+                query = new XElement(query);
+                cabinet_data = query.Element("CabinetData");
+                cabinet_data.Remove();
+                XElement filter = query.Element("Filter");
+                if (filter == null)
+                {
+                    filter = new XElement("Filter");
+                    query.Add(filter);
+                }
+                filter.Add(cabinet_data.Elements());
+            }
+
             return repository.Get(query);
         }
 

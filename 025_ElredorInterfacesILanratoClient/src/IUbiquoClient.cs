@@ -7,8 +7,9 @@ using System.Data;
 
 namespace Elredor.Interfaces.ILanratoClient
 {
-    public enum ObjectType { Document, Binary };
-    public enum Source { Local_Repository, Sync, Jabber };
+    // DocumentPage, Client and Server: the names the Lanrato client (042) uses for the same values.
+    public enum ObjectType { Document, Binary, DocumentPage = Binary };
+    public enum Source { Local_Repository, Sync, Jabber, Client = Local_Repository, Server = Sync };
 
     /// <summary>
     /// Client and Server values are paired by create, update and delete; Unknown, Up_to_Date,
@@ -25,7 +26,16 @@ namespace Elredor.Interfaces.ILanratoClient
                     Unknown,
                     Up_to_Date,
                     Conflict,
-        Error
+        Error,
+
+        // The Lanrato client (042) gives the action and its side (Source) apart.
+        Create,
+        Modify,
+        Update,
+        Delete,
+        None = Unknown,
+        Operation_not_needed = Up_to_Date,
+        ErrorSynchronize = Error
     };
 
 

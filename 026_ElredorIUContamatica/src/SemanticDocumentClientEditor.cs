@@ -16,7 +16,7 @@ namespace Elredor.IUContamatica
     /// <summary>
     /// Control de edicion facturas para el cliente.
     /// </summary>
-    public class SemanticDocumentClientEditor : SemanticDocumentEditor
+    public partial class SemanticDocumentClientEditor : SemanticDocumentEditor
     {
         #region Controles
 
@@ -3238,9 +3238,9 @@ namespace Elredor.IUContamatica
         /// </summary>
         /// <param name="option">Opción modificada.</param>
         /// <param name="value">Nuevo valor de la opción.</param>
-        internal override void OnUserProfileOptionValueChanged(ContamaticaUserProfileOptions.Options option, object value)
+        internal override void Handle_UserProfileOptionChange(ContamaticaUserProfileOptions.Options option, object value)
         {
-            base.OnUserProfileOptionValueChanged(option, value);
+            base.Handle_UserProfileOptionChange(option, value);
             // value must be a bool. Only switching an option off clears values.
             if (option == ContamaticaUserProfileOptions.Options.UseRetencion && !(bool)value)
             {
@@ -3640,12 +3640,12 @@ namespace Elredor.IUContamatica
             AccountingExpert.InvoiceType type = AccountingExpert.InvoiceType.unknown;
             switch (GetAccountHolder())
             {
-                // A holder as vendor maps to purchase and a holder as recipient to sales.
+                // A holder as vendor maps to sales and a holder as recipient to purchase.
                 case AccountHolderRole.vendor:
-                    type = AccountingExpert.InvoiceType.purchase;
+                    type = AccountingExpert.InvoiceType.sales;
                     break;
                 case AccountHolderRole.recipient:
-                    type = AccountingExpert.InvoiceType.sales;
+                    type = AccountingExpert.InvoiceType.purchase;
                     break;
                 case AccountHolderRole.none:
                     type = AccountingExpert.InvoiceType.unknown;

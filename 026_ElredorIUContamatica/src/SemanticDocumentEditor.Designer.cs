@@ -1326,7 +1326,7 @@ namespace Elredor.IUContamatica
             holder = null;
             if (entities != null)
             {
-                rows = entities.Select("CON_NIF = 'HOLDER'");
+                rows = entities.Select("ESTITULAR = 1");
                 if (rows.Length > 0)
                     holder = rows[0];
             }
@@ -2065,7 +2065,7 @@ namespace Elredor.IUContamatica
             DataRow result = null;
             if (InvoiceMetatadaValidator.ValidateCIF(tax_id_numer) && master_entities != null && tax_id_numer != string.Empty)
             {
-                DataRow[] rows = master_entities.Select(string.Format("CON_NIF = '{0}'", tax_id_numer.Replace("'", "''")));
+                DataRow[] rows = master_entities.Select(string.Format("NIF = '{0}'", tax_id_numer.Replace("'", "''")));
                 if (rows.Length > 0)
                     result = rows[0];
             }

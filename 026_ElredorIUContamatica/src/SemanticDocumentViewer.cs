@@ -2449,7 +2449,20 @@ namespace Elredor.IUContamatica
       HorizontalTop,
       HorizontalBottom,
       LeftUpperCorner,
-      RightUpperCorner
+      RightUpperCorner,
+      // Names the fiscal editors (028) use for the same movements.
+      Left = LeftStep,
+      Rigth = RightStep,
+      Up = UpStep,
+      Down = DownStep,
+      Home = VerticalTop,
+      Final = VerticalBottom,
+      HorizontalIzquierda = LeftStep,
+      HorizontalDerecha = RightStep,
+      VerticalArriba = UpStep,
+      VerticalAbajo = DownStep,
+      PagPrevia = VerticalTop,
+      PagSiguiente = VerticalBottom
     }//enum ScrollMovement
 
     /// <summary>

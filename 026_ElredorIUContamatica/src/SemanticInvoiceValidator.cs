@@ -164,7 +164,7 @@ namespace Elredor.IUContamatica
 				{
 					show_holder_warning = true;
 					string holder_name = holder["RAZONSOC"].ToString();
-					string text_warning = Multilenguaje.Multilenguaje.GetString("IDS_HOLDER_COMPANY_ERROR");
+					string text_warning = global::Multilenguaje.Multilenguaje.GetString("IDS_HOLDER_COMPANY_ERROR");
 					labelWarningHolder.Text = string.Format(text_warning, holder_nif, holder_name);
 				}
 			}

@@ -16,7 +16,6 @@ using Elredor.Common.Controls;
 using Elredor.ContamaticaUtils;
 using Elredor.ContamaticaUtils.Data.InvoiceFiscalContextData;
 using Elredor.IUContamatica;
-using Elredor.IUFiscal;
 using C1.Win.C1Ribbon;
 using Elredor.NavegaDoc.BusinessRules;
 

@@ -319,11 +319,13 @@ namespace Elredor.NavegaDoc.Data
         }
 
         /// <summary>
-        /// The invoice metadata the entries are made from: the recognized data of the first page.
+        /// The invoice metadata the entries are made from (accountingMetadata), inside the
+        /// recognized data of the first page; null without it.
         /// </summary>
         public static XElement GetAccountingMetadata(XElement document)
         {
-            return GetOCRData(document, 1);
+            XElement ocr = GetOCRData(document, 1);
+            return ocr == null ? null : ocr.DescendantsAndSelf("accountingMetadata").FirstOrDefault();
         }
 
         #endregion

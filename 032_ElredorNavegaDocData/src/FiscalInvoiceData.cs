@@ -32,6 +32,8 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("FISCALSTATUS", typeof(int));
             }
 
+            public ECAInvoiceValuesRow this[int index] { get { return (ECAInvoiceValuesRow)Rows[index]; } }
+
             public ECAInvoiceValuesRow NewECAInvoiceValuesRow() { return (ECAInvoiceValuesRow)NewRow(); }
 
             public void AddECAInvoiceValuesRow(ECAInvoiceValuesRow row) { Rows.Add(row); }
@@ -107,6 +109,8 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("IMPORTEINMUEBLES", typeof(decimal));
                 Columns.Add("FISCALSTATUS", typeof(int));
             }
+
+            public AlritraInvoiceValuesRow this[int index] { get { return (AlritraInvoiceValuesRow)Rows[index]; } }
 
             public AlritraInvoiceValuesRow NewAlritraInvoiceValuesRow() { return (AlritraInvoiceValuesRow)NewRow(); }
 

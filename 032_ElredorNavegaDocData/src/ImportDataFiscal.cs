@@ -38,6 +38,8 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("GUIDSoftware", typeof(string));
             }
 
+            public SoftwareFiscalRow this[int index] { get { return (SoftwareFiscalRow)Rows[index]; } }
+
             public SoftwareFiscalRow NewSoftwareFiscalRow() { return (SoftwareFiscalRow)NewRow(); }
 
             public void AddSoftwareFiscalRow(SoftwareFiscalRow row) { Rows.Add(row); }
@@ -70,6 +72,12 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("Company_Id", typeof(int));
                 Columns.Add("PATHINSWG", typeof(string));
             }
+
+            public DataColumn NIFColumn { get { return Columns["NIF"]; } }
+
+            public DataColumn Company_IdColumn { get { return Columns["Company_Id"]; } }
+
+            public EmpresaRow this[int index] { get { return (EmpresaRow)Rows[index]; } }
 
             public EmpresaRow NewEmpresaRow() { return (EmpresaRow)NewRow(); }
 
@@ -122,6 +130,10 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("RegimenIVA", typeof(int));
                 Columns.Add("DescripcionActividad", typeof(string));
             }
+
+            public DataColumn Company_IdColumn { get { return Columns["Company_Id"]; } }
+
+            public EjercicioActividadRow this[int index] { get { return (EjercicioActividadRow)Rows[index]; } }
 
             public EjercicioActividadRow NewEjercicioActividadRow() { return (EjercicioActividadRow)NewRow(); }
 
@@ -180,6 +192,12 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("Company_Id", typeof(int));
             }
 
+            public DataColumn NIFColumn { get { return Columns["NIF"]; } }
+
+            public DataColumn Company_IdColumn { get { return Columns["Company_Id"]; } }
+
+            public TerceroRow this[int index] { get { return (TerceroRow)Rows[index]; } }
+
             public TerceroRow NewTerceroRow() { return (TerceroRow)NewRow(); }
 
             public void AddTerceroRow(TerceroRow row) { Rows.Add(row); }
@@ -231,6 +249,12 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("OrigenGasto", typeof(int));
             }
 
+            public DataColumn NIFColumn { get { return Columns["NIF"]; } }
+
+            public DataColumn Company_IdColumn { get { return Columns["Company_Id"]; } }
+
+            public DatosComprasRow this[int index] { get { return (DatosComprasRow)Rows[index]; } }
+
             public DatosComprasRow NewDatosComprasRow() { return (DatosComprasRow)NewRow(); }
 
             public void AddDatosComprasRow(DatosComprasRow row) { Rows.Add(row); }
@@ -269,6 +293,12 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("TipoIngreso", typeof(int));
                 Columns.Add("OperacionEspecifica", typeof(int));
             }
+
+            public DataColumn NIFColumn { get { return Columns["NIF"]; } }
+
+            public DataColumn Company_IdColumn { get { return Columns["Company_Id"]; } }
+
+            public DatosVentasRow this[int index] { get { return (DatosVentasRow)Rows[index]; } }
 
             public DatosVentasRow NewDatosVentasRow() { return (DatosVentasRow)NewRow(); }
 

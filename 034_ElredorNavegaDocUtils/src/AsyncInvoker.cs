@@ -26,6 +26,14 @@ namespace Elredor.NavegaDoc.Utils
         {
             return Invoke(method, invoke_id, null);
         }
+
+        /// <summary>
+        /// A message goes to the same log as the failed calls.
+        /// </summary>
+        public void WriteLog(string message)
+        {
+            WriteLog(new System.Exception(message));
+        }
     }
 
     public class AsyncInvokerEventArgs : Elredor.ThirdPartybridge.AsyncInvokerEventArgs

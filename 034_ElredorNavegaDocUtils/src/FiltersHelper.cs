@@ -30,8 +30,9 @@ namespace Elredor.NavegaDoc.Utils
         public const string ComparisonFilterData_XPath = "descendant-or-self::ComparisonFilterData";
         public const string ANALISIS_EMPRESA_PERIODO_ATTRIBUTE = "analisis_empresa_periodo";
         public const string ANALISIS_EMPRESA_PERIODO_ON = "ON";
-        // A filter with no selection: every document of every state.
-        public const string ALL_VALID_FILTERS = "<filters><box ESTADO_CONTAMATICA=\"TODOS\"/></filters>";
+        // No company, period or box: every document whose metadata is valid (the contamatica
+        // state TODO makes the query keep only the documents with correct metadata).
+        public const string ALL_VALID_FILTERS = "<filters><box ESTADO_CONTAMATICA=\"TODO\"/></filters>";
 
         public static class FilterValues
         {
@@ -188,7 +189,7 @@ namespace Elredor.NavegaDoc.Utils
 
         /// <summary>
         /// The filter as one expression: the companies and periods selected and the box's
-        /// condition, if any.
+        /// conditions (label/operator/value or document type, and contamatica state), if any.
         /// </summary>
         public static XElement GetEfdocsFilter(XElement filter, string element_name)
         {
@@ -204,6 +205,12 @@ namespace Elredor.NavegaDoc.Utils
             else if (box != null && box.Attribute("type") != null)
             {
                 expression.Add(XElement.Parse(String.Format(DocumentWraper.XS_TYPES_IN, Attribute(box, "type"))));
+            }
+            // A box of one contamatica state holds the documents in that state.
+            string state = Attribute(box, "ESTADO_CONTAMATICA");
+            if (state != String.Empty && state != DocumentEnums.ContamaticaStatus.TODO.ToString() && state != DocumentEnums.ContamaticaStatus.TODOS.ToString())
+            {
+                expression.Add(XElement.Parse(String.Format(DocumentWraper.XS_CONTAMATICA_STATUS_EQUAL, state)));
             }
             return expression;
         }

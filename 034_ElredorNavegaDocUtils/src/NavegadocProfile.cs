@@ -129,20 +129,13 @@ namespace Elredor.NavegaDoc.Utils
     }
 
     /// <summary>
-    /// Gives a form the profile's look and its texts in the current language.
+    /// Gives a form the profile's look.
     /// </summary>
     public static class FormAppProfile
     {
         public static void Customize(System.Windows.Forms.Form form)
         {
             form.Icon = new NavegadocProfile().GetProductIcon();
-        }
-
-        public static void SetMultiLanguage(System.Windows.Forms.Control control)
-        {
-            control.Text = global::Multilenguaje.Multilenguaje.GetString(control.Text);
-            foreach (System.Windows.Forms.Control child in control.Controls)
-                SetMultiLanguage(child);
         }
     }
 

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -89,6 +92,68 @@ namespace Elredor.NavegaDoc.Utils
             string root = Constantes.NAVEGADOC_ROOT.TrimEnd('\\');
             if (path != null && path.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                 return path.Substring(root.Length).Trim('\\');
+            return path;
+        }
+
+        /// <summary>
+        /// The page images, in order, as one PDF with a page per image (each page the size of its
+        /// image at 72 dpi, the image kept as JPEG).
+        /// </summary>
+        public static Stream CombineDocuments(List<Stream> images)
+        {
+            MemoryStream result = new MemoryStream();
+            List<long> offsets = new List<long>();
+            Action<string> write = text => { byte[] bytes = Encoding.ASCII.GetBytes(text); result.Write(bytes, 0, bytes.Length); };
+            Action<int> begin = number => { offsets.Add(result.Position); write(number + " 0 obj\n"); };
+
+            write("%PDF-1.4\n");
+            begin(1);
+            write("<< /Type /Catalog /Pages 2 0 R >>\nendobj\n");
+            begin(2);
+            write("<< /Type /Pages /Count " + images.Count + " /Kids [" + String.Join(" ", Enumerable.Range(0, images.Count).Select(i => (3 + i * 3) + " 0 R")) + "] >>\nendobj\n");
+            for (int i = 0; i < images.Count; i++)
+            {
+                int page = 3 + i * 3;
+                byte[] jpeg;
+                int width, height;
+                using (Image image = Image.FromStream(images[i]))
+                using (MemoryStream buffer = new MemoryStream())
+                {
+                    width = image.Width;
+                    height = image.Height;
+                    using (Bitmap rgb = new Bitmap(image))
+                        rgb.Save(buffer, ImageFormat.Jpeg);
+                    jpeg = buffer.ToArray();
+                }
+                string content = String.Format("q {0} 0 0 {1} 0 0 cm /Im Do Q", width, height);
+
+                begin(page);
+                write(String.Format("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {0} {1}] /Resources << /XObject << /Im {2} 0 R >> >> /Contents {3} 0 R >>\nendobj\n", width, height, page + 1, page + 2));
+                begin(page + 1);
+                write(String.Format("<< /Type /XObject /Subtype /Image /Width {0} /Height {1} /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode /Length {2} >>\nstream\n", width, height, jpeg.Length));
+                result.Write(jpeg, 0, jpeg.Length);
+                write("\nendstream\nendobj\n");
+                begin(page + 2);
+                write("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream\nendobj\n");
+            }
+            long xref = result.Position;
+            write("xref\n0 " + (offsets.Count + 1) + "\n0000000000 65535 f \n");
+            foreach (long offset in offsets)
+                write(offset.ToString("D10") + " 00000 n \n");
+            write("trailer\n<< /Size " + (offsets.Count + 1) + " /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
+            result.Seek(0, SeekOrigin.Begin);
+            return result;
+        }
+
+        /// <summary>
+        /// The combined document saved in the destination folder; its path.
+        /// </summary>
+        public static string CombineDocuments(string destinationPath, List<Stream> images)
+        {
+            string path = Path.Combine(destinationPath, Guid.NewGuid().ToString() + ".pdf");
+            using (Stream combined = CombineDocuments(images))
+            using (FileStream file = File.Create(path))
+                combined.CopyTo(file);
             return path;
         }
 

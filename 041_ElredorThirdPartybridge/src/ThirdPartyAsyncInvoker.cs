@@ -79,7 +79,7 @@ namespace Elredor.ThirdPartybridge
 			}
 		}
 
-		private void WriteLog(Exception e)
+		public void WriteLog(Exception e)
 		{
 			this.log_mutex.WaitOne(); 
 			try

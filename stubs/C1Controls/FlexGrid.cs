@@ -100,10 +100,9 @@ namespace C1.Win.C1FlexGrid
     {
         object dataSource;
         DataView view;
-        string columnInfo;
+        string columnInfo, styleInfo;
         internal int row = -1, col = -1, rowSel = -1, mouseRow = -1, mouseCol = -1;
         readonly HashSet<Row> listSelection = new HashSet<Row>();
-        readonly Dictionary<long, Image> cellImages = new Dictionary<long, Image>();
         TextBox editor;
         int editRow, editCol;
         int sortCol = -1;
@@ -151,7 +150,7 @@ namespace C1.Win.C1FlexGrid
         public SubtotalPositionEnum SubtotalPosition { get; set; }
         public VisualStyle VisualStyle { get; set; }
         public ScrollFlags ScrollOptions { get; set; }
-        public ScrollBars ScrollBars { get; set; } = ScrollBars.Both;
+        public ScrollBars ScrollBars { get { return AutoScroll ? ScrollBars.Both : ScrollBars.None; } set { AutoScroll = value != ScrollBars.None; } }
         public bool DoubleBuffer { get { return DoubleBuffered; } set { DoubleBuffered = value; } }
 
         public C1.Win.C1FlexGrid.Util.BaseControls.BorderStyleEnum BorderStyle
@@ -167,10 +166,15 @@ namespace C1.Win.C1FlexGrid
             set { columnInfo = value; ParseColumnInfo(value); }
         }
 
-        public string StyleInfo { get; set; }
+        /// <summary>Designer text "Name{Prop:Value;...}\t..." of the grid's styles.</summary>
+        public string StyleInfo
+        {
+            get { return styleInfo; }
+            set { styleInfo = value; Styles.Parse(value); }
+        }
 
         void ISupportInitialize.BeginInit() { }
-        void ISupportInitialize.EndInit() { Styles.Parse(StyleInfo); }
+        void ISupportInitialize.EndInit() { }
 
         public object DataSource
         {
@@ -221,9 +225,20 @@ namespace C1.Win.C1FlexGrid
             return Convert.ToString(v, CultureInfo.CurrentCulture);
         }
 
-        public void SetCellImage(int r, int c, Image image) { cellImages[Key(Rows[r], c)] = image; Invalidate(); }
-        internal Image GetCellImage(int r, int c) { cellImages.TryGetValue(Key(Rows[r], c), out Image i); return i; }
-        long Key(Row r, int c) { return ((long)r.GetHashCode() << 20) ^ Cols[c].GetHashCode(); }
+        public void SetCellImage(int r, int c, Image image)
+        {
+            Row rw = Rows[r];
+            if (rw.images == null) rw.images = new Dictionary<Column, Image>();
+            rw.images[Cols[c]] = image;
+            Invalidate();
+        }
+
+        internal Image GetCellImage(int r, int c)
+        {
+            Image i = null;
+            Rows[r].images?.TryGetValue(Cols[c], out i);
+            return i;
+        }
 
         // ---- selection ----
 
@@ -243,6 +258,12 @@ namespace C1.Win.C1FlexGrid
                 if (r >= 0) listSelection.Add(Rows[r]);
             }
             if (show && r >= 0) ShowCell(r, c < 0 ? 0 : c);
+            // A bound grid moves the binding position of its data source with the current row.
+            if (r >= 0 && Rows[r].DataSource is DataRowView drv && view != null && BindingContext?[dataSource] is CurrencyManager cm)
+            {
+                int pos = ((IList)view).IndexOf(drv);
+                if (pos >= 0 && pos < cm.Count) cm.Position = pos;
+            }
             Invalidate();
             if (changed) SelChange?.Invoke(this, EventArgs.Empty);
         }
@@ -257,8 +278,10 @@ namespace C1.Win.C1FlexGrid
 
         internal void ShowCell(int r, int c)
         {
-            if (r < 0 || r >= Rows.Count || Hidden(Rows[r])) return;
-            int top = RowTop(r), h = Rows[r].HeightDisplay, fixedH = FixedHeight();
+            Measure();
+            if (layoutDirty) UpdateScrollSize();
+            if (r < 0 || r >= Rows.Count || rowH[r] == 0) return;
+            int top = RowTop(r), h = rowH[r], fixedH = FixedHeight();
             int y = -AutoScrollPosition.Y;
             if (top - fixedH < y) y = top - fixedH;
             else if (top + h > y + ClientSize.Height) y = top + h - ClientSize.Height;
@@ -271,16 +294,14 @@ namespace C1.Win.C1FlexGrid
         {
             listSelection.RemoveWhere(r => !Rows.Contains(r));
             if (row >= Rows.Count) row = Rows.Count - 1;
+            if (rowSel >= Rows.Count) rowSel = row;
             Relayout();
         }
 
         internal void Relayout()
         {
-            if (Rows == null || Cols == null) return;
-            int w = 0, h = 0;
-            foreach (Column c in Cols) w += c.WidthDisplay;
-            foreach (Row r in Rows) h += r.HeightDisplay;
-            AutoScrollMinSize = new Size(w, h);
+            // Measured on the next paint, so adding many rows stays linear.
+            layoutDirty = true;
             Invalidate();
         }
 
@@ -304,14 +325,49 @@ namespace C1.Win.C1FlexGrid
             return false;
         }
 
-        int FixedHeight() { int h = 0; for (int i = 0; i < Rows.Fixed && i < Rows.Count; i++) h += Rows[i].HeightDisplay; return h; }
-        int FixedWidth() { int w = 0; for (int i = 0; i < Cols.Fixed && i < Cols.Count; i++) w += Cols[i].WidthDisplay; return w; }
-        int RowTop(int r) { int y = 0; for (int i = 0; i < r; i++) y += Rows[i].HeightDisplay; return y; }
-        int ColLeft(int c) { int x = 0; for (int i = 0; i < c; i++) x += Cols[i].WidthDisplay; return x; }
+        int[] rowTop = { 0 }, rowH = new int[0], colLeft = { 0 }, colW = new int[0];
+        bool layoutDirty = true;
+
+        /// <summary>Heights, widths and offsets of all rows and columns, rows under collapsed nodes getting no height.</summary>
+        void Measure()
+        {
+            int n = Rows.Count;
+            if (rowH.Length != n) { rowH = new int[n]; rowTop = new int[n + 1]; }
+            List<KeyValuePair<Row, bool>> nodes = new List<KeyValuePair<Row, bool>>();
+            int size = Math.Max(Rows.DefaultSize, Rows.MinSize);
+            for (int i = 0; i < n; i++)
+            {
+                Row r = Rows[i];
+                bool hidden = false;
+                if (i >= Rows.Fixed)
+                {
+                    if (r.isNode) while (nodes.Count > 0 && nodes[nodes.Count - 1].Key.level >= r.level) nodes.RemoveAt(nodes.Count - 1);
+                    // The value kept with a node says whether the rows under it are hidden.
+                    hidden = nodes.Count > 0 && nodes[nodes.Count - 1].Value;
+                    if (r.isNode) nodes.Add(new KeyValuePair<Row, bool>(r, hidden || !r.expanded));
+                }
+                rowH[i] = !r.Visible || hidden ? 0 : size;
+                rowTop[i + 1] = rowTop[i] + rowH[i];
+            }
+            int m = Cols.Count;
+            if (colW.Length != m) { colW = new int[m]; colLeft = new int[m + 1]; }
+            for (int i = 0; i < m; i++) { colW[i] = Cols[i].WidthDisplay; colLeft[i + 1] = colLeft[i] + colW[i]; }
+        }
+
+        void UpdateScrollSize()
+        {
+            layoutDirty = false;
+            AutoScrollMinSize = new Size(colLeft[Cols.Count], rowTop[Rows.Count]);
+        }
+
+        int FixedHeight() { return rowTop[Math.Min(Rows.Fixed, Rows.Count)]; }
+        int FixedWidth() { return colLeft[Math.Min(Cols.Fixed, Cols.Count)]; }
+        int RowTop(int r) { return rowTop[r]; }
+        int ColLeft(int c) { return colLeft[c]; }
 
         int ColWidth(int c)
         {
-            int w = Cols[c].WidthDisplay;
+            int w = colW[c];
             if (ExtendLastCol && w > 0 && c == LastVisibleCol())
                 w = Math.Max(w, ClientSize.Width - (ColLeft(c) + (c >= Cols.Fixed ? AutoScrollPosition.X : 0)));
             return w;
@@ -323,7 +379,7 @@ namespace C1.Win.C1FlexGrid
         {
             int x = ColLeft(c) + (c >= Cols.Fixed ? AutoScrollPosition.X : 0);
             int y = RowTop(r) + (r >= Rows.Fixed ? AutoScrollPosition.Y : 0);
-            return new Rectangle(x, y, ColWidth(c), Rows[r].HeightDisplay);
+            return new Rectangle(x, y, ColWidth(c), rowH[r]);
         }
 
         // ---- hit testing ----
@@ -333,13 +389,14 @@ namespace C1.Win.C1FlexGrid
 
         public HitTestInfo HitTest(Point p)
         {
+            Measure();
             int fh = FixedHeight(), fw = FixedWidth();
             int r = -1, c = -1;
             int y = p.Y < fh ? p.Y : p.Y - AutoScrollPosition.Y, acc = 0;
             for (int i = 0; i < Rows.Count; i++)
             {
-                if (p.Y >= fh && i < Rows.Fixed) { acc += Rows[i].HeightDisplay; continue; }
-                int h = Rows[i].HeightDisplay;
+                if (p.Y >= fh && i < Rows.Fixed) { acc += rowH[i]; continue; }
+                int h = rowH[i];
                 if (h > 0 && y >= acc && y < acc + h) { r = i; break; }
                 acc += h;
                 if (p.Y < fh && i >= Rows.Fixed - 1) break;
@@ -348,10 +405,10 @@ namespace C1.Win.C1FlexGrid
             acc = 0;
             for (int i = 0; i < Cols.Count; i++)
             {
-                if (p.X >= fw && i < Cols.Fixed) { acc += Cols[i].WidthDisplay; continue; }
+                if (p.X >= fw && i < Cols.Fixed) { acc += colW[i]; continue; }
                 int w = ColWidth(i);
                 if (w > 0 && x >= acc && x < acc + w) { c = i; break; }
-                acc += Cols[i].WidthDisplay;
+                acc += colW[i];
                 if (p.X < fw && i >= Cols.Fixed - 1) break;
             }
             HitTestTypeEnum type = HitTestTypeEnum.None;
@@ -376,6 +433,8 @@ namespace C1.Win.C1FlexGrid
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            Measure();
+            if (layoutDirty) UpdateScrollSize();
             Graphics g = e.Graphics;
             g.Clear(Styles["EmptyArea"].BackColor);
             int fr = Math.Min(Rows.Fixed, Rows.Count), fc = Math.Min(Cols.Fixed, Cols.Count);
@@ -393,14 +452,14 @@ namespace C1.Win.C1FlexGrid
             int fh = FixedHeight(), fw = FixedWidth();
             for (int r = r0; r < r1; r++)
             {
-                int h = Rows[r].HeightDisplay;
+                int h = rowH[r];
                 if (h <= 0) continue;
                 int y = RowTop(r) + (r >= Rows.Fixed ? AutoScrollPosition.Y : 0);
                 if (y > clip.Bottom) break;
                 if (y + h < clip.Top || (r >= Rows.Fixed && y + h <= fh)) continue;
                 for (int c = c0; c < c1; c++)
                 {
-                    if (Cols[c].WidthDisplay <= 0) continue;
+                    if (colW[c] <= 0) continue;
                     Rectangle rc = CellRect(r, c);
                     if (rc.X > clip.Right || rc.Right < clip.Left || (c >= Cols.Fixed && rc.Right <= fw)) continue;
                     DrawOne(g, rc, r, c);
@@ -440,13 +499,15 @@ namespace C1.Win.C1FlexGrid
             if (!isFixed)
             {
                 if (rw.isNode) s.Merge(Styles["Subtotal" + Math.Min(5, Math.Max(0, rw.level))]);
+                else if ((r - Rows.Fixed) % 2 == 1) s.Merge(Styles["Alternate"]);
                 s.Merge(cl.Style);
-                s.Merge(rw.Style);
                 if (cl.TextAlign != TextAlignEnum.GeneralCenter) s.TextAlign = cl.TextAlign;
+                if (cl.imageAlign.HasValue) s.ImageAlign = cl.imageAlign.Value;
+                s.Merge(rw.Style);
+                if (rw.imageAlign.HasValue) s.ImageAlign = rw.imageAlign.Value;
                 bool focused = HighLight == HighLightEnum.Always || (HighLight == HighLightEnum.WithFocus && ContainsFocus);
                 if (focused && IsSelected(r, c)) s.Merge(Styles.Highlight);
             }
-            else if (r < Rows.Fixed && c >= Cols.Fixed) s.TextAlign = TextAlignEnum.CenterCenter;
             return s;
         }
 
@@ -623,8 +684,9 @@ namespace C1.Win.C1FlexGrid
 
         int NextVisibleRow(int from, int step)
         {
+            Measure();
             for (int i = from + step; i >= Rows.Fixed && i < Rows.Count; i += step)
-                if (Rows[i].HeightDisplay > 0) return i;
+                if (rowH[i] > 0) return i;
             return from;
         }
 
@@ -657,6 +719,7 @@ namespace C1.Win.C1FlexGrid
                 editor.Leave += (s, e) => FinishEditing();
                 Controls.Add(editor);
             }
+            Measure();
             editor.Bounds = CellRect(r, c);
             editor.Text = GetDataDisplay(r, c);
             editor.Visible = true;
@@ -689,22 +752,63 @@ namespace C1.Win.C1FlexGrid
             if (view != null && Cols[column].boundColumn != null && !HasNodes())
                 view.Sort = "[" + Cols[column].boundColumn.ColumnName + "]" + (sortDescending ? " DESC" : " ASC");
             else
-                SortRange(order, column, column, -1);
+                SortRange(order, column, column);
         }
 
         bool HasNodes() { foreach (Row r in Rows) if (r.isNode) return true; return false; }
 
-        /// <summary>Sorts data rows within each run between node rows (the whole grid when there are none).</summary>
-        internal void SortRange(SortFlags order, int col1, int col2, int level)
+        Comparison<Row> RowComparer(SortFlags order, int col1, int col2)
         {
             bool desc = (order & SortFlags.Descending) != 0;
-            Comparison<Row> cmp = (a, b) =>
+            return (a, b) =>
             {
                 int res = 0;
                 for (int c = Math.Min(col1, col2); c <= Math.Max(col1, col2) && res == 0; c++)
                     res = Compare(a.GetValue(Cols[c]), b.GetValue(Cols[c]));
                 return desc ? -res : res;
             };
+        }
+
+        /// <summary>Sorts each run of sibling nodes of a level; a node moves with the rows under it.</summary>
+        internal void SortNodes(int level, SortFlags order, int col1, int col2)
+        {
+            Comparison<Row> cmp = RowComparer(order, col1, col2);
+            List<Row> all = Rows.list, result = all.GetRange(0, Math.Min(Rows.Fixed, all.Count));
+            List<List<Row>> group = new List<List<Row>>();
+            Action flush = () =>
+            {
+                List<KeyValuePair<int, List<Row>>> keyed = new List<KeyValuePair<int, List<Row>>>();
+                for (int k = 0; k < group.Count; k++) keyed.Add(new KeyValuePair<int, List<Row>>(k, group[k]));
+                keyed.Sort((a, b) => { int r = cmp(a.Value[0], b.Value[0]); return r != 0 ? r : a.Key.CompareTo(b.Key); });
+                foreach (KeyValuePair<int, List<Row>> block in keyed) result.AddRange(block.Value);
+                group.Clear();
+            };
+            for (int i = Rows.Fixed; i < all.Count;)
+            {
+                Row r = all[i];
+                if (r.isNode && r.level == level)
+                {
+                    List<Row> block = new List<Row> { r };
+                    for (i++; i < all.Count && !(all[i].isNode && all[i].level <= level); i++) block.Add(all[i]);
+                    group.Add(block);
+                }
+                else
+                {
+                    flush();
+                    result.Add(r);
+                    i++;
+                }
+            }
+            flush();
+            all.Clear();
+            all.AddRange(result);
+            RowsChanged();
+        }
+
+        /// <summary>Sorts data rows within each run between node rows (the whole grid when there are none).</summary>
+        internal void SortRange(SortFlags order, int col1, int col2)
+        {
+            Comparison<Row> cmp = RowComparer(order, col1, col2);
             List<Row> all = Rows.list;
             int start = Rows.Fixed;
             while (start < all.Count)
@@ -798,10 +902,11 @@ namespace C1.Win.C1FlexGrid
         {
             if (!Cols[c].Visible) return;
             int w = 20;
+            Measure();
             using (Graphics g = CreateGraphics())
                 for (int r = 0; r < Rows.Count && r < 1000; r++)
                 {
-                    if (Rows[r].HeightDisplay <= 0) continue;
+                    if (rowH[r] <= 0) continue;
                     CellStyle s = CellStyleFor(r, c);
                     int tw = TextRenderer.MeasureText(g, GetDataDisplay(r, c), s.Font).Width + 8;
                     if (c == Tree.Column) tw += 14 + (Rows[r].level + 1) * Tree.Indent;
@@ -866,7 +971,7 @@ namespace C1.Win.C1FlexGrid
                 Rows.list.Add(r);
                 if (drv.Row == currentData) newRow = Rows.list.Count - 1;
             }
-            row = newRow >= 0 ? newRow : Rows.Count > Rows.Fixed ? Rows.Fixed : -1;
+            row = rowSel = newRow >= 0 ? newRow : Rows.Count > Rows.Fixed ? Rows.Fixed : -1;
             if (col < Cols.Fixed) col = Cols.Count > Cols.Fixed ? Cols.Fixed : -1;
             updating = false;
             RowsChanged();

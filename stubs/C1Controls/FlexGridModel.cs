@@ -117,7 +117,8 @@ namespace C1.Win.C1FlexGrid
             CellStyle normal = new CellStyle("Normal", null);
             normal.Font = Control.DefaultFont;
             styles["Normal"] = normal;
-            foreach (string name in new[] { "Fixed", "Highlight", "EmptyArea", "Subtotal0", "Subtotal1", "Subtotal2", "Subtotal3", "Subtotal4", "Subtotal5" })
+            // The grid's built-in styles.
+            foreach (string name in new[] { "Alternate", "Fixed", "Highlight", "Focus", "Editor", "Search", "Frozen", "NewRow", "EmptyArea", "SelectedColumnHeader", "SelectedRowHeader", "GrandTotal", "Subtotal0", "Subtotal1", "Subtotal2", "Subtotal3", "Subtotal4", "Subtotal5" })
                 styles[name] = new CellStyle(name, normal);
             this["Fixed"].BackColor = SystemColors.Control;
             this["Fixed"].Border.Color = SystemColors.ControlDark;
@@ -171,7 +172,8 @@ namespace C1.Win.C1FlexGrid
         public bool AllowMerging { get; set; }
         public bool AllowSorting { get; set; } = true;
         public bool AllowDragging { get; set; } = true;
-        public ImageAlignEnum ImageAlign { get; set; } = ImageAlignEnum.LeftCenter;
+        internal ImageAlignEnum? imageAlign;
+        public ImageAlignEnum ImageAlign { get { return imageAlign ?? ImageAlignEnum.LeftCenter; } set { imageAlign = value; grid?.Invalidate(); } }
         public bool Visible { get { return visible; } set { visible = value; grid?.Relayout(); } }
 
         /// <summary>Own style of the row or column, or null.</summary>
@@ -213,7 +215,7 @@ namespace C1.Win.C1FlexGrid
 
         public object DataSource { get; internal set; }
         public int Index { get { return grid == null ? -1 : grid.Rows.IndexOf(this); } }
-        public int HeightDisplay { get { return !Visible || grid == null || grid.Hidden(this) ? 0 : grid.Rows.DefaultSize; } }
+        public int HeightDisplay { get { return !Visible || grid == null || grid.Hidden(this) ? 0 : Math.Max(grid.Rows.DefaultSize, grid.Rows.MinSize); } }
 
         public bool IsNode
         {
@@ -331,10 +333,10 @@ namespace C1.Win.C1FlexGrid
             grid.Relayout();
         }
 
-        /// <summary>Sorts the rows under each node of the given level by one or two columns.</summary>
+        /// <summary>Sorts the sibling nodes of the given level, each with the rows under it, by columns col1 to col2.</summary>
         public void Sort(int level, SortFlags order, int col1, int col2)
         {
-            grid.SortRange(order, col1, col2, level);
+            grid.SortNodes(level, order, col1, col2);
         }
     }
 

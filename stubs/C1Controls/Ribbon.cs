@@ -48,7 +48,8 @@ namespace C1.Win.C1Ribbon
         public string Name { get; set; }
         public object Tag { get; set; }
         public Font Font { get; set; }
-        public TextImageRelation TextImageRelation { get; set; }
+        TextImageRelation? _relation;
+        public TextImageRelation TextImageRelation { get { return _relation ?? TextImageRelation.ImageBeforeText; } set { _relation = value; Sync(); } }
         public string Text { get { return _text; } set { _text = value ?? ""; Sync(); } }
         public string ToolTip { get { return _toolTip; } set { _toolTip = value ?? ""; Sync(); } }
         public bool Visible { get { return _visible; } set { _visible = value; Sync(); } }
@@ -68,7 +69,9 @@ namespace C1.Win.C1Ribbon
             {
                 view = CreateView(inMenu);
                 view.Tag = this;
-                view.Click += (s, e) => OnClick(e);
+                // A split button's Click is its button part; the arrow only opens the list.
+                if (view is ToolStripSplitButton split) split.ButtonClick += (s, e) => OnClick(e);
+                else view.Click += (s, e) => OnClick(e);
                 Sync();
                 AfterCreate();
             }
@@ -84,15 +87,19 @@ namespace C1.Win.C1Ribbon
             view.Available = _visible;
             view.Enabled = _enabled;
             if (Font != null) view.Font = Font;
+            view.ImageScaling = ToolStripItemImageScaling.None;
+            if (_relation.HasValue) view.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             if (!(view is ToolStripControlHost))
                 view.Image = (view.Owner is ToolStripDropDown || view.Owner is StatusStrip ? _small ?? _large : _large ?? _small);
-            if (view.Image != null && view.TextImageRelation == System.Windows.Forms.TextImageRelation.ImageAboveText && view.Owner != null && !(view.Owner is ToolStripDropDown))
+            if (view.Image != null && view.TextImageRelation == System.Windows.Forms.TextImageRelation.ImageAboveText && view.Owner != null && !(view.Owner is ToolStripDropDown) && !(view.Owner is StatusStrip))
             {
                 // A large button: image over its caption, sized here since the strip's layout leaves it one line high.
                 Size text = TextRenderer.MeasureText(_text, view.Font);
                 view.AutoSize = false;
                 view.Size = new Size(Math.Max(text.Width, view.Image.Width) + 12, view.Image.Height + text.Height + 8);
             }
+            // A group lays itself out again when an item's text, image or visibility changes.
+            (view.Owner?.Tag as Action)?.Invoke();
         }
 
         internal virtual void AfterCreate() { }
@@ -129,6 +136,12 @@ namespace C1.Win.C1Ribbon
             {
                 if (_pressed == value) return;
                 _pressed = value;
+                // A button of a toggle group releases the others of its group.
+                ToolStrip owner = view?.Owner;
+                if (value && !string.IsNullOrEmpty(ToggleGroupName) && owner != null)
+                    foreach (ToolStripItem other in owner.Items)
+                        if (other != view && other.Tag is RibbonToggleButton t && t.ToggleGroupName == ToggleGroupName)
+                            t.Pressed = false;
                 Sync();
             }
         }
@@ -142,17 +155,8 @@ namespace C1.Win.C1Ribbon
 
         protected override void OnClick(EventArgs e)
         {
-            // A button of a toggle group stays down when clicked again and releases the others of its group.
-            if (string.IsNullOrEmpty(ToggleGroupName)) Pressed = !Pressed;
-            else
-            {
-                Pressed = true;
-                ToolStrip owner = view?.Owner;
-                if (owner != null)
-                    foreach (ToolStripItem other in owner.Items)
-                        if (other != view && other.Tag is RibbonToggleButton t && t.ToggleGroupName == ToggleGroupName)
-                            t.Pressed = false;
-            }
+            // A button of a toggle group stays down when clicked again.
+            Pressed = !string.IsNullOrEmpty(ToggleGroupName) || !Pressed;
             base.OnClick(e);
         }
     }
@@ -175,16 +179,24 @@ namespace C1.Win.C1Ribbon
 
         internal override ToolStripItem CreateView(bool inMenu)
         {
-            CheckBox box = new CheckBox { AutoSize = true };
-            box.CheckedChanged += (s, e) => Checked = box.Checked;
-            box.Click += (s, e) => OnClick(e);
-            return new ToolStripControlHost(box);
+            return new ToolStripButton { TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText };
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            Checked = !Checked;
+            base.OnClick(e);
         }
 
         internal override void Sync()
         {
             base.Sync();
-            if (view is ToolStripControlHost h && h.Control is CheckBox box) { box.Text = Text; box.Checked = _checked; }
+            if (view == null) return;
+            // Shown as a button with a check box glyph before its text.
+            Bitmap glyph = new Bitmap(13, 13);
+            using (Graphics g = Graphics.FromImage(glyph))
+                ControlPaint.DrawCheckBox(g, new Rectangle(0, 0, 13, 13), (_checked ? ButtonState.Checked : ButtonState.Normal) | ButtonState.Flat);
+            view.Image = glyph;
         }
     }
 
@@ -313,7 +325,7 @@ namespace C1.Win.C1Ribbon
         {
             if (!(view is ToolStripDropDownItem d)) return;
             d.DropDownItems.Clear();
-            foreach (RibbonItem item in Items) d.DropDownItems.Add(item.GetView(true));
+            foreach (RibbonItem item in Items) { d.DropDownItems.Add(item.GetView(true)); item.Sync(); }
         }
     }
 
@@ -488,9 +500,23 @@ namespace C1.Win.C1Ribbon
             Panel panel = new Panel { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle, Margin = new Padding(2), Name = group.Name };
             panel.Controls.Add(strip);
             panel.Controls.Add(caption);
-            Size pref = strip.GetPreferredSize(Size.Empty);
-            strip.Size = pref;
-            panel.Size = new Size(Math.Max(pref.Width, TextRenderer.MeasureText(group.Text, caption.Font).Width + 8) + 4, Math.Max(pref.Height, 56) + caption.Height + 4);
+            Action fit = () =>
+            {
+                // Sized from its items: the strip's own measure ignores the large buttons' height.
+                Size pref = new Size(8, 25);
+                foreach (ToolStripItem v in strip.Items)
+                {
+                    if (!v.Available) continue;
+                    Size ps = v.AutoSize ? v.GetPreferredSize(Size.Empty) : v.Size;
+                    pref = new Size(pref.Width + ps.Width + v.Margin.Horizontal, Math.Max(pref.Height, ps.Height + v.Margin.Vertical + 4));
+                }
+                strip.AutoSize = false;
+                strip.Size = pref;
+                panel.Size = new Size(Math.Max(pref.Width, TextRenderer.MeasureText(caption.Text, caption.Font).Width + 8) + 4, Math.Max(pref.Height, 56) + caption.Height + 4);
+            };
+            fit();
+            strip.Tag = fit;
+            caption.TextChanged += (s, e) => fit();
             return panel;
         }
     }
@@ -515,10 +541,18 @@ namespace C1.Win.C1Ribbon
         void Rebuild()
         {
             Items.Clear();
-            foreach (RibbonItem item in LeftPaneItems) { item.changed = Rebuild; Items.Add(item.GetView(false)); }
+            foreach (RibbonItem item in LeftPaneItems) Add(item);
             Items.Add(spring);
-            foreach (RibbonItem item in RightPaneItems) { item.changed = Rebuild; Items.Add(item.GetView(false)); }
-            foreach (ToolStripItem v in Items) if (v is ToolStripButton b) b.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            foreach (RibbonItem item in RightPaneItems) Add(item);
+        }
+
+        void Add(RibbonItem item)
+        {
+            item.changed = Rebuild;
+            ToolStripItem v = item.GetView(false);
+            v.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            Items.Add(v);
+            item.Sync();
         }
     }
 }

@@ -102,9 +102,5 @@ namespace C1.Win.XmlEditor.Internal.HTML
 			_html = html;
 			_baseUrl = baseUrl;
 		}
-
-		public string Html { get { return _html; } }
-
-		public string BaseUrl { get { return _baseUrl; } }
 	}
 }

@@ -68,11 +68,15 @@ namespace WebServices
             listener.Prefixes.Add(BaseUrl);
             LoadData(dataFile);
             AddJalveZoRoutes();
+            AddUpdateRoutes(dataFile);
             AddLicenceRoutes();
             AddOcrBatchRoutes();
+            AddLanratoSyncRoutes();
         }
 
         partial void AddOcrBatchRoutes();
+        partial void AddUpdateRoutes(string dataFile);
+        partial void AddLanratoSyncRoutes();
 
         /// <summary>Adds a route: method ("*" for any) and a regex matched against the whole path without the leading slash.</summary>
         public void Map(string method, string pathPattern, Func<Call, Reply> handler)

@@ -62,6 +62,23 @@ namespace SharedData.Tests
         }
 
         [Fact]
+        public void InvoiceValues_AreKeptInTheAccountingMetadataOfThePageOne()
+        {
+            XElement document = DocumentWraper.CreateEmptyDocument();
+            Assert.Null(DocumentWraper.GetAccountingMetadata(document));
+
+            DocumentInvoiceWrapper.SetInvoiceNumber(document, "F-9");
+            XElement metadata = DocumentWraper.GetAccountingMetadata(document);
+            Assert.Equal("F-9", DocumentInvoiceWrapper.GetInvoiceNumber(metadata));
+
+            metadata.Add(new XElement("taxOutput", new XElement("tax", new XElement("TaxRate", "21"))));
+            XElement tax = DocumentInvoiceWrapper.GetTaxesOutputs(document).Element("tax");
+            Assert.Equal("21", DocumentInvoiceWrapper.GetTaxRate(tax));
+            Assert.Equal(string.Empty, DocumentInvoiceWrapper.GetTaxAmount(tax));
+            Assert.False(DocumentInvoiceWrapper.GetTaxesWithheld(document).HasElements);
+        }
+
+        [Fact]
         public void States_MissingOrUnknown_ReadAsTheirDefaults()
         {
             XElement document = DocumentWraper.CreateEmptyDocument();

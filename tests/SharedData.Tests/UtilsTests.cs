@@ -46,7 +46,7 @@ namespace SharedData.Tests
             Assert.False(FiltersHelper.IsFilteredByPeriod(empty));
             Assert.Equal(string.Empty, FiltersHelper.GetFirstPeriodId(empty));
             Assert.Equal(DocumentEnums.Type.UNDEFINED_TYPE, FiltersHelper.GetFilteredDocumentType(empty));
-            Assert.Equal(DocumentEnums.ContamaticaStatus.TODOS, Utils.GetContamaticaStateFromFilter(XElement.Parse(FiltersHelper.ALL_VALID_FILTERS)));
+            Assert.Equal(DocumentEnums.ContamaticaStatus.TODOS, Utils.GetContamaticaStateFromFilter(empty));
         }
 
         [Fact]
@@ -68,7 +68,9 @@ namespace SharedData.Tests
             XElement periods = (XElement)expression.FirstNode;
             Assert.Equal("or", (string)periods.Attribute("type"));
             Assert.Equal(new[] { "g1", "g2" }, new[] { (string)((XElement)periods.FirstNode).Element("Value"), (string)((XElement)periods.LastNode).Element("Value") });
-            Assert.Equal("INVOICE", (string)((XElement)expression.LastNode).Element("Value"));
+            Assert.Equal("INVOICE", (string)((XElement)expression.LastNode.PreviousNode).Element("Value"));
+            Assert.Equal("CabinetData$Contamatica", (string)((XElement)expression.LastNode).Element("Index"));
+            Assert.Equal("PROCESSED", (string)((XElement)expression.LastNode).Element("Value"));
         }
     }
 
@@ -86,6 +88,55 @@ namespace SharedData.Tests
             Assert.Equal(1.5m, table.Rows[0]["Total"]);
             Assert.Equal("b", table.Rows[1]["ID_DOC"]);
             Assert.Equal(DBNull.Value, table.Rows[1]["Total"]);
+        }
+
+        [Fact]
+        public void CombineDocuments_MakesOnePdfPagePerImage()
+        {
+            List<System.IO.Stream> images = new List<System.IO.Stream>();
+            for (int i = 0; i < 2; i++)
+            {
+                System.IO.MemoryStream image = new System.IO.MemoryStream();
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(30 + i, 20))
+                    bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Png);
+                image.Seek(0, System.IO.SeekOrigin.Begin);
+                images.Add(image);
+            }
+
+            string pdf;
+            using (System.IO.Stream combined = Utils.CombineDocuments(images))
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(combined, System.Text.Encoding.GetEncoding(28591)))
+                pdf = reader.ReadToEnd();
+
+            Assert.StartsWith("%PDF-", pdf);
+            Assert.Contains("/Count 2 ", pdf);
+            Assert.Contains("/MediaBox [0 0 31 20]", pdf);
+            int startxref = int.Parse(System.Text.RegularExpressions.Regex.Match(pdf, @"startxref\n(\d+)").Groups[1].Value);
+            Assert.Equal("xref", pdf.Substring(startxref, 4));
+        }
+
+        [Fact]
+        public void UserProfile_SavesItsSectionsPerUserAndReadsThemBack()
+        {
+            string app_data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "h4-profile-" + Guid.NewGuid());
+            string previous = Environment.GetEnvironmentVariable("AppData");
+            Environment.SetEnvironmentVariable("AppData", app_data);
+            try
+            {
+                UserProfile profile = new UserProfile("ana");
+                profile.UpdateUserProfileSection(Constantes.s_COD_USER_PROFILE_LANGUAGE, new XElement("culture", "es-ES"));
+                Assert.True(profile.SaveUserProfile());
+
+                Assert.Equal("es-ES", new UserProfile("ana").GetUserProfileSectionValue(Constantes.s_COD_USER_PROFILE_LANGUAGE).Value);
+                // An empty section gives an element named after its key.
+                Assert.Equal("Other", new UserProfile("luis").GetUserProfileSectionValue("Other").Name.LocalName);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AppData", previous);
+                if (System.IO.Directory.Exists(app_data))
+                    System.IO.Directory.Delete(app_data, true);
+            }
         }
 
         [Fact]

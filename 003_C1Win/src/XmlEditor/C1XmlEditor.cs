@@ -86,6 +86,7 @@ namespace C1.Win.XmlEditor
 
 			_document = new EditorXmlDocument(this);
 			_validator = new XmlValidator(this);
+			_validator.LoadCustomization(null);
 			_modeSupport = new EditorModeSupport(this, _document);
 			_synchronizer = new Synchronizer(this, _design, _document);
 			_synchronizer.OnXmlDocumentChanged += new DocumentChangedEventHandler(OnXmlDocumentChanged);

@@ -85,7 +85,6 @@ namespace C1.Win.XmlEditor.ToolStrips
 	[Flags]
 	public enum Modifiers
 	{
-		None = 0,
 		Control = 1,
 		Alt = 2,
 		Shift = 4,

@@ -590,6 +590,92 @@ namespace C1.Win.XmlEditor
 		public bool IsSingleRowSelected { get { return TableHelper.SingleRowSelected; } }
 		public bool IsSingleSpanedCellSelected { get { return TableHelper.SingleSpanedCellSelected; } }
 
+		/// <summary>The table commands of the selection; null outside a table.</summary>
+		public Table Table
+		{
+			get { return IsInsideTable ? new Table(_editor, TableHelper) : null; }
+		}
+
+		private void Change(string title, Action<C1TextRange> change)
+		{
+			C1TextRange ranges = _editor.GetSelectionRanges();
+			if (!ranges.IsPositioned)
+				return;
+			_editor.BeginTransaction(title);
+			try
+			{
+				change(ranges);
+				_editor.CommitTransaction();
+			}
+			catch
+			{
+				_editor.RollbackTransaction();
+			}
+		}
+
+		public void ApplyStyle(string name, string value, C1StyleType type)
+		{
+			Change("Apply style", delegate(C1TextRange r) { r.ApplyStyle(name, value, type); });
+		}
+
+		public void RemoveStyle(string name, string value)
+		{
+			Change("Remove style", delegate(C1TextRange r) { r.RemoveStyle(name, value); });
+		}
+
+		public void ApplyTag(string tagName)
+		{
+			Change("Apply tag", delegate(C1TextRange r) { r.ApplyTag(tagName); });
+		}
+
+		public void RemoveTag(string tagName)
+		{
+			Change("Remove tag", delegate(C1TextRange r) { r.RemoveTag(tagName); });
+		}
+
+		public bool IsTagApplied(string tagName)
+		{
+			return _editor.GetSelectionRanges().IsTagApplied(tagName);
+		}
+
+		public bool IsStyleApplied(string name)
+		{
+			return _editor.GetSelectionRanges().IsStyleApplied(name);
+		}
+
+		public string GetStyleValue(string name)
+		{
+			return _editor.GetSelectionRanges().GetStyleValue(name);
+		}
+
+		public string GetStyleValue(string name, C1StyleType type)
+		{
+			return _editor.GetSelectionRanges().GetStyleValue(name, type);
+		}
+
+		/// <summary>Removes the inline formatting tags and the style attributes from the selection.</summary>
+		public void ClearFormatting()
+		{
+			C1TextRange ranges = _editor.GetSelectionRanges();
+			if (!ranges.IsPositioned)
+				return;
+			_editor.BeginTransaction("Clear formatting");
+			try
+			{
+				foreach (string tag in Common.RemovingInlineTags)
+					ranges.RemoveTag(tag);
+				for (int i = 0; i < ranges.Count; i++)
+					for (XmlNode n = ranges[i].CurrentScope; n != null && n.Name != "body"; n = n.ParentNode)
+						if (n is XmlElement)
+							((XmlElement)n).RemoveAttribute("style");
+				_editor.CommitTransaction();
+			}
+			catch
+			{
+				_editor.RollbackTransaction();
+			}
+		}
+
 		internal bool UseRestoreTableSelection
 		{
 			get { return _useRestoreTableSelection; }

@@ -26,16 +26,24 @@ namespace Elredor.ContamaticaUtils.Data
         {
             public ENTIDAD_ECADataTable() : base("ENTIDAD_ECA")
             {
+                Columns.Add("ID", typeof(int));
                 Columns.Add("NIF", typeof(string));
                 Columns.Add("NOMBRE", typeof(string));
+                Columns.Add("ESCLIENTE", typeof(int));
+                Columns.Add("ESPROVEEDOR", typeof(int));
+                Columns.Add("ESTITULAR", typeof(int));
                 Columns.Add("TIPOINGRESO", typeof(string));
                 Columns.Add("TIPOGASTO", typeof(string));
                 Columns.Add("ORIGENGASTO", typeof(string));
                 Columns.Add("OPERACIONESPECIFICA", typeof(string));
             }
 
+            public DataColumn IDColumn { get { return Columns["ID"]; } }
             public DataColumn NIFColumn { get { return Columns["NIF"]; } }
             public DataColumn NOMBREColumn { get { return Columns["NOMBRE"]; } }
+            public DataColumn ESCLIENTEColumn { get { return Columns["ESCLIENTE"]; } }
+            public DataColumn ESPROVEEDORColumn { get { return Columns["ESPROVEEDOR"]; } }
+            public DataColumn ESTITULARColumn { get { return Columns["ESTITULAR"]; } }
             public DataColumn TIPOINGRESOColumn { get { return Columns["TIPOINGRESO"]; } }
             public DataColumn TIPOGASTOColumn { get { return Columns["TIPOGASTO"]; } }
             public DataColumn ORIGENGASTOColumn { get { return Columns["ORIGENGASTO"]; } }
@@ -49,12 +57,24 @@ namespace Elredor.ContamaticaUtils.Data
         public partial class ENTIDAD_ECARow : DataRow
         {
             internal ENTIDAD_ECARow(DataRowBuilder builder) : base(builder) { }
+            public int ID { get { return (int)this["ID"]; } set { this["ID"] = value; } }
+            public bool IsIDNull() { return IsNull("ID"); }
+            public void SetIDNull() { this["ID"] = DBNull.Value; }
             public string NIF { get { return (string)this["NIF"]; } set { this["NIF"] = value; } }
             public bool IsNIFNull() { return IsNull("NIF"); }
             public void SetNIFNull() { this["NIF"] = DBNull.Value; }
             public string NOMBRE { get { return (string)this["NOMBRE"]; } set { this["NOMBRE"] = value; } }
             public bool IsNOMBRENull() { return IsNull("NOMBRE"); }
             public void SetNOMBRENull() { this["NOMBRE"] = DBNull.Value; }
+            public int ESCLIENTE { get { return (int)this["ESCLIENTE"]; } set { this["ESCLIENTE"] = value; } }
+            public bool IsESCLIENTENull() { return IsNull("ESCLIENTE"); }
+            public void SetESCLIENTENull() { this["ESCLIENTE"] = DBNull.Value; }
+            public int ESPROVEEDOR { get { return (int)this["ESPROVEEDOR"]; } set { this["ESPROVEEDOR"] = value; } }
+            public bool IsESPROVEEDORNull() { return IsNull("ESPROVEEDOR"); }
+            public void SetESPROVEEDORNull() { this["ESPROVEEDOR"] = DBNull.Value; }
+            public int ESTITULAR { get { return (int)this["ESTITULAR"]; } set { this["ESTITULAR"] = value; } }
+            public bool IsESTITULARNull() { return IsNull("ESTITULAR"); }
+            public void SetESTITULARNull() { this["ESTITULAR"] = DBNull.Value; }
             public string TIPOINGRESO { get { return (string)this["TIPOINGRESO"]; } set { this["TIPOINGRESO"] = value; } }
             public bool IsTIPOINGRESONull() { return IsNull("TIPOINGRESO"); }
             public void SetTIPOINGRESONull() { this["TIPOINGRESO"] = DBNull.Value; }
@@ -73,8 +93,12 @@ namespace Elredor.ContamaticaUtils.Data
         {
             public ENTIDAD_ALRITRADataTable() : base("ENTIDAD_ALRITRA")
             {
+                Columns.Add("ID", typeof(int));
                 Columns.Add("NIF", typeof(string));
                 Columns.Add("NOMBRE", typeof(string));
+                Columns.Add("ESCLIENTE", typeof(int));
+                Columns.Add("ESPROVEEDOR", typeof(int));
+                Columns.Add("ESTITULAR", typeof(int));
                 Columns.Add("TIPOINGRESO", typeof(string));
                 Columns.Add("TIPOGASTO", typeof(string));
                 Columns.Add("CLAVEOPERACIONINGRESO", typeof(string));
@@ -83,8 +107,12 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("TIPOOPERACIONGASTO", typeof(string));
             }
 
+            public DataColumn IDColumn { get { return Columns["ID"]; } }
             public DataColumn NIFColumn { get { return Columns["NIF"]; } }
             public DataColumn NOMBREColumn { get { return Columns["NOMBRE"]; } }
+            public DataColumn ESCLIENTEColumn { get { return Columns["ESCLIENTE"]; } }
+            public DataColumn ESPROVEEDORColumn { get { return Columns["ESPROVEEDOR"]; } }
+            public DataColumn ESTITULARColumn { get { return Columns["ESTITULAR"]; } }
             public DataColumn TIPOINGRESOColumn { get { return Columns["TIPOINGRESO"]; } }
             public DataColumn TIPOGASTOColumn { get { return Columns["TIPOGASTO"]; } }
             public DataColumn CLAVEOPERACIONINGRESOColumn { get { return Columns["CLAVEOPERACIONINGRESO"]; } }
@@ -100,12 +128,24 @@ namespace Elredor.ContamaticaUtils.Data
         public partial class ENTIDAD_ALRITRARow : DataRow
         {
             internal ENTIDAD_ALRITRARow(DataRowBuilder builder) : base(builder) { }
+            public int ID { get { return (int)this["ID"]; } set { this["ID"] = value; } }
+            public bool IsIDNull() { return IsNull("ID"); }
+            public void SetIDNull() { this["ID"] = DBNull.Value; }
             public string NIF { get { return (string)this["NIF"]; } set { this["NIF"] = value; } }
             public bool IsNIFNull() { return IsNull("NIF"); }
             public void SetNIFNull() { this["NIF"] = DBNull.Value; }
             public string NOMBRE { get { return (string)this["NOMBRE"]; } set { this["NOMBRE"] = value; } }
             public bool IsNOMBRENull() { return IsNull("NOMBRE"); }
             public void SetNOMBRENull() { this["NOMBRE"] = DBNull.Value; }
+            public int ESCLIENTE { get { return (int)this["ESCLIENTE"]; } set { this["ESCLIENTE"] = value; } }
+            public bool IsESCLIENTENull() { return IsNull("ESCLIENTE"); }
+            public void SetESCLIENTENull() { this["ESCLIENTE"] = DBNull.Value; }
+            public int ESPROVEEDOR { get { return (int)this["ESPROVEEDOR"]; } set { this["ESPROVEEDOR"] = value; } }
+            public bool IsESPROVEEDORNull() { return IsNull("ESPROVEEDOR"); }
+            public void SetESPROVEEDORNull() { this["ESPROVEEDOR"] = DBNull.Value; }
+            public int ESTITULAR { get { return (int)this["ESTITULAR"]; } set { this["ESTITULAR"] = value; } }
+            public bool IsESTITULARNull() { return IsNull("ESTITULAR"); }
+            public void SetESTITULARNull() { this["ESTITULAR"] = DBNull.Value; }
             public string TIPOINGRESO { get { return (string)this["TIPOINGRESO"]; } set { this["TIPOINGRESO"] = value; } }
             public bool IsTIPOINGRESONull() { return IsNull("TIPOINGRESO"); }
             public void SetTIPOINGRESONull() { this["TIPOINGRESO"] = DBNull.Value; }

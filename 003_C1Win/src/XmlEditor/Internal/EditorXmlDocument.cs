@@ -105,10 +105,17 @@ namespace C1.Win.XmlEditor.Internal
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Encoding = convertToUTF8 || encoding == null ? new UTF8Encoding(false) : encoding;
 			settings.OmitXmlDeclaration = true;
+			// The loaded document points at the editor's temporary DTD; the file gets the public
+			// XHTML 1.0 DOCTYPE of the editor's XHTML type instead.
+			if (copy.DocumentType != null)
+				copy.RemoveChild(copy.DocumentType);
+			bool strict = _editor.XhtmlType == XhtmlType.Strict;
 			XmlWriter writer = target is string ? XmlWriter.Create(target as string, settings) : XmlWriter.Create(target as Stream, settings);
 			using (writer)
 			{
-				copy.Save(writer);
+				writer.WriteDocType("html", strict ? "-//W3C//DTD XHTML 1.0 Strict//EN" : "-//W3C//DTD XHTML 1.0 Transitional//EN",
+					strict ? "http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd" : "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd", null);
+				copy.DocumentElement.WriteTo(writer);
 			}
 			return true;
 		}
@@ -124,7 +131,16 @@ namespace C1.Win.XmlEditor.Internal
 				name = Const.IDs.TransactionID + (++_versionCounter).ToString() + "-" + name;
 			if (!overwrite && _versions.ContainsKey(name))
 				return name;
-			_versions[name] = _document.DocumentElement != null ? _document.DocumentElement.CloneNode(true) : null;
+			// Cloning inside the document raises its node events; they are no edit.
+			Lock();
+			try
+			{
+				_versions[name] = _document.DocumentElement != null ? _document.DocumentElement.CloneNode(true) : null;
+			}
+			finally
+			{
+				Unlock();
+			}
 			return name;
 		}
 

@@ -117,14 +117,14 @@ namespace C1.Win.XmlEditor.Internal
 				// Units described as MSH.Action are skipped, and the first other unit gives the
 				// name instead.
 				if (s != MSH.Action)
-					return s;
+					return GetReadableName(s);
 
 				//Special MS case:
 				IEnumOleUndoUnits enm = omgr.EnumUndoable();
 				s = GetUndoName(enm);
 				Common.ReleaseComObject(enm);
 
-				return GetReadableName(s);
+				return s;
 			}
 		}
 

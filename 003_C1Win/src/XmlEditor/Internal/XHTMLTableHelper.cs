@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Table = C1.Win.XmlEditor.UICustomization.Table;
-using TableCell = C1.Win.XmlEditor.UICustomization.TableCell;
 
 namespace C1.Win.XmlEditor.Internal
 {
+	using Table = C1.Win.XmlEditor.UICustomization.Table;
+	using TableCell = C1.Win.XmlEditor.UICustomization.TableCell;
+
 	/// <summary>
 	/// Table commands on the editor's selection: the cells it covers, what may be done with them,
 	/// and the row, column, merge and split edits on the XML table.

@@ -1112,6 +1112,9 @@ namespace C1.Win.XmlEditor.Internal
             // The DTD has to be processed for validation against the custom DTD file to happen at
             // all.
             settings.ProhibitDtd = false;
+            // The custom DTD is a local file; it is read only through a resolver, which net48 no
+            // longer sets by default.
+            settings.XmlResolver = new XmlUrlResolver();
             settings.ValidationEventHandler += new ValidationEventHandler(SchemaValidationEventHandler);
             settings.IgnoreWhitespace = false;
 

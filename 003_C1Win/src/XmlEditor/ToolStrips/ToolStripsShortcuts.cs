@@ -144,11 +144,11 @@ namespace C1.Win.XmlEditor.ToolStrips
 			AddShortcut(Modifiers.Control, Keys.A, CommandButton.SelectAll);
 
 			AddShortcut(Modifiers.Control, Keys.C, CommandButton.Copy);
-			AddShortcut(Modifiers.ControlShift, Keys.Insert, CommandButton.Copy);
+			AddShortcut(Modifiers.Control, Keys.Insert, CommandButton.Copy);
 			AddShortcut(Modifiers.Control, Keys.X, CommandButton.Cut);
-			AddShortcut(Modifiers.Control, Keys.Delete, CommandButton.Cut);
+			AddShortcut(Modifiers.Shift, Keys.Delete, CommandButton.Cut);
 			AddShortcut(Modifiers.Control, Keys.V, CommandButton.Paste);
-			AddShortcut(Modifiers.ControlShift, Keys.Insert, CommandButton.Paste);
+			AddShortcut(Modifiers.Shift, Keys.Insert, CommandButton.Paste);
 			AddShortcut(Modifiers.Control, Keys.Space, CommandButton.ClearFormatting);
 			AddShortcut(Modifiers.Control, Keys.F, CommandButton.Find);
 			AddShortcut(Modifiers.Control, Keys.H, CommandButton.Replace);

@@ -21,7 +21,10 @@ namespace Elredor.UpdateManager
         CheckingVersion,
         DownloadingNewVersion,
         NewVersionDownloaded,
-        ReadyForInstall
+        ReadyForInstall,
+
+        // Nombre con el que lo lee la aplicación: la comprobación ha terminado con una respuesta.
+        NewVersionFound = CheckingVersion
     }
 
     public enum ProductStatus
@@ -30,7 +33,12 @@ namespace Elredor.UpdateManager
         UpToDate,
         UpdatePending,
         UpdateMandatory,
-        PatchPending
+        PatchPending,
+
+        // Nombres con los que los lee la aplicación.
+        PendingUpdate = UpdatePending,
+        UpdateRequired = UpdateMandatory,
+        UpdateAvailable = PatchPending
     }
 
 

@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using Elredor.ContamaticaUtils;
+using Xunit;
+
+namespace Accounting.Tests
+{
+    public class AccountingEntryGeneratorTests
+    {
+        private static Stream Metadata(string withheldBase)
+        {
+            string xml = "<accountingMetadata>"
+                + "<invoice><date>2024-03-15</date><concept>Servicios</concept><documentNumber>F-12</documentNumber><serie>A</serie>"
+                + "<totalAmount>1280</totalAmount><vendorVATID>" + ContextData.ThirdParty + "</vendorVATID><recipientVATID>" + ContextData.Company + "</recipientVATID></invoice>"
+                + "<taxOutput><tax><TaxableBase>1000</TaxableBase><TaxRate>21</TaxRate><TaxAmount>210</TaxAmount></tax>"
+                + "<tax><TaxableBase>200</TaxableBase><TaxRate>10</TaxRate><TaxAmount>20</TaxAmount></tax></taxOutput>"
+                + "<taxWithHeld><tax><TaxableBase>" + withheldBase + "</TaxableBase><TaxRate>15</TaxRate><TaxAmount>150</TaxAmount></tax></taxWithHeld>"
+                + "</accountingMetadata>";
+            return new MemoryStream(Encoding.UTF8.GetBytes(xml));
+        }
+
+        private static string[] Codes(XElement group)
+        {
+            return group.Elements().Select(e => e.Name.LocalName + ":" + (string)e.Attribute("COD_SUBCTA")).ToArray();
+        }
+
+        [Fact]
+        public void InvoiceWithTwoVatRatesAndWithholdingBecomesEntryXml()
+        {
+            MemoryStream output = new MemoryStream();
+            bool done = new AccountingEntryGenerator().GenerateEntriesContamatica(output, ContextData.Create(), Metadata("1000"), null, null, null);
+
+            Assert.True(done);
+            output.Position = 0;
+            XElement entries = XElement.Load(output);
+            XElement[] groups = entries.Elements("AGRUPACION").ToArray();
+            Assert.Equal(2, groups.Length);
+            Assert.Equal(new[] { "APUNTE000:700000000", "APUNTE111:477000021", "APUNTE333:475100015" }, Codes(groups[0]));
+            Assert.Equal(new[] { "APUNTE000:700000000", "APUNTE111:477000010" }, Codes(groups[1]));
+            Assert.Equal(new[] { "0", "1" }, groups.Select(g => (string)g.Attribute("ORIGEN")));
+            Assert.Equal(new[] { "APUNTE444:430000001" }, Codes(entries.Element("APUNTES")));
+            Assert.Equal("17", (string)entries.Attribute("TipoOperacion"));
+        }
+
+        [Fact]
+        public void BookAccountsGivenForTheEntryTakeThePlaceOfTheSuggestions()
+        {
+            string book = "<NewDataSet>"
+                + "<asientoCpto><TIPO_APUNTE>4</TIPO_APUNTE><COD_SUBCTA>430000002</COD_SUBCTA><IDSUBCTA>5</IDSUBCTA>"
+                + "<TipoBien>1</TipoBien><TipoOperacion>3</TipoOperacion><INCL_347_349>0</INCL_347_349><INCL_340>1</INCL_340><FECHA_OP/><FECHA_EX/></asientoCpto>"
+                + "<asientoCpto><TIPO_APUNTE>0</TIPO_APUNTE><COD_SUBCTA>477000099</COD_SUBCTA><IDSUBCTA>6</IDSUBCTA></asientoCpto>"
+                + "<asientoCpto><TIPO_APUNTE>1</TIPO_APUNTE><COD_SUBCTA>705000000</COD_SUBCTA><IDSUBCTA>7</IDSUBCTA></asientoCpto>"
+                + "<contraCta><COD_SUBCTA>473000000</COD_SUBCTA><IDSUBCTA>8</IDSUBCTA></contraCta>"
+                + "</NewDataSet>";
+            MemoryStream output = new MemoryStream();
+            // The withholding's base (500) matches no output tax, so it forms a group of its own.
+            new AccountingEntryGenerator().GenerateEntriesContamatica(output, ContextData.Create(), Metadata("500"),
+                new MemoryStream(Encoding.UTF8.GetBytes(book)), null, null);
+
+            output.Position = 0;
+            XElement entries = XElement.Load(output);
+            XElement[] groups = entries.Elements("AGRUPACION").ToArray();
+            Assert.Equal(3, groups.Length);
+            Assert.Equal(new[] { "APUNTE000:705000000", "APUNTE111:477000099" }, Codes(groups[0]));
+            Assert.Empty(groups[2].Elements());
+            Assert.Equal(new[] { "APUNTE444:430000002" }, Codes(entries.Element("APUNTES")));
+            Assert.Equal("3", (string)entries.Attribute("TipoOperacion"));
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Data;
+using System.Linq;
+using Elredor.ContamaticaUtils;
+using Elredor.ContamaticaUtils.Data;
+using Xunit;
+
+namespace Accounting.Tests
+{
+    public class AccountingExpertTests
+    {
+        private static string[] Codes(DataView view)
+        {
+            return view.Cast<DataRowView>().Select(r => (string)r["CODIGO"]).ToArray();
+        }
+
+        [Fact]
+        public void VendorAccountsRankTheLinkedOnesFirst()
+        {
+            AccountingExpert expert = new AccountingExpert(ContextData.Create());
+
+            string[] received = Codes(expert.getCuentaTercero(ContextData.ThirdParty, AccountingExpert.InvoiceType.recibida));
+            string[] issued = Codes(expert.getCuentaTercero(ContextData.ThirdParty, AccountingExpert.InvoiceType.emitida));
+
+            // Two linked supplier accounts share rank 20000; the unlinked one keeps 200000.
+            Assert.Equal(3, received.Length);
+            Assert.Equal(new[] { "400000001", "410000002" }, received.Take(2).OrderBy(c => c));
+            Assert.Equal("400000009", received[2]);
+            // A single linked customer account gets 100000, ahead of the other customer account.
+            Assert.Equal(new[] { "430000001", "430000002" }, issued);
+        }
+
+        [Fact]
+        public void TaxAccountsFollowTheRateAndKind()
+        {
+            AccountingExpert expert = new AccountingExpert(ContextData.Create());
+
+            Assert.Equal(new[] { "477000010" }, Codes(expert.getCuentaIVA("430000001", 10, AccountingExpert.InvoiceType.emitida)));
+            Assert.Equal(new[] { "475100015" }, Codes(expert.getCuentaRetencion("430000001", 15, AccountingExpert.InvoiceType.emitida)));
+        }
+
+        [Fact]
+        public void IncomeAndExpenseLookupParsesForEveryInvoiceType()
+        {
+            AccountingExpert expert = new AccountingExpert(ContextData.Create());
+
+            Assert.NotNull(expert.getCuentaIngresoGasto("400000001", AccountingExpert.InvoiceType.recibida));
+            Assert.NotNull(expert.getCuentaIngresoGasto("400000001", AccountingExpert.InvoiceType.non_defined));
+        }
+
+        [Fact]
+        public void EntityAccountsAreFoundByRole()
+        {
+            AccountingExpert expert = new AccountingExpert(ContextData.Create());
+
+            Assert.True(expert.ExistsAccountEntity(ContextData.ThirdParty, AccountingExpert.TerceroType.emisor));
+            Assert.True(expert.ExistsAccountEntity(ContextData.ThirdParty, AccountingExpert.TerceroType.receptor));
+            Assert.False(expert.ExistsAccountEntity("C33333333", AccountingExpert.TerceroType.emisor));
+        }
+
+        [Fact]
+        public void NewAccountOfAnEntityIsSuggestedForIt()
+        {
+            InvoiceContextData context = ContextData.Create();
+            AccountingExpert expert = new AccountingExpert(context);
+            InvoiceContextData.SUBCTARow account = context.SUBCTA.NewSUBCTARow();
+            account.CODIGO = "400000077";
+            InvoiceContextData.ENTIDADRow entity = context.ENTIDAD.NewENTIDADRow();
+            entity.NIF = "C33333333";
+
+            expert.AddAccount(account, entity);
+
+            Assert.Equal("S", entity.ESPROVEEDOR);
+            Assert.Equal("400000077", Codes(expert.getCuentaTercero("C33333333", AccountingExpert.InvoiceType.recibida))[0]);
+        }
+    }
+}

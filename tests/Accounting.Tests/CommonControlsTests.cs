@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Elredor.Common.Controls;
+using Xunit;
+
+namespace Accounting.Tests
+{
+    public class CommonControlsTests
+    {
+        [Fact]
+        public void CollapsablePanelMinimizesAndRestoresWithItsEvents()
+        {
+            List<string> events = new List<string>();
+            CollapsablePanel panel = new CollapsablePanel();
+            panel.PanelMinimizing += (s, e) => events.Add("minimizing:" + panel.Visible);
+            panel.PanelMinimized += (s, e) => events.Add("minimized:" + panel.Visible);
+            panel.PanelRestored += (s, e) => events.Add("restored:" + panel.Visible);
+
+            panel.MinimizePanel();
+            panel.RestorePanel();
+
+            Assert.Equal(new[] { "minimizing:True", "minimized:False", "restored:True" }, events);
+        }
+    }
+}

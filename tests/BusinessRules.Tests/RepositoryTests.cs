@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using System.Xml.XPath;
+using Elredor.DocumentRepository;
+using Elredor.NavegaDoc.BusinessRules;
+using Elredor.NavegaDoc.Data;
+using Xunit;
+
+namespace BusinessRules.Tests
+{
+    /// <summary>
+    /// Business rules over a document repository of their own (Firebird index on 127.0.0.1:3069),
+    /// removed afterwards.
+    /// </summary>
+    public class RepositoryTests : IDisposable
+    {
+        const string USER = "tester";
+        readonly string name = "BR" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        readonly RepositoryHelper repository = new RepositoryHelper();
+        readonly List<string> files = new List<string>();
+
+        // Repositories live beside the folder of 010's assembly.
+        static readonly string BaseDir = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(typeof(RepositoryHelper).Assembly.Location)), "Repositories");
+
+        public RepositoryTests()
+        {
+            // The repository is created as 010 does it (its factory is internal to 010).
+            string index_dir = Path.Combine(BaseDir, name, "Index");
+            Directory.CreateDirectory(index_dir);
+            Process.Start("chmod", "777 " + index_dir).WaitForExit();
+            Type factory = typeof(RepositoryHelper).Assembly.GetType("Elredor.DocumentRepository.IndexBBDDImplements.RepositoryFactory");
+            Assert.NotNull(factory.GetMethod("Create", new[] { typeof(string), typeof(string) }).Invoke(Activator.CreateInstance(factory, true), new object[] { name, USER }));
+            Assert.True(repository.OpenRepository(name, USER, @"Schemas\Relationships.xsd"));
+        }
+
+        public void Dispose()
+        {
+            FirebirdSql.Data.FirebirdClient.FbConnection.ClearAllPools();
+            Directory.Delete(Path.Combine(BaseDir, name), true);
+            files.ForEach(File.Delete);
+        }
+
+        /// <summary>A PDF whose pages have the given sizes in points, with nothing drawn.</summary>
+        string WritePdf(params int[][] page_sizes)
+        {
+            List<string> objects = new List<string>();
+            objects.Add("<< /Type /Catalog /Pages 2 0 R >>");
+            objects.Add("<< /Type /Pages /Kids [" + string.Join(" ", page_sizes.Select((s, i) => (i + 3) + " 0 R")) + "] /Count " + page_sizes.Length + " >>");
+            objects.AddRange(page_sizes.Select(s => "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + s[0] + " " + s[1] + "] >>"));
+            StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
+            List<int> offsets = new List<int>();
+            for (int i = 0; i < objects.Count; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            int xref = pdf.Length;
+            pdf.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
+            offsets.ForEach(o => pdf.Append(o.ToString("D10")).Append(" 00000 n \n"));
+            pdf.Append("trailer\n<< /Size ").Append(objects.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
+            files.Add(path);
+            return path;
+        }
+
+        [Fact]
+        public void PdfImport_RendersEachPageAt300DpiIntoItsOwnDocument()
+        {
+            string pdf = WritePdf(new[] { 612, 792 }, new[] { 144, 72 });
+            List<string> ids = new DocumentsImportBR(repository).ImportOneDocumentQuickly(pdf, null, DateTime.Now, 1, false, "pdf", "cabinet", "master", "account", USER);
+
+            Assert.Equal(2, ids.Count);
+            Size[] sizes = ids.Select(id =>
+            {
+                XElement page = DocumentWraper.GetPage(repository.Query(id), 1);
+                using (Stream image = new ClassifierBR(repository, null, Database.Parameters).GetDocumentImage(id, DocumentPageWrapper.GetGuid(page)))
+                using (Image bitmap = Image.FromStream(image))
+                    return bitmap.Size;
+            }).ToArray();
+            Assert.Equal(new Size(2550, 3300), sizes[0]);
+            Assert.Equal(new Size(600, 300), sizes[1]);
+        }
+
+        [Fact]
+        public void GetDocumentsByFilter_GivesTheDocumentsOfTheSelectedPeriodOnly()
+        {
+            string period = Guid.NewGuid().ToString();
+            foreach (string document_period in new[] { period, Guid.NewGuid().ToString() })
+            {
+                XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+                DocumentWraper.SetPeriod(document, document_period);
+                Assert.True(repository.AddDocument(document));
+            }
+            XElement filter = XElement.Parse("<filters><Period GUID=\"" + period + "\"/></filters>");
+
+            XElement result = new DocumentsManagerBR(repository, null, Database.Parameters).GetDocumentsByFilter(filter);
+
+            List<string> found = result.XPathSelectElements(DocumentWraper.XP_REPOSITORY_GUID_VALUE).Select(e => e.Value).ToList();
+            Assert.Single(found);
+            Assert.Equal(period, DocumentWraper.GetGUIDPeriod(repository.Query(found[0])));
+        }
+    
+        [Fact]
+        public void DeleteDocumentsDefinitely_RemovesTheDocumentsFromTheRepository()
+        {
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+            Assert.True(repository.AddDocument(document));
+            string guid = DocumentWraper.GetGuid(document);
+
+            Assert.True(new RecycleBinBR(repository, Database.Parameters, null).DeleteDocumentsDefinitely(new List<string> { guid }));
+            Assert.False(repository.ExistsDocument(guid));
+        }
+    
+        [Fact]
+        public void SearchDocuments_FindsTheVerifiedDocumentsOfThePeriodWhoseTextMatches()
+        {
+            string period = Guid.NewGuid().ToString();
+            Func<string, DocumentEnums.ContamaticaStatus, string> add = (description, state) =>
+            {
+                XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, description, DateTime.Today);
+                DocumentWraper.SetPeriod(document, period);
+                DocumentWraper.SetContamaticaState(document, state);
+                Assert.True(repository.AddDocument(document));
+                return DocumentWraper.GetGuid(document);
+            };
+            string wanted = add("factura alfa", DocumentEnums.ContamaticaStatus.Verified);
+            add("factura beta", DocumentEnums.ContamaticaStatus.Verified);
+            add("factura alfa", DocumentEnums.ContamaticaStatus.EN_CURSO);
+            XElement filter = XElement.Parse("<filters><Period GUID=\"" + period + "\"/></filters>");
+
+            XElement result = new DocumentsManagerBR(repository, null, Database.Parameters).SearchDocuments(filter, "alfa", new List<DocumentEnums.AccountingStatus>());
+
+            Assert.Equal(new[] { wanted }, result.XPathSelectElements(DocumentWraper.XP_REPOSITORY_GUID_VALUE).Select(e => e.Value));
+        }
+    }
+}

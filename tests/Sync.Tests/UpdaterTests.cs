@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Elredor.UpdateManager;
+using Xunit;
+
+namespace Sync.Tests
+{
+    public class UpdaterTests : IDisposable
+    {
+        /// <summary>
+        /// An Updater holds its day's log open until it is collected (the program makes one per
+        /// process); the next test's Updater opens the same log.
+        /// </summary>
+        public void Dispose()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
+        /// <summary>An Updater for this test assembly (product version 1.0.0.100) under the given product name.</summary>
+        private static Updater Create(string product, out CheckUpdateData[] last, out AutoResetEvent changed)
+        {
+            Assert.NotNull(StandIn.BaseUrl);
+            string assembly = typeof(UpdaterTests).Assembly.Location;
+            // A download left by an earlier test would be offered as ready to install.
+            string temporal = Path.Combine(Path.GetDirectoryName(assembly), ".TmpUpd");
+            if (Directory.Exists(temporal))
+                Directory.Delete(temporal, true);
+            Updater updater = new Updater(assembly, product, FileVersionInfo.GetVersionInfo(assembly));
+            CheckUpdateData[] data = new CheckUpdateData[1];
+            AutoResetEvent signal = new AutoResetEvent(false);
+            updater.UpdateDataChanged += (s, e) => { if (e.Error || e.CurrentCheckStatus == CheckStatus.NewVersionFound || e.CurrentCheckStatus == CheckStatus.NewVersionDownloaded) { data[0] = e; signal.Set(); } };
+            last = data;
+            changed = signal;
+            return updater;
+        }
+
+        [Theory]
+        [InlineData("ACTUAL", ProductStatus.UpToDate)]
+        [InlineData("PENDIENTE", ProductStatus.PendingUpdate)]
+        [InlineData("OBLIGATORIA", ProductStatus.UpdateRequired)]
+        public void CheckForNewVersions_ReportsTheServersStatus(string product, ProductStatus expected)
+        {
+            CheckUpdateData[] last;
+            AutoResetEvent changed;
+            Updater updater = Create(product, out last, out changed);
+
+            updater.CheckForNewVersions();
+
+            Assert.True(changed.WaitOne(20000));
+            Assert.False(last[0].Error);
+            Assert.Equal(CheckStatus.NewVersionFound, last[0].CurrentCheckStatus);
+            Assert.Equal(expected, last[0].CurrentProductStatus);
+            Assert.Equal("1.0.0.10", last[0].VersionInstalada);
+        }
+
+        [Fact]
+        public void DownloadNewVersion_ChecksTheMd5AndLeavesTheVersionReadyToInstall()
+        {
+            CheckUpdateData[] last;
+            AutoResetEvent changed;
+            Updater updater = Create("PENDIENTE", out last, out changed);
+            updater.CheckForNewVersions();
+            Assert.True(changed.WaitOne(20000));
+            Assert.False(updater.IsThereAVersionReadyToInstall());
+
+            Assert.True(updater.DownloadNewVersion());
+
+            Assert.True(changed.WaitOne(20000));
+            Assert.False(last[0].Error);
+            Assert.Equal(CheckStatus.NewVersionDownloaded, last[0].CurrentCheckStatus);
+            Assert.Equal("9.0.0.0", last[0].Version);
+            Assert.True(updater.IsThereAVersionReadyToInstall());
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using C1.Util.Licensing;
+using C1.Win.Util.Sgml;
+using C1.Win.XmlEditor;
+using C1.Win.XmlEditor.Internal;
+using C1.Win.XmlEditor.ToolStrips;
+using Xunit;
+
+namespace XmlEditor.Tests
+{
+	/// <summary>The first licence check of the process; the editor's own check comes after it and stays silent.</summary>
+	internal static class Licence
+	{
+		private static readonly Lazy<LicenseInfo> _first = new Lazy<LicenseInfo>(
+			() => ProviderInfo.Validate(typeof(C1XmlEditor), null, false));
+
+		public static LicenseInfo First { get { return _first.Value; } }
+	}
+
+	public class XmlEditorTests
+	{
+		private const string Page =
+			"<html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>T</title></head>" +
+			"<body><p class=\"x\">Hello <b>world</b></p></body></html>";
+
+		[Fact]
+		public void ConvertsHtmlPageToXhtml()
+		{
+			string xhtml = XHTMLConverter.ConvertString("<HTML><HEAD><TITLE>Old &amp; new</TITLE></HEAD><BODY><P>one<BR>two<P>three</BODY></HTML>");
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(xhtml);
+			Assert.Equal("html", doc.DocumentElement.Name);
+			Assert.Equal("Old & new", doc.SelectSingleNode("/html/head/title").InnerText);
+			Assert.Equal(2, doc.SelectNodes("/html/body/p").Count);
+			Assert.NotNull(doc.SelectSingleNode("/html/body/p/br"));
+		}
+
+		[Fact]
+		public void LoadFixesUpMissingHeadTitleAndBody()
+		{
+			XmlValidator validator = new XmlValidator(null);
+			validator.LoadCustomization(null);
+			XmlDocument doc = new XmlDocument();
+			validator.LoadXmlDocument(doc, "<html><p>text</p></html>", true, false, ConvertExtraWhitespacesMode.None);
+			Assert.NotNull(doc.SelectSingleNode("//*[local-name()='head']/*[local-name()='title']"));
+			Assert.Equal("text", doc.SelectSingleNode("//*[local-name()='body']/*[local-name()='p']").InnerText);
+		}
+
+		[Fact]
+		public void ValidationAcceptsValidAndReportsInvalidPage()
+		{
+			XmlValidator validator = new XmlValidator(null);
+			validator.LoadCustomization(null);
+			List<ValidateError> errors;
+			Assert.True(validator.Validate(Page, out errors));
+			Assert.Empty(errors);
+			Assert.False(validator.Validate(Page.Replace("<b>world</b>", "<blink>world</blink>"), out errors));
+			Assert.NotEmpty(errors);
+		}
+
+		[Fact]
+		public void InsertKeysCopyAndPasteSeparately()
+		{
+			Assert.True(ToolStripsShortcutManager.TestKeystroke(true, false, false, Keys.Insert, CommandButton.Copy));
+			Assert.True(ToolStripsShortcutManager.TestKeystroke(false, false, true, Keys.Insert, CommandButton.Paste));
+			Assert.False(ToolStripsShortcutManager.TestKeystroke(true, false, true, Keys.Insert, CommandButton.Paste));
+			Assert.True(ToolStripsShortcutManager.TestKeystroke(false, false, true, Keys.Delete, CommandButton.Cut));
+		}
+
+		[Fact]
+		public void UnlicensedUseTakesTheEvaluationPath()
+		{
+			LicenseInfo first = Licence.First;
+			Assert.False(first.IsValid);
+			Assert.Equal(LicenseStatus.Unlicensed, first.LicenseStatus);
+			Assert.True(first.ShouldNag);
+			Assert.Equal(LicenseStatus.Unlicensed, ProviderInfo.ValidateDesigntime(typeof(C1XmlEditor), null).LicenseStatus);
+			Assert.False(ProviderInfo.Validate(typeof(C1XmlEditor), null, false).ShouldNag);
+		}
+
+		[Fact]
+		public void EditorOpensAndSavesPage()
+		{
+			Assert.False(Licence.First.IsValid);
+			string dir = Path.Combine(Path.GetTempPath(), "xmleditor-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string input = Path.Combine(dir, "page.xhtml");
+			File.WriteAllText(input, Page, Encoding.UTF8);
+			using (Form form = new Form())
+			{
+				C1XmlEditor editor = new C1XmlEditor();
+				form.Controls.Add(editor);
+				editor.OpenDocument(input);
+				XmlElement b = (XmlElement)editor.Document.SelectSingleNode("//*[local-name()='b']");
+				Assert.True(b.HasAttribute("id"));
+				string output = Path.Combine(dir, "saved.xhtml");
+				Assert.True(editor.SaveDocument(output));
+				Assert.False(editor.IsDirty);
+				string saved = File.ReadAllText(output);
+				Assert.StartsWith("<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Strict//EN\"", saved);
+				Assert.Contains("<p class=\"x\">Hello <b>world</b></p>", saved);
+				Assert.Contains("charset=utf-8", saved);
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
+		public void SourceViewHighlightsTagsAttributesAndUnknownTags()
+		{
+			Assert.False(Licence.First.IsValid);
+			using (C1XmlEditor editor = new C1XmlEditor())
+			{
+				// The source view's markup: tags, attribute names and values each in their own class;
+				// a tag the schema does not know is marked invalid.
+				XmlDocument doc = new XmlDocument();
+				doc.LoadXml("<html><body><p class=\"x\">Hi <blink>there</blink></p></body></html>");
+				Dictionary<XmlNode, XmlNodeInfo> positions = new Dictionary<XmlNode, XmlNodeInfo>();
+				string source = new SourceHTMLBuilder(editor).Execute(doc, positions, null, new XmlNodeInfo());
+				Assert.Contains("<span class=\"c1_tag\">&lt;p<span class=\"c1_attr_name\"> class</span>=<span class=\"c1_attr_value\">\"x\"</span>&gt;</span>Hi ", source);
+				Assert.Contains("<span class=\"c1_tag_inv\">&lt;blink&gt;</span>there<span class=\"c1_tag_inv\">&lt;/blink&gt;</span>", source);
+			}
+		}
+	}
+}
