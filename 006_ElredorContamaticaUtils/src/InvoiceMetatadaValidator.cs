@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace Elredor.ContamaticaUtils
@@ -117,6 +118,14 @@ namespace Elredor.ContamaticaUtils
                 result.AddError(new ValidationResult.Error(ValidationResult.ErrorType.GenericWrongField, total_name));
                 if (user_profile.GetAllowAmountSugestions())
                     result.SuggestedValues[total_name] = computed_total.ToString(CultureInfo.CurrentCulture);
+            }
+
+            List<int> confidences = fields.Names.Select(name => fields.FindByName(name).Confidence).ToList();
+            if (confidences.Count > 0)
+            {
+                result.AverageConfidence = (int)Math.Round(confidences.Average());
+                result.MaxConfidence = confidences.Max();
+                result.MinConfidence = confidences.Min();
             }
 
             result.AllRight = result.ErrorList.Count == 0;

@@ -169,9 +169,28 @@ namespace Elredor.ContamaticaUtils
             return finfo;
         }
 
+        // Names the callers give to fields that the recognised data holds under another name.
+        private static readonly Dictionary<InvoiceFields, InvoiceFields> m_FieldAliases = new Dictionary<InvoiceFields, InvoiceFields>
+        {
+            { InvoiceFields.VATIDInvoiceParty, InvoiceFields.InvoiceVendorVATID },
+            { InvoiceFields.VATIDReceiptParty, InvoiceFields.InvoiceRecipientVATID },
+            { InvoiceFields.VATIdVendor, InvoiceFields.InvoiceVendorVATID },
+            { InvoiceFields.VendorVATID, InvoiceFields.InvoiceVendorVATID },
+            { InvoiceFields.VendorName, InvoiceFields.InvoiceVendorName },
+            { InvoiceFields.RecipientVATID, InvoiceFields.InvoiceRecipientVATID },
+            { InvoiceFields.RecipientName, InvoiceFields.InvoiceRecipientName },
+            { InvoiceFields.Retention, InvoiceFields.DiscountAmount }
+        };
+
+        private static string GetFieldName(InvoiceFields field)
+        {
+            InvoiceFields real_field;
+            return (m_FieldAliases.TryGetValue(field, out real_field) ? real_field : field).ToString();
+        }
+
         public FieldInfo FindField(InvoiceFields field)
         {
-            return FindByName(field.ToString());
+            return FindByName(GetFieldName(field));
         }
 
         public FieldInfo FindByName(string field_name, int row)
@@ -182,7 +201,7 @@ namespace Elredor.ContamaticaUtils
 
         public FieldInfo FindField(InvoiceFields field, int row)
         {
-            return FindByName(field.ToString(), row);
+            return FindByName(GetFieldName(field), row);
         }
 
         public List<FieldInfo> FindByPoint(Point point)

@@ -35,6 +35,10 @@ namespace Elredor.ContamaticaUtils
         }
 
         public bool AllRight = true;
+        // Recognition confidence (0-100) of the validated fields.
+        public int AverageConfidence;
+        public int MaxConfidence;
+        public int MinConfidence;
         public List<Error> ErrorList = new List<Error>();
         public Dictionary<string, object> SuggestedValues = new Dictionary<string, object>();
 

@@ -6,6 +6,7 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Data;
+using Elredor.DTS;
 using System.IO;
 using Elredor.NavegaDoc.Data;
 using Elredor.SubasientosLogic;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Linq;
 using Elredor.NavegaDoc.Utils;
 using Elredor.NavegaDoc.Data;
-using Elredor.NavegaDoc.Utils.ExtensionMethods;
 using System.Data;
 using System.IO;
 using System.Xml.Schema;
@@ -14,7 +13,6 @@ using System.Xml;
 using Elredor.Neutral_BBDD;
 using static Elredor.Neutral_BBDD.Estructuras;
 using static Elredor.Import_Export.Interfaces;
-using Elredor.NavegaDoc.Data.Multilenguaje;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Net;
@@ -200,7 +198,7 @@ namespace Elredor.Import_Export
         /// <returns></returns>
         public XElement RefreshDocumentAccountingInfo(XElement document)
         {
-            DocumentEnums.AccountingStatusSrc contabilizacion = DocumentWraper.GetAccountingStatus(document);
+            DocumentEnums.AccountingStatus contabilizacion = DocumentWraper.GetAccountingStatus(document);
             // Y se actualizan los datos de la contabilizacion del documento            
             string numAsientoDoc = DocumentWraper.GetAccountingEntries(document);
 

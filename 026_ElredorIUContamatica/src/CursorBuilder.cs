@@ -11,7 +11,7 @@ namespace Elredor.IUContamatica
     /// </summary>
     public class CursorBuilder : IDisposable
     {
-        const int MaxSize = 255;
+        const int MaxSize = 224;
         Cursor _cursor;
 
         /// <summary>
@@ -21,8 +21,9 @@ namespace Elredor.IUContamatica
         {
             Dispose();
             Size marker_size = marker.Size;
-            int width = Math.Min(MaxSize, Math.Max(marker_size.Width, marker_size.Width / 2 + image.Width));
-            int height = Math.Min(MaxSize, Math.Max(marker_size.Height, marker_size.Height / 2 + image.Height));
+            // Sides in whole 32 pixel words, as cursor bitmaps are laid out.
+            int width = Math.Min(MaxSize, (Math.Max(marker_size.Width, marker_size.Width / 2 + image.Width) + 31) / 32 * 32);
+            int height = Math.Min(MaxSize, (Math.Max(marker_size.Height, marker_size.Height / 2 + image.Height) + 31) / 32 * 32);
             using (Bitmap composed = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
             {
                 using (Graphics g = Graphics.FromImage(composed))

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
 using Elredor.Controls;
-using Elredor.NavegaDoc.Data.DocumentEnums;
+using static Elredor.NavegaDoc.Data.DocumentEnums;
 using Multilenguaje;
 
 namespace Elredor.IUNavegadoc

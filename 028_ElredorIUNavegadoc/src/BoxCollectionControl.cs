@@ -16,12 +16,12 @@ using C1.Win.C1FlexGrid;
 using System.Collections;
 using System.Drawing;
 
-using Multilenguaje = Elredor.Multilenguaje.Multilenguaje;
 
 using Elredor.Common;
 using System.Windows.Forms.VisualStyles;
 
 namespace Elredor.IUNavegadoc {
+    using Multilenguaje = Elredor.Multilenguaje.Multilenguaje;
     /// <summary>
     /// Description of UC_OpcionesImpresion.
     /// </summary>

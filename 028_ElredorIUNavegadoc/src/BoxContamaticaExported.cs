@@ -6,7 +6,7 @@ namespace Elredor.IUNavegadoc
     using Elredor.Controls;
     using Elredor.NavegaDoc.BusinessRules;
     using Elredor.NavegaDoc.Data;
-    using Elredor.NavegaDoc.Data.DocumentEnums;
+    using static Elredor.NavegaDoc.Data.DocumentEnums;
     using Elredor.NavegaDoc.Utils;
     using System;
     using System.Collections.Generic;
@@ -341,11 +341,11 @@ namespace Elredor.IUNavegadoc
             }
 
             if (exportState == ExportState.ExportErrorDuplicateDocument)
-                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetDocumentListState(selectedGuids, ExportState.Ready); }), "SetState");
+                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, ExportState.Ready); }), "SetState");
             else if (exportState == ExportState.Accepted)
-                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetDocumentListState(selectedGuids, ExportState.ExportedError); }), "SetState");
+                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, ExportState.ExportedError); }), "SetState");
             else
-                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetDocumentListState(selectedGuids, exportState); }), "SetState");
+                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, exportState); }), "SetState");
 
 
             // The indicator is closed when the "SetState" result reaches OnProcessFinished.
@@ -536,7 +536,7 @@ namespace Elredor.IUNavegadoc
             header.Columns.Add("TotalTaxAmount", typeof(decimal));
             header.Columns.Add("TotalRetencionIRPF", typeof(decimal));
             header.Columns.Add("TotalExpensesAmount", typeof(decimal));
-            Utils.XElementToDataTable(xel, header);
+            Elredor.NavegaDoc.Utils.Utils.XElementToDataTable(xel, header);
 
             // SelChange is detached while the grid is rebound, so replacing the data source does
             // not run NotifySelectedDocument and overwrite the remembered GUID. The GUID is saved
@@ -608,7 +608,7 @@ namespace Elredor.IUNavegadoc
             // The preview is cleared before the asynchronous load, so stale documents are not
             // shown while it runs.
             this.documentNavigator.Clean();
-            this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(() => this.ContamaticaBR.GetDocumentList(guid_to_paint)), "GetDocument");
+            this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(() => this.ContamaticaBR.GetDocumentsById(guid_to_paint)), "GetDocument");
                 this.ShowProgressBar(Multilenguaje.GetString("IUNavegadocExp_Loading"));
             }
         }

@@ -8,6 +8,8 @@ namespace Elredor.IUNavegadoc
     using Elredor.NavegaDoc.Data;
     using Elredor.NavegaDoc.Utils;
     using Elredor.JalveZo;
+    using AsyncInvoker = Elredor.NavegaDoc.Utils.AsyncInvoker;
+    using AsyncInvokerEventArgs = Elredor.NavegaDoc.Utils.AsyncInvokerEventArgs;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -20,7 +22,7 @@ namespace Elredor.IUNavegadoc
     using System.Xml.Linq;
     using System.Xml.XPath;
 
-    public class BoxContamaticaProcessing : UserControl, IUContamatica
+    public class BoxContamaticaProcessing : UserControl, IboxContamatica
     {
         private CollapsableSplitter contamaticaSplitContainer;
         private C1FlexGrid _docGrid;
@@ -282,7 +284,7 @@ namespace Elredor.IUNavegadoc
                 // unchanged until the "generateQueue" result reaches getData.
                 AsyncInvoker.MethodInvoker processDelegate = delegate
                 {
-                    return this._MBR.generateQueue(selected_documents_to_send, infoString);
+                    return this._MBR.SendDocumentsToContamaticaServer(selected_documents_to_send, this._IBatchManager, infoString);
                 };
                 this._MBR.Invoke(processDelegate, "generateQueue");
                 this.ShowProgressBar(Multilenguaje.Multilenguaje.GetString("lbl_create_queue"));
@@ -316,7 +318,7 @@ namespace Elredor.IUNavegadoc
             {
                 AsyncInvoker.MethodInvoker processDelegate = delegate
                 {
-                    return this._MBR.generateQueueByDocumentsJoinPages(selected_documents_to_send, infoString);
+                    return this._MBR.CreateDocumentJoinAndSendDocumentToContamaticaServer(selected_documents_to_send, this._IBatchManager, infoString, FiltersHelper.GetFilteredDocumentType(this._current_filter), this._current_filter);
                 };
                 // The same "generateQueue" id as the per-document path is used, so getData only
                 // closes the progress bar for it.
@@ -599,7 +601,7 @@ namespace Elredor.IUNavegadoc
         {
             AsyncInvoker.MethodInvoker processDelegate = delegate
             {
-                return this._MBR.GetXDocumentsOnBox(selected_guid_documents_to_get);
+                return this._MBR.GetDocumentsById(selected_guid_documents_to_get);
             };
             // The viewer is cleared before the load so that the old selection's pages are not
             // mixed with the new ones.
@@ -635,7 +637,7 @@ namespace Elredor.IUNavegadoc
             {
                 AsyncInvoker.MethodInvoker processDelegate = delegate
                 {
-                    return this._MBR.SendToContamatica(selected_guid_documents_to_send, infoString);
+                    return this._MBR.SendDocumentsToContamaticaServer(selected_guid_documents_to_send, this._IBatchManager, infoString);
                 };
                 // This id makes getData reload the list once sending ends, so the sent documents
                 // drop out of the grid.
@@ -790,7 +792,7 @@ namespace Elredor.IUNavegadoc
         {
             this._MBR = contamatica_business_rule;
             this._visorImage.SetIDocumentImagesBR(contamatica_business_rule);
-            this._MBR.ProcessFinish += new AsyncInvoker.ProcessFinishHandler(this.getData);
+            this._MBR.ProcessFinish += new AsyncInvoker.ProcessFinishHandler(this.filterDocumentsBRInvoke);
             return true;
         }
 

@@ -12,7 +12,7 @@ using Multilenguaje;
 using Elredor.NavegaDoc;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
-using Elredor.NavegaDoc.Data.TablasNavegadoc;
+using static Elredor.NavegaDoc.Data.TablasNavegadoc;
 using Elredor.NavegaDoc.Utils;
 using Elredor.Common.Controls;
 using Elredor.Import_Export;

@@ -16,7 +16,9 @@ using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
 using Elredor.JalveZo;
-using Utils = Elredor.NavegaDoc.BusinessRules.Utils;
+using AsyncInvoker = Elredor.NavegaDoc.Utils.AsyncInvoker;
+using AsyncInvokerEventArgs = Elredor.NavegaDoc.Utils.AsyncInvokerEventArgs;
+using Utils = Elredor.IUNavegadoc.Utils;
 
 namespace Elredor.IUNavegadoc
 {
@@ -277,7 +279,7 @@ namespace Elredor.IUNavegadoc
 
 					m_classifier_business_rule.Invoke(delegate
 				                    {
-				                        return m_classifier_business_rule.GetDocuments(filter_copy);
+				                        return m_classifier_business_rule.GetUnclassifiedDocumentList(filter_copy);
 				                    }, "LoadDocuments");
 					// Closed by the LoadDocuments case in OnProcessFinish.
 					ShowProgressBar(Multilenguaje.GetString("msgLoadingDocuments"));
@@ -352,7 +354,7 @@ namespace Elredor.IUNavegadoc
 
 							m_classifier_business_rule.Invoke(delegate
 							                                  {
-							                                      return m_classifier_business_rule.DisJoinDocument(doc_guid);
+							                                      return m_classifier_business_rule.CreateSeparatedDocumentsFromEff2(doc_guid);
 							                                  }, "DisJoinDocument");
 					
 							this.ShowProgressBar(Multilenguaje.GetString("msgSplittingPagesAndCreateNew"));
@@ -595,7 +597,7 @@ namespace Elredor.IUNavegadoc
 			Scanner escaner = new Scanner(this.FindForm());
 			// Scan results arrive at OnProcessFinish the same way business-rule results do, so
 			// their ids go through the same switch.
-			escaner.EndScanEvent += new Scanner.EndScanEventHandler(OnProcessFinish);
+			escaner.EndScanEvent += new Scanner.EndScanEventHandler(OnScanFinish);
 			// ScannerSettings passes true and StartScanner passes false for the first argument.
 			// Otherwise both acquire the same way.
 			escaner.Acquire(true, useDefaultSettings, profile);
@@ -603,10 +605,22 @@ namespace Elredor.IUNavegadoc
 			escaner = null;
 		}
 
+		/// <summary>
+		/// Each scanned image (multipage TIFF) is added as an unclassified document; the result comes
+		/// back through OnProcessFinish as "AddUnClassifiedPage".
+		/// </summary>
+		private void OnScanFinish(Stream stream)
+		{
+			XElement filter_values = GetCurrentFilter();
+			m_classifier_business_rule.Invoke(delegate { return m_classifier_business_rule.AddUnClassifiedDocument(stream, filter_values, string.Empty); }, "AddUnClassifiedPage");
+			m_imported_files++;
+			ShowProgressBar(Multilenguaje.GetString("msgProcessingPDFFile"));
+		}
+
 		public void StartScanner(bool useDefaultSettings, int profile)
 		{
 			Scanner escaner = new Scanner(this.FindForm());
-			escaner.EndScanEvent += new Scanner.EndScanEventHandler(OnProcessFinish);
+			escaner.EndScanEvent += new Scanner.EndScanEventHandler(OnScanFinish);
 			escaner.Acquire(false, useDefaultSettings, profile);
 		
 			escaner = null;

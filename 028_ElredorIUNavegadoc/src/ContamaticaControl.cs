@@ -9,6 +9,8 @@ namespace Elredor.IUNavegadoc
     using Elredor.NavegaDoc.Data;
     using Elredor.NavegaDoc.Utils;
     using Elredor.JalveZo;
+    using AsyncInvoker = Elredor.NavegaDoc.Utils.AsyncInvoker;
+    using AsyncInvokerEventArgs = Elredor.NavegaDoc.Utils.AsyncInvokerEventArgs;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -339,7 +341,7 @@ namespace Elredor.IUNavegadoc
                 // The string is the invoke ID matched in HandleProcessContamaticaFinish; renaming
                 // it on one side only stops the refresh and the end event. The begin event is
                 // raised after Invoke returns.
-                contamaticaBR.Invoke(delegate { ChangeContamaticaState(exportState, documents); }, "ExcludeSelectedDocumentsFromContamaticaFlow");
+                contamaticaBR.Invoke(delegate { ChangeContamaticaState(exportState, documents); return null; }, "ExcludeSelectedDocumentsFromContamaticaFlow");
                 if (beginProcess != null)
                     beginProcess(this, Multilenguaje.Multilenguaje.GetString("MensajePreparandoEnvio"));
             }
@@ -351,13 +353,13 @@ namespace Elredor.IUNavegadoc
             if (documents_guids_list.Count == 0)
                 return;
 
-            contamaticaBR.Invoke(delegate { AddDocumentsToContamatica(documents_guids_list); }, "AddDocumentsToContamaticaFlow");
+            contamaticaBR.Invoke(delegate { AddDocumentsToContamatica(documents_guids_list); return null; }, "AddDocumentsToContamaticaFlow");
 			if (beginProcess != null)
 				beginProcess(this, Multilenguaje.Multilenguaje.GetString("MensajePreparandoEnvio"));
         }
         public bool AddDocumentsToContamaticaFlow(XElement filters, string document_type)
         {
-            contamaticaBR.Invoke(delegate { AddDocumentsToContamatica(filters, document_type); }, "AddDocumentsToContamaticaFlow");
+            contamaticaBR.Invoke(delegate { AddDocumentsToContamatica(filters, document_type); return null; }, "AddDocumentsToContamaticaFlow");
         	if (beginProcess != null)
 				beginProcess(this, Multilenguaje.Multilenguaje.GetString("MensajePreparandoEnvio"));
             return true;

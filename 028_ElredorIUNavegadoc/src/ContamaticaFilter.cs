@@ -326,7 +326,7 @@ namespace Elredor.IUNavegadoc
             this.companyPeriodBRule = CompanyPeriodBRule;
             // Every call adds another ProcessFinish handler, so each async result is handled once
             // per call made with the same rule object.
-            this.companyPeriodBRule.ProcessFinish += new AsyncInvoker.ProcessFinishHandler(companyPeriodBRule_ProcessFinish);
+            this.companyPeriodBRule.ProcessFinish += new AsyncInvoker.ProcessFinishHandler(HandleAsyncEvents);
             this.company_period_control.SetWorkingBR(CompanyPeriodBRule);
         }
 

@@ -305,6 +305,7 @@ namespace Elredor.IUNavegadoc
             this.cpbr.Invoke(delegate
             {
                 ShowCompanyPeriodCounters(counters_data);
+                return null;
             }, "SetTwoLevelCounters3");
         }
 
@@ -322,6 +323,7 @@ namespace Elredor.IUNavegadoc
             this.cpbr.Invoke(delegate
             {
                 ShowCompanyPeriodBoxes(counters_data);
+                return null;
             }, "SetTwoLevelCounters4");
         }
 

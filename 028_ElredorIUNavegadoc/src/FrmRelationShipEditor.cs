@@ -34,7 +34,7 @@ namespace Elredor.IUNavegadoc {
       this.cuentaTotal = totalAccount;
       Elredor.NavegaDoc.Utils.NavegadocProfile perfil = new Elredor.NavegaDoc.Utils.NavegadocProfile();
       this.Icon = perfil.GetProductIcon();
-      Multilenguaje.Utils.SetMultiLanguage(this);
+      Utils.SetMultiLanguage(this);
 
 			Defs();
 		}

@@ -260,7 +260,7 @@ namespace Elredor.IUNavegadoc
             if (guid_doc_list.Count > 0)
             {
 
-                _recycleBinBR.Invoke(() => _recycleBinBR.RestoreDeletedDocuments(selected_docs), "RestoreDeletedDocuments");
+                _recycleBinBR.Invoke(() => _recycleBinBR.RestoreDocuments(guid_doc_list, selected_docs), "RestoreDeletedDocuments");
 
                 _xVisor.DeleteSelectedDocuments();
 
@@ -297,7 +297,7 @@ namespace Elredor.IUNavegadoc
                 if (result == DialogResult.Yes)
                 {
 
-                    _recycleBinBR.Invoke(() => _recycleBinBR.DefinitiveDeleteSelectedDocuments(guid_doc_list), "DefinitiveDeleteSelectedDocuments");
+                    _recycleBinBR.Invoke(() => _recycleBinBR.DeleteDocumentsDefinitely(guid_doc_list), "DefinitiveDeleteSelectedDocuments");
 
                     _xVisor.DeleteSelectedDocuments();
 

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Resources;
 
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0"), DebuggerNonUserCode]
-internal sealed class Resources
+internal sealed partial class Resources
 {
 	internal Resources()
 	{

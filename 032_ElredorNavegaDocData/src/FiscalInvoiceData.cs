@@ -30,6 +30,10 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("ESPAGOENMETALICO", typeof(bool));
                 Columns.Add("IMPORTEMETALICO", typeof(decimal));
                 Columns.Add("FISCALSTATUS", typeof(int));
+                // Flags InvoiceECAValidator (006) reads from the same row.
+                Columns.Add("FLAGS_PROVEEDORCLIENTE", typeof(string));
+                Columns.Add("FLAGS_IVADIFERIDO", typeof(decimal));
+                Columns.Add("FLAGS_INTRAC", typeof(bool));
             }
 
             public ECAInvoiceValuesRow this[int index] { get { return (ECAInvoiceValuesRow)Rows[index]; } }
@@ -108,6 +112,14 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("IMPORTEMETALICO", typeof(decimal));
                 Columns.Add("IMPORTEINMUEBLES", typeof(decimal));
                 Columns.Add("FISCALSTATUS", typeof(int));
+                // Fields InvoiceAlritraValidator (006) reads from the same row.
+                Columns.Add("REGTERAPLICABLEINGRESO", typeof(string));
+                Columns.Add("TIPOOPERACIONINGRESO", typeof(string));
+                Columns.Add("CLAVEOPERACIONINGRESO", typeof(string));
+                Columns.Add("TIPOOPERACIONGASTO", typeof(string));
+                Columns.Add("CLAVEOPERACIONGASTO", typeof(string));
+                Columns.Add("PORCENTAJERETGARANTIA", typeof(decimal));
+                Columns.Add("IMPORTERETGARANTIA", typeof(decimal));
             }
 
             public AlritraInvoiceValuesRow this[int index] { get { return (AlritraInvoiceValuesRow)Rows[index]; } }

@@ -271,8 +271,8 @@ namespace C1.Win.C1FlexGrid
         internal IList<Row> SelectedRows()
         {
             List<Row> sel = new List<Row>();
-            foreach (Row r in Rows)
-                if (r.Index >= Rows.Fixed && (SelectionMode == SelectionModeEnum.ListBox ? listSelection.Contains(r) : r.Index == row)) sel.Add(r);
+            for (int i = Rows.Fixed; i < Rows.Count; i++)
+                if (SelectionMode == SelectionModeEnum.ListBox ? listSelection.Contains(Rows[i]) : i == row) sel.Add(Rows[i]);
             return sel;
         }
 

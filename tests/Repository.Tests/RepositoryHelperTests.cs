@@ -156,6 +156,30 @@ namespace Repository.Tests
         }
 
         [Fact]
+        public void CabinetDataOfAQueryIsAndedWithItsFilterAndEmptyValuesMatchUnsetFields()
+        {
+            RepositoryHelper helper = Open(CreateRepository());
+            XElement d1 = MakeDocument("d1", "INVOICE", 5, "first", "p1", MakeImage(10, 10));
+            d1.Element("CabinetData").Add(new XElement("Metadata", "OK"), new XElement("Lote", "L1"));
+            XElement d2 = MakeDocument("d2", "INVOICE", 6, "second", "p2", MakeImage(10, 10));
+            d2.Element("CabinetData").Add(new XElement("Lote", "L1"));
+            d2.Add(new XElement("UserId", "u2"));
+            helper.AddDocument(d1);
+            helper.AddDocument(d2);
+
+            Func<string, string, string, XElement> exp = (type, index, value) =>
+                new XElement("Exp", new XAttribute("type", type), new XElement("Index", index), new XElement("Value", value));
+            XElement query = new XElement("Query", new XElement("Filter", exp("equal", "CabinetData$Lote", "L1")), new XElement("CabinetData"));
+
+            Assert.Equal(new[] { "d1", "d2" }, Ids(helper.Query(query)));
+            query.Element("CabinetData").Add(exp("notequal", "CabinetData$Metadata", ""));
+            Assert.Equal(new[] { "d1" }, Ids(helper.Query(query)));
+            query.Element("CabinetData").ReplaceNodes(exp("equal", "CabinetData$Metadata", ""));
+            Assert.Equal(new[] { "d2" }, Ids(helper.Query(query)));
+            Assert.Equal(new[] { "d2" }, Ids(helper.Query(new XElement("Query", new XElement("Filter", exp("equal", "General$UserId", "u2"))))));
+        }
+
+        [Fact]
         public void UpdatedDocumentIsReindexedAndAnnouncedUnlessAskedNot()
         {
             RepositoryHelper helper = Open(CreateRepository());

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Elredor.UpdateManager;
 using Xunit;
@@ -9,18 +10,20 @@ namespace Sync.Tests
 {
     public class UpdaterTests : IDisposable
     {
+        private Updater updater;
+
         /// <summary>
-        /// An Updater holds its day's log open until it is collected (the program makes one per
-        /// process); the next test's Updater opens the same log.
+        /// An Updater holds its day's log open for its life (the program makes one per process);
+        /// the next test's Updater opens the same log.
         /// </summary>
         public void Dispose()
         {
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            if (updater != null)
+                ((FileStream)typeof(Updater).GetField("log_file", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(updater)).Close();
         }
 
         /// <summary>An Updater for this test assembly (product version 1.0.0.100) under the given product name.</summary>
-        private static Updater Create(string product, out CheckUpdateData[] last, out AutoResetEvent changed)
+        private Updater Create(string product, out CheckUpdateData[] last, out AutoResetEvent changed)
         {
             Assert.NotNull(StandIn.BaseUrl);
             string assembly = typeof(UpdaterTests).Assembly.Location;
@@ -28,7 +31,7 @@ namespace Sync.Tests
             string temporal = Path.Combine(Path.GetDirectoryName(assembly), ".TmpUpd");
             if (Directory.Exists(temporal))
                 Directory.Delete(temporal, true);
-            Updater updater = new Updater(assembly, product, FileVersionInfo.GetVersionInfo(assembly));
+            updater = new Updater(assembly, product, FileVersionInfo.GetVersionInfo(assembly));
             CheckUpdateData[] data = new CheckUpdateData[1];
             AutoResetEvent signal = new AutoResetEvent(false);
             updater.UpdateDataChanged += (s, e) => { if (e.Error || e.CurrentCheckStatus == CheckStatus.NewVersionFound || e.CurrentCheckStatus == CheckStatus.NewVersionDownloaded) { data[0] = e; signal.Set(); } };

@@ -44,5 +44,29 @@ namespace UI.Tests
                 Assert.Equal(1, values[0].TIPOGASTO);
             }
         }
+            [Fact]
+        public void AlritraSuggestsTheThirdPartyFiscalKeysForAPurchase()
+        {
+            InvoiceFiscalContextData.ENTIDAD_ALRITRADataTable entities = new InvoiceFiscalContextData.ENTIDAD_ALRITRADataTable();
+            InvoiceFiscalContextData.ENTIDAD_ALRITRARow holder = entities.NewENTIDAD_ALRITRARow();
+            holder["ID"] = 1;
+            holder["NIF"] = "A22222222";
+            holder["NOMBRE"] = "EMPRESA";
+            holder["ESTITULAR"] = 1;
+            entities.AddENTIDAD_ALRITRARow(holder);
+            FiscalInvoiceData.AlritraInvoiceValuesDataTable values = new FiscalInvoiceData.AlritraInvoiceValuesDataTable();
+
+            using (SemanticDocumentViewerAlritra viewer = new SemanticDocumentViewerAlritra())
+            {
+                viewer.SetDocument(SemanticEditorTests.Image(), new SemanticRegionCollection(SemanticEditorTests.Invoice("121")), entities, values, 0, null);
+
+                // The vendor B11111111 is new: it is added as a provisional third party and the
+                // purchase keys get its defaults.
+                Assert.Equal(2, entities.Rows.Count);
+                Assert.Equal(InvoiceAlritraValidator.DEFAULT_TIPO_GASTO, values[0]["TIPOGASTO"]);
+                Assert.Equal(InvoiceAlritraValidator.DEFAULT_CLAVE_OPERACION, values[0]["CLAVEOPERACIONGASTO"]);
+                Assert.True(values[0].IsNull("TIPOOPERACIONINGRESO"));
+            }
+        }
     }
 }

@@ -9,11 +9,10 @@ using System.Data;
 using C1.Win.C1FlexGrid;
 using C1.Win.C1FlexGrid.Util;
 
-using Utils = Elredor.NavegaDoc.Utils.Utils;
+using Utils = Elredor.Import_Export.Utils;
 using Elredor.NavegaDoc.Utils;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
-using Elredor.NavegaDoc.Common.Data;
 using Multilenguaje;
 using Elredor.ContamaticaUtils;
 using Elredor.Import_Export.Common;

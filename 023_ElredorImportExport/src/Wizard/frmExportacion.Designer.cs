@@ -4,7 +4,6 @@ using System.Data;
 
 using Elredor.NavegaDoc.Utils;
 using Multilenguaje;
-using Import_Export.Declaraciones;
 
 using System.ComponentModel;
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Elredor.NavegaDoc.Utils;
 using Multilenguaje;
-using Import_Export.Declaraciones;
 
 using C1.Win.C1FlexGrid;
 
@@ -410,7 +409,7 @@ namespace Elredor.Import_Export.Wizard
                 }
             }
 
-            NavegaDoc.Utils.GridStyle.SetGridStyle(this.gridDestinos);
+            Import_Export.GridStyle.SetGridStyle(this.gridDestinos);
         }
 
         /// <summary>
@@ -429,7 +428,7 @@ namespace Elredor.Import_Export.Wizard
             col.Caption = "Descripción";
             col.Visible = true;
 
-            NavegaDoc.Utils.GridStyle.SetGridStyle(this.gridMetodosConexion);
+            Import_Export.GridStyle.SetGridStyle(this.gridMetodosConexion);
         }
         #endregion
 

@@ -10,10 +10,7 @@ using System.Security.Principal;
 using Elredor.Import_Export;
 using static Elredor.Neutral_BBDD.Estructuras;
 using Elredor.Import_Export.Wizard;
-using DocumentRepository;
 using Elredor.ContamaticaUtils;
-using DocumentWraper.EntrySourceData;
-using Elredor.Import_Export.Wizard.Steps;
 using Elredor.Neutral_BBDD;
 namespace Elredor.Import_Export.Wizard
 {

@@ -1,0 +1,189 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using Elredor.JalveZo;
+
+namespace Elredor.IUJalveZo
+{
+    /// <summary>
+    /// Aspecto de los formularios según el producto que los abre (mismo comportamiento que la copia
+    /// interna de 007): sin un perfil de producto conocido el formulario conserva su aspecto.
+    /// </summary>
+    public class ApplicationProfileHelper
+    {
+        public enum CallerId
+        {
+            DesconocidoCaller
+        }
+
+        public CallerId callerId = CallerId.DesconocidoCaller;
+
+        public void Customize(Form form)
+        {
+            if (callerId != CallerId.DesconocidoCaller)
+            {
+                form.Icon = SystemIcons.Application;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Invitaciones (referral) del usuario de la sesión: lista de invitados y envío de una invitación
+    /// por correo a través de Elredor.JalveZo.Referral.
+    /// </summary>
+    public class FrmReferral : Form
+    {
+        private readonly Referral referral;
+        private readonly DataGridView grid = new DataGridView();
+        private readonly TextBox txtEmail = new TextBox();
+        private readonly Button btnInvite = new Button();
+        private readonly Label lblStatus = new Label();
+
+        public FrmReferral(Session session, string title)
+        {
+            Text = title;
+            Size = new Size(520, 380);
+            StartPosition = FormStartPosition.CenterParent;
+            grid.Dock = DockStyle.Fill;
+            grid.ReadOnly = true;
+            grid.AllowUserToAddRows = false;
+            Panel bottom = new Panel { Dock = DockStyle.Bottom, Height = 56 };
+            txtEmail.SetBounds(8, 8, 300, 22);
+            btnInvite.SetBounds(316, 7, 90, 24);
+            btnInvite.Text = Multilenguaje.Multilenguaje.GetString("IUNavegaDoc_Referral");
+            lblStatus.SetBounds(8, 34, 500, 18);
+            bottom.Controls.AddRange(new Control[] { txtEmail, btnInvite, lblStatus });
+            Controls.Add(grid);
+            Controls.Add(bottom);
+
+            referral = new Referral(session);
+            referral.ReferralReceived += (s, e) => OnUi(() => { grid.DataSource = referral.referrals; lblStatus.Text = e.Message; });
+            referral.Invited += (s, e) => OnUi(() => { lblStatus.Text = e.Message; referral.GetReferral(); });
+            referral.StatusUpdater += (s, e) => OnUi(() => lblStatus.Text = e.Message);
+            btnInvite.Click += (s, e) => Run(() => referral.EnviarInvitacion(txtEmail.Text.Trim()));
+            Shown += (s, e) => Run(referral.GetReferral);
+        }
+
+        private void Run(Action action)
+        {
+            try { action(); }
+            catch (Exception ex) { lblStatus.Text = ex.Message; }
+        }
+
+        private void OnUi(Action action)
+        {
+            if (IsDisposed) return;
+            if (InvokeRequired) BeginInvoke(action); else action();
+        }
+    }
+
+    /// <summary>
+    /// Administración de usuarios: pestañas de resumen (control que entrega el llamador), usuarios
+    /// de la cuenta de cliente (Elredor.JalveZo.ElredorUser) y dimensiones.
+    /// </summary>
+    public class FrmUserAdmin : Form
+    {
+        public enum Screens
+        {
+            OverView,
+            Users,
+            Dimensions
+        }
+
+        private readonly Session session;
+        private readonly TabControl tabs = new TabControl();
+        private readonly TabPage[] pages = new TabPage[3];
+        private readonly bool[] visible = { true, true, true };
+        private readonly DataGridView usersGrid = new DataGridView();
+
+        public FrmUserAdmin(Session session) : this(session, null, null) { }
+
+        public FrmUserAdmin(Session session, Control overview, DataTable companies)
+        {
+            this.session = session;
+            Text = Multilenguaje.Multilenguaje.GetString("IUNavegaDoc_UserAdmin");
+            Size = new Size(760, 520);
+            StartPosition = FormStartPosition.CenterParent;
+            tabs.Dock = DockStyle.Fill;
+            Controls.Add(tabs);
+            foreach (Screens screen in Enum.GetValues(typeof(Screens)))
+            {
+                pages[(int)screen] = new TabPage(screen.ToString()) { Name = screen.ToString() };
+            }
+            if (overview != null)
+            {
+                overview.Dock = DockStyle.Fill;
+                pages[(int)Screens.OverView].Controls.Add(overview);
+            }
+            usersGrid.Dock = DockStyle.Fill;
+            usersGrid.AllowUserToAddRows = false;
+            pages[(int)Screens.Users].Controls.Add(usersGrid);
+            ShowTabs();
+            Shown += (s, e) => LoadUsers();
+        }
+
+        public void AddTab(Control control)
+        {
+            TabPage page = new TabPage(Convert.ToString(control.Tag));
+            control.Dock = DockStyle.Fill;
+            page.Controls.Add(control);
+            tabs.TabPages.Add(page);
+        }
+
+        public void TabVisitility(Screens screen, bool isVisible)
+        {
+            visible[(int)screen] = isVisible;
+            ShowTabs();
+        }
+
+        public void SelectScreen(Screens screen)
+        {
+            if (visible[(int)screen])
+                tabs.SelectedTab = pages[(int)screen];
+        }
+
+        /// <summary>Abre una fila nueva con el rol dado en la lista de usuarios.</summary>
+        public void AddUser(ElredorUser.Rol rol)
+        {
+            SelectScreen(Screens.Users);
+            DataTable users = usersGrid.DataSource as DataTable;
+            if (users != null && users.Columns.Contains("rol"))
+            {
+                DataRow row = users.NewRow();
+                row["rol"] = rol.ToString();
+                users.Rows.Add(row);
+            }
+        }
+
+        private void ShowTabs()
+        {
+            tabs.TabPages.Clear();
+            for (int i = 0; i < pages.Length; i++)
+            {
+                if (visible[i]) tabs.TabPages.Add(pages[i]);
+            }
+        }
+
+        private void LoadUsers()
+        {
+            if (session == null || !session.isLogged) return;
+            try
+            {
+                usersGrid.DataSource = new ElredorUser(session).LoadByCustomerAccount(session.IdCuentaCliente);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+    }
+}
+
+namespace Elredor.IUNavegadoc
+{
+    /// <summary>Ventana de ayuda de InicioRapidoPage (campo reservado, sin uso en la página).</summary>
+    public class frmHelp : Form
+    {
+    }
+}
