@@ -308,8 +308,8 @@ namespace Elredor.NavegaDoc.BusinessRules
                 .GroupBy(f => f.Element("Name").Value)
                 .ToDictionary(g => g.Key, g => (string)g.First().Element("Value") ?? string.Empty);
             Func<string, string> field = name => fields.ContainsKey(name) ? fields[name] : string.Empty;
-            bool result = AddThirdParty(field("VendorVATID"), field("VendorName"), false, id_period);
-            return AddThirdParty(field("RecipientVATID"), field("RecipientName"), true, id_period) && result;
+            bool result = AddThirdParty(field("InvoiceVendorVATID"), field("InvoiceVendorName"), false, id_period);
+            return AddThirdParty(field("InvoiceRecipientVATID"), field("InvoiceRecipientName"), true, id_period) && result;
         }
 
         /// <summary>The third parties of the document's first page, added to the document's period.</summary>

@@ -42,7 +42,7 @@ namespace Elredor.DTS.Alritra
                 foreach (ImportDataFiscal.EmpresaRow empresa in importDataFiscal.Empresa)
                 {
                     items.Add(empresa);
-                    lstItems.Items.Add(empresa.Nombre);
+                    lstItems.Items.Add(empresa["Nombre"] + " " + empresa["NIF"]);
                     foreach (DataRow ejercicio in importDataFiscal.EjercicioActividad.Select("Company_Id = " + empresa.Company_Id))
                     {
                         items.Add(ejercicio);

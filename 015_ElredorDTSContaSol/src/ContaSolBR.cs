@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Elredor.Import_Export;
 using Elredor.Import_Export.Common;
 using Elredor.Import_Export.Data;
 using Elredor.NavegaDoc.Data;
@@ -19,6 +20,12 @@ namespace Elredor.DTS.ContaSol
     /// </summary>
     public class ContaSolBR : Elredor.NavegaDoc.Utils.AsyncInvoker
     {
+        // Columnas de CUENTANUEVA y partes del filtro de las cuentas en conflicto (pendientes de alta y con conflicto).
+        public const string NIF_COLUMN = "NIF";
+        public const string CODE_COLUMN = "COD_CUENTA";
+        public const string NAVEGADOC_AUTOGRUPO = "(IDESTADOREGISTRO = '2' OR IDESTADOREGISTRO = '5')";
+        public const string NAVEGADOC_SI_VIGENTE = "CONFLICT = '1'";
+
         #region Eventos
 
         public event EventHandler<ArgumentoCambioRow> OnEmpresaUpdate; //La empresa

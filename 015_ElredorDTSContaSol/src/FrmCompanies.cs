@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 
-using Elredor.Import_Export.Data.ImportData;
+using static Elredor.Import_Export.Data.ImportData;
 using Elredor.NavegaDoc.Utils;
 using GridStyle = Elredor.Import_Export.GridStyle;
 

@@ -802,7 +802,7 @@ namespace Elredor.IUNavegadoc
                 m_contamatica_br.Invoke(new AsyncInvoker.MethodInvoker(delegate
                 {
                     m_contamatica_br.UpdateVerifiedStatus(documentsToCheck
-                                , (int)DocumentEnums.Verified.Without_status);
+                                , DocumentEnums.Verified.Without_status);
 
                     return true;
                 }), "SetMetadatoVisibleEdocViewInfo");
@@ -1209,7 +1209,7 @@ namespace Elredor.IUNavegadoc
             // The export is copied into a MemoryStream rewound to the start, so the dialog reads
             // it from the beginning wherever the source stream was left.
             MemoryStream ctone_stream = new MemoryStream();
-            Utils.CopyStream(exportStream, ctone_stream);
+            StreamHelper.CopyStream(exportStream, ctone_stream);
             ctone_stream.Seek(0, SeekOrigin.Begin);
 
             // Stays empty unless the export dialog writes to it; its length decides below whether

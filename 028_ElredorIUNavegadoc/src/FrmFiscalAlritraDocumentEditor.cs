@@ -701,7 +701,7 @@ namespace Elredor.IUNavegadoc
                 // flight may still show this document as unread, and this entry keeps it from
                 // being reopened.
                 _ids_pendientes_grabar.Add(document_guid);
-                _contamatica_business_rule.Invoke(new AsyncInvoker.MethodInvoker(() => _contamatica_business_rule.SaveFiscalContextToDocument(_fiscal_data, buffer, _fiscal_other, current_document)), "SaveFiscalContextToDocument");
+                _contamatica_business_rule.Invoke(new AsyncInvoker.MethodInvoker(() => _contamatica_business_rule.SaveDocumentFiscalData(current_document, _fiscal_data[0], buffer, _fiscal_other, _user_profile)), "SaveFiscalContextToDocument");
             }
         }
 

@@ -82,7 +82,7 @@ namespace Elredor.IULanrato
             MemoryStream ocr_stream = new MemoryStream();
             XElement ocr_data = DocumentWraper.GetOCRData(document, 1);
             if (ocr_data != null)
-                Utils.XElementToStream(ocr_data, ocr_stream);
+                Elredor.NavegaDoc.Utils.Utils.XElementToStream(ocr_data, ocr_stream);
             // The stream is rewound even when empty, because the editor reads it from the start.
             ocr_stream.Seek(0, SeekOrigin.Begin);
 

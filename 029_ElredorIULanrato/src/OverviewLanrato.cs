@@ -28,7 +28,7 @@ namespace Elredor.IULanrato
             Tag = string.Empty;
             
             app_profile = new NavegadocProfile();
-            FormAppProfile.SetMultiLanguage(this);
+            Elredor.IUNavegadoc.Utils.SetMultiLanguage(this);
         }
 
         public void Setup(int documentosLocal, ILanratoClient lanrato_client, string storeUrl)

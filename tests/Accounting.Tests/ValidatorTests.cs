@@ -18,13 +18,17 @@ namespace Accounting.Tests
         [Fact]
         public void SemanticFieldsAreReadByNameAndRowAndFieldsCanBeAdded()
         {
-            SemanticRegionCollection fields = Invoices.Create("1210", new[] { "1000", "21", "210" });
+            SemanticRegionCollection fields = Invoices.Create("1060", new[] { "1000", "21", "210", "15", "150" });
 
             Assert.Equal("F-12", fields.FindField(SemanticRegionCollection.InvoiceFields.InvoiceNumber).Value);
             Assert.Equal("21", fields.FindField(SemanticRegionCollection.InvoiceFields.VatRate, 1).Value);
             FieldInfo added = fields.AddField("InvoiceSerial", "A", new System.Drawing.Rectangle(1, 2, 3, 4));
             Assert.Same(added, fields.FindField(SemanticRegionCollection.InvoiceFields.InvoiceSerial));
             Assert.Equal(1, fields.IndexFields.SelectNodes("Field[Name='InvoiceSerial']").Count);
+            // The other names callers give to the vendor's id and the withholding amount.
+            Assert.Equal(ContextData.ThirdParty, fields.FindField(SemanticRegionCollection.InvoiceFields.VendorVATID).Value);
+            Assert.Equal(ContextData.Company, fields.FindField(SemanticRegionCollection.InvoiceFields.VATIDReceiptParty).Value);
+            Assert.Equal("150", fields.FindField(SemanticRegionCollection.InvoiceFields.Retention, 1).Value);
         }
 
         [Fact]
@@ -39,6 +43,7 @@ namespace Accounting.Tests
 
             Assert.True(balanced.AllRight);
             Assert.Empty(balanced.ErrorList);
+            Assert.Equal(90, balanced.MinConfidence);
             Assert.False(unbalanced.AllRight);
             ValidationResult.Error error = Assert.Single(unbalanced.ErrorList);
             Assert.Equal(ValidationResult.ErrorType.GenericWrongField, error.Type);

@@ -43,7 +43,8 @@ namespace BusinessRules.Tests
 
             for (int i = 0; i < 100 && Received() == before; i++)
                 Thread.Sleep(100);
-            Assert.True(Received() > before);
+            int w, io; ThreadPool.GetAvailableThreads(out w, out io); int mw, mio; ThreadPool.GetMinThreads(out mw, out mio);
+            Assert.True(Received() > before, "before " + before + " now " + Received() + " avail " + w + "/" + io + " min " + mw);
         }
     }
 }

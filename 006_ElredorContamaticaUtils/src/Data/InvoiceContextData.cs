@@ -109,6 +109,9 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("ESPROVEEDOR", typeof(string));
                 Columns.Add("IDESTADOREGISTRO", typeof(int));
                 Columns.Add("IDEJERCICIO", typeof(int));
+                Columns.Add("ID", typeof(int));
+                foreach (string column in new string[] { "DIRECCION", "POBLACION", "PROVINCIA", "CODPOSTAL", "PAIS", "TELEFONO1", "EMAIL", "WEB", "FAX" })
+                    Columns.Add(column, typeof(string));
             }
 
             public DataColumn NIFColumn { get { return Columns["NIF"]; } }

@@ -36,6 +36,12 @@ namespace Elredor.ContamaticaUtils.Data
             {
                 DataColumn cASIENTO_Id = Columns.Add("ASIENTO_Id", typeof(int));
                 cASIENTO_Id.AutoIncrement = true; cASIENTO_Id.AutoIncrementSeed = 0;
+                // The entry's date and kind, as the editor's accounting tab shows them.
+                Columns.Add("FECHA", typeof(string));
+                Columns.Add("TIPO_ASIENTO", typeof(bool));
+                Columns.Add("TIPO_ASIENTO_NORMAL", typeof(bool));
+                Columns.Add("TIPO_ASIENTO_STR", typeof(int));
+                Columns.Add("TIPO_ASIENTO_STR1", typeof(int));
             }
 
             public DataColumn ASIENTO_IdColumn { get { return Columns["ASIENTO_Id"]; } }
