@@ -131,7 +131,8 @@ namespace Elredor.Interfaces.IBatchManager
             FinalizandoLote,
             LoteTerminado,
             ErrorGenerandoElemento,
-            SinDatosGestionarPorApp
+            SinDatosGestionarPorApp,
+            TERMINADO = LoteTerminado
         }
 
         public enum TipoContenidoElemento

@@ -1350,7 +1350,7 @@ namespace Elredor.Import_Export
                         {
                             try
                             {
-                                Assembly dll = Assembly.LoadFile(dllPath, new System.Security.Policy.Evidence(Assembly.GetExecutingAssembly().Evidence));
+                                Assembly dll = Assembly.LoadFile(dllPath);
                                 // Every public concrete type implementing IContabilizadorQDocs is
                                 // instantiated. The last one found becomes the plug-in.
                                 foreach (Type type in dll.GetTypes())

@@ -60,7 +60,7 @@ namespace Elredor.Import_Export
 
             try
               {
-              Assembly assembly = Assembly.LoadFile(ruta_ensamblado, new System.Security.Policy.Evidence(Assembly.GetExecutingAssembly().Evidence));
+              Assembly assembly = Assembly.LoadFile(ruta_ensamblado);
 
               foreach(Type type in assembly.GetTypes())
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Elredor.Import_Export
 {
@@ -13,7 +14,8 @@ namespace Elredor.Import_Export
         /// </summary>
         public static string getExePath()
         {
-            return AppDomain.CurrentDomain.BaseDirectory;
+            string path = AppDomain.CurrentDomain.BaseDirectory;
+            return path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
         }
     }
 }

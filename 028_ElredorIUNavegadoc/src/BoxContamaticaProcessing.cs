@@ -218,7 +218,7 @@ namespace Elredor.IUNavegadoc
             Column column4 = this._docGrid.Cols.Add();
             column4.Name = "GUID";
             column4.Caption = Multilenguaje.Multilenguaje.GetString("GUID");
-            column4.AllowDragging = column3.AllowEditing = column3.AllowMerging = column3.AllowSorting = false;
+            column4.AllowDragging = column4.AllowEditing = column4.AllowMerging = column4.AllowSorting = false;
             column4.DataType = typeof(string);
             column4.Visible = false;
             this._docGrid.SelChange += new EventHandler(this.gridDOC_SelChange);

@@ -600,7 +600,7 @@ namespace Elredor.IUNavegadoc
 						if (!(this.ReadOnly))
 						{
 							menu_refresh.Name = "MENU_ITEM_REFRESH_COMPANY";
-							menu_refresh.Text = "CompanyPeriodControl.ShowContextMenu1.Text";
+							menu_refresh.Text = Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.ShowContextMenu1.Text");
 							menu_refresh.Click += Refresh_Command_Click;
 							menu_refresh.Imagen = Resources.Refresh;
 						}
@@ -609,7 +609,7 @@ namespace Elredor.IUNavegadoc
 					case TipoMenuContextual.period:
 
 						menu_show_info.Name = "MENU_ITEM_PERIOD_INFO";
-						menu_show_info.Text = "CompanyPeriodControl.ShowContextMenu2.Text";
+						menu_show_info.Text = Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.ShowContextMenu2.Text");
 						// The info item shares the refresh handler, which dispatches on the
 						// command Name set above.
 						menu_show_info.Click += Refresh_Command_Click;
@@ -619,7 +619,7 @@ namespace Elredor.IUNavegadoc
 						if (!(this.ReadOnly))
 						{
 							menu_refresh.Name = "MENU_ITEM_REFRESH_PERIOD";
-							menu_refresh.Text = "CompanyPeriodControl.ShowContextMenu3.Text";
+							menu_refresh.Text = Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.ShowContextMenu3.Text");
 							menu_refresh.Click += Refresh_Command_Click;
 							menu_refresh.Imagen = Resources.Refresh;
 						}
@@ -687,7 +687,7 @@ namespace Elredor.IUNavegadoc
 
 			if (mCompanyPeriodBR != null)
 			{
-				string mensaje = "CompanyPeriodControl.MsgRefreshCompany1.Text" + data[NaveDocNames.COMPANY_NAME_FIELD].ToString() + "CompanyPeriodControl.MsgRefreshCompany2.Text";
+				string mensaje = Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.MsgRefreshCompany1.Text") + data[NaveDocNames.COMPANY_NAME_FIELD].ToString() + Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.MsgRefreshCompany2.Text");
 
 				if (MessageBox.Show(mensaje, Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.MsgRefreshCompany3.Text"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 				{
@@ -704,7 +704,7 @@ namespace Elredor.IUNavegadoc
 
 			if (mCompanyPeriodBR != null)
 			{
-				string mensaje = "CompanyPeriodControl.MsgRefreshCompany5.Text" + data[NaveDocNames.COMPANY_PERIOD_NAME_FIELD].ToString() + "CompanyPeriodControl.MsgRefreshCompany2.Text";
+				string mensaje = Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.MsgRefreshCompany5.Text") + data[NaveDocNames.COMPANY_PERIOD_NAME_FIELD].ToString() + Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.MsgRefreshCompany2.Text");
 
 				if (MessageBox.Show(mensaje, Multilenguaje.Multilenguaje.GetString("CompanyPeriodControl.MsgRefreshCompany3.Text"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 				{

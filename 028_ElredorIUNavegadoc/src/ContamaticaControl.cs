@@ -503,6 +503,7 @@ namespace Elredor.IUNavegadoc
 
                 if (documentosDataEj != null)
                 {
+                    ejercicio = Convert.ToInt32(documentosDataEj[CompanyPeriodBR.PERIOD_BD_COL_ID]);
                     NavegaDocEnums.TipoOrigenImportacion eDocumentosTipoOrigen = ObtenerTipoOrigenDocumentosFromPeriod(documentosDataEj);
 
                     if (eDocumentosTipoOrigen == NavegaDocEnums.TipoOrigenImportacion.OCR_CONTAMATICA)
@@ -895,7 +896,10 @@ namespace Elredor.IUNavegadoc
                 MethodInvoker d = new MethodInvoker(FireOnChangeFilter);
                 Invoke(d);
             }
-            HandleFilterChange();
+            else
+            {
+                HandleFilterChange();
+            }
         }
 
 		/// <summary>

@@ -178,10 +178,10 @@ namespace Elredor.IUNavegadoc
             if(companyPeriodBRule != null)
             {
                 DataSet tempData = companyPeriodBRule.GetCompanyPeriod();
-                this.SetContamaticaFilters(tempData);
                 // Read the box selection before SetContamaticaFilters, because that call clears
                 // the box list with SetBoxes(null) and the selection would be lost.
                 XElement tempCurrentCollectionSelection = this.boxes_collection_control.GetCurrentSelection();
+                this.SetContamaticaFilters(tempData);
 
                 //Guardar valor seleccionado
                 XElement tempBoxes = XElement.Load(AppDomain.CurrentDomain.BaseDirectory + "Media\\Boxes.xml");

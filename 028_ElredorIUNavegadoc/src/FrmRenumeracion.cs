@@ -35,12 +35,13 @@ namespace Elredor.IUNavegadoc
             // Assigning the prefix raises OpcionModificada, which fills the preview before the
             // dialog shows.
             txtPrefijo.Text = prefijo_propuesto;
+            txtInicio.Text = inicio_propuesto;
             return base.ShowDialog(parent);
         }
 
         private void SetLabelOpcion()
         {
-            lblOpcion.Text = string.Format("MSG0005899", this.Prefijo, this.InicioRenumeracion);
+            lblOpcion.Text = string.Format(Multilenguaje.Multilenguaje.GetString("MSG0005899"), this.Prefijo, this.InicioRenumeracion);
         }
 
         private bool DatosCompletos()

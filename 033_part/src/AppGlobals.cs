@@ -7,7 +7,6 @@ using System.Configuration;
 using Elredor.DocumentRepository;
 using Elredor.JalveZo;
 using Elredor.Interfaces.ILanratoClient;
-using Elredor.DocumentRepository.Enums;
 using Elredor.INavegaDoc.Utils;
 using Elredor.Interfaces.IBatchManager;
 using Elredor.Neutral_BBDD;

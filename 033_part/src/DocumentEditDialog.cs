@@ -10,6 +10,8 @@ using Elredor.NavegaDoc.Utils;
 using Elredor.IUNavegadoc;
 using Elredor.Common.Controls;
 using Elredor.JalveZo;
+using AsyncInvoker = Elredor.NavegaDoc.Utils.AsyncInvoker;
+using AsyncInvokerEventArgs = Elredor.NavegaDoc.Utils.AsyncInvokerEventArgs;
 
 public sealed partial class DocumentEditDialog : C1RibbonForm
 {

@@ -27,15 +27,20 @@ namespace BusinessRules.Tests
             }
         }
 
+        // Each check uses its own connection, so the statistics post never inherits one the server has closed.
         static int Received()
         {
-            using (WebClient client = new WebClient())
-                return (int)XElement.Parse(client.DownloadString("http://127.0.0.1:" + Port + "/admin/stats")).Attribute("recibidas");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + Port + "/admin/stats");
+            request.KeepAlive = false;
+            using (WebResponse response = request.GetResponse())
+                return (int)XElement.Load(response.GetResponseStream()).Attribute("recibidas");
         }
 
         [Fact]
         public void SentOcrBatch_IsPostedToTheStatisticsService()
         {
+            var errs = new System.Collections.Concurrent.ConcurrentBag<string>();
+            AppDomain.CurrentDomain.FirstChanceException += (o, e) => errs.Add(e.Exception.GetType().Name + ":" + e.Exception.Message);
             int before = Received();
             StadisticsBR stats = new StadisticsBR(null, new Session("MAQUINA-TEST"), Database.Parameters);
 
@@ -43,8 +48,7 @@ namespace BusinessRules.Tests
 
             for (int i = 0; i < 100 && Received() == before; i++)
                 Thread.Sleep(100);
-            int w, io; ThreadPool.GetAvailableThreads(out w, out io); int mw, mio; ThreadPool.GetMinThreads(out mw, out mio);
-            Assert.True(Received() > before, "before " + before + " now " + Received() + " avail " + w + "/" + io + " min " + mw);
+            Assert.True(Received() > before, string.Join(" | ", errs));
         }
     }
 }

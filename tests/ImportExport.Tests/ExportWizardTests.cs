@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using Elredor.Import_Export;
 using Elredor.Import_Export.Wizard;
 using Elredor.NavegaDoc.Utils;
 using NPOI.HSSF.UserModel;
@@ -22,29 +23,34 @@ namespace ImportExport.Tests
         [Fact]
         public void AnInvoiceGoesThroughTheWizardToTheExcelPlugInNamedInDestinoDatos()
         {
-            string file = Path.Combine(Path.GetTempPath(), "h15_export_" + Guid.NewGuid().ToString("N") + ".xls");
+            // The save dialog opens in the working folder, under the name the plug-in proposes.
+            string folder = Path.Combine(Path.GetTempPath(), "ImportExport.Tests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string previousFolder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
             MemoryStream invoice = Xml("<Facturas><Invoice><Id>1</Id></Invoice><Factura><Linea>1</Linea>"
                 + "<Pedido_x0020_Venta>2026-03-01</Pedido_x0020_Venta><Albarán_x0020_Venta>ALB-7</Albarán_x0020_Venta>"
                 + "<TotalLinea>12.5</TotalLinea></Factura></Facturas>");
             MemoryStream result = new MemoryStream();
             bool dialogAnswered = false;
-
+            int ticks = 0;
             using (frmExportacion wizard = new frmExportacion(invoice, new NavegadocProfile(), result))
             using (Timer user = new Timer { Interval = 300 })
             {
                 // Plays the user: picks the file in the save dialog, then closes the message that follows.
                 user.Tick += (s, e) =>
                 {
+                    if (++ticks > 100)
+                        wizard.Close();
                     foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != wizard).ToList())
                     {
-                        ComboBox name = Controls(open).OfType<ComboBox>().LastOrDefault();
-                        if (name != null && !dialogAnswered)
+                        Button save = Controls(open).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
+                        if (save != null && !dialogAnswered)
                         {
                             dialogAnswered = true;
-                            name.Text = file;
-                            Controls(open).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                            save.PerformClick();
                         }
-                        else if (name == null)
+                        else if (save == null)
                             open.Close();
                     }
                 };
@@ -61,14 +67,30 @@ namespace ImportExport.Tests
             DataSet state = new DataSet();
             state.ReadXml(result);
             Assert.Equal("OK", state.Tables["Result"].Rows[0]["ExportState"]);
-            using (FileStream xls = File.OpenRead(file))
+            Environment.CurrentDirectory = previousFolder;
+            using (FileStream xls = File.OpenRead(Directory.GetFiles(folder, "*.xls").Single()))
             {
                 ISheet sheet = new HSSFWorkbook(xls).GetSheetAt(0);
                 Assert.Equal("Pedido Venta", sheet.GetRow(1).GetCell(0).StringCellValue);
                 Assert.Equal("ALB-7", sheet.GetRow(2).GetCell(1).StringCellValue);
                 Assert.Equal(12.5, sheet.GetRow(2).GetCell(10).NumericCellValue);
             }
-            File.Delete(file);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void AccountingDataIsOfferedOnlyToThePackageItCameFrom()
+        {
+            MemoryStream entries = Xml("<MAESTROCONTABLE><COMPANYOWNER><GUID_SWG> CBCDEFGH-2cbc-4a47-a780-7ae01d5e0d13 </GUID_SWG></COMPANYOWNER>"
+                + "<ASIENTO><NUMASIENTO>1</NUMASIENTO></ASIENTO></MAESTROCONTABLE>");
+            using (frmExportacion wizard = new frmExportacion(entries, new NavegadocProfile(), new MemoryStream()))
+            {
+                DataView destinations = wizard.controller.readXMLDestinoDatos(Import.getExePath() + "DestinoDatos.xml", "CBCDEFGH-2cbc-4a47-a780-7ae01d5e0d13");
+
+                Assert.Equal(1, destinations.Count);
+                Assert.Equal("DTS.dll", destinations[0]["Assembly"]);
+                Assert.True(File.Exists(Import.getExePath() + "DestinoDatos.xml"));
+            }
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)

@@ -32,10 +32,10 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("ESCLIENTE", typeof(int));
                 Columns.Add("ESPROVEEDOR", typeof(int));
                 Columns.Add("ESTITULAR", typeof(int));
-                Columns.Add("TIPOINGRESO", typeof(string));
-                Columns.Add("TIPOGASTO", typeof(string));
-                Columns.Add("ORIGENGASTO", typeof(string));
-                Columns.Add("OPERACIONESPECIFICA", typeof(string));
+                Columns.Add("TIPOINGRESO", typeof(int));
+                Columns.Add("TIPOGASTO", typeof(int));
+                Columns.Add("ORIGENGASTO", typeof(int));
+                Columns.Add("OPERACIONESPECIFICA", typeof(int));
             }
 
             public DataColumn IDColumn { get { return Columns["ID"]; } }
@@ -75,16 +75,16 @@ namespace Elredor.ContamaticaUtils.Data
             public int ESTITULAR { get { return (int)this["ESTITULAR"]; } set { this["ESTITULAR"] = value; } }
             public bool IsESTITULARNull() { return IsNull("ESTITULAR"); }
             public void SetESTITULARNull() { this["ESTITULAR"] = DBNull.Value; }
-            public string TIPOINGRESO { get { return (string)this["TIPOINGRESO"]; } set { this["TIPOINGRESO"] = value; } }
+            public int TIPOINGRESO { get { return (int)this["TIPOINGRESO"]; } set { this["TIPOINGRESO"] = value; } }
             public bool IsTIPOINGRESONull() { return IsNull("TIPOINGRESO"); }
             public void SetTIPOINGRESONull() { this["TIPOINGRESO"] = DBNull.Value; }
-            public string TIPOGASTO { get { return (string)this["TIPOGASTO"]; } set { this["TIPOGASTO"] = value; } }
+            public int TIPOGASTO { get { return (int)this["TIPOGASTO"]; } set { this["TIPOGASTO"] = value; } }
             public bool IsTIPOGASTONull() { return IsNull("TIPOGASTO"); }
             public void SetTIPOGASTONull() { this["TIPOGASTO"] = DBNull.Value; }
-            public string ORIGENGASTO { get { return (string)this["ORIGENGASTO"]; } set { this["ORIGENGASTO"] = value; } }
+            public int ORIGENGASTO { get { return (int)this["ORIGENGASTO"]; } set { this["ORIGENGASTO"] = value; } }
             public bool IsORIGENGASTONull() { return IsNull("ORIGENGASTO"); }
             public void SetORIGENGASTONull() { this["ORIGENGASTO"] = DBNull.Value; }
-            public string OPERACIONESPECIFICA { get { return (string)this["OPERACIONESPECIFICA"]; } set { this["OPERACIONESPECIFICA"] = value; } }
+            public int OPERACIONESPECIFICA { get { return (int)this["OPERACIONESPECIFICA"]; } set { this["OPERACIONESPECIFICA"] = value; } }
             public bool IsOPERACIONESPECIFICANull() { return IsNull("OPERACIONESPECIFICA"); }
             public void SetOPERACIONESPECIFICANull() { this["OPERACIONESPECIFICA"] = DBNull.Value; }
         }

@@ -171,7 +171,7 @@ namespace Elredor.Import_Export.Wizard
         // Cleared first so a failed lookup does not leave the previous plug-in in place.
         iExportacion = null;
 
-        Assembly assembly = Assembly.LoadFile(assemblyName, new Evidence(Assembly.GetExecutingAssembly().Evidence));
+        Assembly assembly = Assembly.LoadFile(assemblyName);
 
         foreach (Type type in assembly.GetTypes())
         {

@@ -10,8 +10,8 @@ namespace Elredor.IUNavegadoc
         /// <summary>Validación que se pide cuando no la elige el usuario (la misma que aplica ContamaticaBR por omisión).</summary>
         public static readonly string INVOICE_VALIDATION = NavegaDocEnums.ValidationType.Automatica.ToString();
 
-        /// <summary>Atributo del tipo de documento en los datos del filtro (el que lee FiltersHelper.GetFilteredDocumentType).</summary>
-        public const string TAG_CLASIFICATION_TYPE = "type";
+        /// <summary>Atributo del tipo de clasificación en los datos del ejercicio del filtro.</summary>
+        public const string TAG_CLASIFICATION_TYPE = "CLASIFICATION_TYPE";
 
         /// <summary>Atributo del ejercicio que recibe ComprobarSaldoECA (su identificador, como en BoxContamaticaProcessing).</summary>
         public const string TAG_DOC_FECHAFACTURA = "ID";

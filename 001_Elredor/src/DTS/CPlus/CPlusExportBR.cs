@@ -11,7 +11,9 @@ using Elredor.NavegaDoc.Utils;
 using Elredor.Neutral_BBDD;
 using static Elredor.Neutral_BBDD.Estructuras;
 using System.Data;
+using Elredor.Import_Export;
 using Elredor.Import_Export.Data;
+using Elredor.RALMEDEX;
 using Elredor.Import_Export.Common;
 using System.Diagnostics.CodeAnalysis;
 

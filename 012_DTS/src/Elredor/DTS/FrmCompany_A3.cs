@@ -114,9 +114,9 @@ namespace Elredor.DTS
             // call would attach each one again and run it twice per click.
             this.mButtonAdd.Click += new System.EventHandler(this.m_mButtonAdd_Click);
             this.mButtonDel.Click += new System.EventHandler(this.mButtonEdit_Click);
-            this.mButtonEdit.Click += new System.EventHandler(this.mButtonClose_Click);
+            this.mButtonEdit.Click += new System.EventHandler(this.m_flexGrid_DoubleClick);
             this.m_btnCancel.Click += new System.EventHandler(this.mButtonCancel_Click);
-            this.m_btnClose.Click += new System.EventHandler(this.mButtonBack_Click);
+            this.m_btnClose.Click += new System.EventHandler(this.mButtonClose_Click);
             this.m_flexGrid.DoubleClick += new System.EventHandler(this.m_flexGrid_DoubleClick);
             this.m_btnHelp.Click += new EventHandler(this.mButtonHelp_Click);
         }

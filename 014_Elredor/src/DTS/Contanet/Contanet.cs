@@ -372,7 +372,7 @@ namespace Elredor.DTS.Contanet
             if (this.gestorVentanas == null)
             {
                 this.gestorVentanas = new ContanetGestorVentanas();
-                this.CambioVentana += new System.EventHandler(this.cambioVentana_handler);
+                this.gestorVentanas.CambioVentana += new System.EventHandler(this.cambioVentana_handler);
             }
         }
         /// <summary>

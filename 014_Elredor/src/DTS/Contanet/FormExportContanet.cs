@@ -6,7 +6,7 @@ using DTS_Utils;
 using Multilenguaje;
 using Elredor.Import_Export.Common;
 using Elredor.Import_Export.Data;
-using SubasientosLogic;
+using Elredor.SubasientosLogic;
 using Elredor.NavegaDoc.Utils;
 
 namespace Elredor.DTS.Contanet
