@@ -55,7 +55,8 @@ namespace Elredor.Import_Export
     {
         cliente,
         proveedor,
-        desconocido
+        desconocido,
+        acreedor
     }
 
     public enum ResultadoContabilizacion
@@ -75,7 +76,21 @@ namespace Elredor.Import_Export
       same_step,
       previous_step,
       resumen_step,
-      resumen_exec_step
+      resumen_exec_step,
+      // Steps as the wizards of the A3 (012), Contanet (014) and generic DTS (002) plug-ins name them.
+      OK,
+      Exit,
+      Back,
+      step0,
+      step3,
+      step5,
+      step7,
+      import,
+      finish,
+      previous,
+      Unknown,
+      View,
+      Process
     }
 
     public enum TerceroType

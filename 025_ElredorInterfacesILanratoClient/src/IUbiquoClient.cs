@@ -8,8 +8,8 @@ using System.Data;
 namespace Elredor.Interfaces.ILanratoClient
 {
     // DocumentPage, Client and Server: the names the Lanrato client (042) uses for the same values.
-    public enum ObjectType { Document, Binary, DocumentPage = Binary };
-    public enum Source { Local_Repository, Sync, Jabber, Client = Local_Repository, Server = Sync };
+    public enum ObjectType { Document, Binary, DocumentPage = Binary, Photo = Binary, Document_Page = Binary };
+    public enum Source { Local_Repository, Sync, Jabber, Client = Local_Repository, Server = Sync, Local = Local_Repository, Lanrato = Sync };
 
     /// <summary>
     /// Client and Server values are paired by create, update and delete; Unknown, Up_to_Date,

@@ -49,7 +49,7 @@ public static class AppGlobals
             _parametrosConexion.puerto = pc[Constantes.BBDD_CONNECTION_STRING_PARAMS.PORT];
             _parametrosConexion.servidor = pc[Constantes.BBDD_CONNECTION_STRING_PARAMS.HOST_SERVER];
             _parametrosConexion.usuario = pc[Constantes.BBDD_CONNECTION_STRING_PARAMS.USER];
-            _parametrosConexion.tipoServidorBBDD = Enumerados.TipoServidorBBDD.MYSQL;
+            _parametrosConexion.tipoServidorBBDD = Elredor.Neutral_BBDD.Enumerados.TipoServidorBBDD.MYSQL;
         }
         // Runs on every call, cached or not. When the host name does not answer on the port but
         // the IP does, the IP replaces the host in the shared instance, so later callers see it

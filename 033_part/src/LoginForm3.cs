@@ -39,7 +39,7 @@ public sealed class LoginForm3 : C1RibbonForm
         InitializeComponent();
         webServiceClient = new WebServiceClient(serviceAddress);
         webServiceClient.RegisterStatusHandler(new EventHandler<StatusEventArgs>(WebServiceClient_Status));
-        session = new Session();
+        session = AppGlobals.Session;
         session.StatusUpdater += new Session.StatusUpdaterEvent(Session_StatusUpdater);
         NavegadocProfile profile = new NavegadocProfile();
         Icon = profile.GetProductIcon();

@@ -292,6 +292,10 @@ public sealed partial class MainForm2 : C1RibbonForm
     documentsRules = new DocumentsManagerBR(AppGlobals.DocumentRepository, AppGlobals.Session, conexionNeutral);
     thirdPartyRules = new TerceroBR(conexionNeutral, AppGlobals.DocumentRepository);
     statisticsRules = new StadisticsBR(AppGlobals.DocumentRepository, AppGlobals.Session, conexionNeutral);
+    // The rules report their asynchronous calls back to this form by invoke id.
+    contamaticaRules.ProcessFinish += new Elredor.NavegaDoc.Utils.AsyncInvoker.ProcessFinishHandler(DispatchAsyncOutcome);
+    companyPeriodRules.ProcessFinish += new Elredor.NavegaDoc.Utils.AsyncInvoker.ProcessFinishHandler(DispatchAsyncOutcome);
+    recycleBinRules.ProcessFinish += new Elredor.NavegaDoc.Utils.AsyncInvoker.ProcessFinishHandler(DispatchAsyncResult);
 
     accountingImporter = new ContabilizadorQDocs(conexionNeutral, String.Empty);
 
@@ -606,7 +610,7 @@ public sealed partial class MainForm2 : C1RibbonForm
 
         #region JalveZo
         lanratoService = new Lanrato(AppGlobals.Session);
-        lanratoService.ProcessFinish += new Elredor.JalveZo.AsyncInvoker.ProcessFinishHandler(ProcessAsyncResult);
+        lanratoService.ProcessFinish += new Elredor.JalveZo.AsyncInvoker.ProcessFinishHandler(DispatchAsyncResult);
         loggedUser = new Elredor.JalveZo.ElredorUser(AppGlobals.Session);
         #endregion
 

@@ -88,7 +88,7 @@ public sealed class ProfileInstallerForm : C1.Win.C1Ribbon.C1RibbonForm
         // Comprueba el fichero de la carpeta nd y coge el id de vinculación
         string _erpFolderId = string.Empty;
         string _erpFolderSelectedId = ErpFolderId;
-        string _navegadocFoldePathAsNddbFolderParameter = Utils.TransformPhisicalFolderPathToNavegadocFolderPath(NavegadocFolderPath); 
+        string _navegadocFoldePathAsNddbFolderParameter = DTS_Utils.Utils.TransformPhisicalFolderPathToNavegadocFolderPath(NavegadocFolderPath); 
         string _fileFolderLinked = Path.Combine(phisicalErpFolderId, NADOC_WE_USE.FILE_NAVEGADOC_LINKED_TO_FOLDER);
         // Only the first line of the file counts, and it is trimmed. An empty or blank file is
         // treated as if the file were missing.

@@ -28,6 +28,17 @@ namespace Elredor.NavegaDoc.Utils
         }
 
         /// <summary>
+        /// The application's temp folder, where the failed calls are logged too, with its
+        /// trailing separator; it is created when missing.
+        /// </summary>
+        public string GetTempDir()
+        {
+            string temp_dir = System.AppDomain.CurrentDomain.BaseDirectory + "temp\\";
+            System.IO.Directory.CreateDirectory(temp_dir);
+            return temp_dir;
+        }
+
+        /// <summary>
         /// A message goes to the same log as the failed calls.
         /// </summary>
         public void WriteLog(string message)

@@ -9,14 +9,14 @@ namespace ImportExport.Tests
 {
     public class AccountingLinkTests
     {
-        private static readonly Estructuras.ParametrosConexion Parameters = new Estructuras.ParametrosConexion
+        internal static readonly Estructuras.ParametrosConexion Parameters = new Estructuras.ParametrosConexion
         {
             tipoServidorBBDD = Enumerados.TipoServidorBBDD.MYSQL,
             servidor = "127.0.0.1", puerto = "3306", usuario = "elredor", password = "elredor",
             baseDatos = "TRAZABILIDADDB", charset = "utf8mb4"
         };
 
-        private static void Execute(string sql, params object[] values)
+        internal static void Execute(string sql, params object[] values)
         {
             using (Neutral_BBDD db = new Neutral_BBDD())
             {

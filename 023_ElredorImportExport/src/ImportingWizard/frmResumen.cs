@@ -253,11 +253,14 @@ namespace Elredor.Import_Export.ImportingWizard
 
             frmAccConflictResolution.Dispose();
 
-            return new ImportBR.BookAccountConflict();
+            return new ImportBR.BookAccountConflict { newBookAccountCode = this.newBookAccountCode, oldBookAccountCode = this.oldBookAccountCode, useExternalBookAccount = this.useExternalBookAccount };
         }
 
         private void FinishImportResult(string invoke_id, object result, Exception error)
         {
+            // The import has ended, whatever its outcome, so the form may be closed again.
+            wizardState = WizardState.idle;
+            SetState();
             if (error != null) return;
 
             switch (invoke_id)
@@ -281,9 +284,6 @@ namespace Elredor.Import_Export.ImportingWizard
                     }
                     else return;
 
-                    // Must become idle before Close, otherwise OnClosing cancels the close.
-                    wizardState = WizardState.idle;
-            
                     //Cerramos el formulario
                     this.Close();
 

@@ -24,8 +24,8 @@ namespace Elredor.DTS.Contanet
             protegida
         }
 
-        public event EventHandler<AdditionalProgressInformationEventArgs> AdditionalProgressInformation;
-        public event EventHandler<CompanyConflictEventArgs> CompanyConflict;
+        public event EventHandler<Elredor.Import_Export.Interfaces.AdditionalProgressInformationEventArgs> AdditionalProgressInformation;
+        public event EventHandler<Elredor.Import_Export.Interfaces.CompanyConflictEventArgs> CompanyConflict;
 
         private object oleServer;
         private object updatingParams;

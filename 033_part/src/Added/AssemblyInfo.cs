@@ -1,0 +1,7 @@
+using System.Reflection;
+
+[assembly: AssemblyTitle("ElredorDocs")]
+[assembly: AssemblyProduct("ElredorDocs")]
+[assembly: AssemblyVersion("1.0.0.0")]
+[assembly: AssemblyFileVersion("1.0.0.0")]
+[assembly: AssemblyInformationalVersion("1.0.0.0")]

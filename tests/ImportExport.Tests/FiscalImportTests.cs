@@ -1,0 +1,53 @@
+using System;
+using System.Windows.Forms;
+using Elredor.Import_Export.ImportingWizard;
+using Elredor.NavegaDoc.BusinessRules;
+using Elredor.NavegaDoc.Data;
+using Xunit;
+
+namespace ImportExport.Tests
+{
+    public class FiscalImportTests
+    {
+        [Fact]
+        public void TheProgressFormRunsTheFiscalImportAndClosesWhenItEnds()
+        {
+            string nif = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
+            ImportDataFiscal data = new ImportDataFiscal();
+            ImportDataFiscal.SoftwareFiscalRow software = data.SoftwareFiscal.NewSoftwareFiscalRow();
+            software.GUIDSoftware = Guid.NewGuid().ToString();
+            data.SoftwareFiscal.AddSoftwareFiscalRow(software);
+            ImportDataFiscal.EmpresaRow company = data.Empresa.NewEmpresaRow();
+            company.NIF = nif;
+            company.Codigo = "1";
+            company.Company_Id = 7;
+            company.Guid_InstanceSWG = Guid.NewGuid().ToString();
+            company.PATHINSWG = "C:\\datos";
+            data.Empresa.AddEmpresaRow(company);
+            ImportDataFiscal.EjercicioActividadRow period = data.EjercicioActividad.NewEjercicioActividadRow();
+            period.Anyo = "2026";
+            period.CodActividad = 1;
+            period.Company_Id = 7;
+            period.DescripcionActividad = "Actividad";
+            data.EjercicioActividad.AddEjercicioActividadRow(period);
+
+            try
+            {
+                using (FrmImportandoDatosFiscales form = new FrmImportandoDatosFiscales(new ImportFiscalBR(AccountingLinkTests.Parameters, null), data))
+                using (Timer limit = new Timer { Interval = 60000 })
+                {
+                    limit.Tick += (s, e) => form.Close();
+                    limit.Start();
+                    Application.Run(form);
+                }
+
+                Assert.False(string.IsNullOrEmpty(data.EjercicioActividad[0].GuidPeriod));
+            }
+            finally
+            {
+                AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", nif);
+                AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", nif);
+            }
+        }
+    }
+}
