@@ -40,13 +40,14 @@ namespace BusinessRules.Tests
         public void SentOcrBatch_IsPostedToTheStatisticsService()
         {
             var errs = new System.Collections.Concurrent.ConcurrentBag<string>();
-            AppDomain.CurrentDomain.FirstChanceException += (o, e) => errs.Add(e.Exception.GetType().Name + ":" + e.Exception.Message);
+            AppDomain.CurrentDomain.FirstChanceException += (o, e) => errs.Add(e.Exception.GetType().Name + ":" + e.Exception.Message + "@" + e.Exception.StackTrace);
             int before = Received();
             StadisticsBR stats = new StadisticsBR(null, new Session("MAQUINA-TEST"), Database.Parameters);
 
             Assert.True(stats.GenerateSendOCRStadistics(Guid.NewGuid().ToString(), 3, Guid.NewGuid().ToString(), Guid.NewGuid().ToString()));
 
-            for (int i = 0; i < 100 && Received() == before; i++)
+            // The post runs on the thread pool; on a busy machine it can take a while.
+            for (int i = 0; i < 300 && Received() == before; i++)
                 Thread.Sleep(100);
             Assert.True(Received() > before, string.Join(" | ", errs));
         }

@@ -30,8 +30,8 @@ public class EcaTests
         Assert.Equal("003", data.Empresa[1].Codigo);
     }
 
-    // 017: the invoices are only handed to InteropPS.dll when it is the vendor's signed library;
-    // the stand-in next to the tests is not, so the transfer is refused before any row is read.
+    // 017: the invoices are only handed to InteropPS.dll when the application folder holds the vendor's signed
+    // library; here there is at most the unsigned stand-in, so the transfer is refused before any row is read.
     [Fact]
     public void ExportarFacturas_RefusesUnsignedInteropPS()
     {

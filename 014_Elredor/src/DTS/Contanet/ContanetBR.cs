@@ -65,9 +65,9 @@ namespace Elredor.DTS.Contanet
                 if (serverType != null)
                     oleServer = Activator.CreateInstance(serverType);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                WriteLog(e);
+                // Sin COM (p. ej. fuera de Windows) no hay servidor.
                 oleServer = null;
             }
             return oleServer != null;

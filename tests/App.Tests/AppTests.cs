@@ -1,0 +1,71 @@
+using System.Windows.Forms;
+using Elredor.Neutral_BBDD;
+using Xunit;
+
+namespace App.Tests
+{
+    public class LicenceTests
+    {
+        // With no licence files beside the program the check refuses and the edition is none.
+        [Fact]
+        public void CheckRefusesWithoutLicenceFiles()
+        {
+            Assert.False(AppState.CheckLicense());
+            Assert.Equal(LicenseManager.LicenseType.No_Registrada, AppGlobals.BusinessService);
+        }
+
+        // Without a licensed edition the classifier takes no documents (scan and import gate).
+        [Fact]
+        public void DocumentGateRefusesWithoutLicence()
+        {
+            AppState.CheckLicense();
+            Assert.False(AppState.arm(0));
+            Assert.Equal(0, AppState.GetNavegadocIcon());
+        }
+
+        // Files that do not carry this computer's check code and signature are refused.
+        [Fact]
+        public void ValidationRefusesFilesNotBoundToThisComputer()
+        {
+            LicenseManager manager = new LicenseManager();
+            string key = "1234-5678-9ABC-DEF0";
+            ExecutableLocator locator = new ExecutableLocator(key);
+            Assert.Equal(LicenseManager.LicenseType.No_Registrada, manager.ValidateLicense("serial", key, "00000000000000000000000000000000", "X"));
+            Assert.Equal(LicenseManager.LicenseType.No_Registrada, manager.ValidateLicense("serial", key, locator.cs(), "X"));
+        }
+    }
+
+    public class SettingsTests
+    {
+        // The eight database keys of app.config make the MariaDB connection.
+        [Fact]
+        public void ConnectionParametersComeFromAppConfig()
+        {
+            Estructuras.ParametrosConexion p = AppGlobals.GetConnectionParameters();
+            Assert.Equal("TRAZABILIDADDB", p.baseDatos);
+            Assert.Equal("127.0.0.1", p.servidor);
+            Assert.Equal("3306", p.puerto);
+            Assert.Equal("elredor", p.usuario);
+            Assert.Equal("utf8mb4", p.charset);
+            Assert.Equal(Enumerados.TipoServidorBBDD.MYSQL, p.tipoServidorBBDD);
+        }
+    }
+
+    public class MainWindowTests
+    {
+        // Behind the licence check: the main window builds its rules on MariaDB, its three pages
+        // and ribbon tabs, and is shown.
+        [Fact]
+        public void MainWindowOpens()
+        {
+            using (MainForm2 form = new MainForm2())
+            {
+                C1.Win.C1Ribbon.C1Ribbon ribbon = (C1.Win.C1Ribbon.C1Ribbon)form.Controls.Find("op", true)[0];
+                Assert.Equal("Contamatica", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_CONTAMATICA].Tag);
+                form.Show();
+                Assert.True(form.Visible);
+                form.Hide();
+            }
+        }
+    }
+}

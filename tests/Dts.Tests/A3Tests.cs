@@ -1,0 +1,40 @@
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+public class A3Tests
+{
+    // 012 export: each Naturaleza group becomes one invoice header line ("1", the customer/supplier account)
+    // and one detail line per entry ("9", the base account), the last of them flagged "U" and the others "M".
+    [Fact]
+    public void Export_WritesInvoiceHeaderAndDetailLinesPerGroup()
+    {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
+        DataTable entidades = new DataTable("Entidades");
+        foreach (string c in new[] { "Naturaleza", "FECHA_INICIO", "Cuenta", "DescripcionCuenta", "Referencia", "DescripcionApunte",
+                                     "Importe", "TipoFactura", "BaseImponible", "PorcentajeIva", "PorcentajeRecargo", "PorcentajeRetencion" })
+            entidades.Columns.Add(c);
+        entidades.Rows.Add("F1", "15/01/2024", "430000001", "Cliente", "FAC-1", "Venta", "121", "1", "100", "21", "", "");
+        entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Venta", "100", "1", "100", "21", "", "");
+        DataTable resumen = new DataTable("Export_getMaestroContabilidadData_Periodo");
+        resumen.Columns.Add("CodigoEmpresa");
+        resumen.Rows.Add("1");
+
+        MemoryStream ms = new MemoryStream();
+        StreamWriter sw = new StreamWriter(ms, Encoding.GetEncoding(1250));
+        typeof(A3Accounting).GetMethod("WriteFilePSEModificar", BindingFlags.NonPublic | BindingFlags.Static)
+            .Invoke(null, new object[] { entidades, resumen, sw });
+        sw.Flush();
+        string[] lines = Encoding.GetEncoding(1250).GetString(ms.ToArray()).TrimEnd('\r', '\n').Split('\n');
+
+        Assert.Equal(3, lines.Length);
+        Assert.StartsWith("500001202401151430000001000", lines[0]);
+        Assert.StartsWith("500001202401159700000000000", lines[1]);
+        Assert.Equal('M', lines[1][68]);
+        Assert.Equal('U', lines[2][68]);
+    }
+}
