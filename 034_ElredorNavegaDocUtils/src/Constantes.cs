@@ -50,10 +50,10 @@ namespace Elredor.NavegaDoc.Utils
         public const string s_RUTA_DESKTOP_LININGUARDA = @"Lotes\Desktop\";
         public const string s_RUTA_WEB_LININGUARDA = @"Lotes\Web\";
 
-        // Names of the main ribbon's tabs.
-        public const string s_TAB_INICIO_RAPIDO = "tabInicioRapido";
-        public const string s_TAB_CONTAMATICA = "tabContamatica";
-        public const string s_TAB_BACKEND = "tabBackend";
+        // Names of the main ribbon's tabs (MainForm2's designer names them).
+        public const string s_TAB_INICIO_RAPIDO = "ou";
+        public const string s_TAB_CONTAMATICA = "pt";
+        public const string s_TAB_BACKEND = "pg";
 
         public const string s_TITULO_ACTUALIZACION = "TITULO_ACTUALIZACION";
         public const string s_TITULO_INICIO = "TITULO_INICIO";

@@ -70,8 +70,10 @@ namespace C1.Win.C1Command
         public void ClearAll() { Clear(); }
     }
 
-    public class C1CommandHolder : Component
+    public class C1CommandHolder : Component, ISupportInitialize
     {
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         public Collection<C1Command> Commands { get; } = new Collection<C1Command>();
         public Control Owner { get; set; }
     }

@@ -403,8 +403,10 @@ namespace C1.Win.C1Ribbon
     }
 
     /// <summary>The ribbon: one tab page per visible tab, each showing its groups side by side.</summary>
-    public class C1Ribbon : Control
+    public class C1Ribbon : Control, ISupportInitialize
     {
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         readonly TabControl tabControl = new TabControl { Dock = DockStyle.Fill };
         readonly ToolStrip topStrip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
         bool building;
@@ -522,8 +524,10 @@ namespace C1.Win.C1Ribbon
     }
 
     /// <summary>Status bar with items on its left and right panes.</summary>
-    public class C1StatusBar : StatusStrip
+    public class C1StatusBar : StatusStrip, ISupportInitialize
     {
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         readonly ToolStripStatusLabel spring = new ToolStripStatusLabel { Spring = true };
 
         public C1StatusBar()

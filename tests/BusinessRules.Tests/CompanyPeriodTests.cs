@@ -110,6 +110,21 @@ namespace BusinessRules.Tests
         }
 
         [Fact]
+        public void EntitiesContext_OfACompany_HoldsItsThirdPartiesForValidation()
+        {
+            ImportDataFiscal data = FiscalData(nif, "B44444444");
+            new ImportFiscalBR(Database.Parameters, null).DoImport(data);
+            MemoryStream stream = new MemoryStream();
+
+            Assert.True(new ContamaticaBR(null, null, Database.Parameters).GetEntitiesContextData(data.Empresa[0].Id, TerceroBR.TipoNombreTabla.empresa, stream));
+
+            stream.Seek(0, SeekOrigin.Begin);
+            DataSet context = new DataSet();
+            context.ReadXml(stream);
+            Assert.Equal(new[] { nif, "B44444444" }, context.Tables["ENTIDAD"].Rows.Cast<DataRow>().Select(r => r["NIF"].ToString()).OrderBy(n => n == nif ? 0 : 1));
+        }
+
+        [Fact]
         public void ValidationContext_IsCachedUntilCleared()
         {
             ImportDataFiscal data = FiscalData(nif);

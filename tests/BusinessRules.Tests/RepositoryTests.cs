@@ -139,5 +139,39 @@ namespace BusinessRules.Tests
 
             Assert.Equal(new[] { wanted }, result.XPathSelectElements(DocumentWraper.XP_REPOSITORY_GUID_VALUE).Select(e => e.Value));
         }
+    
+        [Fact]
+        public void DocumentCounters_CountTheRepositoryDocumentsOfEachPeriod()
+        {
+            string nif = "C" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            string period;
+            using (Elredor.Neutral_BBDD.Neutral_BBDD db = Database.Open())
+            {
+                System.Data.DataTable rows = new System.Data.DataTable();
+                rows.Columns.Add("NIF");
+                rows.Columns.Add("Anyo");
+                rows.Rows.Add(nif, "2024");
+                ImportBR.GUID_ID company = CompanyPeriodBR.InsertCompany(rows.Rows[0], "instance", db, repository);
+                period = CompanyPeriodBR.InsertPeriod(rows.Rows[0], "instance", company.guid, company.id, null, db, repository).guid;
+            }
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+                    DocumentWraper.SetPeriod(document, period);
+                    Assert.True(repository.AddDocument(document));
+                }
+
+                XElement counters = new CompanyPeriodBR(Database.Parameters, repository, null).GetDocuemntsCounters();
+
+                Assert.Equal("2", (string)counters.Elements("Period").Single(p => (string)p.Attribute("GUID") == period).Attribute("Total"));
+            }
+            finally
+            {
+                Database.Execute("DELETE FROM EjercicioActividad WHERE GuidPeriod = ?", period);
+                Database.Execute("DELETE FROM Empresa WHERE NIF = ?", nif);
+            }
+        }
     }
 }
