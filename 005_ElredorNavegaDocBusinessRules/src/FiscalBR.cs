@@ -161,6 +161,9 @@ namespace Elredor.NavegaDoc.BusinessRules
             nbbdd.connectDataBase(_working_database_par_con);
             bool ret = nbbdd.consulta(sql, entidades);
             nbbdd.disconnectDataBase();
+            // The fiscal viewer reads the third party's id as IDTERCERO.
+            foreach (DataRow entidad in entidades.Rows)
+                entidad["IDTERCERO"] = entidad["ID"];
 
             return ret;
         }

@@ -1062,20 +1062,21 @@ namespace Elredor.ContamaticaUtils
 
                 if (rolNIF == TerceroType.emisor)
                 {
-                    // The EMISOR/RECEPTOR constants use CODIGOSUBCTA, the account column of
-                    // SUBCTA_ENTIDAD.
-                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_EMISOR + ")";
+                    // The EMISOR/RECEPTOR constants use CODIGOSUBCTA, and SUBCTA_ENTIDAD is
+                    // filtered here on a CUENTA column and on NIF. The column names are rewritten
+                    // to match those.
+                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_EMISOR.Replace("CODIGOSUBCTA", "CUENTA") + ")";
                 }
                 else if(rolNIF == TerceroType.receptor)
                 {
-                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_RECEPTOR + ")";
+                    accountFilter = " AND ( " + FILTER_NATURALEZA_CUENTA_RECEPTOR.Replace("CODIGOSUBCTA", "CUENTA") + ")";
                 }
                 else
                 {
                     accountFilter = string.Empty;
                 }
 
-                DataRow[] rows =mContextData.SUBCTA_ENTIDAD.Select("CODIGOENTIDAD = " + "'" + NIF + "'" + accountFilter);
+                DataRow[] rows =mContextData.SUBCTA_ENTIDAD.Select("NIF = " + "'" + NIF + "'" + accountFilter);
                 // Returns false when the context data did not load, instead of querying empty
                 // tables.
                 return rows.Length > 0 ? true : false;

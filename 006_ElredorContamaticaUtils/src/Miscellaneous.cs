@@ -186,12 +186,15 @@ namespace Elredor.ContamaticaUtils
             try
             {
                 // NTP server list: http://tf.nist.gov/tf-cgi/servers.cgi
+                // The setting NtpServers (comma-separated) stands in for the list.
+                string ntp_servers = System.Configuration.ConfigurationManager.AppSettings["NtpServers"] ?? "time-b.nist.gov,nist1-ny.ustiming.org,ntp-1.vt.edu";
 
-                IPHostEntry ipHostInfo = GetIpHostEntry("time-b.nist.gov");
-                if (ipHostInfo == null)
-                    ipHostInfo = GetIpHostEntry("nist1-ny.ustiming.org");
-                if (ipHostInfo == null)
-                    ipHostInfo = GetIpHostEntry("ntp-1.vt.edu");
+                IPHostEntry ipHostInfo = null;
+                foreach (string ntp_server in ntp_servers.Split(','))
+                {
+                    if (ipHostInfo == null)
+                        ipHostInfo = GetIpHostEntry(ntp_server.Trim());
+                }
                 if (ipHostInfo == null)
                     throw new Exception();
 

@@ -661,9 +661,9 @@ namespace IUFiscal
 						third_party = ents[0] as InvoiceFiscalContextData.ENTIDAD_ECARow;
 
 						// A matched entity with a blank name, or one that is not yet a stored
-						// third party (negative ID), takes the name read from the invoice
+						// third party (negative IDTERCERO), takes the name read from the invoice
 						// so the validator sees a usable name.
-						if (((string)third_party["NOMBRE"]).Trim() == string.Empty || (int)third_party["ID"] < 0)
+						if (((string)third_party["NOMBRE"]).Trim() == string.Empty || (int)third_party["IDTERCERO"] < 0)
 						{
 							third_party["NOMBRE"] = emisor_name;
 						}
@@ -678,10 +678,10 @@ namespace IUFiscal
 
 					if (current_third_party != null)
 					{
-						// A negative ID marks a provisional entity made here earlier. It is
+						// A negative IDTERCERO marks a provisional entity made here earlier. It is
 						// reused in place so repeated validations do not pile up new rows, unless
 						// it is still attached to the table, in which case a fresh row is added.
-						if ((int)current_third_party["ID"] < 0)
+						if ((int)current_third_party["IDTERCERO"] < 0)
 						{
 							third_party = current_third_party;
 
@@ -702,8 +702,8 @@ namespace IUFiscal
 						third_party = entities.NewENTIDAD_ECARow();
 						entities.AddENTIDAD_ECARow(third_party);
 						// -1 marks the row as provisional; the reuse check above and the name rule
-						// above both depend on ID being negative for such rows.
-						third_party["ID"] = -1;
+						// above both depend on IDTERCERO being negative for such rows.
+						third_party["IDTERCERO"] = -1;
 					}
 
 					third_party["NIF"] = emisor_nif;

@@ -1370,7 +1370,7 @@ public sealed partial class LicenseActivationForm : C1RibbonForm
         }
         else
         {
-            toolStripLabelStep.Visible = false;
+            toolStripLabelStep.Visible = true;
             if (_currentStep == WizardStep.Register)
             {
                 toolStripLabelStep.Text = string.Format("Registro ({0} pasos)", totalSteps);

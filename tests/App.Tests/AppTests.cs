@@ -54,17 +54,17 @@ namespace App.Tests
     public class MainWindowTests
     {
         // Behind the licence check: the main window builds its rules on MariaDB, its three pages
-        // and ribbon tabs, and is shown.
+        // (tied to the ribbon tabs) and its window. Showing it would start the sign-in.
         [Fact]
         public void MainWindowOpens()
         {
             using (MainForm2 form = new MainForm2())
             {
+                Assert.NotEqual(System.IntPtr.Zero, form.Handle);
                 C1.Win.C1Ribbon.C1Ribbon ribbon = (C1.Win.C1Ribbon.C1Ribbon)form.Controls.Find("op", true)[0];
+                Assert.Equal("Inicio", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_INICIO_RAPIDO].Tag);
                 Assert.Equal("Contamatica", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_CONTAMATICA].Tag);
-                form.Show();
-                Assert.True(form.Visible);
-                form.Hide();
+                Assert.Equal("DocumentsManager", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_BACKEND].Tag);
             }
         }
     }

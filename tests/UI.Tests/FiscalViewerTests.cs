@@ -25,6 +25,7 @@ namespace UI.Tests
             InvoiceFiscalContextData.ENTIDAD_ECADataTable entities = new InvoiceFiscalContextData.ENTIDAD_ECADataTable();
             InvoiceFiscalContextData.ENTIDAD_ECARow holder = entities.NewENTIDAD_ECARow();
             holder["ID"] = 1;
+            holder["IDTERCERO"] = 1;
             holder["NIF"] = "A22222222";
             holder["NOMBRE"] = "EMPRESA";
             holder["ESTITULAR"] = 1;

@@ -161,6 +161,8 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("CODIGOENTIDAD", typeof(string));
                 Columns.Add("CODIGOSUBCTA", typeof(string));
                 Columns.Add("INCLUIRSUGERENCIA", typeof(string));
+                Columns.Add("NIF", typeof(string));
+                Columns.Add("CUENTA", typeof(string));
             }
 
             public DataColumn IDEJERCICIOColumn { get { return Columns["IDEJERCICIO"]; } }

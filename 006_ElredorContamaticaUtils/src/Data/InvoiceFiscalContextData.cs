@@ -27,6 +27,7 @@ namespace Elredor.ContamaticaUtils.Data
             public ENTIDAD_ECADataTable() : base("ENTIDAD_ECA")
             {
                 Columns.Add("ID", typeof(int));
+                Columns.Add("IDTERCERO", typeof(int));
                 Columns.Add("NIF", typeof(string));
                 Columns.Add("NOMBRE", typeof(string));
                 Columns.Add("ESCLIENTE", typeof(int));
