@@ -54,8 +54,6 @@ namespace Elredor.NavegaDoc.Data
             internal ECAInvoiceValuesRow(DataRowBuilder builder) : base(builder) { }
 
             public string DOCUMENTGUID { get { return (string)this["DOCUMENTGUID"]; } set { this["DOCUMENTGUID"] = value; } }
-            public bool IsDOCUMENTGUIDNull() { return IsNull("DOCUMENTGUID"); }
-            public void SetDOCUMENTGUIDNull() { this["DOCUMENTGUID"] = DBNull.Value; }
 
             public DateTime FECHAIMPUTACION { get { return (DateTime)this["FECHAIMPUTACION"]; } set { this["FECHAIMPUTACION"] = value; } }
             public bool IsFECHAIMPUTACIONNull() { return IsNull("FECHAIMPUTACION"); }
@@ -87,7 +85,6 @@ namespace Elredor.NavegaDoc.Data
 
             public bool ESPAGOENMETALICO { get { return (bool)this["ESPAGOENMETALICO"]; } set { this["ESPAGOENMETALICO"] = value; } }
             public bool IsESPAGOENMETALICONull() { return IsNull("ESPAGOENMETALICO"); }
-            public void SetESPAGOENMETALICONull() { this["ESPAGOENMETALICO"] = DBNull.Value; }
 
             public decimal IMPORTEMETALICO { get { return (decimal)this["IMPORTEMETALICO"]; } set { this["IMPORTEMETALICO"] = value; } }
             public bool IsIMPORTEMETALICONull() { return IsNull("IMPORTEMETALICO"); }
@@ -95,7 +92,6 @@ namespace Elredor.NavegaDoc.Data
 
             public int FISCALSTATUS { get { return (int)this["FISCALSTATUS"]; } set { this["FISCALSTATUS"] = value; } }
             public bool IsFISCALSTATUSNull() { return IsNull("FISCALSTATUS"); }
-            public void SetFISCALSTATUSNull() { this["FISCALSTATUS"] = DBNull.Value; }
         }
 
         public class AlritraInvoiceValuesDataTable : TypedTableBase<AlritraInvoiceValuesRow>
@@ -140,8 +136,6 @@ namespace Elredor.NavegaDoc.Data
             internal AlritraInvoiceValuesRow(DataRowBuilder builder) : base(builder) { }
 
             public string DOCUMENTGUID { get { return (string)this["DOCUMENTGUID"]; } set { this["DOCUMENTGUID"] = value; } }
-            public bool IsDOCUMENTGUIDNull() { return IsNull("DOCUMENTGUID"); }
-            public void SetDOCUMENTGUIDNull() { this["DOCUMENTGUID"] = DBNull.Value; }
 
             public DateTime FECHAIMPUTACION { get { return (DateTime)this["FECHAIMPUTACION"]; } set { this["FECHAIMPUTACION"] = value; } }
             public bool IsFECHAIMPUTACIONNull() { return IsNull("FECHAIMPUTACION"); }
@@ -161,7 +155,6 @@ namespace Elredor.NavegaDoc.Data
 
             public string CLAVEOPERACION { get { return (string)this["CLAVEOPERACION"]; } set { this["CLAVEOPERACION"] = value; } }
             public bool IsCLAVEOPERACIONNull() { return IsNull("CLAVEOPERACION"); }
-            public void SetCLAVEOPERACIONNull() { this["CLAVEOPERACION"] = DBNull.Value; }
 
             public decimal IMPORTEMETALICO { get { return (decimal)this["IMPORTEMETALICO"]; } set { this["IMPORTEMETALICO"] = value; } }
             public bool IsIMPORTEMETALICONull() { return IsNull("IMPORTEMETALICO"); }
@@ -169,11 +162,9 @@ namespace Elredor.NavegaDoc.Data
 
             public decimal IMPORTEINMUEBLES { get { return (decimal)this["IMPORTEINMUEBLES"]; } set { this["IMPORTEINMUEBLES"] = value; } }
             public bool IsIMPORTEINMUEBLESNull() { return IsNull("IMPORTEINMUEBLES"); }
-            public void SetIMPORTEINMUEBLESNull() { this["IMPORTEINMUEBLES"] = DBNull.Value; }
 
             public int FISCALSTATUS { get { return (int)this["FISCALSTATUS"]; } set { this["FISCALSTATUS"] = value; } }
             public bool IsFISCALSTATUSNull() { return IsNull("FISCALSTATUS"); }
-            public void SetFISCALSTATUSNull() { this["FISCALSTATUS"] = DBNull.Value; }
         }
     }
 }

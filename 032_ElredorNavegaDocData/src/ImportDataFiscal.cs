@@ -280,7 +280,6 @@ namespace Elredor.NavegaDoc.Data
 
             public int OrigenGasto { get { return (int)this["OrigenGasto"]; } set { this["OrigenGasto"] = value; } }
             public bool IsOrigenGastoNull() { return IsNull("OrigenGasto"); }
-            public void SetOrigenGastoNull() { this["OrigenGasto"] = DBNull.Value; }
         }
 
         public class DatosVentasDataTable : TypedTableBase<DatosVentasRow>
@@ -325,7 +324,6 @@ namespace Elredor.NavegaDoc.Data
 
             public int OperacionEspecifica { get { return (int)this["OperacionEspecifica"]; } set { this["OperacionEspecifica"] = value; } }
             public bool IsOperacionEspecificaNull() { return IsNull("OperacionEspecifica"); }
-            public void SetOperacionEspecificaNull() { this["OperacionEspecifica"] = DBNull.Value; }
         }
     }
 }

@@ -129,7 +129,6 @@ namespace Elredor.NavegaDoc.Data
 
             public SubctaImpuestoRow NewSubctaImpuestoRow() { return (SubctaImpuestoRow)NewRow(); }
 
-            public void AddSubctaImpuestoRow(SubctaImpuestoRow row) { Rows.Add(row); }
 
             protected override DataTable CreateInstance() { return new SubctaImpuestoDataTable(); }
 

@@ -127,7 +127,6 @@ namespace Elredor.NavegaDoc.Data
 
             public TERCERORow NewTERCERORow() { return (TERCERORow)NewRow(); }
 
-            public void AddTERCERORow(TERCERORow row) { Rows.Add(row); }
 
             protected override DataTable CreateInstance() { return new TERCERODataTable(); }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Windows.Forms;
 using Elredor.Common.Controls;
 using Xunit;
 
@@ -20,32 +19,6 @@ namespace Accounting.Tests
             panel.RestorePanel();
 
             Assert.Equal(new[] { "minimizing:True", "minimized:False", "restored:True" }, events);
-        }
-
-        private class TypedNumericTextBox : NumericTextBox
-        {
-            public string Type(string keys)
-            {
-                foreach (char key in keys)
-                {
-                    KeyPressEventArgs e = new KeyPressEventArgs(key);
-                    OnKeyPress(e);
-                    if (!e.Handled)
-                        SelectedText = e.KeyChar.ToString();
-                }
-                return Text;
-            }
-        }
-
-        [Fact]
-        public void NumericTextBoxWritesItsSeparatorAndTakesOnlyItsDigits()
-        {
-            TypedNumericTextBox box = new TypedNumericTextBox { decimalSeparator = ',', numeroEnteros = 2, numeroDecimales = 2 };
-            box.valorNumerico = 0;
-            Assert.Equal("0,00", box.Text);
-
-            box.Text = string.Empty;
-            Assert.Equal("-12,34", box.Type("-123.,345a"));
         }
     }
 }

@@ -59,6 +59,8 @@ namespace Accounting.Tests
             InvoiceContextData.SUBCTA_ENTIDADRow row = data.SUBCTA_ENTIDAD.NewSUBCTA_ENTIDADRow();
             row.CODIGOENTIDAD = nif;
             row.CODIGOSUBCTA = code;
+            row["NIF"] = nif;
+            row["CUENTA"] = code;
             row.INCLUIRSUGERENCIA = "S";
             data.SUBCTA_ENTIDAD.AddSUBCTA_ENTIDADRow(row);
         }

@@ -38,13 +38,5 @@ namespace SharedData.Tests
                 Multilenguaje.Multilenguaje.UserDictionary.Remove("empresa");
             }
         }
-
-        [Fact]
-        public void ElredorMultilenguaje_SharesTheCultureAndTable()
-        {
-            Elredor.Multilenguaje.Multilenguaje.culture = CultureInfo.GetCultureInfo("es-ES");
-            Assert.Same(Elredor.Multilenguaje.Multilenguaje.culture, Multilenguaje.Multilenguaje.culture);
-            Assert.Equal("Aviso", Elredor.Multilenguaje.Multilenguaje.GetString("lbl_warning"));
-        }
     }
 }

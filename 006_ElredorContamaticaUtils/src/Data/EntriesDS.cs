@@ -44,13 +44,10 @@ namespace Elredor.ContamaticaUtils.Data
             public DataColumn FECHAColumn { get { return Columns["FECHA"]; } }
             public DataColumn NUMFACTURAColumn { get { return Columns["NUMFACTURA"]; } }
             public DataColumn CONCEPTOColumn { get { return Columns["CONCEPTO"]; } }
-            public DataColumn SERIEColumn { get { return Columns["SERIE"]; } }
             public DataColumn TIPOBIENColumn { get { return Columns["TIPOBIEN"]; } }
             public DataColumn TIPOOPERACIONColumn { get { return Columns["TIPOOPERACION"]; } }
             public DataColumn INCL_347_349Column { get { return Columns["INCL_347_349"]; } }
-            public DataColumn INCL_340Column { get { return Columns["INCL_340"]; } }
             public DataColumn FECHA_OPColumn { get { return Columns["FECHA_OP"]; } }
-            public DataColumn FECHA_EXColumn { get { return Columns["FECHA_EX"]; } }
             public ASIENTORow NewASIENTORow() { return (ASIENTORow)NewRow(); }
             public void AddASIENTORow(ASIENTORow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ASIENTORow(builder); }
@@ -76,8 +73,6 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsCONCEPTONull() { return IsNull("CONCEPTO"); }
             public void SetCONCEPTONull() { this["CONCEPTO"] = DBNull.Value; }
             public string SERIE { get { return (string)this["SERIE"]; } set { this["SERIE"] = value; } }
-            public bool IsSERIENull() { return IsNull("SERIE"); }
-            public void SetSERIENull() { this["SERIE"] = DBNull.Value; }
             public short TIPOBIEN { get { return (short)this["TIPOBIEN"]; } set { this["TIPOBIEN"] = value; } }
             public bool IsTIPOBIENNull() { return IsNull("TIPOBIEN"); }
             public void SetTIPOBIENNull() { this["TIPOBIEN"] = DBNull.Value; }
@@ -88,14 +83,11 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsINCL_347_349Null() { return IsNull("INCL_347_349"); }
             public void SetINCL_347_349Null() { this["INCL_347_349"] = DBNull.Value; }
             public short INCL_340 { get { return (short)this["INCL_340"]; } set { this["INCL_340"] = value; } }
-            public bool IsINCL_340Null() { return IsNull("INCL_340"); }
-            public void SetINCL_340Null() { this["INCL_340"] = DBNull.Value; }
             public System.DateTime FECHA_OP { get { return (System.DateTime)this["FECHA_OP"]; } set { this["FECHA_OP"] = value; } }
             public bool IsFECHA_OPNull() { return IsNull("FECHA_OP"); }
             public void SetFECHA_OPNull() { this["FECHA_OP"] = DBNull.Value; }
             public System.DateTime FECHA_EX { get { return (System.DateTime)this["FECHA_EX"]; } set { this["FECHA_EX"] = value; } }
             public bool IsFECHA_EXNull() { return IsNull("FECHA_EX"); }
-            public void SetFECHA_EXNull() { this["FECHA_EX"] = DBNull.Value; }
         }
 
         public partial class APUNTEDataTable : TypedTable<APUNTERow>
@@ -114,13 +106,9 @@ namespace Elredor.ContamaticaUtils.Data
             }
 
             public DataColumn IDASIENTOColumn { get { return Columns["IDASIENTO"]; } }
-            public DataColumn IDGRUPOBIColumn { get { return Columns["IDGRUPOBI"]; } }
-            public DataColumn TIPO_APUNTEColumn { get { return Columns["TIPO_APUNTE"]; } }
             public DataColumn DEBE_HABERColumn { get { return Columns["DEBE_HABER"]; } }
             public DataColumn IMPORTEColumn { get { return Columns["IMPORTE"]; } }
-            public DataColumn IDSUBCTAColumn { get { return Columns["IDSUBCTA"]; } }
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
-            public DataColumn IDCONTRAColumn { get { return Columns["IDCONTRA"]; } }
             public DataColumn COD_CONTRAColumn { get { return Columns["COD_CONTRA"]; } }
             public APUNTERow NewAPUNTERow() { return (APUNTERow)NewRow(); }
             public void AddAPUNTERow(APUNTERow row) { Rows.Add(row); }
@@ -135,11 +123,7 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsIDASIENTONull() { return IsNull("IDASIENTO"); }
             public void SetIDASIENTONull() { this["IDASIENTO"] = DBNull.Value; }
             public int IDGRUPOBI { get { return (int)this["IDGRUPOBI"]; } set { this["IDGRUPOBI"] = value; } }
-            public bool IsIDGRUPOBINull() { return IsNull("IDGRUPOBI"); }
-            public void SetIDGRUPOBINull() { this["IDGRUPOBI"] = DBNull.Value; }
             public string TIPO_APUNTE { get { return (string)this["TIPO_APUNTE"]; } set { this["TIPO_APUNTE"] = value; } }
-            public bool IsTIPO_APUNTENull() { return IsNull("TIPO_APUNTE"); }
-            public void SetTIPO_APUNTENull() { this["TIPO_APUNTE"] = DBNull.Value; }
             public int DEBE_HABER { get { return (int)this["DEBE_HABER"]; } set { this["DEBE_HABER"] = value; } }
             public bool IsDEBE_HABERNull() { return IsNull("DEBE_HABER"); }
             public void SetDEBE_HABERNull() { this["DEBE_HABER"] = DBNull.Value; }
@@ -147,14 +131,10 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsIMPORTENull() { return IsNull("IMPORTE"); }
             public void SetIMPORTENull() { this["IMPORTE"] = DBNull.Value; }
             public int IDSUBCTA { get { return (int)this["IDSUBCTA"]; } set { this["IDSUBCTA"] = value; } }
-            public bool IsIDSUBCTANull() { return IsNull("IDSUBCTA"); }
-            public void SetIDSUBCTANull() { this["IDSUBCTA"] = DBNull.Value; }
             public string COD_SUBCTA { get { return (string)this["COD_SUBCTA"]; } set { this["COD_SUBCTA"] = value; } }
             public bool IsCOD_SUBCTANull() { return IsNull("COD_SUBCTA"); }
             public void SetCOD_SUBCTANull() { this["COD_SUBCTA"] = DBNull.Value; }
             public int IDCONTRA { get { return (int)this["IDCONTRA"]; } set { this["IDCONTRA"] = value; } }
-            public bool IsIDCONTRANull() { return IsNull("IDCONTRA"); }
-            public void SetIDCONTRANull() { this["IDCONTRA"] = DBNull.Value; }
             public string COD_CONTRA { get { return (string)this["COD_CONTRA"]; } set { this["COD_CONTRA"] = value; } }
             public bool IsCOD_CONTRANull() { return IsNull("COD_CONTRA"); }
             public void SetCOD_CONTRANull() { this["COD_CONTRA"] = DBNull.Value; }
@@ -176,15 +156,10 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("FECHA_EX", typeof(System.DateTime));
             }
 
-            public DataColumn IDGRUPOBIColumn { get { return Columns["IDGRUPOBI"]; } }
             public DataColumn BASEIMPONIBLEColumn { get { return Columns["BASEIMPONIBLE"]; } }
             public DataColumn PORCENTAJE_IVAColumn { get { return Columns["PORCENTAJE_IVA"]; } }
-            public DataColumn IMPORTE_IVAColumn { get { return Columns["IMPORTE_IVA"]; } }
             public DataColumn PORCENTAJE_RECEQUIVColumn { get { return Columns["PORCENTAJE_RECEQUIV"]; } }
-            public DataColumn IMPORTE_RECEQUIVColumn { get { return Columns["IMPORTE_RECEQUIV"]; } }
             public DataColumn PORCENTAJE_RETENCIONColumn { get { return Columns["PORCENTAJE_RETENCION"]; } }
-            public DataColumn IMPORTE_RETENCIONColumn { get { return Columns["IMPORTE_RETENCION"]; } }
-            public DataColumn FECHA_EXColumn { get { return Columns["FECHA_EX"]; } }
             public GRUPO_BIRow NewGRUPO_BIRow() { return (GRUPO_BIRow)NewRow(); }
             public void AddGRUPO_BIRow(GRUPO_BIRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new GRUPO_BIRow(builder); }
@@ -195,8 +170,6 @@ namespace Elredor.ContamaticaUtils.Data
         {
             internal GRUPO_BIRow(DataRowBuilder builder) : base(builder) { }
             public int IDGRUPOBI { get { return (int)this["IDGRUPOBI"]; } set { this["IDGRUPOBI"] = value; } }
-            public bool IsIDGRUPOBINull() { return IsNull("IDGRUPOBI"); }
-            public void SetIDGRUPOBINull() { this["IDGRUPOBI"] = DBNull.Value; }
             public decimal BASEIMPONIBLE { get { return (decimal)this["BASEIMPONIBLE"]; } set { this["BASEIMPONIBLE"] = value; } }
             public bool IsBASEIMPONIBLENull() { return IsNull("BASEIMPONIBLE"); }
             public void SetBASEIMPONIBLENull() { this["BASEIMPONIBLE"] = DBNull.Value; }
@@ -204,23 +177,16 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsPORCENTAJE_IVANull() { return IsNull("PORCENTAJE_IVA"); }
             public void SetPORCENTAJE_IVANull() { this["PORCENTAJE_IVA"] = DBNull.Value; }
             public decimal IMPORTE_IVA { get { return (decimal)this["IMPORTE_IVA"]; } set { this["IMPORTE_IVA"] = value; } }
-            public bool IsIMPORTE_IVANull() { return IsNull("IMPORTE_IVA"); }
-            public void SetIMPORTE_IVANull() { this["IMPORTE_IVA"] = DBNull.Value; }
             public decimal PORCENTAJE_RECEQUIV { get { return (decimal)this["PORCENTAJE_RECEQUIV"]; } set { this["PORCENTAJE_RECEQUIV"] = value; } }
             public bool IsPORCENTAJE_RECEQUIVNull() { return IsNull("PORCENTAJE_RECEQUIV"); }
             public void SetPORCENTAJE_RECEQUIVNull() { this["PORCENTAJE_RECEQUIV"] = DBNull.Value; }
             public decimal IMPORTE_RECEQUIV { get { return (decimal)this["IMPORTE_RECEQUIV"]; } set { this["IMPORTE_RECEQUIV"] = value; } }
-            public bool IsIMPORTE_RECEQUIVNull() { return IsNull("IMPORTE_RECEQUIV"); }
-            public void SetIMPORTE_RECEQUIVNull() { this["IMPORTE_RECEQUIV"] = DBNull.Value; }
             public decimal PORCENTAJE_RETENCION { get { return (decimal)this["PORCENTAJE_RETENCION"]; } set { this["PORCENTAJE_RETENCION"] = value; } }
             public bool IsPORCENTAJE_RETENCIONNull() { return IsNull("PORCENTAJE_RETENCION"); }
             public void SetPORCENTAJE_RETENCIONNull() { this["PORCENTAJE_RETENCION"] = DBNull.Value; }
             public decimal IMPORTE_RETENCION { get { return (decimal)this["IMPORTE_RETENCION"]; } set { this["IMPORTE_RETENCION"] = value; } }
-            public bool IsIMPORTE_RETENCIONNull() { return IsNull("IMPORTE_RETENCION"); }
-            public void SetIMPORTE_RETENCIONNull() { this["IMPORTE_RETENCION"] = DBNull.Value; }
             public System.DateTime FECHA_EX { get { return (System.DateTime)this["FECHA_EX"]; } set { this["FECHA_EX"] = value; } }
             public bool IsFECHA_EXNull() { return IsNull("FECHA_EX"); }
-            public void SetFECHA_EXNull() { this["FECHA_EX"] = DBNull.Value; }
         }
     }
 }

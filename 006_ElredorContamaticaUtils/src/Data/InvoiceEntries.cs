@@ -44,7 +44,6 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("TIPO_ASIENTO_STR1", typeof(int));
             }
 
-            public DataColumn ASIENTO_IdColumn { get { return Columns["ASIENTO_Id"]; } }
             public ASIENTORow NewASIENTORow() { return (ASIENTORow)NewRow(); }
             public void AddASIENTORow(ASIENTORow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ASIENTORow(builder); }
@@ -55,8 +54,6 @@ namespace Elredor.ContamaticaUtils.Data
         {
             internal ASIENTORow(DataRowBuilder builder) : base(builder) { }
             public int ASIENTO_Id { get { return (int)this["ASIENTO_Id"]; } set { this["ASIENTO_Id"] = value; } }
-            public bool IsASIENTO_IdNull() { return IsNull("ASIENTO_Id"); }
-            public void SetASIENTO_IdNull() { this["ASIENTO_Id"] = DBNull.Value; }
         }
 
         public partial class TOTALDataTable : TypedTable<TOTALRow>
@@ -67,8 +64,6 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("ASIENTO_Id", typeof(int));
             }
 
-            public DataColumn TOTAL_IdColumn { get { return Columns["TOTAL_Id"]; } }
-            public DataColumn ASIENTO_IdColumn { get { return Columns["ASIENTO_Id"]; } }
             public TOTALRow NewTOTALRow() { return (TOTALRow)NewRow(); }
             public void AddTOTALRow(TOTALRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new TOTALRow(builder); }
@@ -79,11 +74,7 @@ namespace Elredor.ContamaticaUtils.Data
         {
             internal TOTALRow(DataRowBuilder builder) : base(builder) { }
             public int TOTAL_Id { get { return (int)this["TOTAL_Id"]; } set { this["TOTAL_Id"] = value; } }
-            public bool IsTOTAL_IdNull() { return IsNull("TOTAL_Id"); }
-            public void SetTOTAL_IdNull() { this["TOTAL_Id"] = DBNull.Value; }
             public int ASIENTO_Id { get { return (int)this["ASIENTO_Id"]; } set { this["ASIENTO_Id"] = value; } }
-            public bool IsASIENTO_IdNull() { return IsNull("ASIENTO_Id"); }
-            public void SetASIENTO_IdNull() { this["ASIENTO_Id"] = DBNull.Value; }
         }
 
         public partial class BIDataTable : TypedTable<BIRow>
@@ -95,9 +86,6 @@ namespace Elredor.ContamaticaUtils.Data
                 Columns.Add("ASIENTO_Id", typeof(int));
             }
 
-            public DataColumn BI_IdColumn { get { return Columns["BI_Id"]; } }
-            public DataColumn NUM_LINEAColumn { get { return Columns["NUM_LINEA"]; } }
-            public DataColumn ASIENTO_IdColumn { get { return Columns["ASIENTO_Id"]; } }
             public BIRow NewBIRow() { return (BIRow)NewRow(); }
             public void AddBIRow(BIRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new BIRow(builder); }
@@ -108,14 +96,8 @@ namespace Elredor.ContamaticaUtils.Data
         {
             internal BIRow(DataRowBuilder builder) : base(builder) { }
             public int BI_Id { get { return (int)this["BI_Id"]; } set { this["BI_Id"] = value; } }
-            public bool IsBI_IdNull() { return IsNull("BI_Id"); }
-            public void SetBI_IdNull() { this["BI_Id"] = DBNull.Value; }
             public int NUM_LINEA { get { return (int)this["NUM_LINEA"]; } set { this["NUM_LINEA"] = value; } }
-            public bool IsNUM_LINEANull() { return IsNull("NUM_LINEA"); }
-            public void SetNUM_LINEANull() { this["NUM_LINEA"] = DBNull.Value; }
             public int ASIENTO_Id { get { return (int)this["ASIENTO_Id"]; } set { this["ASIENTO_Id"] = value; } }
-            public bool IsASIENTO_IdNull() { return IsNull("ASIENTO_Id"); }
-            public void SetASIENTO_IdNull() { this["ASIENTO_Id"] = DBNull.Value; }
         }
 
         public partial class SUBCUENTATOTALDataTable : TypedTable<SUBCUENTATOTALRow>
@@ -127,7 +109,6 @@ namespace Elredor.ContamaticaUtils.Data
             }
 
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
-            public DataColumn TOTAL_IdColumn { get { return Columns["TOTAL_Id"]; } }
             public SUBCUENTATOTALRow NewSUBCUENTATOTALRow() { return (SUBCUENTATOTALRow)NewRow(); }
             public void AddSUBCUENTATOTALRow(SUBCUENTATOTALRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SUBCUENTATOTALRow(builder); }
@@ -141,8 +122,6 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsCOD_SUBCTANull() { return IsNull("COD_SUBCTA"); }
             public void SetCOD_SUBCTANull() { this["COD_SUBCTA"] = DBNull.Value; }
             public int TOTAL_Id { get { return (int)this["TOTAL_Id"]; } set { this["TOTAL_Id"] = value; } }
-            public bool IsTOTAL_IdNull() { return IsNull("TOTAL_Id"); }
-            public void SetTOTAL_IdNull() { this["TOTAL_Id"] = DBNull.Value; }
         }
 
         public partial class SUBCUENTABASEIMPONIBLEDataTable : TypedTable<SUBCUENTABASEIMPONIBLERow>
@@ -154,7 +133,6 @@ namespace Elredor.ContamaticaUtils.Data
             }
 
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
-            public DataColumn BI_IdColumn { get { return Columns["BI_Id"]; } }
             public SUBCUENTABASEIMPONIBLERow NewSUBCUENTABASEIMPONIBLERow() { return (SUBCUENTABASEIMPONIBLERow)NewRow(); }
             public void AddSUBCUENTABASEIMPONIBLERow(SUBCUENTABASEIMPONIBLERow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SUBCUENTABASEIMPONIBLERow(builder); }
@@ -168,8 +146,6 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsCOD_SUBCTANull() { return IsNull("COD_SUBCTA"); }
             public void SetCOD_SUBCTANull() { this["COD_SUBCTA"] = DBNull.Value; }
             public int BI_Id { get { return (int)this["BI_Id"]; } set { this["BI_Id"] = value; } }
-            public bool IsBI_IdNull() { return IsNull("BI_Id"); }
-            public void SetBI_IdNull() { this["BI_Id"] = DBNull.Value; }
         }
 
         public partial class SUBCUENTAIVADataTable : TypedTable<SUBCUENTAIVARow>
@@ -181,7 +157,6 @@ namespace Elredor.ContamaticaUtils.Data
             }
 
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
-            public DataColumn BI_IdColumn { get { return Columns["BI_Id"]; } }
             public SUBCUENTAIVARow NewSUBCUENTAIVARow() { return (SUBCUENTAIVARow)NewRow(); }
             public void AddSUBCUENTAIVARow(SUBCUENTAIVARow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SUBCUENTAIVARow(builder); }
@@ -195,8 +170,6 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsCOD_SUBCTANull() { return IsNull("COD_SUBCTA"); }
             public void SetCOD_SUBCTANull() { this["COD_SUBCTA"] = DBNull.Value; }
             public int BI_Id { get { return (int)this["BI_Id"]; } set { this["BI_Id"] = value; } }
-            public bool IsBI_IdNull() { return IsNull("BI_Id"); }
-            public void SetBI_IdNull() { this["BI_Id"] = DBNull.Value; }
         }
 
         public partial class SUBCUENTARECARGODataTable : TypedTable<SUBCUENTARECARGORow>
@@ -208,9 +181,6 @@ namespace Elredor.ContamaticaUtils.Data
             }
 
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
-            public DataColumn BI_IdColumn { get { return Columns["BI_Id"]; } }
-            public SUBCUENTARECARGORow NewSUBCUENTARECARGORow() { return (SUBCUENTARECARGORow)NewRow(); }
-            public void AddSUBCUENTARECARGORow(SUBCUENTARECARGORow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SUBCUENTARECARGORow(builder); }
             protected override Type GetRowType() { return typeof(SUBCUENTARECARGORow); }
         }
@@ -222,8 +192,6 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsCOD_SUBCTANull() { return IsNull("COD_SUBCTA"); }
             public void SetCOD_SUBCTANull() { this["COD_SUBCTA"] = DBNull.Value; }
             public int BI_Id { get { return (int)this["BI_Id"]; } set { this["BI_Id"] = value; } }
-            public bool IsBI_IdNull() { return IsNull("BI_Id"); }
-            public void SetBI_IdNull() { this["BI_Id"] = DBNull.Value; }
         }
 
         public partial class SUBCUENTARETENCIONDataTable : TypedTable<SUBCUENTARETENCIONRow>
@@ -235,9 +203,6 @@ namespace Elredor.ContamaticaUtils.Data
             }
 
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
-            public DataColumn BI_IdColumn { get { return Columns["BI_Id"]; } }
-            public SUBCUENTARETENCIONRow NewSUBCUENTARETENCIONRow() { return (SUBCUENTARETENCIONRow)NewRow(); }
-            public void AddSUBCUENTARETENCIONRow(SUBCUENTARETENCIONRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SUBCUENTARETENCIONRow(builder); }
             protected override Type GetRowType() { return typeof(SUBCUENTARETENCIONRow); }
         }
@@ -249,8 +214,6 @@ namespace Elredor.ContamaticaUtils.Data
             public bool IsCOD_SUBCTANull() { return IsNull("COD_SUBCTA"); }
             public void SetCOD_SUBCTANull() { this["COD_SUBCTA"] = DBNull.Value; }
             public int BI_Id { get { return (int)this["BI_Id"]; } set { this["BI_Id"] = value; } }
-            public bool IsBI_IdNull() { return IsNull("BI_Id"); }
-            public void SetBI_IdNull() { this["BI_Id"] = DBNull.Value; }
         }
     }
 }

@@ -48,11 +48,6 @@ namespace Elredor.Import_Export.Data
             public DataColumn NOMBREColumn { get { return Columns["NOMBRE"]; } }
             public DataColumn NIFColumn { get { return Columns["NIF"]; } }
             public DataColumn CODIGOColumn { get { return Columns["CODIGO"]; } }
-            public DataColumn PATHINSWGColumn { get { return Columns["PATHINSWG"]; } }
-            public DataColumn GUID_SWGColumn { get { return Columns["GUID_SWG"]; } }
-            public DataColumn codigodtsColumn { get { return Columns["codigodts"]; } }
-            public COMPANYOWNERRow NewCOMPANYOWNERRow() { return (COMPANYOWNERRow)NewRow(); }
-            public void AddCOMPANYOWNERRow(COMPANYOWNERRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new COMPANYOWNERRow(builder); }
             protected override Type GetRowType() { return typeof(COMPANYOWNERRow); }
         }
@@ -61,14 +56,8 @@ namespace Elredor.Import_Export.Data
         {
             internal COMPANYOWNERRow(DataRowBuilder builder) : base(builder) { }
             public string FIELD01 { get { return (string)this["FIELD01"]; } set { this["FIELD01"] = value; } }
-            public bool IsFIELD01Null() { return IsNull("FIELD01"); }
-            public void SetFIELD01Null() { this["FIELD01"] = DBNull.Value; }
             public string COD_EJER { get { return (string)this["COD_EJER"]; } set { this["COD_EJER"] = value; } }
-            public bool IsCOD_EJERNull() { return IsNull("COD_EJER"); }
-            public void SetCOD_EJERNull() { this["COD_EJER"] = DBNull.Value; }
             public string YEAR_EJER { get { return (string)this["YEAR_EJER"]; } set { this["YEAR_EJER"] = value; } }
-            public bool IsYEAR_EJERNull() { return IsNull("YEAR_EJER"); }
-            public void SetYEAR_EJERNull() { this["YEAR_EJER"] = DBNull.Value; }
             public string NOMBRE { get { return (string)this["NOMBRE"]; } set { this["NOMBRE"] = value; } }
             public bool IsNOMBRENull() { return IsNull("NOMBRE"); }
             public void SetNOMBRENull() { this["NOMBRE"] = DBNull.Value; }
@@ -79,14 +68,8 @@ namespace Elredor.Import_Export.Data
             public bool IsCODIGONull() { return IsNull("CODIGO"); }
             public void SetCODIGONull() { this["CODIGO"] = DBNull.Value; }
             public string PATHINSWG { get { return (string)this["PATHINSWG"]; } set { this["PATHINSWG"] = value; } }
-            public bool IsPATHINSWGNull() { return IsNull("PATHINSWG"); }
-            public void SetPATHINSWGNull() { this["PATHINSWG"] = DBNull.Value; }
             public string GUID_SWG { get { return (string)this["GUID_SWG"]; } set { this["GUID_SWG"] = value; } }
-            public bool IsGUID_SWGNull() { return IsNull("GUID_SWG"); }
-            public void SetGUID_SWGNull() { this["GUID_SWG"] = DBNull.Value; }
             public string codigodts { get { return (string)this["codigodts"]; } set { this["codigodts"] = value; } }
-            public bool IscodigodtsNull() { return IsNull("codigodts"); }
-            public void SetcodigodtsNull() { this["codigodts"] = DBNull.Value; }
         }
 
         public partial class CUENTANUEVADataTable : TypedTable<CUENTANUEVARow>
@@ -121,33 +104,9 @@ namespace Elredor.Import_Export.Data
                 Columns.Add("CUENTANUEVA", typeof(bool));
             }
             public DataColumn CODIGOColumn { get { return Columns["CODIGO"]; } }
-            public DataColumn TITULOColumn { get { return Columns["TITULO"]; } }
             public DataColumn NIFColumn { get { return Columns["NIF"]; } }
-            public DataColumn DIRECCIONColumn { get { return Columns["DIRECCION"]; } }
-            public DataColumn CODPOSTALColumn { get { return Columns["CODPOSTAL"]; } }
-            public DataColumn POBLACIONColumn { get { return Columns["POBLACION"]; } }
-            public DataColumn PROVINCIAColumn { get { return Columns["PROVINCIA"]; } }
-            public DataColumn PAISColumn { get { return Columns["PAIS"]; } }
-            public DataColumn TELEFONOColumn { get { return Columns["TELEFONO"]; } }
-            public DataColumn FAXColumn { get { return Columns["FAX"]; } }
-            public DataColumn EMAILColumn { get { return Columns["EMAIL"]; } }
-            public DataColumn WWWColumn { get { return Columns["WWW"]; } }
             public DataColumn IDESTADOREGISTROColumn { get { return Columns["IDESTADOREGISTRO"]; } }
-            public DataColumn CONFLICTColumn { get { return Columns["CONFLICT"]; } }
-            public DataColumn CODIGO_NAVEGADOCColumn { get { return Columns["CODIGO_NAVEGADOC"]; } }
-            public DataColumn DESCRIPColumn { get { return Columns["DESCRIP"]; } }
-            public DataColumn NUEVACUENTAColumn { get { return Columns["NUEVACUENTA"]; } }
-            public DataColumn ACCIONColumn { get { return Columns["ACCION"]; } }
-            public DataColumn NivelColumn { get { return Columns["Nivel"]; } }
-            public DataColumn CUENTASNAVEGADOC_CODIGOColumn { get { return Columns["CUENTASNAVEGADOC_CODIGO"]; } }
-            public DataColumn cod_navegadocColumn { get { return Columns["cod_navegadoc"]; } }
-            public DataColumn COD_CUENTAColumn { get { return Columns["COD_CUENTA"]; } }
-            public DataColumn cuentaColumn { get { return Columns["cuenta"]; } }
-            public DataColumn cuentaorgColumn { get { return Columns["cuentaorg"]; } }
-            public DataColumn TIPODATOColumn { get { return Columns["TIPODATO"]; } }
-            public DataColumn CUENTANUEVAColumn { get { return Columns["CUENTANUEVA"]; } }
             public CUENTANUEVARow NewCUENTANUEVARow() { return (CUENTANUEVARow)NewRow(); }
-            public void AddCUENTANUEVARow(CUENTANUEVARow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CUENTANUEVARow(builder); }
             protected override Type GetRowType() { return typeof(CUENTANUEVARow); }
         }
@@ -159,80 +118,34 @@ namespace Elredor.Import_Export.Data
             public bool IsCODIGONull() { return IsNull("CODIGO"); }
             public void SetCODIGONull() { this["CODIGO"] = DBNull.Value; }
             public string TITULO { get { return (string)this["TITULO"]; } set { this["TITULO"] = value; } }
-            public bool IsTITULONull() { return IsNull("TITULO"); }
-            public void SetTITULONull() { this["TITULO"] = DBNull.Value; }
             public string NIF { get { return (string)this["NIF"]; } set { this["NIF"] = value; } }
             public bool IsNIFNull() { return IsNull("NIF"); }
             public void SetNIFNull() { this["NIF"] = DBNull.Value; }
             public string DIRECCION { get { return (string)this["DIRECCION"]; } set { this["DIRECCION"] = value; } }
-            public bool IsDIRECCIONNull() { return IsNull("DIRECCION"); }
-            public void SetDIRECCIONNull() { this["DIRECCION"] = DBNull.Value; }
             public string CODPOSTAL { get { return (string)this["CODPOSTAL"]; } set { this["CODPOSTAL"] = value; } }
-            public bool IsCODPOSTALNull() { return IsNull("CODPOSTAL"); }
-            public void SetCODPOSTALNull() { this["CODPOSTAL"] = DBNull.Value; }
             public string POBLACION { get { return (string)this["POBLACION"]; } set { this["POBLACION"] = value; } }
-            public bool IsPOBLACIONNull() { return IsNull("POBLACION"); }
-            public void SetPOBLACIONNull() { this["POBLACION"] = DBNull.Value; }
             public string PROVINCIA { get { return (string)this["PROVINCIA"]; } set { this["PROVINCIA"] = value; } }
-            public bool IsPROVINCIANull() { return IsNull("PROVINCIA"); }
-            public void SetPROVINCIANull() { this["PROVINCIA"] = DBNull.Value; }
             public string PAIS { get { return (string)this["PAIS"]; } set { this["PAIS"] = value; } }
-            public bool IsPAISNull() { return IsNull("PAIS"); }
-            public void SetPAISNull() { this["PAIS"] = DBNull.Value; }
             public string TELEFONO { get { return (string)this["TELEFONO"]; } set { this["TELEFONO"] = value; } }
-            public bool IsTELEFONONull() { return IsNull("TELEFONO"); }
-            public void SetTELEFONONull() { this["TELEFONO"] = DBNull.Value; }
             public string FAX { get { return (string)this["FAX"]; } set { this["FAX"] = value; } }
-            public bool IsFAXNull() { return IsNull("FAX"); }
-            public void SetFAXNull() { this["FAX"] = DBNull.Value; }
             public string EMAIL { get { return (string)this["EMAIL"]; } set { this["EMAIL"] = value; } }
-            public bool IsEMAILNull() { return IsNull("EMAIL"); }
-            public void SetEMAILNull() { this["EMAIL"] = DBNull.Value; }
             public string WWW { get { return (string)this["WWW"]; } set { this["WWW"] = value; } }
-            public bool IsWWWNull() { return IsNull("WWW"); }
-            public void SetWWWNull() { this["WWW"] = DBNull.Value; }
             public string IDESTADOREGISTRO { get { return (string)this["IDESTADOREGISTRO"]; } set { this["IDESTADOREGISTRO"] = value; } }
             public bool IsIDESTADOREGISTRONull() { return IsNull("IDESTADOREGISTRO"); }
             public void SetIDESTADOREGISTRONull() { this["IDESTADOREGISTRO"] = DBNull.Value; }
             public string CONFLICT { get { return (string)this["CONFLICT"]; } set { this["CONFLICT"] = value; } }
-            public bool IsCONFLICTNull() { return IsNull("CONFLICT"); }
-            public void SetCONFLICTNull() { this["CONFLICT"] = DBNull.Value; }
             public string CODIGO_NAVEGADOC { get { return (string)this["CODIGO_NAVEGADOC"]; } set { this["CODIGO_NAVEGADOC"] = value; } }
-            public bool IsCODIGO_NAVEGADOCNull() { return IsNull("CODIGO_NAVEGADOC"); }
-            public void SetCODIGO_NAVEGADOCNull() { this["CODIGO_NAVEGADOC"] = DBNull.Value; }
             public string DESCRIP { get { return (string)this["DESCRIP"]; } set { this["DESCRIP"] = value; } }
-            public bool IsDESCRIPNull() { return IsNull("DESCRIP"); }
-            public void SetDESCRIPNull() { this["DESCRIP"] = DBNull.Value; }
             public string NUEVACUENTA { get { return (string)this["NUEVACUENTA"]; } set { this["NUEVACUENTA"] = value; } }
-            public bool IsNUEVACUENTANull() { return IsNull("NUEVACUENTA"); }
-            public void SetNUEVACUENTANull() { this["NUEVACUENTA"] = DBNull.Value; }
             public string ACCION { get { return (string)this["ACCION"]; } set { this["ACCION"] = value; } }
-            public bool IsACCIONNull() { return IsNull("ACCION"); }
-            public void SetACCIONNull() { this["ACCION"] = DBNull.Value; }
             public int Nivel { get { return (int)this["Nivel"]; } set { this["Nivel"] = value; } }
-            public bool IsNivelNull() { return IsNull("Nivel"); }
-            public void SetNivelNull() { this["Nivel"] = DBNull.Value; }
             public string CUENTASNAVEGADOC_CODIGO { get { return (string)this["CUENTASNAVEGADOC_CODIGO"]; } set { this["CUENTASNAVEGADOC_CODIGO"] = value; } }
-            public bool IsCUENTASNAVEGADOC_CODIGONull() { return IsNull("CUENTASNAVEGADOC_CODIGO"); }
-            public void SetCUENTASNAVEGADOC_CODIGONull() { this["CUENTASNAVEGADOC_CODIGO"] = DBNull.Value; }
             public string cod_navegadoc { get { return (string)this["cod_navegadoc"]; } set { this["cod_navegadoc"] = value; } }
-            public bool Iscod_navegadocNull() { return IsNull("cod_navegadoc"); }
-            public void Setcod_navegadocNull() { this["cod_navegadoc"] = DBNull.Value; }
             public string COD_CUENTA { get { return (string)this["COD_CUENTA"]; } set { this["COD_CUENTA"] = value; } }
-            public bool IsCOD_CUENTANull() { return IsNull("COD_CUENTA"); }
-            public void SetCOD_CUENTANull() { this["COD_CUENTA"] = DBNull.Value; }
             public string cuenta { get { return (string)this["cuenta"]; } set { this["cuenta"] = value; } }
-            public bool IscuentaNull() { return IsNull("cuenta"); }
-            public void SetcuentaNull() { this["cuenta"] = DBNull.Value; }
             public string cuentaorg { get { return (string)this["cuentaorg"]; } set { this["cuentaorg"] = value; } }
-            public bool IscuentaorgNull() { return IsNull("cuentaorg"); }
-            public void SetcuentaorgNull() { this["cuentaorg"] = DBNull.Value; }
             public string TIPODATO { get { return (string)this["TIPODATO"]; } set { this["TIPODATO"] = value; } }
-            public bool IsTIPODATONull() { return IsNull("TIPODATO"); }
-            public void SetTIPODATONull() { this["TIPODATO"] = DBNull.Value; }
             public bool CUENTANUEVA { get { return (bool)this["CUENTANUEVA"]; } set { this["CUENTANUEVA"] = value; } }
-            public bool IsCUENTANUEVANull() { return IsNull("CUENTANUEVA"); }
-            public void SetCUENTANUEVANull() { this["CUENTANUEVA"] = DBNull.Value; }
         }
 
         public partial class CUENTANAVEGADOCDataTable : TypedTable<CUENTANAVEGADOCRow>
@@ -244,12 +157,7 @@ namespace Elredor.Import_Export.Data
                 Columns.Add("cuenta", typeof(string));
                 Columns.Add("COD_CUENTA", typeof(string));
             }
-            public DataColumn CODIGO_NAVEGADOCColumn { get { return Columns["CODIGO_NAVEGADOC"]; } }
             public DataColumn CODIGOColumn { get { return Columns["CODIGO"]; } }
-            public DataColumn cuentaColumn { get { return Columns["cuenta"]; } }
-            public DataColumn COD_CUENTAColumn { get { return Columns["COD_CUENTA"]; } }
-            public CUENTANAVEGADOCRow NewCUENTANAVEGADOCRow() { return (CUENTANAVEGADOCRow)NewRow(); }
-            public void AddCUENTANAVEGADOCRow(CUENTANAVEGADOCRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CUENTANAVEGADOCRow(builder); }
             protected override Type GetRowType() { return typeof(CUENTANAVEGADOCRow); }
         }
@@ -258,17 +166,11 @@ namespace Elredor.Import_Export.Data
         {
             internal CUENTANAVEGADOCRow(DataRowBuilder builder) : base(builder) { }
             public string CODIGO_NAVEGADOC { get { return (string)this["CODIGO_NAVEGADOC"]; } set { this["CODIGO_NAVEGADOC"] = value; } }
-            public bool IsCODIGO_NAVEGADOCNull() { return IsNull("CODIGO_NAVEGADOC"); }
-            public void SetCODIGO_NAVEGADOCNull() { this["CODIGO_NAVEGADOC"] = DBNull.Value; }
             public string CODIGO { get { return (string)this["CODIGO"]; } set { this["CODIGO"] = value; } }
             public bool IsCODIGONull() { return IsNull("CODIGO"); }
             public void SetCODIGONull() { this["CODIGO"] = DBNull.Value; }
             public string cuenta { get { return (string)this["cuenta"]; } set { this["cuenta"] = value; } }
-            public bool IscuentaNull() { return IsNull("cuenta"); }
-            public void SetcuentaNull() { this["cuenta"] = DBNull.Value; }
             public string COD_CUENTA { get { return (string)this["COD_CUENTA"]; } set { this["COD_CUENTA"] = value; } }
-            public bool IsCOD_CUENTANull() { return IsNull("COD_CUENTA"); }
-            public void SetCOD_CUENTANull() { this["COD_CUENTA"] = DBNull.Value; }
         }
 
         public partial class APUNTEDataTable : TypedTable<APUNTERow>
@@ -308,30 +210,21 @@ namespace Elredor.Import_Export.Data
                 Columns.Add("DEBEHABER", typeof(string));
             }
             public DataColumn NUMASIENTOColumn { get { return Columns["NUMASIENTO"]; } }
-            public DataColumn NUMREFColumn { get { return Columns["NUMREF"]; } }
             public DataColumn FECHAColumn { get { return Columns["FECHA"]; } }
             public DataColumn COD_SUBCTAColumn { get { return Columns["COD_SUBCTA"]; } }
             public DataColumn CONCEPTOColumn { get { return Columns["CONCEPTO"]; } }
             public DataColumn DEBE_HABERColumn { get { return Columns["DEBE_HABER"]; } }
             public DataColumn IMPORTEColumn { get { return Columns["IMPORTE"]; } }
             public DataColumn COD_CONTRAColumn { get { return Columns["COD_CONTRA"]; } }
-            public DataColumn GUID_EFF2Column { get { return Columns["GUID_EFF2"]; } }
             public DataColumn NUMFACTURAColumn { get { return Columns["NUMFACTURA"]; } }
             public DataColumn FECHA_OPColumn { get { return Columns["FECHA_OP"]; } }
             public DataColumn TIPOOPERACIONColumn { get { return Columns["TIPOOPERACION"]; } }
             public DataColumn INCL_347_349Column { get { return Columns["INCL_347_349"]; } }
-            public DataColumn TITULOCUENTAColumn { get { return Columns["TITULOCUENTA"]; } }
-            public DataColumn TERNIFColumn { get { return Columns["TERNIF"]; } }
-            public DataColumn TERNOMColumn { get { return Columns["TERNOM"]; } }
             public DataColumn PORCENTAJE_IVAColumn { get { return Columns["PORCENTAJE_IVA"]; } }
             public DataColumn PORCENTAJE_RECEQUIVColumn { get { return Columns["PORCENTAJE_RECEQUIV"]; } }
             public DataColumn PORCENTAJE_RETENCIONColumn { get { return Columns["PORCENTAJE_RETENCION"]; } }
             public DataColumn BASEIMPONIBLEColumn { get { return Columns["BASEIMPONIBLE"]; } }
             public DataColumn TIPOBIENColumn { get { return Columns["TIPOBIEN"]; } }
-            public DataColumn FACTURA_TITULAR_NIFColumn { get { return Columns["FACTURA_TITULAR_NIF"]; } }
-            public DataColumn FACTURA_TITULAR_NOMBREColumn { get { return Columns["FACTURA_TITULAR_NOMBRE"]; } }
-            public DataColumn FACTURA_TERCERO_NIFColumn { get { return Columns["FACTURA_TERCERO_NIF"]; } }
-            public DataColumn FACTURA_TERCERO_NOMBREColumn { get { return Columns["FACTURA_TERCERO_NOMBRE"]; } }
             public DataColumn CTAPUNTEColumn { get { return Columns["CTAPUNTE"]; } }
             public DataColumn COSCONTRAColumn { get { return Columns["COSCONTRA"]; } }
             public DataColumn TAGERef14Column { get { return Columns["TAGERef14"]; } }
@@ -351,8 +244,6 @@ namespace Elredor.Import_Export.Data
             public bool IsNUMASIENTONull() { return IsNull("NUMASIENTO"); }
             public void SetNUMASIENTONull() { this["NUMASIENTO"] = DBNull.Value; }
             public string NUMREF { get { return (string)this["NUMREF"]; } set { this["NUMREF"] = value; } }
-            public bool IsNUMREFNull() { return IsNull("NUMREF"); }
-            public void SetNUMREFNull() { this["NUMREF"] = DBNull.Value; }
             public string FECHA { get { return (string)this["FECHA"]; } set { this["FECHA"] = value; } }
             public bool IsFECHANull() { return IsNull("FECHA"); }
             public void SetFECHANull() { this["FECHA"] = DBNull.Value; }
@@ -372,8 +263,6 @@ namespace Elredor.Import_Export.Data
             public bool IsCOD_CONTRANull() { return IsNull("COD_CONTRA"); }
             public void SetCOD_CONTRANull() { this["COD_CONTRA"] = DBNull.Value; }
             public string GUID_EFF2 { get { return (string)this["GUID_EFF2"]; } set { this["GUID_EFF2"] = value; } }
-            public bool IsGUID_EFF2Null() { return IsNull("GUID_EFF2"); }
-            public void SetGUID_EFF2Null() { this["GUID_EFF2"] = DBNull.Value; }
             public string NUMFACTURA { get { return (string)this["NUMFACTURA"]; } set { this["NUMFACTURA"] = value; } }
             public bool IsNUMFACTURANull() { return IsNull("NUMFACTURA"); }
             public void SetNUMFACTURANull() { this["NUMFACTURA"] = DBNull.Value; }
@@ -387,14 +276,8 @@ namespace Elredor.Import_Export.Data
             public bool IsINCL_347_349Null() { return IsNull("INCL_347_349"); }
             public void SetINCL_347_349Null() { this["INCL_347_349"] = DBNull.Value; }
             public string TITULOCUENTA { get { return (string)this["TITULOCUENTA"]; } set { this["TITULOCUENTA"] = value; } }
-            public bool IsTITULOCUENTANull() { return IsNull("TITULOCUENTA"); }
-            public void SetTITULOCUENTANull() { this["TITULOCUENTA"] = DBNull.Value; }
             public string TERNIF { get { return (string)this["TERNIF"]; } set { this["TERNIF"] = value; } }
-            public bool IsTERNIFNull() { return IsNull("TERNIF"); }
-            public void SetTERNIFNull() { this["TERNIF"] = DBNull.Value; }
             public string TERNOM { get { return (string)this["TERNOM"]; } set { this["TERNOM"] = value; } }
-            public bool IsTERNOMNull() { return IsNull("TERNOM"); }
-            public void SetTERNOMNull() { this["TERNOM"] = DBNull.Value; }
             public string PORCENTAJE_IVA { get { return (string)this["PORCENTAJE_IVA"]; } set { this["PORCENTAJE_IVA"] = value; } }
             public bool IsPORCENTAJE_IVANull() { return IsNull("PORCENTAJE_IVA"); }
             public void SetPORCENTAJE_IVANull() { this["PORCENTAJE_IVA"] = DBNull.Value; }
@@ -411,35 +294,15 @@ namespace Elredor.Import_Export.Data
             public bool IsTIPOBIENNull() { return IsNull("TIPOBIEN"); }
             public void SetTIPOBIENNull() { this["TIPOBIEN"] = DBNull.Value; }
             public string FACTURA_TITULAR_NIF { get { return (string)this["FACTURA_TITULAR_NIF"]; } set { this["FACTURA_TITULAR_NIF"] = value; } }
-            public bool IsFACTURA_TITULAR_NIFNull() { return IsNull("FACTURA_TITULAR_NIF"); }
-            public void SetFACTURA_TITULAR_NIFNull() { this["FACTURA_TITULAR_NIF"] = DBNull.Value; }
             public string FACTURA_TITULAR_NOMBRE { get { return (string)this["FACTURA_TITULAR_NOMBRE"]; } set { this["FACTURA_TITULAR_NOMBRE"] = value; } }
-            public bool IsFACTURA_TITULAR_NOMBRENull() { return IsNull("FACTURA_TITULAR_NOMBRE"); }
-            public void SetFACTURA_TITULAR_NOMBRENull() { this["FACTURA_TITULAR_NOMBRE"] = DBNull.Value; }
             public string FACTURA_TERCERO_NIF { get { return (string)this["FACTURA_TERCERO_NIF"]; } set { this["FACTURA_TERCERO_NIF"] = value; } }
-            public bool IsFACTURA_TERCERO_NIFNull() { return IsNull("FACTURA_TERCERO_NIF"); }
-            public void SetFACTURA_TERCERO_NIFNull() { this["FACTURA_TERCERO_NIF"] = DBNull.Value; }
             public string FACTURA_TERCERO_NOMBRE { get { return (string)this["FACTURA_TERCERO_NOMBRE"]; } set { this["FACTURA_TERCERO_NOMBRE"] = value; } }
-            public bool IsFACTURA_TERCERO_NOMBRENull() { return IsNull("FACTURA_TERCERO_NOMBRE"); }
-            public void SetFACTURA_TERCERO_NOMBRENull() { this["FACTURA_TERCERO_NOMBRE"] = DBNull.Value; }
             public string CTAPUNTE { get { return (string)this["CTAPUNTE"]; } set { this["CTAPUNTE"] = value; } }
-            public bool IsCTAPUNTENull() { return IsNull("CTAPUNTE"); }
-            public void SetCTAPUNTENull() { this["CTAPUNTE"] = DBNull.Value; }
             public string COSCONTRA { get { return (string)this["COSCONTRA"]; } set { this["COSCONTRA"] = value; } }
-            public bool IsCOSCONTRANull() { return IsNull("COSCONTRA"); }
-            public void SetCOSCONTRANull() { this["COSCONTRA"] = DBNull.Value; }
             public string TAGERef14 { get { return (string)this["TAGERef14"]; } set { this["TAGERef14"] = value; } }
-            public bool IsTAGERef14Null() { return IsNull("TAGERef14"); }
-            public void SetTAGERef14Null() { this["TAGERef14"] = DBNull.Value; }
             public string FACTURA_NUMERO { get { return (string)this["FACTURA_NUMERO"]; } set { this["FACTURA_NUMERO"] = value; } }
-            public bool IsFACTURA_NUMERONull() { return IsNull("FACTURA_NUMERO"); }
-            public void SetFACTURA_NUMERONull() { this["FACTURA_NUMERO"] = DBNull.Value; }
             public string FECHAEntry { get { return (string)this["FECHAEntry"]; } set { this["FECHAEntry"] = value; } }
-            public bool IsFECHAEntryNull() { return IsNull("FECHAEntry"); }
-            public void SetFECHAEntryNull() { this["FECHAEntry"] = DBNull.Value; }
             public string DEBEHABER { get { return (string)this["DEBEHABER"]; } set { this["DEBEHABER"] = value; } }
-            public bool IsDEBEHABERNull() { return IsNull("DEBEHABER"); }
-            public void SetDEBEHABERNull() { this["DEBEHABER"] = DBNull.Value; }
         }
 
         public partial class ASIENTODataTable : TypedTable<ASIENTORow>
@@ -454,7 +317,6 @@ namespace Elredor.Import_Export.Data
             public DataColumn IDASIENTOColumn { get { return Columns["IDASIENTO"]; } }
             public DataColumn NUMASIENTOColumn { get { return Columns["NUMASIENTO"]; } }
             public DataColumn RESULTADOExportColumn { get { return Columns["RESULTADOExport"]; } }
-            public DataColumn EXPORTSTATEColumn { get { return Columns["EXPORTSTATE"]; } }
             public ASIENTORow NewASIENTORow() { return (ASIENTORow)NewRow(); }
             public void AddASIENTORow(ASIENTORow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ASIENTORow(builder); }
@@ -471,11 +333,7 @@ namespace Elredor.Import_Export.Data
             public bool IsNUMASIENTONull() { return IsNull("NUMASIENTO"); }
             public void SetNUMASIENTONull() { this["NUMASIENTO"] = DBNull.Value; }
             public string RESULTADOExport { get { return (string)this["RESULTADOExport"]; } set { this["RESULTADOExport"] = value; } }
-            public bool IsRESULTADOExportNull() { return IsNull("RESULTADOExport"); }
-            public void SetRESULTADOExportNull() { this["RESULTADOExport"] = DBNull.Value; }
             public string EXPORTSTATE { get { return (string)this["EXPORTSTATE"]; } set { this["EXPORTSTATE"] = value; } }
-            public bool IsEXPORTSTATENull() { return IsNull("EXPORTSTATE"); }
-            public void SetEXPORTSTATENull() { this["EXPORTSTATE"] = DBNull.Value; }
         }
 
         public partial class ASIENTOSDataTable : TypedTable<ASIENTOSRow>
@@ -485,8 +343,6 @@ namespace Elredor.Import_Export.Data
                 Columns.Add("NUMASIENTO", typeof(string));
             }
             public DataColumn NUMASIENTOColumn { get { return Columns["NUMASIENTO"]; } }
-            public ASIENTOSRow NewASIENTOSRow() { return (ASIENTOSRow)NewRow(); }
-            public void AddASIENTOSRow(ASIENTOSRow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ASIENTOSRow(builder); }
             protected override Type GetRowType() { return typeof(ASIENTOSRow); }
         }
@@ -505,9 +361,6 @@ namespace Elredor.Import_Export.Data
             {
                 Columns.Add("IDCUENTACLIENTE", typeof(string));
             }
-            public DataColumn IDCUENTACLIENTEColumn { get { return Columns["IDCUENTACLIENTE"]; } }
-            public DATOSUSUARIORow NewDATOSUSUARIORow() { return (DATOSUSUARIORow)NewRow(); }
-            public void AddDATOSUSUARIORow(DATOSUSUARIORow row) { Rows.Add(row); }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new DATOSUSUARIORow(builder); }
             protected override Type GetRowType() { return typeof(DATOSUSUARIORow); }
         }
@@ -517,7 +370,6 @@ namespace Elredor.Import_Export.Data
             internal DATOSUSUARIORow(DataRowBuilder builder) : base(builder) { }
             public string IDCUENTACLIENTE { get { return (string)this["IDCUENTACLIENTE"]; } set { this["IDCUENTACLIENTE"] = value; } }
             public bool IsIDCUENTACLIENTENull() { return IsNull("IDCUENTACLIENTE"); }
-            public void SetIDCUENTACLIENTENull() { this["IDCUENTACLIENTE"] = DBNull.Value; }
         }
     }
 }

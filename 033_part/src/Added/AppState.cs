@@ -121,7 +121,11 @@ internal static class AppState
 
     private static void Translate(Control control)
     {
-        control.Text = Multilenguaje.Multilenguaje.GetString(KeyOf(control, control.Text));
+        string text = Multilenguaje.Multilenguaje.GetString(KeyOf(control, control.Text));
+        if (text != control.Text)
+        {
+            control.Text = text;
+        }
         C1Ribbon ribbon = control as C1Ribbon;
         if (ribbon != null)
         {
