@@ -52,10 +52,18 @@ namespace Elredor.NavegaDoc.BusinessRules
 
         public AccountingExpertBR(ParametrosConexion connection_params, RepositoryHelper working_repository)
         {
-            _connection_params = connection_params;
             _working_repository = working_repository;
+            SetWorkingDataBase(connection_params);
+        }
+
+        /// <summary>Drops the previous connection and connects to the given database.</summary>
+        public bool SetWorkingDataBase(ParametrosConexion connection_params)
+        {
+            _connection_params = connection_params;
+            Dispose();
             _working_database = new Neutral_BBDD.Neutral_BBDD();
             _working_database.connectDataBase(connection_params);
+            return true;
         }
 
         public void Dispose()

@@ -33,8 +33,10 @@ namespace Elredor.NavegaDoc.BusinessRules
         public const string EDOC_FISCAL_COL_BIT = "EDOC_FISCAL";
         public const string EDOC_CREADO_MANUAL = "EDOC_CREADO_MANUAL";
         public const string PERIOD_INSTANCE_SWG = "GUID_INSTANCE_SWG";
-        public const string COMPANY_TABLE = "COMPANY";
-        public const string PERIOD_TABLE = "PERIOD";
+        // The screens turn each row into an element named as its table (Company/Period), with
+        // company_id/period_id, that the filter helpers read.
+        public const string COMPANY_TABLE = "Company";
+        public const string PERIOD_TABLE = "Period";
 
         internal const string SQL_COMPANIES = "SELECT Id AS EMPRESA_ID, GuidEmpresa AS GUID, NOMBRE AS NAME, NIF AS VAT, Guid_InstanceSWG AS GUID_INSTANCE_SWG FROM Empresa ORDER BY NOMBRE";
         internal const string SQL_PERIODS = "SELECT p.Id AS EJERCICIO_ID, p.GuidPeriod AS GUID, p.Anyo AS YEAR, p.DescripcionActividad AS NAME, e.Id AS EMPRESA_ID, e.GuidEmpresa AS COMPANY_GUID, e.NOMBRE AS COMPANY_NAME, e.NIF AS VAT, e.Guid_InstanceSWG AS GUID_INSTANCE_SWG, p.EDOC_FISCAL, p.EDOC_CREADO_MANUAL FROM EjercicioActividad p JOIN Empresa e ON e.GuidEmpresa = p.GuidEmpresa";
@@ -135,15 +137,26 @@ namespace Elredor.NavegaDoc.BusinessRules
 
         #region Counters
 
-        /// <summary>The number of repository documents of each period: Counters/Period(GUID, Company, Total).</summary>
+        /// <summary>
+        /// The number of repository documents of each period, Counters/Period(GUID, Company, Total)
+        /// with it as CreatedBy, and of each company, Company(GUID) with CreatedBy.
+        /// </summary>
         public XElement GetDocuemntsCounters()
         {
             XElement result = new XElement("Counters");
-            foreach (DataRow period in GetCompanyPeriod().Tables[PERIOD_TABLE].Rows)
+            DataSet data = GetCompanyPeriod();
+            foreach (DataRow period in data.Tables[PERIOD_TABLE].Rows)
             {
                 string guid = period["GUID"].ToString();
+                int total = CountDocuments(DocumentWraper.CreateExpression(DocumentWraper.CompareOperator.EQUAL, "General", "Period", guid));
                 result.Add(new XElement("Period", new XAttribute("GUID", guid), new XAttribute("Company", period["COMPANY_GUID"].ToString()),
-                    new XAttribute("Total", CountDocuments(DocumentWraper.CreateExpression(DocumentWraper.CompareOperator.EQUAL, "General", "Period", guid)))));
+                    new XAttribute("Total", total), new XElement("CreatedBy", total)));
+            }
+            foreach (DataRow company in data.Tables[COMPANY_TABLE].Rows)
+            {
+                string guid = company["GUID"].ToString();
+                result.Add(new XElement("Company", new XAttribute("GUID", guid),
+                    new XElement("CreatedBy", result.Elements("Period").Where(e => (string)e.Attribute("Company") == guid).Sum(e => (int)e.Attribute("Total")))));
             }
             return result;
         }
@@ -329,6 +342,9 @@ namespace Elredor.NavegaDoc.BusinessRules
                     DataTable periods = new DataTable(CompanyPeriodBR.PERIOD_TABLE);
                     db.consulta(CompanyPeriodBR.SQL_COMPANIES, companies);
                     db.consulta(CompanyPeriodBR.SQL_PERIODS + " ORDER BY e.NOMBRE, p.Anyo", periods);
+                    companies.Columns.Add("company_id", typeof(string), "Convert(" + CompanyPeriodBR.COMPANY_BD_COL_ID + ", 'System.String')");
+                    periods.Columns.Add("company_id", typeof(string), "Convert(" + CompanyPeriodBR.COMPANY_BD_COL_ID + ", 'System.String')");
+                    periods.Columns.Add("period_id", typeof(string), "Convert(" + CompanyPeriodBR.PERIOD_BD_COL_ID + ", 'System.String')");
                     data.Tables.Add(companies);
                     data.Tables.Add(periods);
                     cached = data;

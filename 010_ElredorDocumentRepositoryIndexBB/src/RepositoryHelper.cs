@@ -40,12 +40,14 @@ namespace Elredor.DocumentRepository
 
         /// <summary>
         /// Opens the repository named repository_path under the Repositories folder. A repository
-        /// whose index file does not exist is not opened and false is returned. The relationships
-        /// schema is not read by the index repository.
+        /// whose index file does not exist yet (the first sign-in of an account) is created; false
+        /// is returned when it cannot be. The relationships schema is not read by the index
+        /// repository.
         /// </summary>
         public bool OpenRepository(string repository_path, string user_id, string schema_path)
         {
-            Repository opened = new RepositoryFactory().OpenRepository(repository_path, user_id);
+            RepositoryFactory factory = new RepositoryFactory();
+            Repository opened = factory.OpenRepository(repository_path, user_id) ?? factory.CreateRepository(repository_path, user_id);
 
             if (opened == null)
             {

@@ -11,9 +11,9 @@ namespace Elredor.NavegaDoc.Utils
     /// A filter holds the company/period selection (an element with one Company or Period element
     /// per selected row, whose attributes are the row's columns) and the selected box (a "box"
     /// element: id, name, subtype, type, ESTADO_CONTAMATICA, or label/operator/value).
-    /// Period columns read here: ID, GUID, NAME, COMPANY_GUID, COMPANY_NAME, VAT, period_id,
+    /// Period columns read here: GUID, NAME, COMPANY_GUID, COMPANY_NAME, VAT, period_id,
     /// GUID_INSTANCE_SWG, EDOC_FISCAL, EDOC_CREADO_MANUAL, HAS_ACCOUNTING_DATA; company columns:
-    /// ID, GUID, NAME, VAT, company_id.
+    /// GUID, NAME, VAT, company_id.
     /// </summary>
     public static class FiltersHelper
     {
@@ -81,12 +81,12 @@ namespace Elredor.NavegaDoc.Utils
         public static string GetFirstPeriodId(XElement filter)
         {
             XElement period = GetFirstPeriodata(filter);
-            return period == null ? String.Empty : (string)period.Attribute("ID") ?? String.Empty;
+            return period == null ? String.Empty : (string)period.Attribute("period_id") ?? String.Empty;
         }
 
         public static List<string> GetPeriodIds(XElement filter)
         {
-            return Rows(filter, PERIOD).Select(e => (string)e.Attribute("ID") ?? String.Empty).ToList();
+            return Rows(filter, PERIOD).Select(e => (string)e.Attribute("period_id") ?? String.Empty).ToList();
         }
 
         /// <summary>

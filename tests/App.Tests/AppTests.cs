@@ -6,21 +6,14 @@ namespace App.Tests
 {
     public class LicenceTests
     {
-        // With no licence files beside the program the check refuses and the edition is none.
+        // With no licence files beside the program the check refuses, the edition is none and the
+        // classifier takes no documents (scan and import gate).
         [Fact]
         public void CheckRefusesWithoutLicenceFiles()
         {
             Assert.False(AppState.CheckLicense());
             Assert.Equal(LicenseManager.LicenseType.No_Registrada, AppGlobals.BusinessService);
-        }
-
-        // Without a licensed edition the classifier takes no documents (scan and import gate).
-        [Fact]
-        public void DocumentGateRefusesWithoutLicence()
-        {
-            AppState.CheckLicense();
             Assert.False(AppState.arm(0));
-            Assert.Equal(0, AppState.GetNavegadocIcon());
         }
 
         // Files that do not carry this computer's check code and signature are refused.

@@ -66,7 +66,10 @@ namespace BusinessRules.Tests
                 Assert.NotNull(period);
                 Assert.Equal(data.Empresa[0].Id, (int)period[CompanyPeriodBR.COMPANY_BD_COL_ID]);
                 Assert.Equal(NavegaDocEnums.TipoOrigenImportacion.Fiscal, ContamaticaBR.ObtenerTipoOrigenFromPeriodData(period));
-                Assert.Contains(br.GetCompanyPeriod(true).Tables[CompanyPeriodBR.PERIOD_TABLE].Rows.Cast<DataRow>(), r => r["GUID"].ToString() == guid_period);
+                DataRow listed = br.GetCompanyPeriod(true).Tables["Period"].Rows.Cast<DataRow>().Single(r => r["GUID"].ToString() == guid_period);
+                // The company/period screen and the filter helpers read these as strings.
+                Assert.Equal(period[CompanyPeriodBR.PERIOD_BD_COL_ID].ToString(), (string)listed["period_id"]);
+                Assert.Equal(data.Empresa[0].Id.ToString(), (string)listed["company_id"]);
             }
             DataTable third_parties = new TerceroBR(Database.Parameters, null).GetTerceros(data.Empresa[0].Id, TerceroBR.TipoNombreTabla.empresa);
             Assert.Equal(new[] { nif, "B11111111" }, third_parties.Rows.Cast<DataRow>().Select(r => r["NIF"].ToString()).OrderBy(n => n == nif ? 0 : 1));

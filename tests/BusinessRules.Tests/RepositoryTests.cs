@@ -165,7 +165,11 @@ namespace BusinessRules.Tests
 
                 XElement counters = new CompanyPeriodBR(Database.Parameters, repository, null).GetDocuemntsCounters();
 
-                Assert.Equal("2", (string)counters.Elements("Period").Single(p => (string)p.Attribute("GUID") == period).Attribute("Total"));
+                XElement period_counters = counters.Elements("Period").Single(p => (string)p.Attribute("GUID") == period);
+                Assert.Equal("2", (string)period_counters.Attribute("Total"));
+                // The company tree reads CreatedBy of the company and its periods.
+                Assert.Equal("2", (string)period_counters.Element("CreatedBy"));
+                Assert.Equal("2", (string)counters.Elements("Company").Single(c => (string)c.Attribute("GUID") == (string)period_counters.Attribute("Company")).Element("CreatedBy"));
             }
             finally
             {

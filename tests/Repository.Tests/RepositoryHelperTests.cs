@@ -275,9 +275,17 @@ namespace Repository.Tests
         }
 
         [Fact]
-        public void OpeningARepositoryThatDoesNotExistFails()
+        public void OpeningARepositoryThatDoesNotExistCreatesIt()
         {
-            Assert.False(new RepositoryHelper().OpenRepository("Missing" + Guid.NewGuid().ToString("N"), USER, @"Schemas\Relationships.xsd"));
+            string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string index_dir = Path.Combine(Common.GetRepositoryBaseDir(), name, "Index");
+            Directory.CreateDirectory(index_dir);
+            Process.Start("chmod", "777 " + index_dir).WaitForExit();
+            created.Add(name);
+
+            RepositoryHelper helper = Open(name);
+            Assert.True(helper.AddDocument(MakeDocument("d1", "INVOICE", 5, "first", "p1", MakeImage(10, 10))));
+            Assert.Equal(1, helper.GetDocumentsCount());
         }
     }
 }

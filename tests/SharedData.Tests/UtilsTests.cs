@@ -18,7 +18,7 @@ namespace SharedData.Tests
 
         private static XElement Period(string id, string fiscal, string manual)
         {
-            return new XElement("Period", new XAttribute("ID", id), new XAttribute("period_id", "p" + id), new XAttribute("GUID", "g" + id),
+            return new XElement("Period", new XAttribute("period_id", id), new XAttribute("GUID", "g" + id),
                 new XAttribute("NAME", "2020"), new XAttribute("COMPANY_GUID", "c1"), new XAttribute("COMPANY_NAME", "Empresa"), new XAttribute("VAT", "B1"),
                 new XAttribute("GUID_INSTANCE_SWG", FiscalEnums.GUID_ECA), new XAttribute("EDOC_FISCAL", fiscal), new XAttribute("EDOC_CREADO_MANUAL", manual));
         }
@@ -30,7 +30,7 @@ namespace SharedData.Tests
 
             Assert.True(FiltersHelper.IsFilteredByCompany(filter));
             Assert.True(FiltersHelper.IsFilteredByPeriod(FiltersHelper.GetCompanyPeriodInfo(filter)));
-            Assert.True(FiltersHelper.IsPeriodInFilter(filter, "p8"));
+            Assert.True(FiltersHelper.IsPeriodInFilter(filter, "8"));
             Assert.False(FiltersHelper.IsCompanyInFilter(filter, "x"));
             Assert.Equal("7", FiltersHelper.GetFirstPeriodId(filter));
             Assert.Equal(new List<string> { "7", "8" }, FiltersHelper.GetPeriodIds(filter));

@@ -10,9 +10,10 @@ using System.Text;
 internal sealed class ExecutableLocator
 {
     /// <summary>
-    /// Reference file of the licence folder, relative to the application folder.
+    /// Reference file of the licence folder, relative to the application folder. Its name came from a
+    /// lost resource: this placeholder names no file, so the reference check refuses.
     /// </summary>
-    internal string resourceText3 = "Registro\\HDBJASGDUASDTAS.DAT";
+    internal string resourceText3 = "#resourceText3";
 
     private readonly string _key;
 
