@@ -35,7 +35,7 @@ namespace Elredor.NavegaDoc.Utils
         public const string s_METHOD_GET_DOCUMENT_COUNTERS = "GetDocumentCounters";
         // {0} is the client account id.
         public const string s_UBYQUOCLIENT_STOREDB = "STORE_{0}";
-        public const string s_XML_ATTRIBUTE_IDREPOSITORYOBJECT = "IdRepositoryObject";
+        public const string s_XML_ATTRIBUTE_IDREPOSITORYOBJECT = "id";
 
         public const string s_MSG_ELREDORDOCS_ERROR = "ElredorDocs - Error";
         public const string s_MSG_UPDATE_AVAILABLE = "MSG_UPDATE_AVAILABLE";
