@@ -109,18 +109,18 @@ namespace Elredor.NavegaDoc.BusinessRules
         {
             DataTable period = new DataTable();
             _working_database.consulta("SELECT Id FROM EjercicioActividad WHERE GuidPeriod = ?", period, new List<object> { guid_ejercicio });
-            return period.Rows.Count > 0 && StoreEntries(document, entries, accounting_metadata, Convert.ToInt32(period.Rows[0][0]));
+            return period.Rows.Count > 0 && StoreEntries(document, entries, context_data, accounting_metadata, Convert.ToInt32(period.Rows[0][0]));
         }
 
         public bool UpdateEntries(XElement document, Stream entries, InvoiceContextData context_data, Stream accounting_metadata, int id_period, ContamaticaUserProfileOptions user_profile)
         {
-            return StoreEntries(document, entries, accounting_metadata, id_period);
+            return StoreEntries(document, entries, context_data, accounting_metadata, id_period);
         }
 
         /// <summary>Stores the entries regenerated for a document of the period (ImportBR).</summary>
         public bool InsertEntry(InvoiceContextData context_data, MemoryStream entries, MemoryStream accounting_metadata, string id_period, XElement document, ContamaticaUserProfileOptions user_profile)
         {
-            return StoreEntries(document, entries, accounting_metadata, Convert.ToInt32(id_period));
+            return StoreEntries(document, entries, context_data, accounting_metadata, Convert.ToInt32(id_period));
         }
 
         /// <summary>
@@ -139,11 +139,14 @@ namespace Elredor.NavegaDoc.BusinessRules
         }
 
         /// <summary>
-        /// Replaces the document's lines by those of the entries XML (APUNTEnnn elements with
-        /// COD_SUBCTA): total 000 on the credit side, taxable base 111, VAT 222 and surcharge 333 on
-        /// the debit side, withholding 444 on the credit side, with the amounts of the metadata.
+        /// Replaces the document's lines by those of AccountingEntryGenerator's XML (APUNTEnnn elements
+        /// with COD_SUBCTA), with the amounts of the metadata: in the n-th AGRUPACION the n-th output
+        /// tax's base 000, VAT 111 and surcharge 222 and the withholding 333 of the same base; the
+        /// total 444 under APUNTES. As in the generator, a received invoice (vendor VAT id = the
+        /// company's, LstArchivos type 1) has 000-222 on the debit side and 333-444 on the credit
+        /// side; any other invoice the other way round.
         /// </summary>
-        private bool StoreEntries(XElement document, Stream entries, Stream accounting_metadata, int id_period)
+        private bool StoreEntries(XElement document, Stream entries, InvoiceContextData context_data, Stream accounting_metadata, int id_period)
         {
             string guid_document = DocumentWraper.GetGuid(document);
             entries.Seek(0, SeekOrigin.Begin);
@@ -155,14 +158,10 @@ namespace Elredor.NavegaDoc.BusinessRules
             decimal total = Amount(AccountingTransformer.GetAccountingFieldFromMetadata(metadata, AccountingTransformer.accountingMetadataFields.totalAmount));
             List<AccountingTransformer.tipo_Tax> taxes = AccountingTransformer.GetMetadataTaxes(metadata, AccountingTransformer.accountingMetadataListFields.taxOutput).ToList();
             List<AccountingTransformer.tipo_Tax> withheld = AccountingTransformer.GetMetadataTaxes(metadata, AccountingTransformer.accountingMetadataListFields.taxWithHeld).ToList();
-            Dictionary<string, decimal> amounts = new Dictionary<string, decimal>
-            {
-                { "000", total },
-                { "111", taxes.Sum(t => t.TaxableBase.valor) },
-                { "222", taxes.Sum(t => t.TaxAmount.valor) },
-                { "333", taxes.Sum(t => t.TaxAmountRecargo.valor) },
-                { "444", withheld.Sum(t => t.TaxAmount.valor) }
-            };
+            DataRow company = context_data.LstArchivos.Select("TipoArchivo=1").FirstOrDefault();
+            string company_vat = company == null ? string.Empty : company["VALOR_PARAMETRO"].ToString().ToUpper();
+            bool received = company_vat.Length > 0 && AccountingTransformer.GetAccountingFieldFromMetadata(metadata, AccountingTransformer.accountingMetadataFields.vendorVATID).ToUpper() == company_vat;
+            List<XElement> groups = xentries.Elements("AGRUPACION").ToList();
 
             DeleteEntries(guid_document);
             DateTime date = DocumentWraper.GetDocumentDate(document);
@@ -171,9 +170,11 @@ namespace Elredor.NavegaDoc.BusinessRules
             foreach (XElement line in xentries.Descendants().Where(e => e.Name.LocalName.StartsWith("APUNTE") && e.Attribute("COD_SUBCTA") != null))
             {
                 string type = line.Name.LocalName.Substring("APUNTE".Length);
-                decimal amount;
-                amounts.TryGetValue(type, out amount);
-                bool credit = type == "000" || type == "444";
+                int group = groups.IndexOf(line.Parent);
+                decimal amount = type == "444" ? total : group < 0 || group >= taxes.Count ? 0m
+                    : type == "000" ? taxes[group].TaxableBase.valor : type == "111" ? taxes[group].TaxAmount.valor : type == "222" ? taxes[group].TaxAmountRecargo.valor
+                    : withheld.Where(w => w.TaxableBase.valor == taxes[group].TaxableBase.valor).Select(w => w.TaxAmount.valor).LastOrDefault();
+                bool credit = received == (type == "333" || type == "444");
                 result = InsertLine(guid_document, id_period, number, date, (string)line.Attribute("COD_SUBCTA"), type, credit ? 0m : amount, credit ? amount : 0m) && result;
             }
             return result;

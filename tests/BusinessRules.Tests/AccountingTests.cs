@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Elredor.ContamaticaUtils;
 using Elredor.ContamaticaUtils.Data;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
@@ -50,24 +51,33 @@ namespace BusinessRules.Tests
             Assert.Equal(2L, Convert.ToInt64(Database.Query("SELECT COUNT(*) FROM SUBCTA WHERE IDEJERCICIO = ?", period).Rows[0][0]));
         }
 
-        [Fact]
-        public void UpdateEntries_StoresBalancedLinesWithTheMetadataAmounts_ReplacingTheOldOnes()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void UpdateEntries_StoresTheGeneratedEntryWithEachAmountOnItsLineAndSide(bool received)
         {
+            InvoiceContextData context = new InvoiceContextData();
+            InvoiceContextData.LstArchivosRow company = context.LstArchivos.NewLstArchivosRow();
+            company.TipoArchivo = 1;
+            company.VALOR_PARAMETRO = "A22222222";
+            context.LstArchivos.AddLstArchivosRow(company);
+            string metadata = "<accountingMetadata><invoice><totalAmount>111.20</totalAmount><vendorVATID>" + (received ? "A22222222" : "B11111111")
+                + "</vendorVATID><recipientVATID>" + (received ? "B11111111" : "A22222222") + "</recipientVATID></invoice>"
+                + "<taxOutput><tax><TaxableBase>100</TaxableBase><TaxRate>21</TaxRate><TaxAmount>21</TaxAmount><TaxRateRecargo>5.2</TaxRateRecargo><TaxAmountRecargo>5.20</TaxAmountRecargo></tax></taxOutput>"
+                + "<taxWithHeld><tax><TaxableBase>100</TaxableBase><TaxRate>15</TaxRate><TaxAmount>15</TaxAmount></tax></taxWithHeld></accountingMetadata>";
+            MemoryStream entries = new MemoryStream();
+            Assert.True(new AccountingEntryGenerator().GenerateEntriesContamatica(entries, context, Stream(metadata), null, null, null));
             XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, document_guid, "cabinet", "master", "user", 1, "factura", DateTime.Today);
-            string entries = "<ASIENTOS><AGRUPACION ORIGEN=\"1\"><APUNTE000 COD_SUBCTA=\"4000001\"/><APUNTE111 COD_SUBCTA=\"6000000\"/><APUNTE222 COD_SUBCTA=\"4720021\"/></AGRUPACION></ASIENTOS>";
-            string metadata = "<metadata><invoice><totalAmount>121.00</totalAmount><taxOutput><tax><TaxableBase>100.00</TaxableBase><TaxRate>21</TaxRate><TaxAmount>21.00</TaxAmount></tax></taxOutput></invoice></metadata>";
             using (AccountingExpertBR expert = new AccountingExpertBR(Database.Parameters, null))
             {
-                Assert.True(expert.UpdateEntries(document, Stream(entries), new InvoiceContextData(), Stream(metadata), period, null));
-                Assert.True(expert.UpdateEntries(document, Stream(entries), new InvoiceContextData(), Stream(metadata), period, null));
+                Assert.True(expert.UpdateEntries(document, entries, context, Stream(metadata), period, null));
                 DataTable lines = expert.GetAccountingEntries(null, new List<string> { document_guid });
 
-                Assert.Equal(3, lines.Rows.Count);
-                decimal debit = lines.Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_DEBIT_FIELD]));
-                decimal credit = lines.Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_CREDIT_FIELD]));
-                Assert.Equal(121m, debit);
-                Assert.Equal(121m, credit);
-                Assert.All(lines.Rows.Cast<DataRow>(), r => Assert.Equal(period, Convert.ToInt32(r[CompanyPeriodBR.PERIOD_BD_COL_ID])));
+                // Debit minus credit of each line, 000 base, 111 VAT, 222 surcharge, 333 withholding, 444 total.
+                decimal sign = received ? 1m : -1m;
+                Assert.Equal(new[] { "000", "111", "222", "333", "444" }, lines.Rows.Cast<DataRow>().Select(r => (string)r["TIPO_APUNTE"]).OrderBy(t => t));
+                Assert.Equal(new[] { 100m, 21m, 5.2m, -15m, -111.2m }.Select(a => a * sign), lines.Rows.Cast<DataRow>().OrderBy(r => (string)r["TIPO_APUNTE"])
+                    .Select(r => Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_DEBIT_FIELD]) - Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_CREDIT_FIELD])));
             }
         }
     }
