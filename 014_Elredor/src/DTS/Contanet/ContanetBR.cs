@@ -1,6 +1,9 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using Elredor.Import_Export;
 using Elredor.Import_Export.Data;
 using Elredor.NavegaDoc.Utils;
 using static Elredor.Import_Export.Interfaces;
@@ -8,14 +11,16 @@ using static Elredor.Import_Export.Interfaces;
 namespace Elredor.DTS.Contanet
 {
     /// <summary>
-    /// Lógica del conector de Contanet. Contanet se maneja por su servidor OLE, cuyo identificador y llamadas se han
-    /// perdido: InitializeOleServer no lo encuentra y las operaciones que lo necesitan lo indican en su resultado
-    /// (sin conexión). La parte que trabaja sólo sobre los datos de NavegaDoc (rutas, conflictos de cuentas) no lo necesita.
+    /// Lógica del conector de Contanet. Contanet se maneja por su servidor OLE (llamadas por nombre, como a un objeto
+    /// COM); sin COM (Mono) se toma su suplencia stubs/Contanet. La parte que trabaja sólo sobre los datos de NavegaDoc
+    /// (rutas, conflictos de cuentas) no lo necesita.
     /// </summary>
     public class ContanetBR : AsyncInvoker, IDisposable
     {
         /// <summary>Identificador del servidor OLE de Contanet (perdido: marcador).</summary>
         private const string OLE_SERVER_PROGID = "#ContanetOleServer";
+        /// <summary>Suplencia del servidor OLE cuando el ProgID no da ninguno (stubs/Contanet).</summary>
+        private const string OLE_SERVER_STAND_IN = "ContanetOLE.Servidor, Contanet";
 
         public enum TipoEmpresa
         {
@@ -59,23 +64,30 @@ namespace Elredor.DTS.Contanet
 
         public bool InitializeOleServer()
         {
+            Type serverType = null;
             try
             {
-                Type serverType = Type.GetTypeFromProgID(OLE_SERVER_PROGID);
-                if (serverType != null)
-                    oleServer = Activator.CreateInstance(serverType);
+                serverType = Type.GetTypeFromProgID(OLE_SERVER_PROGID);
             }
             catch (Exception)
             {
-                // Sin COM (p. ej. fuera de Windows) no hay servidor.
-                oleServer = null;
+                // Sin COM (p. ej. fuera de Windows) no hay ProgID.
             }
+            serverType = serverType ?? Type.GetType(OLE_SERVER_STAND_IN);
+            if (serverType != null)
+                oleServer = Activator.CreateInstance(serverType);
             return oleServer != null;
+        }
+
+        /// <summary>Llamada por nombre a un método del servidor OLE.</summary>
+        internal object Call(string member, params object[] args)
+        {
+            return oleServer.GetType().InvokeMember(member, BindingFlags.InvokeMethod, null, oleServer, args);
         }
 
         public string GetActiveDirectory()
         {
-            return string.Empty;
+            return (string)oleServer.GetType().InvokeMember("DirectorioActivo", BindingFlags.GetProperty, null, oleServer, null);
         }
 
         /// <summary>
@@ -98,11 +110,12 @@ namespace Elredor.DTS.Contanet
 
         public bool OpenCompany(string companyPath, ref string password)
         {
-            return false;
+            return (bool)Call("AbrirEmpresa", companyPath, password);
         }
 
         public void CloseCompany()
         {
+            Call("CerrarEmpresa");
         }
 
         public bool isConnectionWithContanetOK()
@@ -116,32 +129,60 @@ namespace Elredor.DTS.Contanet
         }
 
         /// <summary>
-        /// Da de alta en Contanet las cuentas nuevas: sin el servidor no se exporta ninguna.
+        /// Da de alta en Contanet las cuentas nuevas cuyo código (cuenta) aún no tiene; true si todas quedan dadas de alta.
         /// </summary>
         public bool generateBookAccounts(MAESTROCONTABLE.CUENTANUEVADataTable accounts)
         {
-            return false;
+            bool result = true;
+            foreach (DataRow account in accounts.Rows)
+            {
+                string code = account["cuenta"] as string;
+                if (!ExitsAccountCodeInContanet(code))
+                    result = (bool)Call("AltaCuenta", code, account["TITULO"] as string, account["NIF"] as string) && result;
+            }
+            return result;
         }
 
         /// <summary>
-        /// Pasa los apuntes a Contanet y marca cada asiento con su resultado: sin el servidor, no exportado.
+        /// Pasa cada asiento con sus apuntes (DEBE_HABER "0" debe, "1" haber) a Contanet, vinculado a su documento, y lo
+        /// marca con su resultado (RESULTADOExport, EXPORTSTATE): exportado, o error si Contanet rechaza algún apunte.
         /// </summary>
         public void generateEntries(MAESTROCONTABLE exportData)
         {
             foreach (MAESTROCONTABLE.ASIENTORow entry in exportData.ASIENTO.Rows)
             {
-                entry["RESULTADOExport"] = "0";
+                DataRow[] lines = exportData.APUNTE.Select(string.Format("NUMASIENTO = '{0}'", entry["NUMASIENTO"]));
+                bool exported = lines.Length > 0;
+                if (exported)
+                {
+                    int number = (int)Call("NuevoAsiento", lines[0]["FECHA"] as string, lines[0]["GUID_EFF2"] as string);
+                    foreach (DataRow line in lines)
+                    {
+                        decimal amount = Convert.ToDecimal(line["IMPORTE"] as string, CultureInfo.InvariantCulture);
+                        bool debit = line["DEBE_HABER"] as string == "0";
+                        exported = (bool)Call("NuevoApunte", number, line["COD_SUBCTA"] as string, line["COD_CONTRA"] as string, line["CONCEPTO"] as string, debit ? amount : 0m, debit ? 0m : amount) && exported;
+                    }
+                }
+                entry["RESULTADOExport"] = entry["EXPORTSTATE"] = ((int)(exported ? ImportExportEnums.ExportResult.Exported : ImportExportEnums.ExportResult.Error)).ToString();
             }
         }
 
+        /// <summary>
+        /// Siguiente código tras beginAccount, de su misma longitud, que no está ni en Contanet ni entre las cuentas
+        /// nuevas de la exportación.
+        /// </summary>
         public string ProposeNextAccountCode(string beginAccount, MAESTROCONTABLE exportData)
         {
-            throw new InvalidOperationException("Contanet");
+            string code = beginAccount;
+            do
+                code = (long.Parse(code) + 1).ToString().PadLeft(beginAccount.Length, '0');
+            while (ExitsAccountCodeInContanet(code) || exportData.CUENTANUEVA.Select(string.Format("cuenta = '{0}'", code)).Length > 0);
+            return code;
         }
 
         public bool ExitsAccountCodeInContanet(string accountCode)
         {
-            throw new InvalidOperationException("Contanet");
+            return (bool)Call("ExisteCuenta", accountCode);
         }
 
         /// <summary>
