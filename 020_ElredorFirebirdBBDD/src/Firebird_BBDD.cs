@@ -443,15 +443,13 @@ namespace Elredor.Firebird_BBDD
             int ret = -1;
 
             DataTable dt = new DataTable();
-            // Names are upper-cased and single quotes doubled so they fit in SQL string literals,
-            // e.g. cli'a becomes 'CLI''A'. Any trigger on the table whose source contains
-            // NEW.<field> matches, and the generator that trigger depends on gives the id. Only the
-            // first row is used.
+            // Names are upper-cased and passed as parameters. Any trigger on the table whose source
+            // contains NEW.<field> matches, and the generator that trigger depends on gives the id.
+            // Only the first row is used.
             string query = "Select d.RDB$DEPENDED_ON_NAME nombre from RDB$TRIGGERS t join RDB$DEPENDENCIES d "
                             + "on d.RDB$DEPENDENT_NAME = t.RDB$TRIGGER_NAME and d.RDB$DEPENDED_ON_TYPE = 14 where "
-                            + "t.RDB$RELATION_NAME = '" + nombreTabla.ToUpper().Replace("'", "''") + "' and "
-                            + "t.RDB$TRIGGER_SOURCE like '%NEW." + nombreCampo.ToUpper().Replace("'", "''") + "%'";
-            if (consulta(query, dt))
+                            + "t.RDB$RELATION_NAME = ? and t.RDB$TRIGGER_SOURCE like ?";
+            if (consulta(query, dt, new List<object> { nombreTabla.ToUpper(), "%NEW." + nombreCampo.ToUpper() + "%" }))
             {
                 if (dt.Rows.Count > 0)
                 {
