@@ -595,8 +595,6 @@ namespace Elredor.IUNavegadoc
 		public void ScannerSettings(bool useDefaultSettings, int profile)
 		{
 			Scanner escaner = new Scanner(this.FindForm());
-			// Scan results arrive at OnProcessFinish the same way business-rule results do, so
-			// their ids go through the same switch.
 			escaner.EndScanEvent += new Scanner.EndScanEventHandler(OnScanFinish);
 			// ScannerSettings passes true and StartScanner passes false for the first argument.
 			// Otherwise both acquire the same way.
