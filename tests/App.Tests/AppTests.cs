@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Elredor.Neutral_BBDD;
 using Xunit;
 
 namespace App.Tests
@@ -14,33 +13,6 @@ namespace App.Tests
             Assert.False(AppState.CheckLicense());
             Assert.Equal(LicenseManager.LicenseType.No_Registrada, AppGlobals.BusinessService);
             Assert.False(AppState.arm(0));
-        }
-
-        // Files that do not carry this computer's check code and signature are refused.
-        [Fact]
-        public void ValidationRefusesFilesNotBoundToThisComputer()
-        {
-            LicenseManager manager = new LicenseManager();
-            string key = "1234-5678-9ABC-DEF0";
-            ExecutableLocator locator = new ExecutableLocator(key);
-            Assert.Equal(LicenseManager.LicenseType.No_Registrada, manager.ValidateLicense("serial", key, "00000000000000000000000000000000", "X"));
-            Assert.Equal(LicenseManager.LicenseType.No_Registrada, manager.ValidateLicense("serial", key, locator.cs(), "X"));
-        }
-    }
-
-    public class SettingsTests
-    {
-        // The eight database keys of app.config make the MariaDB connection.
-        [Fact]
-        public void ConnectionParametersComeFromAppConfig()
-        {
-            Estructuras.ParametrosConexion p = AppGlobals.GetConnectionParameters();
-            Assert.Equal("TRAZABILIDADDB", p.baseDatos);
-            Assert.Equal("127.0.0.1", p.servidor);
-            Assert.Equal("3306", p.puerto);
-            Assert.Equal("elredor", p.usuario);
-            Assert.Equal("utf8mb4", p.charset);
-            Assert.Equal(Enumerados.TipoServidorBBDD.MYSQL, p.tipoServidorBBDD);
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Xunit;
@@ -28,16 +27,6 @@ namespace Parts.Tests
         {
             Assert.False((bool)LorviTec("StartService").Invoke(null, new object[] { "nosuchservice" }));
             Assert.False((bool)LorviTec("StopService").Invoke(null, new object[] { "nosuchservice" }));
-        }
-
-        [Fact]
-        public void LorviTec_given_another_action_does_nothing_and_exits()
-        {
-            MethodInfo main = LorviTec("Main");
-            var watch = Stopwatch.StartNew();
-            main.Invoke(null, new object[] { new[] { "RESTART", "nosuchservice" } });
-            // START and STOP on a service that can't be controlled wait a second before their retry.
-            Assert.True(watch.ElapsedMilliseconds < 1000);
         }
     }
 

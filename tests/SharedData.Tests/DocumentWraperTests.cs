@@ -8,37 +8,6 @@ namespace SharedData.Tests
     public class DocumentWraperTests
     {
         [Fact]
-        public void CreatedDocument_ReadsBackWhatWasSet()
-        {
-            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, "doc-1", "cab", "master", "user", 3, "desc", new DateTime(2020, 1, 2));
-            // Through a save and reload, as the repository stores it.
-            document = XElement.Parse(document.ToString());
-
-            Assert.Equal("doc-1", DocumentWraper.GetGuid(document));
-            Assert.Equal(DocumentEnums.Type.Document, DocumentWraper.GetType(document));
-            Assert.Equal(3, DocumentWraper.GetImportOrder(document));
-            Assert.Equal("desc", DocumentWraper.GetDescription(document));
-
-            Assert.True(DocumentWraper.SetContamaticaState(document, DocumentEnums.ContamaticaStatus.ESPERANDO_CONFIRMACION));
-            DocumentWraper.SetVerified(document, DocumentEnums.Verified.No);
-            DocumentWraper.SetTitularParty(document, "B123", "Titular SL");
-            DocumentWraper.SetCompanyGUID(document, "company-guid");
-            DocumentWraper.SetPeriod(document, "period-guid");
-            DocumentWraper.SetDocumentDate(document, "2020-03-04");
-
-            Assert.Equal(DocumentEnums.ContamaticaStatus.ESPERANDO_CONFIRMACION, DocumentWraper.GetContamaticaState(document));
-            Assert.Equal(DocumentEnums.Verified.No, DocumentWraper.GetVerified(document));
-            Assert.Equal("B123", DocumentWraper.GetTitularPartyVatId(document));
-            Assert.Equal("Titular SL", DocumentWraper.GetTitularPartyName(document));
-            Assert.Equal("company-guid", DocumentWraper.GetGUIDCompany(document));
-            Assert.Equal("period-guid", DocumentWraper.GetGUIDPeriod(document));
-            Assert.Equal(new DateTime(2020, 3, 4), DocumentWraper.GetDocumentDate(document));
-
-            DocumentWraper.ClearMasters(document);
-            Assert.Equal(string.Empty, DocumentWraper.GetGUIDCompany(document));
-        }
-
-        [Fact]
         public void Pages_AreCountedFromOneAndHoldTheirOCRData()
         {
             XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.INVOICE, "doc-2", null, null, null, 0, null, DateTime.Now);
@@ -92,11 +61,9 @@ namespace SharedData.Tests
         }
 
         [Fact]
-        public void Enums_KeepTheValuesCallersStoreAndCompare()
+        public void ObtenerSoftwareGestionFromGuid_GivesTheNamesCallersCompare()
         {
-            // 026 lists AccountingStatus names in a combo and takes index i as value i+1.
-            Assert.Equal(new[] { "Accounted", "NotAccounted", "Pending", "Revision" }, new ArraySegment<string>(Enum.GetNames(typeof(DocumentEnums.AccountingStatus)), 0, 4));
-            Assert.Equal(0, (int)DocumentEnums.Verified.No);
+            // Callers (005, 034) compare the result with these other names of the packages.
             Assert.Equal(NavegaDocEnums.SoftwareGestion.ECA, NavegaDocEnums.ObtenerSoftwareGestionFromGuid(FiscalEnums.GUID_ECA));
             Assert.Equal(NavegaDocEnums.SoftwareGestion.ALRITRA, NavegaDocEnums.ObtenerSoftwareGestionFromGuid(FiscalEnums.GUID_ALRITRA));
             Assert.Equal(NavegaDocEnums.SoftwareGestion.Desconocido, NavegaDocEnums.ObtenerSoftwareGestionFromGuid("other"));

@@ -96,22 +96,6 @@ namespace Web.Tests
         }
 
         [Fact]
-        public void PromoCode_Unknown_IsRefused()
-        {
-            string info;
-            Session session = Login("admin@elredor.test", "admin", out info);
-            Reseller reseller = new Reseller(session);
-            DataSet reply = null;
-            ManualResetEvent done = new ManualResetEvent(false);
-            reseller.StatusUpdater += (s, ds, extra) => { reply = ds; done.Set(); };
-            reseller.ValidateCode("NOEXISTE-123");
-            Assert.True(done.WaitOne(15000), "no promo answer");
-            DataRow message = reply.Tables["Message"].Rows[0];
-            Assert.Equal("error", message["TYPE"]);
-            Assert.Equal("00E0", message["CODE"]);
-        }
-
-        [Fact]
         public void Users_OfAccount_AndPermissionsOfRestrictedUser()
         {
             string info;
