@@ -25,6 +25,7 @@ cat > /etc/mysql/mariadb.conf.d/60-elredor.cnf <<'EOF'
 bind-address = 127.0.0.1
 port = 3306
 lower_case_table_names = 1
+sql_mode = STRICT_TRANS_TABLES,ERROR_FOR_DIVISION_BY_ZERO,NO_AUTO_CREATE_USER,NO_ENGINE_SUBSTITUTION,NO_BACKSLASH_ESCAPES
 EOF
 if mysqladmin ping >/dev/null 2>&1; then
     [ "$(mysql -N -e 'select @@lower_case_table_names')" = 1 ] || service mariadb restart >/dev/null

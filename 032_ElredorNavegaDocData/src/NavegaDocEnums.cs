@@ -124,8 +124,8 @@ namespace Elredor.NavegaDoc.Data
             A3 = A3Software,
             ALRITRA = Alritra,
             ECA = EvdeNia,
+            Contamatica = EvdeNia,
             Desconocido = Ninguno,
-            Contamatica,
             Sage,
             Gescon,
             Navision,
@@ -143,15 +143,15 @@ namespace Elredor.NavegaDoc.Data
             Contable,
             Fiscal,
             Ninguno,
-            // Other names callers give the same origins.
-            APLICACION_CONTABLE = Contable,
             CreacionManualEjercicio,
-            Manual = CreacionManualEjercicio,
-            Desconocido = Ninguno,
             OCR_CONTAMATICA,
             Master,
-            Instance,
-            Client
+            Client,
+            // Other names callers give the same origins; a fiscal period is read from its instance.
+            APLICACION_CONTABLE = Contable,
+            Manual = CreacionManualEjercicio,
+            Desconocido = Ninguno,
+            Instance = Fiscal
         }
 
         public enum ContextItemTypes

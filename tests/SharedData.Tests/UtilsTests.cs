@@ -59,6 +59,15 @@ namespace SharedData.Tests
         }
 
         [Fact]
+        public void ImportSource_AFiscalPeriodOpensTheValidationPagesFiscalEditor()
+        {
+            XElement filter = Filter(Period("1", "1", "0"));
+            Assert.Equal(NavegaDocEnums.TipoOrigenImportacion.Instance, FiltersHelper.GetImportSourceTypeFromFilter(filter));
+            Assert.NotEqual(NavegaDocEnums.TipoOrigenImportacion.Manual, FiltersHelper.GetImportSourceTypeFromFilter(filter));
+            Assert.Equal(NavegaDocEnums.SoftwareGestion.Contamatica, FiltersHelper.GetSoftwareSourceFromfilter(filter));
+        }
+
+        [Fact]
         public void EfdocsFilter_OrsTheSelectedPeriodsAndAddsTheBoxCondition()
         {
             XElement filter = Filter(Period("1", "0", "0"), Period("2", "0", "0"));
