@@ -14,6 +14,8 @@ using Elredor.IUNavegadoc;
 using Elredor.IULanrato;
 using Elredor.IUJalveZo;
 using static Elredor.Import_Export.Interfaces;
+using Elredor.Import_Export.ImportingWizard;
+using ImportDataFiscal = Elredor.NavegaDoc.Data.ImportDataFiscal;
 
 using ContamaticaStatus = Elredor.NavegaDoc.Data.DocumentEnums.ContamaticaStatus;
 using ExportState = Elredor.NavegaDoc.Data.DocumentEnums.ExportState;
@@ -381,6 +383,40 @@ public sealed partial class MainForm2 : C1RibbonForm
     private void ShowDataSource()
     {
         documentsView.ShowOrigenDatos();
+        ImportFiscalData();
+    }
+
+    /// <summary>
+    /// Each data origin of OrigenesDatos.xml whose plug-in implements IImportacionFiscal reads its
+    /// fiscal data through its own dialogs; an empty answer imports nothing. The data read is stored
+    /// in the working database while FrmImportandoDatosFiscales shows.
+    /// </summary>
+    private void ImportFiscalData()
+    {
+        XElement origins = XElement.Load(AppDomain.CurrentDomain.BaseDirectory + "OrigenesDatos.xml");
+        foreach (XElement origin in origins.Elements("OrigenDatos"))
+        {
+            string path = AppDomain.CurrentDomain.BaseDirectory + (string)origin.Element("Assembly");
+            if (!File.Exists(path))
+                continue;
+            foreach (Type type in System.Reflection.Assembly.LoadFrom(path).GetTypes())
+            {
+                if (!type.IsClass || type.IsAbstract || !type.IsPublic || type.GetInterface("IImportacionFiscal", true) == null)
+                    continue;
+                MemoryStream imported = new MemoryStream();
+                new ImportDataFiscal().WriteXml(imported);
+                Stream result = ((IImportacionFiscal)Activator.CreateInstance(type)).Import(this, imported);
+                if (result == null || result.Length == 0)
+                    continue;
+                ImportDataFiscal data = new ImportDataFiscal();
+                result.Seek(0, SeekOrigin.Begin);
+                data.ReadXml(result);
+                using (FrmImportandoDatosFiscales form = new FrmImportandoDatosFiscales(new ImportFiscalBR(connectionParams, AppGlobals.DocumentRepository), data))
+                {
+                    form.ShowDialog(this);
+                }
+            }
+        }
     }
     #endregion
 
