@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Elredor.Import_Export.ImportingWizard;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
+using Elredor.Neutral_BBDD;
 using Xunit;
 
 namespace ImportExport.Tests
@@ -22,7 +23,7 @@ namespace ImportExport.Tests
             company.Codigo = "1";
             company.Company_Id = 7;
             company.Guid_InstanceSWG = Guid.NewGuid().ToString();
-            company.PATHINSWG = "C:\\datos";
+            company.PATHINSWG = @"C:\FJ13\71";
             data.Empresa.AddEmpresaRow(company);
             ImportDataFiscal.EjercicioActividadRow period = data.EjercicioActividad.NewEjercicioActividadRow();
             period.Anyo = "2026";
@@ -42,11 +43,20 @@ namespace ImportExport.Tests
                 }
 
                 Assert.False(string.IsNullOrEmpty(data.EjercicioActividad[0].GuidPeriod));
+                // The given SQL writes the path into its text; the server keeps backslashes as they are.
+                using (Neutral_BBDD db = new Neutral_BBDD())
+                {
+                    db.connectDataBase(AccountingLinkTests.Parameters);
+                    System.Data.DataTable stored = new System.Data.DataTable();
+                    db.consulta("SELECT PATHINSWG FROM empresadataimport WHERE Guid_InstanceSWG = ?", stored, new System.Collections.Generic.List<object> { company.Guid_InstanceSWG });
+                    Assert.Equal(@"C:\FJ13\71", stored.Rows[0][0]);
+                }
             }
             finally
             {
                 AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", nif);
                 AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", nif);
+                AccountingLinkTests.Execute("DELETE FROM empresadataimport WHERE Guid_InstanceSWG = ?", company.Guid_InstanceSWG);
             }
         }
     }
