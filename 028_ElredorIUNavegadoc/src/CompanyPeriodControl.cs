@@ -1105,6 +1105,10 @@ namespace Elredor.IUNavegadoc
 		/// <param name="e"></param>
 		private void CompanyPeriodBR_BgworkerFinish(AsyncInvokerEventArgs e)
 		{
+			// Every control hears the shared rules object; one without a window (never shown) has no
+			// user to answer and nothing to Invoke on.
+			if (!this.IsHandleCreated)
+				return;
 			// Completion may be raised off the UI thread. Invoke marshals the call and blocks
 			// until it has run, because it shows message boxes and raises events to the host.
 			if (this.InvokeRequired)

@@ -384,6 +384,12 @@ public sealed class LoginForm3 : C1RibbonForm
                     ProcessLogin();
                     return;
                 }
+                // An offline sign-in (a user of the offline file) has no licence to register: it is done.
+                if (session.isLogged)
+                {
+                    Close();
+                    return;
+                }
                 MessageBox.Show(this, Multilenguaje.Multilenguaje.GetString(message), Multilenguaje.Multilenguaje.GetString(StringResolver.GetString(-406590943)), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             case Session.EventType.ResetPassword:

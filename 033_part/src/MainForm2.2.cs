@@ -791,6 +791,24 @@ public sealed partial class MainForm2 : C1RibbonForm
                 File.Copy(templateDatabase, accountDatabase);
             }
             connectionParams.baseDatos = StringResolver.Resolve(-406585456) + accountId + StringResolver.Resolve(-406585471);
+            // On MariaDB the account database lives in the server: when the server lacks it, it is
+            // made from the configured one (its tables and their rows), as the template is copied above.
+            using (Elredor.Neutral_BBDD.Neutral_BBDD db = new Elredor.Neutral_BBDD.Neutral_BBDD())
+            {
+                DataTable tables = new DataTable();
+                if (db.connectDataBase(AppGlobals.GetConnectionParameters()) && db.consulta("SELECT TABLE_NAME FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND NOT EXISTS (SELECT 1 FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = ?)", tables, new List<object> { connectionParams.baseDatos }) && tables.Rows.Count > 0)
+                {
+                    string accountSchema = "`" + connectionParams.baseDatos.Replace("`", "``") + "`";
+                    db.ejecutaCommando("CREATE DATABASE " + accountSchema);
+                    foreach (DataRow table in tables.Rows)
+                    {
+                        string name = "`" + table[0].ToString().Replace("`", "``") + "`";
+                        db.ejecutaCommando("CREATE TABLE " + accountSchema + "." + name + " LIKE " + name);
+                        db.ejecutaCommando("INSERT INTO " + accountSchema + "." + name + " SELECT * FROM " + name);
+                    }
+                }
+                db.disconnectDataBase();
+            }
             // If one of these calls throws, the rule objects before it already use the new
             // database while the method returns false.
             contamaticaRules.SetWorkingDataBase(connectionParams);

@@ -23,9 +23,9 @@ public sealed partial class MainForm2 : C1RibbonForm
         LoadUserSession();
     }
 
-    private void ReloadPages()
+    private bool ReloadPages()
     {
-        VerifyLicenseOrClose();
+        return VerifyLicenseOrClose();
     }
 
     /// <summary>

@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Elredor.NavegaDoc.BusinessRules;
 using Elredor.Neutral_BBDD;
 using Xunit;
 
@@ -58,6 +64,48 @@ namespace App.Tests
                 Assert.Equal("Inicio", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_INICIO_RAPIDO].Tag);
                 Assert.Equal("Contamatica", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_CONTAMATICA].Tag);
                 Assert.Equal("DocumentsManager", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_BACKEND].Tag);
+            }
+        }
+    }
+
+    public class AccountDatabaseTests
+    {
+        // The session load switches the rules to the account's database: on MariaDB the server's
+        // one, made from the configured database when missing, and only then (what the account
+        // holds survives the next load).
+        [Fact]
+        public void SessionLoadCreatesTheAccountDatabaseOnce()
+        {
+            const BindingFlags ALL = BindingFlags.NonPublic | BindingFlags.Instance;
+            MethodInfo switchDatabase = typeof(MainForm2).GetMethod("SwitchUserDatabase", ALL);
+            string company = "Issue13 " + Guid.NewGuid().ToString("N");
+            using (MainForm2 form = new MainForm2())
+            {
+                Assert.True((bool)switchDatabase.Invoke(form, new object[] { "913013" }));
+                Estructuras.ParametrosConexion account = (Estructuras.ParametrosConexion)typeof(MainForm2).GetField("connectionParams", ALL).GetValue(form);
+                try
+                {
+                    using (Neutral_BBDD db = new Neutral_BBDD())
+                    {
+                        Assert.True(db.connectDataBase(account));
+                        DataTable row = new DataTable();
+                        row.Columns.Add("NOMBRE");
+                        CompanyPeriodBR.InsertCompany(row.Rows.Add(company), "", db, null);
+                        db.disconnectDataBase();
+                    }
+                    Assert.True((bool)switchDatabase.Invoke(form, new object[] { "913013" }));
+                    CompanyPeriodBR rules = (CompanyPeriodBR)typeof(MainForm2).GetField("companyPeriodRules", ALL).GetValue(form);
+                    Assert.Contains(rules.GetCompanyPeriod(true).Tables[CompanyPeriodBR.COMPANY_TABLE].Rows.Cast<DataRow>(), r => r["NAME"].ToString() == company);
+                }
+                finally
+                {
+                    using (Neutral_BBDD db = new Neutral_BBDD())
+                    {
+                        db.connectDataBase(AppGlobals.GetConnectionParameters());
+                        db.ejecutaCommando("DROP DATABASE IF EXISTS `" + account.baseDatos + "`");
+                        db.disconnectDataBase();
+                    }
+                }
             }
         }
     }

@@ -27,8 +27,11 @@ public sealed partial class MainForm2 : C1RibbonForm
         if (AppState.IsLoggedIn())
         {
             RefreshView();
-            ReloadPages();
-            CheckForUpdates();
+            // A window closed for want of a company and period ends the start there.
+            if (ReloadPages())
+            {
+                CheckForUpdates();
+            }
         }
     }
 
