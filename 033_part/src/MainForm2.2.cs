@@ -217,7 +217,9 @@ public sealed partial class MainForm2 : C1RibbonForm
     private void DispatchAsyncOutcome(AsyncInvokerEventArgs e)
     {
         // Same marshalling as DispatchAsyncResult. Invoke blocks the worker until
-        // ProcessAsyncOutcome returns.
+        // ProcessAsyncOutcome returns. A window already closed (the start ended) takes no outcome.
+        if (!this.IsHandleCreated)
+            return;
         if (this.InvokeRequired)
         {
             this.Invoke(new MethodInvoker(delegate { DispatchAsyncOutcome(e); }));

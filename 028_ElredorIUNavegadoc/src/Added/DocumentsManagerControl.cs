@@ -314,9 +314,11 @@ namespace Elredor.IUNavegadoc
 
         private void HandleProcessFinish(AsyncInvokerEventArgs e)
         {
-            if (InvokeRequired)
+            // A page not shown yet has no window of its own: its form's thread runs the outcome.
+            Control target = IsHandleCreated ? this : (Control)FindForm();
+            if (target != null && target.InvokeRequired)
             {
-                Invoke((MethodInvoker)(() => HandleProcessFinish(e)));
+                target.Invoke((MethodInvoker)(() => HandleProcessFinish(e)));
                 return;
             }
             if (e.Error != null)

@@ -35,6 +35,18 @@ public sealed partial class MainForm2 : C1RibbonForm
         }
     }
 
+    /// <summary>
+    /// The tray icon goes with the window; left to its finalizer it outlives the window system.
+    /// </summary>
+    protected override void OnFormClosed(FormClosedEventArgs e)
+    {
+        if (trayIcon != null)
+        {
+            trayIcon.Dispose();
+        }
+        base.OnFormClosed(e);
+    }
+
     #region Helpers
 
     private void ChangeDatabaseNeutral(ParametrosConexion source, ref ParametrosConexion target)

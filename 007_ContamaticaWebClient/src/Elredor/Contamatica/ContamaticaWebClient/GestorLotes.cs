@@ -82,8 +82,9 @@ namespace Elredor.Contamatica.ContamaticaWebClient
         /// </summary>
         ~GestorLotes()
         {
-            // A finalizer runs on the finalizer thread, not on the thread that created the form.
-            if (form_info != null)
+            // A finalizer runs on the finalizer thread, not on the thread that created the form;
+            // at the program's end the window system is already gone and the form goes with it.
+            if (form_info != null && !Environment.HasShutdownStarted)
             {
                 form_info.Close();
             }
