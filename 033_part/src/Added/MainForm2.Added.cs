@@ -27,9 +27,24 @@ public sealed partial class MainForm2 : C1RibbonForm
         if (AppState.IsLoggedIn())
         {
             RefreshView();
-            ReloadPages();
-            CheckForUpdates();
+            // A window closed for want of a company and period ends the start there.
+            if (ReloadPages())
+            {
+                CheckForUpdates();
+            }
         }
+    }
+
+    /// <summary>
+    /// The tray icon goes with the window; left to its finalizer it outlives the window system.
+    /// </summary>
+    protected override void OnFormClosed(FormClosedEventArgs e)
+    {
+        if (trayIcon != null)
+        {
+            trayIcon.Dispose();
+        }
+        base.OnFormClosed(e);
     }
 
     #region Helpers
