@@ -110,6 +110,35 @@ namespace XmlEditor.Tests
 		}
 
 		[Fact]
+		public void HtmlPageOpenedWithTheFixAcceptedComesBackAsXhtml()
+		{
+			Assert.False(Licence.First.IsValid);
+			string input = Path.Combine(Path.GetTempPath(), "xmleditor-" + Guid.NewGuid().ToString("N") + ".html");
+			File.WriteAllText(input, "<html><head><title>Factura</title></head><body><p>Uno<br>dos</p><ul><li>a<li>b</ul></body></html>");
+			using (Form form = new Form())
+			using (Timer answer = new Timer { Interval = 200 })
+			{
+				C1XmlEditor editor = new C1XmlEditor();
+				form.Controls.Add(editor);
+				form.Show();
+				// The question to fix the markup is answered OK.
+				answer.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms)
+						foreach (Control button in box.Controls)
+							if (button is Button && button.Text == "OK") { ((Button)button).PerformClick(); return; }
+				};
+				answer.Start();
+				editor.OpenDocument(input);
+				Assert.Equal("http://www.w3.org/1999/xhtml", editor.Document.DocumentElement.NamespaceURI);
+				Assert.Equal("Factura", editor.Document.SelectSingleNode("//*[local-name()='title']").InnerText);
+				Assert.NotNull(editor.Document.SelectSingleNode("//*[local-name()='p']/*[local-name()='br']"));
+				Assert.Equal(2, editor.Document.SelectNodes("//*[local-name()='ul']/*[local-name()='li']").Count);
+			}
+			File.Delete(input);
+		}
+
+		[Fact]
 		public void SourceViewHighlightsTagsAttributesAndUnknownTags()
 		{
 			Assert.False(Licence.First.IsValid);

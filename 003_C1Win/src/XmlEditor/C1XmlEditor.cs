@@ -204,7 +204,13 @@ namespace C1.Win.XmlEditor
 			_document.Lock();
 			try
 			{
-				_validator.LoadXmlDocument(_document.Document, xhtml, false, false, ConvertExtraWhitespacesMode.ToNBSP);
+				// Declining to fix an HTML page keeps the document that was open.
+				string previous = _document.SaveVersion("Open", true, false);
+				if (!_validator.LoadXmlDocument(_document.Document, xhtml, false, false, ConvertExtraWhitespacesMode.ToNBSP))
+				{
+					_document.RestoreVersion(previous);
+					return;
+				}
 				_validator.CheckEmptyBody(_document.Document);
 				XmlNodeHelper.SetIDs(_document.Document);
 			}

@@ -667,7 +667,15 @@ namespace C1.Win.XmlEditor.Internal
 		protected override void OnHandleCreated(System.EventArgs e)
 		{
 			base.OnHandleCreated(e);
-			clipboadViewerChain = Internal.HTML.WinApis.SetClipboardViewer(this.Handle);
+			// Under Mono user32 has no clipboard viewer chain. Its throw here, while the handle is
+			// made, would leave every later message box of the host answered Cancel unseen.
+			try
+			{
+				clipboadViewerChain = Internal.HTML.WinApis.SetClipboardViewer(this.Handle);
+			}
+			catch (System.EntryPointNotFoundException)
+			{
+			}
 		}
 
 		/// <param name="e"></param>

@@ -348,7 +348,7 @@ namespace C1.Win.XmlEditor.Internal
             if (!result)
             {
                 // Without autofix, the user is asked first; Cancel or a declined custom dialog
-                // returns false and leaves xmlDoc unchanged.
+                // returns false, with xmlDoc emptied by the failed load (the caller restores it).
                 if (!autofix)
                 {
                     // Inform user there are invalid tags. Option: Fix/No fix
