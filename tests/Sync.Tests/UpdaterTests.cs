@@ -1,9 +1,11 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
 using Elredor.UpdateManager;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Sync.Tests
@@ -42,7 +44,7 @@ namespace Sync.Tests
 
         [Theory]
         [InlineData("ACTUAL", ProductStatus.UpToDate)]
-        [InlineData("PENDIENTE", ProductStatus.PendingUpdate)]
+        [InlineData("PENDIENTE", ProductStatus.UpdateAvailable)]
         [InlineData("OBLIGATORIA", ProductStatus.UpdateRequired)]
         public void CheckForNewVersions_ReportsTheServersStatus(string product, ProductStatus expected)
         {
@@ -76,6 +78,36 @@ namespace Sync.Tests
             Assert.Equal(CheckStatus.NewVersionDownloaded, last[0].CurrentCheckStatus);
             Assert.Equal("9.0.0.0", last[0].Version);
             Assert.True(updater.IsThereAVersionReadyToInstall());
+        }
+
+        /// <summary>
+        /// Update.exe as the updater starts it: the new version is downloaded from the stand-in, its
+        /// package run from the program's .TmpUpd folder and the program started again. One small
+        /// program stands for both; each run writes its folder to runs.txt.
+        /// </summary>
+        [Fact]
+        public void UpdateExe_InstallsTheNewVersionAndStartsTheProgramAgain()
+        {
+            Assert.NotNull(StandIn.BaseUrl);
+            string folder = Path.Combine(Path.GetTempPath(), "update-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string program = Path.Combine(folder, "INSTALAR.exe");
+            string runs = Path.Combine(folder, "runs.txt");
+            CompilerResults built = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters { GenerateExecutable = true, OutputAssembly = program },
+                "[assembly: System.Reflection.AssemblyInformationalVersion(\"1.0.0.100\")] class P { static void Main() { System.IO.File.AppendAllText(@\"" + runs + "\", System.AppDomain.CurrentDomain.BaseDirectory + \"\\n\"); } }");
+            Assert.Empty(built.Errors);
+            File.Copy(program, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files", "INSTALAR_9.0.0.0.exe"), true);
+
+            Process update = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Update.exe"), "INSTALAR " + program) { UseShellExecute = false });
+
+            Assert.True(update.WaitForExit(60000));
+            for (int i = 0; i < 100 && (!File.Exists(runs) || File.ReadAllLines(runs).Length < 2); i++)
+                Thread.Sleep(200);
+            string[] lines = File.ReadAllLines(runs);
+            Assert.Contains(Path.Combine(folder, ".TmpUpd") + Path.DirectorySeparatorChar, lines);
+            Assert.Contains(folder + Path.DirectorySeparatorChar, lines);
+            Assert.False(File.Exists(Path.Combine(folder, ".TmpUpd", "update.dat.xml")));
+            Directory.Delete(folder, true);
         }
     }
 }

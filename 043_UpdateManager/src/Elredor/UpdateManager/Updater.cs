@@ -35,10 +35,11 @@ namespace Elredor.UpdateManager
         UpdateMandatory,
         PatchPending,
 
-        // Nombres con los que los lee la aplicación.
-        PendingUpdate = UpdatePending,
+        // Nombres con los que los lee la aplicación: una versión nueva se ofrece al usuario, un
+        // parche se instala sin preguntar.
+        PendingUpdate = PatchPending,
         UpdateRequired = UpdateMandatory,
-        UpdateAvailable = PatchPending
+        UpdateAvailable = UpdatePending
     }
 
 
@@ -780,17 +781,17 @@ namespace Elredor.UpdateManager
 
         private string GetLogFilename()
         {
-            return string.Format(@"{0}\{1}.{2}", GetUpgradePath(), DateTime.Now.ToString("yyyyMMdd"), EXT_LOG);
+            return Path.Combine(GetUpgradePath(), string.Format("{0}.{1}", DateTime.Now.ToString("yyyyMMdd"), EXT_LOG));
         }
 
         private string GetUpdateDataLocalPath()
         {
-            return string.Format(@"{0}\{1}", GetUpgradePath(), FICHERO_XML_LEER_UPDATES);
+            return Path.Combine(GetUpgradePath(), FICHERO_XML_LEER_UPDATES);
         }
 
         private string GetUpgradePath()
         {
-            String local_path = Path.GetDirectoryName(process_info.FileName) + @"\" + NOMBRE_DIRECTORIO_TEMPORAL;
+            String local_path = Path.Combine(Path.GetDirectoryName(process_info.FileName), NOMBRE_DIRECTORIO_TEMPORAL);
             if (!Directory.Exists(local_path))
             {
                 Directory.CreateDirectory(local_path);
@@ -803,7 +804,7 @@ namespace Elredor.UpdateManager
             string upgrade_path = GetUpgradePath();
             string version = current_update_xml.Element(XML_VERSION).Value;
             string filename = current_update_xml.Element(XML_FILENAME).Value;
-            string localfilename = string.Format(@"{0}\{1}_{2}{3}", upgrade_path, Path.GetFileNameWithoutExtension(filename), version, Path.GetExtension(filename));
+            string localfilename = Path.Combine(upgrade_path, string.Format("{0}_{1}{2}", Path.GetFileNameWithoutExtension(filename), version, Path.GetExtension(filename)));
             return localfilename;
         }
 
@@ -812,7 +813,7 @@ namespace Elredor.UpdateManager
             string upgrade_path = GetUpgradePath();
             string file_path = patch.Element(XML_PATCH_FILE_PATH).Value;
             string version = patch.Element(XML_VERSION).Value;
-            string localfilename = string.Format(@"{0}\{1}_{2}{3}", upgrade_path, Path.GetFileNameWithoutExtension(file_path), version, Path.GetExtension(file_path));
+            string localfilename = Path.Combine(upgrade_path, string.Format("{0}_{1}{2}", Path.GetFileNameWithoutExtension(file_path), version, Path.GetExtension(file_path)));
             return localfilename;
         }
 
@@ -821,7 +822,7 @@ namespace Elredor.UpdateManager
             string upgrade_path = GetUpgradePath();
             string version = current_update_xml.Element(XML_VERSION).Value;
             string filename = current_update_xml.Element(XML_FILENAME).Value;
-            string localfilename = string.Format(@"{0}\{1}_{2}.TMP", upgrade_path, Path.GetFileNameWithoutExtension(filename), version);
+            string localfilename = Path.Combine(upgrade_path, string.Format("{0}_{1}.TMP", Path.GetFileNameWithoutExtension(filename), version));
 
             return localfilename;
         }
@@ -831,7 +832,7 @@ namespace Elredor.UpdateManager
             string upgrade_path = GetUpgradePath();
             string file_path = patch.Element(XML_PATCH_FILE_PATH).Value;
             string version = patch.Element(XML_VERSION).Value;
-            string localfilename = string.Format(@"{0}\{1}_{2}.TMP", upgrade_path, Path.GetFileNameWithoutExtension(file_path), version);
+            string localfilename = Path.Combine(upgrade_path, string.Format("{0}_{1}.TMP", Path.GetFileNameWithoutExtension(file_path), version));
 
             return localfilename;
         }
