@@ -216,17 +216,17 @@ public sealed class TerceroListForm : C1.Win.C1Ribbon.C1RibbonForm
 	private CurrencyManager thirdpartyXlogCurrMng;
 
 	/// <summary>
-	/// Returns 0 when there is no profile or no ARCHIVE element. A missing DatabaseId gives 0, but
-	/// a non-numeric one throws FormatException.
+	/// The company of the views' filter: the EMPRESA_ID of its first selected company or period row.
+	/// Returns 0 when there is no profile or no such row; a non-numeric id throws FormatException.
 	/// </summary>
 	private int GetDatabaseId()
 	{
 		if (_ProfileCfg == null)
 			return 0;
 
-		var element = _ProfileCfg.XPathSelectElement("//ARCHIVE");
+		var element = _ProfileCfg.XPathSelectElement("//*[@" + CompanyPeriodBR.COMPANY_BD_COL_ID + "]");
 		if (element != null)
-			return Convert.ToInt32((string)element.Attribute("DatabaseId"));
+			return Convert.ToInt32((string)element.Attribute(CompanyPeriodBR.COMPANY_BD_COL_ID));
 
 		element = _ProfileCfg.XPathSelectElement("/RESOURCE/ARCHIVE");
 		if (element != null)
@@ -398,17 +398,17 @@ public sealed class TerceroListForm : C1.Win.C1Ribbon.C1RibbonForm
 	}
 
 	/// <summary>
-	/// Requires a non-null profile. A non-numeric DatabaseId yields 0 through TryParse instead of
-	/// throwing.
+	/// The same company as GetDatabaseId. Requires a non-null profile. A non-numeric id yields 0
+	/// through TryParse instead of throwing.
 	/// </summary>
 	private int GetDatabaseIdhistory()
 	{
 		string databaseId = null;
 
-		var element = _ProfileCfg.XPathSelectElement("//ARCHIVE");
+		var element = _ProfileCfg.XPathSelectElement("//*[@" + CompanyPeriodBR.COMPANY_BD_COL_ID + "]");
 		if (element != null)
 		{
-			databaseId = element.Attribute("DatabaseId").Value;
+			databaseId = element.Attribute(CompanyPeriodBR.COMPANY_BD_COL_ID).Value;
 		}
 		else
 		{

@@ -1,4 +1,10 @@
+using System;
+using System.Data;
+using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using Elredor.NavegaDoc.BusinessRules;
+using Elredor.NavegaDoc.Utils;
 using Elredor.Neutral_BBDD;
 using Xunit;
 
@@ -41,6 +47,29 @@ namespace App.Tests
             Assert.Equal("elredor", p.usuario);
             Assert.Equal("utf8mb4", p.charset);
             Assert.Equal(Enumerados.TipoServidorBBDD.MYSQL, p.tipoServidorBBDD);
+        }
+    }
+
+    public class ThirdPartyTests
+    {
+        // A third party added in the list opened from a view is saved under the company selected in
+        // the view's filter.
+        [Fact]
+        public void ThirdPartyIsSavedUnderTheSelectedCompany()
+        {
+            int company = 900000 + new Random().Next(99999);
+            string nif = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
+            TerceroBR rules = new TerceroBR(AppGlobals.GetConnectionParameters(), null);
+            XElement filter = new XElement("filters", new XElement("CompanyPeriodSelection", new XElement("Company", new XAttribute("EMPRESA_ID", company), new XAttribute("NAME", "Empresa"))));
+            using (TerceroListForm form = new TerceroListForm(filter, rules, new NavegadocProfile()))
+            {
+                DataTable table = (DataTable)typeof(TerceroListForm).GetProperty("DataTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                table.Rows.Add(nif, "Proveedor", 0);
+                typeof(TerceroListForm).GetMethod("PrcGuardarDatos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            }
+            DataTable saved = rules.GetTerceros(company, TerceroBR.TipoNombreTabla.TNORMAL);
+            Assert.Equal(nif, saved.Rows[0]["ThirdPartyCode"]);
+            rules.DeleteTercero(saved.Rows[0], company);
         }
     }
 
