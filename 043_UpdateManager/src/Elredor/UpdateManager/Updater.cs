@@ -123,7 +123,8 @@ namespace Elredor.UpdateManager
             Log(string.Format("Iniciando instalador: {0} {1}", UPDATE_EXE_FILENAME, arguments));
             log_file.Close();
 
-            ProcessHelper.ExecProcess(UPDATE_EXE_FILENAME, arguments, false, false);
+            // Update.exe is beside the program; Mono finds a bare file name only among executable files.
+            ProcessHelper.ExecProcess(Path.Combine(Installer.GetInstalationPath(), UPDATE_EXE_FILENAME), arguments, false, false);
             return true;
         }
 
