@@ -83,7 +83,7 @@ namespace Sync.Tests
         /// <summary>
         /// Update.exe as the updater starts it: the new version is downloaded from the stand-in, its
         /// package run from the program's .TmpUpd folder and the program started again. One small
-        /// program stands for both; each run writes its folder to runs.txt.
+        /// program stands for both; each run leaves a file "ran" in its own folder.
         /// </summary>
         [Fact]
         public void UpdateExe_InstallsTheNewVersionAndStartsTheProgramAgain()
@@ -92,20 +92,20 @@ namespace Sync.Tests
             string folder = Path.Combine(Path.GetTempPath(), "update-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string program = Path.Combine(folder, "INSTALAR.exe");
-            string runs = Path.Combine(folder, "runs.txt");
             CompilerResults built = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters { GenerateExecutable = true, OutputAssembly = program },
-                "[assembly: System.Reflection.AssemblyInformationalVersion(\"1.0.0.100\")] class P { static void Main() { System.IO.File.AppendAllText(@\"" + runs + "\", System.AppDomain.CurrentDomain.BaseDirectory + \"\\n\"); } }");
+                "[assembly: System.Reflection.AssemblyInformationalVersion(\"1.0.0.100\")] class P { static void Main() { System.IO.File.WriteAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, \"ran\"), \"\"); } }");
             Assert.Empty(built.Errors);
             File.Copy(program, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files", "INSTALAR_9.0.0.0.exe"), true);
+            string installed = Path.Combine(folder, ".TmpUpd", "ran");
+            string restarted = Path.Combine(folder, "ran");
 
             Process update = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Update.exe"), "INSTALAR " + program) { UseShellExecute = false });
 
             Assert.True(update.WaitForExit(60000));
-            for (int i = 0; i < 100 && (!File.Exists(runs) || File.ReadAllLines(runs).Length < 2); i++)
+            for (int i = 0; i < 100 && !(File.Exists(installed) && File.Exists(restarted)); i++)
                 Thread.Sleep(200);
-            string[] lines = File.ReadAllLines(runs);
-            Assert.Contains(Path.Combine(folder, ".TmpUpd") + Path.DirectorySeparatorChar, lines);
-            Assert.Contains(folder + Path.DirectorySeparatorChar, lines);
+            Assert.True(File.Exists(installed));
+            Assert.True(File.Exists(restarted));
             Assert.False(File.Exists(Path.Combine(folder, ".TmpUpd", "update.dat.xml")));
             Directory.Delete(folder, true);
         }
