@@ -4,7 +4,9 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Elredor.NavegaDoc.BusinessRules;
+using Elredor.NavegaDoc.Utils;
 using Elredor.Neutral_BBDD;
 using Xunit;
 
@@ -20,6 +22,29 @@ namespace App.Tests
             Assert.False(AppState.CheckLicense());
             Assert.Equal(LicenseManager.LicenseType.No_Registrada, AppGlobals.BusinessService);
             Assert.False(AppState.arm(0));
+        }
+    }
+
+    public class ThirdPartyTests
+    {
+        // A third party added in the list opened from a view is saved under the company selected in
+        // the view's filter.
+        [Fact]
+        public void ThirdPartyIsSavedUnderTheSelectedCompany()
+        {
+            int company = 900000 + new Random().Next(99999);
+            string nif = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
+            TerceroBR rules = new TerceroBR(AppGlobals.GetConnectionParameters(), null);
+            XElement filter = new XElement("filters", new XElement("CompanyPeriodSelection", new XElement("Company", new XAttribute("EMPRESA_ID", company), new XAttribute("NAME", "Empresa"))));
+            using (TerceroListForm form = new TerceroListForm(filter, rules, new NavegadocProfile()))
+            {
+                DataTable table = (DataTable)typeof(TerceroListForm).GetProperty("DataTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                table.Rows.Add(nif, "Proveedor", 0);
+                typeof(TerceroListForm).GetMethod("PrcGuardarDatos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            }
+            DataTable saved = rules.GetTerceros(company, TerceroBR.TipoNombreTabla.TNORMAL);
+            Assert.Equal(nif, saved.Rows[0]["ThirdPartyCode"]);
+            rules.DeleteTercero(saved.Rows[0], company);
         }
     }
 
