@@ -326,6 +326,39 @@ public sealed partial class MainForm2 : C1RibbonForm
     iIndex = tabs.addTab(DocumentType.DocumentsManager.ToString(), documentsView);
     tabs.TabsPages[iIndex].Text = DocumentType.DocumentsManager.ToString();
 
+    // Choosing a ribbon tab shows the page named by its Tag; the ribbon's items run the actions of
+    // their tab (ribbonButton131/95/93/94 are joined in the Designer).
+    ribbon.SelectedTabChanged += new EventHandler(ribbon_SelectedTabChanged);
+    ribbonButton22.Click += new EventHandler(OnSynchronizeClick);
+    ribbonToggle170.Click += new EventHandler(OnFirstLanguageClick);
+    ribbonToggle169.Click += new EventHandler(OnSecondLanguageClick);
+    ribbonButton160.Click += new EventHandler(OnRefreshPeriodDataClick);
+    ribbonButton92.Click += new EventHandler(OnSignOutClick);
+    ribbonButton114.Click += (s, e) => OpenDocumentEditor();
+    ribbonButton115.Click += (s, e) => DeleteSelectedDocuments();
+    ribbonSplitButton162.Click += (s, e) => OpenRecycleBinDialog();
+    ribbonButton163.Click += (s, e) => EmptyRecycleBin();
+    ribbonButton172.Click += new EventHandler(OnRestrictedActionClick);
+    ribbonButton30.Click += (s, e) => DeleteSelectedDocuments();
+    ribbonButton80.Click += (s, e) => MailSelectedDocuments();
+    ribbonButton88.Click += (s, e) => CombineSelectedDocuments();
+    ribbonButton87.Click += (s, e) => PrintSelectedDocuments();
+    ribbonButton144.Click += (s, e) => SendSelectedDocumentsAsync();
+    ribbonButton143.Click += (s, e) => SendSelectedDocumentsAsync();
+    ribbonButton145.Click += (s, e) => SendSelectedDocumentsAsync();
+    ribbonButton155.Click += (s, e) => SendSelectedDocumentsAsync();
+    ribbonButton152.Click += (s, e) => AddSelectedDocumentsToFlow();
+    ribbonButton153.Click += (s, e) => AddFilteredDocumentsToFlow();
+    ribbonButton176.Click += (s, e) => OnEditDocumentsClick();
+    ribbonButton177.Click += (s, e) => ChangeSelectedDocumentsTypeAndStatus();
+    ribbonButton32.Click += (s, e) => SetSelectedContamaticaStatus(Elredor.NavegaDoc.Data.DocumentEnums.ContamaticaStatus.NotSent);
+    ribbonButton86.Click += (s, e) => ShowDataSource();
+    ribbonButton55.Click += (s, e) => ApplyContamaticaStatus(Elredor.NavegaDoc.Data.DocumentEnums.ContamaticaStatus.Doubtful);
+    ribbonButton58.Click += (s, e) => ExcludeSelectedFromExportFlow(Elredor.NavegaDoc.Data.DocumentEnums.ExportState.Processed);
+    ribbonButton100.Click += (s, e) => SendSelectedDocuments();
+    ribbonButton101.Click += (s, e) => SendAllDocumentsToServer();
+    ribbonButton84.Click += (s, e) => ProcessImportErrors();
+
     #region Inicializar valores iniciales.
 
     // The tray icon exists only when the caller is not DesktopContamatica. Code that touches

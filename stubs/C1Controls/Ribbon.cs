@@ -438,7 +438,7 @@ namespace C1.Win.C1Ribbon
             set { if (value >= 0 && value < Tabs.Count) SelectedTab = Tabs[value]; }
         }
 
-        internal RibbonTab SelectedTab
+        public RibbonTab SelectedTab
         {
             get { return tabControl.SelectedTab?.Tag as RibbonTab; }
             set { if (value?.page != null && tabControl.TabPages.Contains(value.page)) tabControl.SelectedTab = value.page; }

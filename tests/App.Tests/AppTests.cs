@@ -60,5 +60,24 @@ namespace App.Tests
                 Assert.Equal("DocumentsManager", ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_BACKEND].Tag);
             }
         }
+
+        // Choosing the DocumentsManager ribbon tab shows the documents page, whose view becomes the
+        // active document control.
+        [Fact]
+        public void DocumentsManagerTabShowsDocumentsPage()
+        {
+            using (MainForm2 form = new MainForm2())
+            {
+                C1.Win.C1Ribbon.C1Ribbon ribbon = (C1.Win.C1Ribbon.C1Ribbon)form.Controls.Find("op", true)[0];
+                // Not shown (showing starts the sign-in): the ribbon's controls get their handles as on screen.
+                Assert.NotEqual(System.IntPtr.Zero, ribbon.Handle);
+                foreach (Control c in ribbon.Controls) Assert.NotEqual(System.IntPtr.Zero, c.Handle);
+                Elredor.Common.Controls.GenericTabs tabs = (Elredor.Common.Controls.GenericTabs)form.Controls.Find("rm", true)[0];
+                ribbon.SelectedTab = ribbon.Tabs[Elredor.NavegaDoc.Utils.Constantes.s_TAB_BACKEND];
+                Assert.Equal("DocumentsManager", tabs.SelectedTab.Name);
+                Assert.IsType<Elredor.IUNavegadoc.DocumentsManagerControl>(tabs.GetSelectedTabControl());
+                Assert.Same(tabs.GetSelectedTabControl(), typeof(MainForm2).GetField("navegaDocView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form));
+            }
+        }
     }
 }

@@ -262,21 +262,56 @@ public sealed partial class MainForm2 : C1RibbonForm
         SearchDocuments(ribbonTextBox35.Text);
     }
 
-    // The actions of these four buttons are not known (their texts and names are hidden keys).
     private void ribbonButton131_Click(object sender, EventArgs e)
     {
+        OpenDocumentEditor();
     }
 
     private void ribbonButton95_Click(object sender, EventArgs e)
     {
+        OpenUserAdministration(sender, e);
     }
 
     private void ribbonButton93_Click(object sender, EventArgs e)
     {
+        OpenDocumentsManagerFlow();
     }
 
     private void ribbonButton94_Click(object sender, EventArgs e)
     {
+        OpenContamaticaFlow();
+    }
+
+    /// <summary>
+    /// Each ribbon tab's Tag names its page in tabs; a page holding a documents view becomes the
+    /// active document control.
+    /// </summary>
+    private void ribbon_SelectedTabChanged(object sender, EventArgs e)
+    {
+        tabs.SelectedTab = tabs.TabPages[(string)ribbon.SelectedTab.Tag];
+        SetActiveDocumentControl(tabs.GetSelectedTabControl() as Elredor.IUNavegadoc.INavegaDocControl);
+    }
+
+    /// <summary>
+    /// Ends the session; once the service has answered, the sign-in comes back as at the start.
+    /// </summary>
+    private void OnSignOutClick(object sender, EventArgs e)
+    {
+        AppGlobals.Session.StatusUpdater += Session_SignedOut;
+        AppGlobals.Session.Logout();
+    }
+
+    private void Session_SignedOut(Elredor.JalveZo.Session sender, Elredor.JalveZo.Session.EventType type, string extraInfo)
+    {
+        sender.StatusUpdater -= Session_SignedOut;
+        BeginInvoke(new MethodInvoker(() =>
+        {
+            OnSignInClick(this, EventArgs.Empty);
+            if (AppState.IsLoggedIn())
+            {
+                RefreshView();
+            }
+        }));
     }
 
     #endregion
