@@ -41,6 +41,7 @@ public sealed class LoginForm3 : C1RibbonForm
         webServiceClient.RegisterStatusHandler(new EventHandler<StatusEventArgs>(WebServiceClient_Status));
         session = AppGlobals.Session;
         session.StatusUpdater += new Session.StatusUpdaterEvent(Session_StatusUpdater);
+        FormClosed += (s, e) => session.StatusUpdater -= Session_StatusUpdater;
         NavegadocProfile profile = new NavegadocProfile();
         Icon = profile.GetProductIcon();
         AppState.ApplyStyle(this);
