@@ -178,6 +178,12 @@ public sealed partial class MainForm2 : C1RibbonForm
 
     private void Control_onEndProcess(object sender)
     {
+        // A view's job may end on a worker thread: the wait window is hidden on the window's own.
+        if (InvokeRequired)
+        {
+            BeginInvoke(new MethodInvoker(() => RestoreBindings(this)));
+            return;
+        }
         RestoreBindings(this);
     }
 
