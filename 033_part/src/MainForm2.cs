@@ -528,6 +528,20 @@ public sealed partial class MainForm2 : C1RibbonForm
 
         AppGlobals.DocumentRepository.OpenRepository(Constantes.s_RUTA_REPOSITORIOCLIENTE + AppGlobals.Session.IdCuentaCliente, AppGlobals.Session.User, Constantes.s_RUTA_ESQUEMARELATIONSHIPS);
 
+        // The login statistics count the documents of the repository just opened. This copy has
+        // no licence, so the serial number, fingerprint and activation key go empty.
+        LoginStatisticsContext loginStatistics = new LoginStatisticsContext();
+        loginStatistics.Owner = this;
+        loginStatistics.Field1 = AppGlobals.BusinessService.ToString();
+        loginStatistics.Field2 = AppGlobals.Session.UserId;
+        loginStatistics.Field3 = Application.ProductVersion;
+        loginStatistics.Count = (int)AppGlobals.BusinessService;
+        loginStatistics.Field4 = string.Empty;
+        loginStatistics.Field5 = string.Empty;
+        loginStatistics.Field6 = string.Empty;
+        loginStatistics.Field7 = AppGlobals.Session.IdCuentaCliente;
+        statisticsRules.Invoke(new Elredor.JalveZo.AsyncInvoker.MethodInvoker(loginStatistics.GenerateLoginStatistics), nameof(LoginStatisticsContext));
+
         // Inicializa el planificador de lotes, que llevara el control de tareas pendientes (importar, exportar, etc.)
         if (profile.callerId == NavegadocProfile.CallerId.Desktop)
         {

@@ -107,7 +107,7 @@ public sealed class ProfileInstallerForm : C1.Win.C1Ribbon.C1RibbonForm
             File.WriteAllText(_fileFolderLinked, _erpFolderId);
         }
         // Comprobamos el valor del Id de la carpeta erp que tenemos en base de datoss para esta carpeta nd
-        string _selectedErpFolderId = GetFolderLinkedId(_erpFolderSelectedId);
+        string _selectedErpFolderId = GetErpFolderId(_erpFolderSelectedId);
         string _navFolderIdWeHave = GetFolderLinkedId(_navegadocFoldePathAsNddbFolderParameter);
         // Empty here covers both no matching row and more than one.
         if (string.IsNullOrEmpty(_selectedErpFolderId)) throw new Exception(string.Format("The selected folder to link does not exist in the database", _productName));
@@ -144,6 +144,22 @@ public sealed class ProfileInstallerForm : C1.Win.C1Ribbon.C1RibbonForm
         string cmd = string.Format("SELECT * FROM t_erp_folders_linked WHERE nddb_folder_id = '{0}'", EscapeSql(path));
         DataTable _d = new DataTable();
         _neutralBBDD.consulta(cmd , _d); 
+        // Zero or several matching rows both give an empty result.
+        if (_d.Rows.Count == 1)
+        {
+            r = _d.Rows[0]["erp_folder_id"].ToString().Trim();
+        }
+        return r;
+    }
+
+    /// <summary>
+    /// Obtiene el id de la carpeta del erp elegida, si está en la tabla
+    /// </summary>
+    private string GetErpFolderId(string erpFolderId)
+    {
+        string r = string.Empty;
+        DataTable _d = new DataTable();
+        _neutralBBDD.consulta("SELECT * FROM t_erp_folders_linked WHERE erp_folder_id = @id", _d, new System.Collections.Generic.List<object> { erpFolderId });
         // Zero or several matching rows both give an empty result.
         if (_d.Rows.Count == 1)
         {

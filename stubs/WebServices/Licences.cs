@@ -1,5 +1,6 @@
-// Stand-in for the licence server (always refuses), the update server (product status from the
-// version asked), the statistics collector (accepts and counts) and a test-only admin path.
+// Stand-in for the licence server (always refuses; its consumption summary is computed from the
+// account's usage held here), the update server (product status from the version asked), the
+// statistics collector (accepts, counts and keeps what it can read) and a test-only admin path.
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,12 +30,66 @@ namespace WebServices
             Map("GET", "updates/files/.+", UpdateFile);
             Map("GET", "updates/.+", UpdateCheck);
 
-            Map("POST", "stat", c => { statistics++; return Reply.Xml(new XElement("stat", new XAttribute("recibidas", statistics))); });
+            Map("GET", "licencias/servicio/consumos", Consumption);
+
+            Map("POST", "stat", c => { statistics++; KeepStatistics(c.Body); return Reply.Xml(new XElement("stat", new XAttribute("recibidas", statistics))); });
 
             // Test-only: credit and promo codes exist only when a test's own call sets them.
             Map("POST", "admin/credit", c => { AddCredit(c.Param("account"), decimal.Parse(c.Param("amount"), CultureInfo.InvariantCulture), "admin"); return Reply.Xml(new XElement("credit", Text(Credit(c.Param("account"))))); });
             Map("POST", "admin/promo", c => { promoCodes[c.Param("code")] = decimal.Parse(c.Param("credits"), CultureInfo.InvariantCulture); return Reply.Xml(new XElement("promo", c.Param("code"))); });
             Map("GET", "admin/stats", c => Reply.Xml(new XElement("stat", new XAttribute("recibidas", statistics))));
+        }
+
+        /// <summary>
+        /// A statistics post is the AES text StadisticsBR writes (key and IV from its password and
+        /// seed); what decrypts to XML is kept as the account's usage, anything else only counted.
+        /// </summary>
+        private void KeepStatistics(string body)
+        {
+            try
+            {
+                using (System.Security.Cryptography.Rfc2898DeriveBytes key = new System.Security.Cryptography.Rfc2898DeriveBytes("ENCRYPTION_PASSWORD", Encoding.UTF8.GetBytes("ENCRYPTION_SEED")))
+                using (System.Security.Cryptography.Aes aes = System.Security.Cryptography.Aes.Create())
+                {
+                    aes.Key = key.GetBytes(32);
+                    aes.IV = key.GetBytes(16);
+                    byte[] data = Convert.FromBase64String(body.Trim());
+                    using (System.Security.Cryptography.ICryptoTransform decryptor = aes.CreateDecryptor())
+                        lock (usage)
+                            usage.Add(XElement.Parse(Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 0, data.Length))));
+                }
+            }
+            catch (Exception ex) when (ex is FormatException || ex is System.Security.Cryptography.CryptographicException || ex is System.Xml.XmlException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// GET licencias/servicio/consumos?usuario&amp;cuenta&amp;token&amp;(tipo|apikey): the signed-in
+        /// account's consumption, from the statistics its users sent (documents sent to and received
+        /// from OCR, documents in the repository at the last sign-in) and its balance movements.
+        /// No API key is registered here, so a summary asked by key is refused.
+        /// </summary>
+        private Reply Consumption(Call c)
+        {
+            User user = ByToken(c.Param("token"));
+            if (user == null)
+                return Reply.Xml(new XElement("respuesta", new XAttribute("valido", "0"), new XAttribute("mensaje", TokenError)));
+            if (c.Param("apikey") != null)
+                return Reply.Xml(new XElement("respuesta", new XAttribute("valido", "0"), new XAttribute("mensaje", "La clave " + c.Param("apikey") + " no está registrada.")));
+            string[] ids = users.Where(u => u.Account == user.Account).Select(u => u.Id).ToArray();
+            XElement[] mine;
+            lock (usage)
+                mine = usage.Where(u => ids.Contains((string)u.Descendants().Attributes("UserId").FirstOrDefault() ?? (string)u.Descendants("UserId").FirstOrDefault())).ToArray();
+            int sent = mine.Elements("DocumentosEnviadosOCR").Sum(e => (int)e.Attribute("NumeroDocumentos"));
+            int received = mine.Elements("DocumentosRecibidosOCR").Sum(e => (int)e.Attribute("NumeroDocumentos"));
+            XElement lastLogin = mine.Elements("Login").LastOrDefault();
+            XElement[] moves = movements.Where(m => (string)m.Element("Cuenta") == user.Account).ToArray();
+            decimal amount = moves.Sum(m => decimal.Parse((string)m.Element("Importe"), CultureInfo.InvariantCulture));
+            string summary = string.Format("Cuenta {0}: {1} documentos enviados a OCR, {2} recibidos, {3} en el repositorio; {4} movimientos por {5} créditos, saldo {6}.",
+                user.Account, sent, received, lastLogin == null ? 0 : (int)lastLogin.Element("NumeroDocumentos"), moves.Length, Text(amount), Text(Credit(user.Account)));
+            return Reply.Xml(new XElement("respuesta", new XAttribute("valido", "1"), new XAttribute("mensaje", summary),
+                new XAttribute("enviadosOCR", sent), new XAttribute("recibidosOCR", received), new XAttribute("movimientos", moves.Length)));
         }
 
         /// <summary>

@@ -32,6 +32,7 @@ namespace WebServices
         private string dataFolder;
         private decimal standardPrice, validationPrice;
         private int statistics;
+        private readonly List<XElement> usage = new List<XElement>();
 
         private void LoadData(string file)
         {

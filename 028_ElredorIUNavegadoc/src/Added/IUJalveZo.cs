@@ -3,6 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Elredor.JalveZo;
+using Elredor.JalveZo.Data;
 
 namespace Elredor.IUJalveZo
 {
@@ -96,6 +97,7 @@ namespace Elredor.IUJalveZo
         private readonly TabPage[] pages = new TabPage[3];
         private readonly bool[] visible = { true, true, true };
         private readonly DataGridView usersGrid = new DataGridView();
+        private bool saving;
 
         public FrmUserAdmin(Session session) : this(session, null, null) { }
 
@@ -118,6 +120,7 @@ namespace Elredor.IUJalveZo
             }
             usersGrid.Dock = DockStyle.Fill;
             usersGrid.AllowUserToAddRows = false;
+            usersGrid.UserDeletingRow += (s, e) => e.Cancel = !DeleteUser(e.Row.DataBoundItem as DataRowView);
             pages[(int)Screens.Users].Controls.Add(usersGrid);
             ShowTabs();
             Shown += (s, e) => LoadUsers();
@@ -143,7 +146,7 @@ namespace Elredor.IUJalveZo
                 tabs.SelectedTab = pages[(int)screen];
         }
 
-        /// <summary>Abre una fila nueva con el rol dado en la lista de usuarios.</summary>
+        /// <summary>Abre una fila nueva con el rol dado en la lista de usuarios; se da de alta al escribir su nombre o correo.</summary>
         public void AddUser(ElredorUser.Rol rol)
         {
             SelectScreen(Screens.Users);
@@ -170,11 +173,60 @@ namespace Elredor.IUJalveZo
             if (session == null || !session.isLogged) return;
             try
             {
-                usersGrid.DataSource = new ElredorUser(session).LoadByCustomerAccount(session.IdCuentaCliente);
+                UserData.UsuarioDataTable users = new ElredorUser(session).LoadByCustomerAccount(session.IdCuentaCliente);
+                users.AcceptChanges();
+                users.RowChanged += (s, e) => SaveUser(e.Row);
+                usersGrid.DataSource = users;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        /// <summary>
+        /// Una fila nueva se da de alta (ElredorUser.Add) en cuanto tiene nombre o correo; una ya dada
+        /// de alta guarda sus cambios (ElredorUser.Save). El servidor devuelve el usuario como queda.
+        /// </summary>
+        private void SaveUser(DataRow row)
+        {
+            if (saving || (row.RowState != DataRowState.Added && row.RowState != DataRowState.Modified)) return;
+            if (row.RowState == DataRowState.Added && string.IsNullOrEmpty(Convert.ToString(row["user_name"])) && string.IsNullOrEmpty(Convert.ToString(row["email"]))) return;
+            saving = true;
+            try
+            {
+                UserData.UsuarioDataTable one = new UserData().Usuario;
+                one.ImportRow(row);
+                ElredorUser user = new ElredorUser(session);
+                UserData.UsuarioDataTable saved = row.RowState == DataRowState.Added ? user.Add(one) : user.Save(one);
+                if (saved.Rows.Count > 0)
+                {
+                    row.ItemArray = saved.Rows[0].ItemArray;
+                    row.AcceptChanges();
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                saving = false;
+            }
+        }
+
+        /// <summary>Da de baja (ElredorUser.Delete) el usuario de la fila; si el servidor no lo borra, la fila se queda.</summary>
+        private bool DeleteUser(DataRowView row)
+        {
+            if (row == null || row.Row.RowState == DataRowState.Added) return true;
+            try
+            {
+                return new ElredorUser(session).Delete(Convert.ToString(row["user_remote_id"]));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
         }
     }

@@ -183,10 +183,19 @@ public sealed partial class MainForm2 : C1RibbonForm
         BeginInvoke(new MethodInvoker(context.ReportError));
     }
 
+    /// <summary>
+    /// A conflict opens the conflict window of the page in use: invoices (Contamatica) compare
+    /// both copies in the invoice editor, other documents in the metadata editor.
+    /// </summary>
     private void s_lanrato_DocumentSynchronizeConflict(object sender, LanratoOperation e)
     {
-        ErrorMessageContext context = new ErrorMessageContext { Owner = this, Sender = sender, Message = e.Id };
-        BeginInvoke(new MethodInvoker(context.ReportError));
+        BeginInvoke(new MethodInvoker(() =>
+        {
+            Form conflictForm = navegaDocView is Elredor.IUNavegadoc.ContamaticaControl
+                ? (Form)new Elredor.IULanrato.FrmInvoiceConflict(AppGlobals.LanratoClient, e, contamaticaRules, userProfile)
+                : new Elredor.IULanrato.FrmConflict(AppGlobals.LanratoClient, e, documentsRules, documentsRules, userProfile);
+            conflictForm.ShowDialog(this);
+        }));
     }
 
     private void s_lanrato_SynchronizeBegin(object sender, EventArgs e)
