@@ -120,7 +120,6 @@ namespace Elredor.IUJalveZo
             }
             usersGrid.Dock = DockStyle.Fill;
             usersGrid.AllowUserToAddRows = false;
-            usersGrid.UserDeletingRow += (s, e) => e.Cancel = !DeleteUser(e.Row.DataBoundItem as DataRowView);
             pages[(int)Screens.Users].Controls.Add(usersGrid);
             ShowTabs();
             Shown += (s, e) => LoadUsers();
@@ -176,6 +175,7 @@ namespace Elredor.IUJalveZo
                 UserData.UsuarioDataTable users = new ElredorUser(session).LoadByCustomerAccount(session.IdCuentaCliente);
                 users.AcceptChanges();
                 users.RowChanged += (s, e) => SaveUser(e.Row);
+                users.RowDeleting += (s, e) => DeleteUser(e.Row);
                 usersGrid.DataSource = users;
             }
             catch (Exception ex)
@@ -215,19 +215,23 @@ namespace Elredor.IUJalveZo
             }
         }
 
-        /// <summary>Da de baja (ElredorUser.Delete) el usuario de la fila; si el servidor no lo borra, la fila se queda.</summary>
-        private bool DeleteUser(DataRowView row)
+        /// <summary>
+        /// Da de baja (ElredorUser.Delete) el usuario de la fila borrada; si el servidor no lo borra,
+        /// la lista se vuelve a leer y la fila vuelve.
+        /// </summary>
+        private void DeleteUser(DataRow row)
         {
-            if (row == null || row.Row.RowState == DataRowState.Added) return true;
+            if (row.RowState == DataRowState.Added) return;
+            bool deleted = false;
             try
             {
-                return new ElredorUser(session).Delete(Convert.ToString(row["user_remote_id"]));
+                deleted = new ElredorUser(session).Delete(Convert.ToString(row["user_remote_id"]));
             }
             catch (Exception ex)
             {
                 MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return false;
             }
+            if (!deleted) BeginInvoke(new MethodInvoker(LoadUsers));
         }
     }
 }
