@@ -68,14 +68,14 @@ namespace WebServices
         /// GET licencias/servicio/consumos?usuario&amp;cuenta&amp;token&amp;(tipo|apikey): the signed-in
         /// account's consumption, from the statistics its users sent (documents sent to and received
         /// from OCR, documents in the repository at the last sign-in) and its balance movements.
-        /// No API key is registered here, so a summary asked by key is refused.
+        /// A summary asked by API key needs a key of the account (data.xml).
         /// </summary>
         private Reply Consumption(Call c)
         {
             User user = ByToken(c.Param("token"));
             if (user == null)
                 return Reply.Xml(new XElement("respuesta", new XAttribute("valido", "0"), new XAttribute("mensaje", TokenError)));
-            if (c.Param("apikey") != null)
+            if (c.Param("apikey") != null && !users.Any(u => u.Account == user.Account && u.ApiKey != null && u.ApiKey == c.Param("apikey")))
                 return Reply.Xml(new XElement("respuesta", new XAttribute("valido", "0"), new XAttribute("mensaje", "La clave " + c.Param("apikey") + " no está registrada.")));
             string[] ids = users.Where(u => u.Account == user.Account).Select(u => u.Id).ToArray();
             XElement[] mine;

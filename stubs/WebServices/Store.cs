@@ -11,7 +11,7 @@ namespace WebServices
 {
     public class User
     {
-        public string Id, Login, Password, Account, Role, Email, Name;
+        public string Id, Login, Password, Account, Role, Email, Name, ApiKey;
         public List<Permission> Permissions = new List<Permission>();
         public List<string> Referrals = new List<string>();
     }
@@ -44,7 +44,7 @@ namespace WebServices
                 {
                     Id = (string)u.Attribute("id"), Login = (string)u.Attribute("login"), Password = (string)u.Attribute("password"),
                     Account = (string)u.Attribute("account"), Role = (string)u.Attribute("role"), Email = (string)u.Attribute("email"),
-                    Name = (string)u.Attribute("name")
+                    Name = (string)u.Attribute("name"), ApiKey = (string)u.Attribute("apikey")
                 };
                 foreach (XElement p in u.Elements("permission"))
                     user.Permissions.Add(new Permission { Type = (string)p.Attribute("type"), CompanyId = (string)p.Attribute("company"), ElementId = (string)p.Attribute("element") });
