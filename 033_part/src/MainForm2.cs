@@ -535,7 +535,7 @@ public sealed partial class MainForm2 : C1RibbonForm
         loginStatistics.Field1 = AppGlobals.BusinessService.ToString();
         loginStatistics.Field2 = AppGlobals.Session.UserId;
         loginStatistics.Field3 = Application.ProductVersion;
-        loginStatistics.Count = (int)AppGlobals.BusinessService;
+        loginStatistics.Count = (int)profile.callerId;
         loginStatistics.Field4 = string.Empty;
         loginStatistics.Field5 = string.Empty;
         loginStatistics.Field6 = string.Empty;
