@@ -741,9 +741,9 @@ namespace Elredor.ContamaticaUtils
 
                         if (rowsSubcta.Length == 0)
                         {
-                            // The loop leaves a trailing ",'" before the closing parenthesis. For
-                            // codes A and B this gives "CODIGO IN ('A','B','')", so every list
-                            // built this way ends with an extra empty-string entry.
+                            // The loop leaves a trailing ",'", closed here with "')". For codes A
+                            // and B this gives "CODIGO IN ('A','B','')": every list built this way
+                            // ends with an empty-string entry, which matches no account.
                             stmFilter4 = "CODIGO" + " IN ('";
 
                             foreach (DataRow rowSubctaImpuesto in rowsSubctaImpuesto)
@@ -751,7 +751,7 @@ namespace Elredor.ContamaticaUtils
                                 stmFilter4 = stmFilter4 + rowSubctaImpuesto["CODIGO"].ToString().Trim() + "','";
                             }
 
-                            stmFilter4 = stmFilter4 + ")";
+                            stmFilter4 = stmFilter4 + "')";
 
                             viewCuentasIVA = new DataView(mContextData.SUBCTA, stmFilter4, "ORDENSUGERENCIA", DataViewRowState.CurrentRows);
                             return viewCuentasIVA;
@@ -767,7 +767,7 @@ namespace Elredor.ContamaticaUtils
                                     stmFilter4 = stmFilter4 + rowSubcta["CODIGOSUBCTA_1"].ToString().Trim() + "','";
                                 }
 
-                                stmFilter4 = stmFilter4 + ")";
+                                stmFilter4 = stmFilter4 + "')";
 
                                 DataRow[] rows = mContextData.SUBCTA.Select(stmFilter4);
 
@@ -788,7 +788,7 @@ namespace Elredor.ContamaticaUtils
                                     stmFilter5 = stmFilter5 + rowSubctaImpuesto["CODIGO"].ToString().Trim() + "','";
                                 }
 
-                                stmFilter5 = stmFilter5 + ")";
+                                stmFilter5 = stmFilter5 + "')";
 
                                 // The view lists all tax accounts for the rate. Only the ones
                                 // linked to the third party were boosted, so they sort first.
@@ -881,7 +881,7 @@ namespace Elredor.ContamaticaUtils
                                 stmFilter4 = stmFilter4 + rowSubctaImpuesto["CODIGO"].ToString().Trim() + "','";
                             }
 
-                            stmFilter4 = stmFilter4 + ")";
+                            stmFilter4 = stmFilter4 + "')";
 
                             viewCuentasRetencion = new DataView(mContextData.SUBCTA, stmFilter4, "ORDENSUGERENCIA", DataViewRowState.CurrentRows);
                             return viewCuentasRetencion;
@@ -897,7 +897,7 @@ namespace Elredor.ContamaticaUtils
                                     stmFilter4 = stmFilter4 + rowSubcta["CODIGOSUBCTA_1"].ToString().Trim() + "','";
                                 }
 
-                                stmFilter4 = stmFilter4 + ")";
+                                stmFilter4 = stmFilter4 + "')";
 
 
                                  DataRow[] rows =mContextData.SUBCTA.Select(stmFilter4);
@@ -990,7 +990,7 @@ namespace Elredor.ContamaticaUtils
                                 stmFilterOp = stmFilterOp + rowSubctaImpuesto["CODIGO"].ToString().Trim() + "','";
                             }
 
-                            stmFilterOp = stmFilterOp + ")";
+                            stmFilterOp = stmFilterOp + "')";
 
                             viewCuentasRecEquivalencia = new DataView(mContextData.SUBCTA, stmFilterOp, "ORDENSUGERENCIA", DataViewRowState.CurrentRows);
                             return viewCuentasRecEquivalencia;
@@ -1006,7 +1006,7 @@ namespace Elredor.ContamaticaUtils
                                     stmFilterOp = stmFilterOp + rowSubcta["CODIGOSUBCTA_1"].ToString().Trim() + "','";
                                 }
 
-                                stmFilterOp = stmFilterOp + ")";
+                                stmFilterOp = stmFilterOp + "')";
 
                                 DataRow[] rows = mContextData.SUBCTA.Select(stmFilterOp);
 
@@ -1027,7 +1027,7 @@ namespace Elredor.ContamaticaUtils
                                     stmFilterOp = stmFilterOp + rowSubctaImpuesto["CODIGO"].ToString().Trim() + "','";
                                 }
 
-                                stmFilterOp = stmFilterOp + ")";
+                                stmFilterOp = stmFilterOp + "')";
                             }
                         }
 

@@ -39,6 +39,20 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void TwoVatAccountsAtOneRateAreBothOffered()
+        {
+            InvoiceContextData context = ContextData.Create();
+            InvoiceContextData.SUBCTAIMPUESTORow tax = context.SUBCTAIMPUESTO.NewSUBCTAIMPUESTORow();
+            tax.CODIGO = "472000021";
+            tax.TIPOIMPOSITIVO = 1;
+            tax.PORCENTAJEIMPUESTO = 21;
+            context.SUBCTAIMPUESTO.AddSUBCTAIMPUESTORow(tax);
+
+            // No SUBCTA_SUBCTA link decides, so the view lists both accounts of the rate.
+            Assert.Equal(new[] { "472000021", "477000021" }, Codes(new AccountingExpert(context).getCuentaIVA("430000001", 21, AccountingExpert.InvoiceType.emitida)).OrderBy(c => c));
+        }
+
+        [Fact]
         public void IncomeAndExpenseLookupParsesForEveryInvoiceType()
         {
             AccountingExpert expert = new AccountingExpert(ContextData.Create());
