@@ -233,20 +233,70 @@ namespace Elredor.NavegaDoc.BusinessRules
         }
 
         /// <summary>
-        /// The accounting master of the documents' entries: the book accounts of their periods and
-        /// their lines (MaestroContable/SUBCTA, MaestroContable/ASIENTO_DOCUMENTO).
+        /// The accounting master of the documents' entries in the shape the export plug-ins read
+        /// (023 MAESTROCONTABLE): COMPANYOWNER with the period's package (INSTANCESSWG.GUID_SWG,
+        /// matched by frmExportacion against DestinoDatos.xml), one ASIENTO per document entry,
+        /// one APUNTE per line and one CUENTANUEVA per account used; and the tables A3 (012)
+        /// reads: Entidades (the lines, grouped by entry in Naturaleza),
+        /// Export_getMaestroContabilidadData_Periodo and PdContbDetail.
         /// </summary>
         public bool generateUniversalMaestroContableXML(Stream data, List<string> documents, Session session)
         {
-            DataSet master = new DataSet("MaestroContable");
             DataTable entries = SelectEntries(documents, null);
-            DataTable accounts = new DataTable("SUBCTA");
             List<object> periods = entries.Rows.Cast<DataRow>().Select(r => r[CompanyPeriodBR.PERIOD_BD_COL_ID]).Distinct().ToList();
+            DataTable accounts = new DataTable();
             _working_database.consulta("SELECT * FROM SUBCTA WHERE " + (periods.Count == 0 ? "1=0" : "IDEJERCICIO IN (" + Marks(periods.Count) + ")"), accounts, periods);
-            master.Tables.Add(accounts);
-            master.Tables.Add(entries);
+            DataTable owner = new DataTable();
+            if (periods.Count > 0)
+                _working_database.consulta("SELECT COALESCE(i.FIELD01, '') AS FIELD01, COALESCE(c.CODIGO, CAST(p.Anyo AS CHAR)) AS COD_EJER, CAST(p.Anyo AS CHAR) AS YEAR_EJER, e.NOMBRE, e.NIF, e.Codigo AS CODIGO, COALESCE(e.PATHINSWG, '') AS PATHINSWG, COALESCE(i.GUID_SWG, '') AS GUID_SWG FROM EjercicioActividad p JOIN Empresa e ON e.GuidEmpresa = p.GuidEmpresa LEFT JOIN CMT_EJERCICIO c ON c.GUIDEJERCICIO = p.GuidPeriod LEFT JOIN INSTANCESSWG i ON i.GUID_INSTANCESWG = COALESCE(c.GUID_INSTANCESWG, e.Guid_InstanceSWG) WHERE p.Id = ?", owner, new List<object> { periods[0] });
+
+            DataSet master = new DataSet("MAESTROCONTABLE");
+            DataTable company = Table(master, "COMPANYOWNER", "FIELD01", "COD_EJER", "YEAR_EJER", "NOMBRE", "NIF", "CODIGO", "PATHINSWG", "GUID_SWG");
+            DataTable asiento = Table(master, "ASIENTO", "IDASIENTO", "NUMASIENTO", "EXPORTSTATE");
+            DataTable apunte = Table(master, "APUNTE", "NUMASIENTO", "NUMREF", "FECHA", "COD_SUBCTA", "CONCEPTO", "DEBE_HABER", "DEBEHABER", "IMPORTE", "GUID_EFF2", "TITULOCUENTA", "TERNIF");
+            DataTable cuenta = Table(master, "CUENTANUEVA", "CODIGO", "TITULO", "NIF", "IDESTADOREGISTRO");
+            DataTable entidades = Table(master, "Entidades", "Naturaleza", "FECHA_INICIO", "Cuenta", "DescripcionCuenta", "Referencia", "DescripcionApunte", "Importe", "TipoFactura", "BaseImponible", "PorcentajeIva", "PorcentajeRecargo", "PorcentajeRetencion");
+            DataTable periodo = Table(master, "Export_getMaestroContabilidadData_Periodo", "Codigo", "CodigoEmpresa");
+            // A3 writes the account of its subaccount line from CodigoEmpresa and the tax id from Direccion.
+            DataTable detalle = Table(master, "PdContbDetail", "Cuenta", "CodigoEmpresa", "NombreFiscal", "Direccion", "Domicilio", "Poblacion", "Provincia", "CodPostal", "TelefonoEntidad", "FaxEntidad", "EmailEntidad");
+            foreach (DataRow row in owner.Rows.Cast<DataRow>().Take(1))
+            {
+                company.Rows.Add(row["FIELD01"], row["COD_EJER"], row["YEAR_EJER"], row["NOMBRE"], row["NIF"], row["CODIGO"], row["PATHINSWG"], row["GUID_SWG"]);
+                periodo.Rows.Add(row["YEAR_EJER"], row["CODIGO"]);
+            }
+
+            foreach (IGrouping<string, DataRow> entry in entries.Rows.Cast<DataRow>().GroupBy(r => r[ID_DOCUMENTO_FIELD] + "/" + r[NUMERO_ASIENTO_FIELD]))
+            {
+                DataRow first = entry.First();
+                asiento.Rows.Add(entry.Key, first[NUMERO_ASIENTO_FIELD], first[EXPORTATED_STATUS_FIELD]);
+                decimal taxBase = entry.Where(r => r["TIPO_APUNTE"].ToString() == "111").Sum(r => Convert.ToDecimal(r[AMOUNT_DEBIT_FIELD]) + Convert.ToDecimal(r[AMOUNT_CREDIT_FIELD]));
+                foreach (DataRow line in entry)
+                {
+                    string code = line["COD_SUBCTA"].ToString();
+                    DataRow account = accounts.Rows.Cast<DataRow>().FirstOrDefault(a => a["COD_SUBCTA"].ToString() == code && a["IDEJERCICIO"].ToString() == line[CompanyPeriodBR.PERIOD_BD_COL_ID].ToString());
+                    string title = account == null ? string.Empty : account["DESCRIPCION"].ToString();
+                    string nif = account == null ? string.Empty : account["NIF"].ToString();
+                    decimal debit = Convert.ToDecimal(line[AMOUNT_DEBIT_FIELD]), credit = Convert.ToDecimal(line[AMOUNT_CREDIT_FIELD]);
+                    string date = line[FECHA_ASIENTO_FIELD] == DBNull.Value ? string.Empty : Convert.ToDateTime(line[FECHA_ASIENTO_FIELD]).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                    apunte.Rows.Add(line[NUMERO_ASIENTO_FIELD], line[ID_DOCUMENTO_FIELD], date, code, title, debit != 0 ? "D" : "H", debit != 0 ? "D" : "H", (debit + credit).ToString(), line[ID_DOCUMENTO_FIELD], title, nif);
+                    entidades.Rows.Add(entry.Key, date, code, title, line[NUMERO_ASIENTO_FIELD], title, (debit - credit).ToString(), "1", taxBase.ToString(), string.Empty, string.Empty, string.Empty);
+                    if (code.Length > 0 && cuenta.Select("CODIGO = '" + code.Replace("'", "''") + "'").Length == 0)
+                    {
+                        cuenta.Rows.Add(code, title, nif, account == null ? string.Empty : account["IDESTADOREGISTRO"].ToString());
+                        detalle.Rows.Add(code, code, title, nif, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                    }
+                }
+            }
             master.WriteXml(data);
             return entries.Rows.Count > 0;
+        }
+
+        private static DataTable Table(DataSet master, string name, params string[] columns)
+        {
+            DataTable table = master.Tables.Add(name);
+            foreach (string column in columns)
+                table.Columns.Add(column);
+            return table;
         }
 
         #endregion
