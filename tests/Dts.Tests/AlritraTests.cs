@@ -28,4 +28,18 @@ public class AlritraTests
         Assert.Single(data.EjercicioActividad.Rows);
         Assert.Equal("2016", data.EjercicioActividad[0].Anyo);
     }
+
+    // 013 export: closed without exporting, the result is Cancelled; where no Alritra is installed the export fails (KO).
+    [Fact]
+    public void Export_WithoutAnAlritraInstallationFails()
+    {
+        System.Type form = System.Type.GetType("Elredor.DTS.Alritra.FormExportAlritra, Elredor.DTS.Alritra");
+        using (System.Windows.Forms.Form frm = (System.Windows.Forms.Form)System.Activator.CreateInstance(form, true))
+        {
+            form.GetMethod("setXmltoExpot").Invoke(frm, new object[] { new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<NavegaDocDocuments><NavegaDocDocument><GUID>D1</GUID></NavegaDocDocument></NavegaDocDocuments>")) });
+
+            Assert.Equal("Cancelled", ((DataSet)form.GetMethod("GetResult").Invoke(frm, null)).Tables["Result"].Rows[0]["ExportState"]);
+            Assert.False((bool)form.GetMethod("Export", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frm, new object[] { string.Empty }));
+        }
+    }
 }
