@@ -50,7 +50,22 @@ public class AccountingMasterTests
                     document, document, idPeriod, new DateTime(2026, 1, 15), line[0], line[1], line[2], line[3]);
         }
 
-        Assert.True(new AccountingExpertBR(Parameters, null).generateUniversalMaestroContableXML(output, new List<string> { document }, null));
+        try
+        {
+            Assert.True(new AccountingExpertBR(Parameters, null).generateUniversalMaestroContableXML(output, new List<string> { document }, null));
+        }
+        finally
+        {
+            using (Neutral_BBDD db = new Neutral_BBDD())
+            {
+                db.connectDataBase(Parameters);
+                Execute(db, "DELETE FROM SUBCTA WHERE IDEJERCICIO = (SELECT Id FROM EjercicioActividad WHERE GuidPeriod = ?)", period);
+                Execute(db, "DELETE FROM ASIENTO_DOCUMENTO WHERE ID_DOCUMENTO = ?", document);
+                Execute(db, "DELETE FROM EjercicioActividad WHERE GuidPeriod = ?", period);
+                Execute(db, "DELETE FROM Empresa WHERE GuidEmpresa = ?", company);
+                Execute(db, "DELETE FROM INSTANCESSWG WHERE GUID_INSTANCESWG = ?", instance);
+            }
+        }
 
         output.Seek(0, SeekOrigin.Begin);
         MAESTROCONTABLE master = new MAESTROCONTABLE();
