@@ -1702,7 +1702,8 @@ namespace Elredor.NavegaDoc.BusinessRules
 
                 ds.Dispose();
             }
-            else
+            // A result without LOG (the invoice exporters' Result/ExportState) leaves the documents as they are.
+            else if (ds.Tables.Contains(DataTableName.LOG))
             {
                 // actualizamos el estado de exportacion a error porque hubo un error
                 string resultValue = ds.Tables[DataTableName.LOG].Rows[0][FactuSECExportationWraper.SIP_LOG].ToString();

@@ -70,5 +70,14 @@ namespace BusinessRules.Tests
                 Assert.All(lines.Rows.Cast<DataRow>(), r => Assert.Equal(period, Convert.ToInt32(r[CompanyPeriodBR.PERIOD_BD_COL_ID])));
             }
         }
+
+        [Fact]
+        public void UpdateDataFromExported_TakesTheInvoiceExportersResult()
+        {
+            // The Excel exporter (036) answers with Result/ExportState, neither NAVEGADOC_RESULT nor LOG.
+            MemoryStream result = Stream("<ExportDataWithoutAccount><Result><ExportState>OK</ExportState></Result></ExportDataWithoutAccount>");
+
+            Assert.True(new ContamaticaBR(null, null, Database.Parameters).UpdateDataFromExported(result, new List<string> { document_guid }));
+        }
     }
 }
