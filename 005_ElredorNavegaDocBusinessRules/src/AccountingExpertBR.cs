@@ -282,7 +282,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                     entidades.Rows.Add(entry.Key, date, code, title, line[NUMERO_ASIENTO_FIELD], title, (debit - credit).ToString(), "1", taxBase.ToString(), string.Empty, string.Empty, string.Empty);
                     if (code.Length > 0 && cuenta.Select("CODIGO = '" + code.Replace("'", "''") + "'").Length == 0)
                     {
-                        cuenta.Rows.Add(code, title, nif, account == null ? string.Empty : account["IDESTADOREGISTRO"].ToString());
+                        cuenta.Rows.Add(code, title, nif, account == null ? DBNull.Value : account["IDESTADOREGISTRO"]);
                         detalle.Rows.Add(code, code, title, nif, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                     }
                 }
