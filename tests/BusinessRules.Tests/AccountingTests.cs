@@ -80,5 +80,14 @@ namespace BusinessRules.Tests
                     .Select(r => Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_DEBIT_FIELD]) - Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_CREDIT_FIELD])));
             }
         }
+
+        [Fact]
+        public void UpdateDataFromExported_TakesTheInvoiceExportersResult()
+        {
+            // The Excel exporter (036) answers with Result/ExportState, neither NAVEGADOC_RESULT nor LOG.
+            MemoryStream result = Stream("<ExportDataWithoutAccount><Result><ExportState>OK</ExportState></Result></ExportDataWithoutAccount>");
+
+            Assert.True(new ContamaticaBR(null, null, Database.Parameters).UpdateDataFromExported(result, new List<string> { document_guid }));
+        }
     }
 }
