@@ -166,17 +166,22 @@ namespace Elredor.DocumentRepository
         }
 
         /// <summary>
-        /// Sets each cabinet value on the element its key's XPath selects in the document, then
-        /// saves the document. A key that selects nothing leaves the document unsaved.
+        /// Sets each cabinet value on the element its key's path names in the document, then
+        /// saves the document. An element the document lacks (a new document has no CompanyName,
+        /// PeriodName or NumReference) is added on that path.
         /// </summary>
         public bool UpdateDocumentAndCabinet(XElement document, Dictionary<string, string> cabinet_values)
         {
             foreach (KeyValuePair<string, string> cabinet_value in cabinet_values)
             {
-                XElement element = document.XPathSelectElement(cabinet_value.Key);
-                if (element == null)
+                XElement element = document;
+                foreach (string name in cabinet_value.Key.Split('/'))
                 {
-                    return false;
+                    if (element.Element(name) == null)
+                    {
+                        element.Add(new XElement(name));
+                    }
+                    element = element.Element(name);
                 }
 
                 element.Value = cabinet_value.Value ?? String.Empty;

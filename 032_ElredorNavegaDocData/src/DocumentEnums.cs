@@ -3,7 +3,8 @@ namespace Elredor.NavegaDoc.Data
     /// <summary>
     /// States and kinds a document carries in its XML. Values are stored as their names
     /// (ToString / Enum.Parse) and, for MetadataState and Verified, as ints in the grids; every
-    /// name keeps its own value so that a name written is the name read back.
+    /// name keeps its own value (but ImportState's two names of one state) so that a name written is
+    /// the name read back.
     /// </summary>
     public static class DocumentEnums
     {
@@ -75,11 +76,17 @@ namespace Elredor.NavegaDoc.Data
             INCORRECT
         }
 
+        /// <summary>
+        /// Imported (what 005 DocumentsImportBR writes once a document is in) and PENDING_TO_IMPORT
+        /// (what 028 ClasificadorControl asks before a join or split) are one state: the
+        /// document waits in the classifier. Imported is declared last of the two, so it is the
+        /// name written.
+        /// </summary>
         public enum ImportState
         {
             PENDING_TO_IMPORT,
+            Imported = PENDING_TO_IMPORT,
             PendingPageProcessing,
-            Imported,
             Error
         }
 

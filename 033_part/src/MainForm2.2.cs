@@ -474,15 +474,18 @@ public sealed partial class MainForm2 : C1RibbonForm
     }
 
     /// <summary>
-    /// The dialog is owned by this form, and the active view refreshes after it closes because
-    /// restores may change its rows.
+    /// The dialog is owned by this form, and the active view, once there is one, refreshes after it
+    /// closes because restores may change its rows.
     /// </summary>
     private void OpenRecycleBinDialog()
     {
         RecycleBinForm recycleBinDialog = new RecycleBinForm(recycleBinRules);
         recycleBinDialog.ShowDialog(this);
         recycleBinDialog.Dispose();
-        navegaDocView.RefreshData();
+        if (navegaDocView != null)
+        {
+            navegaDocView.RefreshData();
+        }
     }
 
     private void EmptyRecycleBin()

@@ -201,7 +201,6 @@ namespace Repository.Tests
 
             Assert.True(helper.UpdateDocumentCabinet("d1", "CabinetData/Contamatica", "PROCESSED"));
             Assert.Equal("PROCESSED", helper.GetGeneralIndex("d1").Element("CabinetData").Element("Contamatica").Value);
-            Assert.False(helper.UpdateDocumentAndCabinet(helper.Query("d1"), new Dictionary<string, string> { { "Missing", "x" } }));
 
             Assert.True(helper.UpdateDocument(helper.Query("d1"), false));
             Assert.Equal(2, operations.Count);
