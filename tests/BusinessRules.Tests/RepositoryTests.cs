@@ -4,10 +4,14 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Xml.XPath;
+using Elredor.Controls;
 using Elredor.DocumentRepository;
+using Elredor.IUNavegadoc;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.NavegaDoc.Data;
 using Xunit;
@@ -86,6 +90,63 @@ namespace BusinessRules.Tests
             }).ToArray();
             Assert.Equal(new Size(2550, 3300), sizes[0]);
             Assert.Equal(new Size(600, 300), sizes[1]);
+        }
+
+        /// <summary>
+        /// The classifier joins the imported documents selected in its viewer, as its ribbon does;
+        /// the work ends on the UI thread, pumped here. The join then stops at the reference
+        /// counter (T-SQL that MariaDB can't run), reported in a message box closed here, after
+        /// the pages are joined.
+        /// </summary>
+        [Fact]
+        public void Classifier_JoinsTwoImportedDocuments()
+        {
+            List<string> ids = new DocumentsImportBR(repository).ImportOneDocumentQuickly(WritePdf(new[] { 72, 72 }, new[] { 72, 72 }), null, DateTime.Now, 1, false, "pdf", "cabinet", "master", "account", USER);
+            ClassifierBR rules = new ClassifierBR(repository, null, Database.Parameters);
+            // The failed call is logged in the application's temp folder, made at its start.
+            rules.GetTempDir();
+            string finished = null;
+            rules.ProcessFinish += e => finished = e.InvokeId;
+            using (Form form = new Form())
+            using (Timer boxes = new Timer { Interval = 200 })
+            {
+                ClasificadorControl classifier = new ClasificadorControl(rules, null, new RecycleBinBR(repository, Database.Parameters, null), new CompanyPeriodBR(Database.Parameters, repository, null));
+                form.Controls.Add(classifier);
+                form.Show();
+                boxes.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+                boxes.Start();
+                xVisor visor = (xVisor)typeof(ClasificadorControl).GetField("CloseImageControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(classifier);
+                xContenedorThumbs thumbs = (xContenedorThumbs)typeof(xVisor).GetField("documentsPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(visor);
+                visor.PaintDocuments(ids.Select(repository.Query).ToList(), ids[0]);
+                thumbs.SelectedThumbnails.AddRange(thumbs.Thumbnails.Where(t => !thumbs.SelectedThumbnails.Contains(t)));
+
+                classifier.JoinDocuments();
+                for (DateTime end = DateTime.Now.AddSeconds(60); finished == null && DateTime.Now < end; )
+                    Application.DoEvents();
+
+                Assert.Equal("CreateMultiPageEDoc", finished);
+                Assert.False(repository.ExistsDocument(ids[1]));
+                Assert.Equal(2, DocumentWraper.GetPageCount(repository.Query(ids[0])));
+            }
+        }
+
+        /// <summary>
+        /// A new type chosen in the classifier is stored, also in the repository's general index,
+        /// though the imported document has no company or period values yet.
+        /// </summary>
+        [Fact]
+        public void ChangeEff2Type_StoresTheNewTypeOfAnImportedDocument()
+        {
+            string id = new DocumentsImportBR(repository).ImportOneDocumentQuickly(WritePdf(new[] { 72, 72 }), null, DateTime.Now, 1, false, "pdf", "cabinet", "master", "account", USER).Single();
+            // With a reference already given, the counter (T-SQL that MariaDB can't run) is not asked.
+            XElement document = repository.Query(id);
+            DocumentWraper.SetNumReference(document, "00042");
+            Assert.True(repository.UpdateDocument(document));
+            XElement filter = XElement.Parse("<filters><Period GUID=\"" + Guid.NewGuid() + "\" NAME=\"2024\" COMPANY_GUID=\"c\" COMPANY_NAME=\"Company\" VAT=\"B1\"/></filters>");
+
+            Assert.True(new ClassifierBR(repository, null, Database.Parameters).ChangeEff2Type(new List<string> { id }, DocumentEnums.Type.FacturaRecibida, filter));
+
+            Assert.Equal("FacturaRecibida", repository.GetGeneralIndex(id).Element("General").Element("Type").Value);
         }
 
         [Fact]
