@@ -607,12 +607,16 @@ namespace Elredor.IUNavegadoc
 
 		/// <summary>
 		/// Each scanned image (multipage TIFF) is added as an unclassified document; the result comes
-		/// back through OnProcessFinish as "AddUnClassifiedPage".
+		/// back through OnProcessFinish as "AddUnClassifiedPage". The scanner closes its stream as
+		/// soon as this returns, so the rules read a copy of it.
 		/// </summary>
 		private void OnScanFinish(Stream stream)
 		{
 			XElement filter_values = GetCurrentFilter();
-			m_classifier_business_rule.Invoke(delegate { return m_classifier_business_rule.AddUnClassifiedDocument(stream, filter_values, string.Empty); }, "AddUnClassifiedPage");
+			MemoryStream scanned = new MemoryStream();
+			stream.CopyTo(scanned);
+			scanned.Position = 0;
+			m_classifier_business_rule.Invoke(delegate { return m_classifier_business_rule.AddUnClassifiedDocument(scanned, filter_values, string.Empty); }, "AddUnClassifiedPage");
 			m_imported_files++;
 			ShowProgressBar(Multilenguaje.GetString("msgProcessingPDFFile"));
 		}
