@@ -131,6 +131,49 @@ namespace BusinessRules.Tests
         }
 
         /// <summary>
+        /// A scan started in the classifier (the EZTwain stand-in, whose device is the folder
+        /// EZTWAIN_SOURCE_DIR names) lands in the repository as an imported document.
+        /// </summary>
+        [Fact]
+        public void Classifier_ScanLandsInTheRepository()
+        {
+            string paper = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(paper);
+            using (Bitmap page = new Bitmap(40, 30))
+                page.Save(Path.Combine(paper, "page1.png"), System.Drawing.Imaging.ImageFormat.Png);
+            Environment.SetEnvironmentVariable("EZTWAIN_SOURCE_DIR", paper);
+            ClassifierBR rules = new ClassifierBR(repository, new Elredor.JalveZo.Session(), Database.Parameters);
+            rules.GetTempDir();
+            Exception error = null;
+            string finished = null;
+            rules.ProcessFinish += e => { error = e.Error; finished = e.InvokeId; };
+            try
+            {
+                using (Form form = new Form())
+                using (Timer boxes = new Timer { Interval = 200 })
+                {
+                    form.Controls.Add(new ClasificadorControl(rules, null, new RecycleBinBR(repository, Database.Parameters, null), new CompanyPeriodBR(Database.Parameters, repository, null)));
+                    form.Show();
+                    boxes.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+                    boxes.Start();
+
+                    ((ClasificadorControl)form.Controls[0]).StartScanner(true, 0);
+                    for (DateTime end = DateTime.Now.AddSeconds(60); finished == null && DateTime.Now < end; )
+                        Application.DoEvents();
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EZTWAIN_SOURCE_DIR", null);
+                Directory.Delete(paper, true);
+            }
+
+            Assert.Equal("AddUnClassifiedPage", finished);
+            Assert.Null(error);
+            Assert.Equal(1, repository.GetDocumentsCount());
+        }
+
+        /// <summary>
         /// A new type chosen in the classifier is stored, also in the repository's general index,
         /// though the imported document has no company or period values yet.
         /// </summary>
