@@ -343,8 +343,8 @@ namespace Elredor.MySQL_BBDD
                 char c = sql[i];
                 if (quote != '\0')
                 {
-                    if (c == '\\' && quote != '`') { i++; }
-                    else if (c == quote) { quote = '\0'; }
+                    // The server takes a backslash as an ordinary character (NO_BACKSLASH_ESCAPES).
+                    if (c == quote) { quote = '\0'; }
                 }
                 else if (c == '\'' || c == '"' || c == '`')
                 {
@@ -410,6 +410,9 @@ namespace Elredor.MySQL_BBDD
             stringConnecBuilder.Database = parametrosConexion.baseDatos;
             if (parametrosConexion.charset != null)
                 stringConnecBuilder.CharacterSet = parametrosConexion.charset;
+            // The given SQL keeps backslashes as they are (the server runs with NO_BACKSLASH_ESCAPES);
+            // the parameters' values are sent the same way.
+            stringConnecBuilder.NoBackslashEscapes = true;
             return stringConnecBuilder.ConnectionString;
         }
         #endregion
