@@ -42,7 +42,13 @@ namespace App.Tests
         {
             using (MainForm2 form = new MainForm2())
             {
+                // The window's handle, as on screen: the session's outcomes come back through it.
+                Assert.NotEqual(IntPtr.Zero, form.Handle);
                 SignIn(AppGlobals.Session);
+                // The Firebird server (user firebird) writes the account repository's index there.
+                string index = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(typeof(Elredor.DocumentRepository.RepositoryHelper).Assembly.Location)), "Repositories", "Cliente" + AppGlobals.Session.IdCuentaCliente, "Index");
+                Directory.CreateDirectory(index);
+                System.Diagnostics.Process.Start("chmod", "777 " + index).WaitForExit();
                 int before = StatisticsReceived();
                 // The load stops later, at what this machine lacks, with a message box: close it.
                 System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 200 };
