@@ -12,7 +12,7 @@ namespace Elredor.NavegaDoc.Utils
     /// per selected row, whose attributes are the row's columns) and the selected box (a "box"
     /// element: id, name, subtype, type, ESTADO_CONTAMATICA, or label/operator/value).
     /// Period columns read here: GUID, NAME, COMPANY_GUID, COMPANY_NAME, VAT, period_id,
-    /// GUID_INSTANCE_SWG, EDOC_FISCAL, EDOC_CREADO_MANUAL, HAS_ACCOUNTING_DATA; company columns:
+    /// GUID_SWG (the package of the period's instance), EDOC_FISCAL, EDOC_CREADO_MANUAL, HAS_ACCOUNTING_DATA; company columns:
     /// GUID, NAME, VAT, company_id.
     /// </summary>
     public static class FiltersHelper
@@ -122,7 +122,7 @@ namespace Elredor.NavegaDoc.Utils
         public static NavegaDocEnums.SoftwareGestion GetSoftwareSourceFromfilter(XElement filter)
         {
             XElement period = GetFirstPeriodata(filter);
-            return period == null ? NavegaDocEnums.SoftwareGestion.Desconocido : NavegaDocEnums.ObtenerSoftwareGestionFromGuid(Attribute(period, "GUID_INSTANCE_SWG"));
+            return period == null ? NavegaDocEnums.SoftwareGestion.Desconocido : NavegaDocEnums.ObtenerSoftwareGestionFromGuid(Attribute(period, "GUID_SWG"));
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace SharedData.Tests
         {
             return new XElement("Period", new XAttribute("period_id", id), new XAttribute("GUID", "g" + id),
                 new XAttribute("NAME", "2020"), new XAttribute("COMPANY_GUID", "c1"), new XAttribute("COMPANY_NAME", "Empresa"), new XAttribute("VAT", "B1"),
-                new XAttribute("GUID_INSTANCE_SWG", FiscalEnums.GUID_ECA), new XAttribute("EDOC_FISCAL", fiscal), new XAttribute("EDOC_CREADO_MANUAL", manual));
+                new XAttribute("GUID_SWG", FiscalEnums.GUID_ECA), new XAttribute("EDOC_FISCAL", fiscal), new XAttribute("EDOC_CREADO_MANUAL", manual));
         }
 
         [Fact]
