@@ -144,7 +144,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         /// tax's base 000, VAT 111 and surcharge 222 and the withholding 333 of the same base; the
         /// total 444 under APUNTES. As in the generator, a received invoice (vendor VAT id = the
         /// company's, LstArchivos type 1) has 000-222 on the debit side and 333-444 on the credit
-        /// side; any other invoice the other way round.
+        /// side; any other invoice the other way round. The lines take the generator's date (FECHA,
+        /// the invoice's), else the document's.
         /// </summary>
         private bool StoreEntries(XElement document, Stream entries, InvoiceContextData context_data, Stream accounting_metadata, int id_period)
         {
@@ -164,7 +165,9 @@ namespace Elredor.NavegaDoc.BusinessRules
             List<XElement> groups = xentries.Elements("AGRUPACION").ToList();
 
             DeleteEntries(guid_document);
-            DateTime date = DocumentWraper.GetDocumentDate(document);
+            DateTime date;
+            if (!DateTime.TryParse((string)xentries.Attribute("FECHA"), out date))
+                date = DocumentWraper.GetDocumentDate(document);
             int number = 1;
             bool result = true;
             foreach (XElement line in xentries.Descendants().Where(e => e.Name.LocalName.StartsWith("APUNTE") && e.Attribute("COD_SUBCTA") != null))
@@ -270,7 +273,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             {
                 DataRow first = entry.First();
                 asiento.Rows.Add(entry.Key, first[NUMERO_ASIENTO_FIELD], first[EXPORTATED_STATUS_FIELD]);
-                decimal taxBase = entry.Where(r => r["TIPO_APUNTE"].ToString() == "111").Sum(r => Convert.ToDecimal(r[AMOUNT_DEBIT_FIELD]) + Convert.ToDecimal(r[AMOUNT_CREDIT_FIELD]));
+                decimal taxBase = entry.Where(r => r["TIPO_APUNTE"].ToString() == "000").Sum(r => Convert.ToDecimal(r[AMOUNT_DEBIT_FIELD]) + Convert.ToDecimal(r[AMOUNT_CREDIT_FIELD]));
                 foreach (DataRow line in entry)
                 {
                     string code = line["COD_SUBCTA"].ToString();

@@ -7,7 +7,11 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
+using Elredor.ContamaticaUtils;
+using Elredor.ContamaticaUtils.Data;
 using Elredor.Import_Export.Data;
+using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.BusinessRules;
 using Elredor.Neutral_BBDD;
 using Xunit;
@@ -45,9 +49,21 @@ public class AccountingMasterTests
             int idPeriod = Convert.ToInt32(id.Rows[0][0]);
             foreach (string[] account in new[] { new[] { "430000001", "CLIENTE NORTE", "B11111111" }, new[] { "700000000", "VENTAS", "" }, new[] { "477000021", "IVA REPERCUTIDO", "" } })
                 Execute(db, "INSERT INTO SUBCTA (CODIGO, COD_SUBCTA, DESCRIPCION, NIF, IDEJERCICIO) VALUES (?, ?, ?, ?, ?)", account[0], account[0], account[1], account[2], idPeriod);
-            foreach (object[] line in new[] { new object[] { "430000001", "000", 121m, 0m }, new object[] { "700000000", "111", 0m, 100m }, new object[] { "477000021", "222", 0m, 21m } })
-                Execute(db, "INSERT INTO ASIENTO_DOCUMENTO (ID_DOCUMENTO, EFF2_GUID, EJERCICIO_ID, NUMERO_ASIENTO, FECHA_ASIENTO, COD_SUBCTA, TIPO_APUNTE, IMPORTE_DEBE, IMPORTE_HABER) VALUES (?, ?, ?, 1, ?, ?, ?, ?, ?)",
-                    document, document, idPeriod, new DateTime(2026, 1, 15), line[0], line[1], line[2], line[3]);
+            // A sale's entry as the program makes it: 006's generator (its accounts, found in no chart here, completed
+            // as the user does), stored by 005 with the invoice's date.
+            InvoiceContextData context = new InvoiceContextData();
+            context.LstArchivos.AddLstArchivosRow(context.LstArchivos.NewLstArchivosRow());
+            context.LstArchivos[0].TipoArchivo = 1;
+            context.LstArchivos[0].VALOR_PARAMETRO = "A22222222";
+            string metadata = "<accountingMetadata><invoice><date>15/01/2026</date><totalAmount>121</totalAmount><vendorVATID>B11111111</vendorVATID><recipientVATID>A22222222</recipientVATID></invoice>"
+                + "<taxOutput><tax><TaxableBase>100</TaxableBase><TaxRate>21</TaxRate><TaxAmount>21</TaxAmount></tax></taxOutput></accountingMetadata>";
+            MemoryStream entries = new MemoryStream();
+            Assert.True(new AccountingEntryGenerator().GenerateEntriesContamatica(entries, context, new MemoryStream(Encoding.UTF8.GetBytes(metadata)), null, null, null));
+            XElement xml = XElement.Parse(Encoding.UTF8.GetString(entries.ToArray()).TrimStart('\uFEFF'));
+            foreach (XElement line in xml.Descendants().Where(e => e.Attribute("COD_SUBCTA") != null))
+                line.SetAttributeValue("COD_SUBCTA", line.Name.LocalName == "APUNTE000" ? "700000000" : line.Name.LocalName == "APUNTE111" ? "477000021" : "430000001");
+            Assert.True(new AccountingExpertBR(Parameters, null).UpdateEntries(DocumentWraper.CreateDocument(DocumentEnums.Type.Document, document, "cabinet", "master", "user", 1, "factura", DateTime.Today),
+                new MemoryStream(Encoding.UTF8.GetBytes(xml.ToString())), context, new MemoryStream(Encoding.UTF8.GetBytes(metadata)), idPeriod, null));
         }
 
         try
@@ -86,10 +102,13 @@ public class AccountingMasterTests
         sw.Flush();
         string[] lines = Encoding.GetEncoding(1250).GetString(file.ToArray()).TrimEnd('\r', '\n').Split('\n');
 
-        // One invoice header (the customer), three detail lines (the sales account) and three subaccount lines.
+        // One invoice header (the customer, with the total on the debit side), three detail lines (the sales account, with
+        // the base) and three subaccount lines, all on the invoice's date.
         Assert.Equal(7, lines.Length);
         Assert.StartsWith("500007202601151430000001000", lines[0]);
+        Assert.Contains("+0000000121#00", lines[0]);
         Assert.StartsWith("500007202601159700000000000", lines[1]);
+        Assert.Contains("S+0000000100#00", lines[1]);
         Assert.StartsWith("50000720260115C430000001000", lines[4]);
     }
 }
