@@ -239,8 +239,11 @@ namespace Elredor.NavegaDoc.BusinessRules
         /// <summary>
         /// The accounting master of the documents' entries in the shape the export plug-ins read
         /// (023 MAESTROCONTABLE): COMPANYOWNER with the period's package (INSTANCESSWG.GUID_SWG,
-        /// matched by frmExportacion against DestinoDatos.xml), one ASIENTO per document entry,
-        /// one APUNTE per line and one CUENTANUEVA per account used; and the tables A3 (012)
+        /// matched by frmExportacion against DestinoDatos.xml; codigodts, the package's company path that
+        /// Contanet opens, as the entry links send PATHINSWG), one ASIENTO per document entry,
+        /// one APUNTE per line (DEBE_HABER/DEBEHABER "0" debit, "1" credit, as 023's result forms and the
+        /// plug-ins read them) and one CUENTANUEVA per account used (its code also as cuenta, which Contanet
+        /// reads); and the tables A3 (012)
         /// reads: Entidades (the lines, grouped by entry in Naturaleza),
         /// Export_getMaestroContabilidadData_Periodo and PdContbDetail.
         /// </summary>
@@ -255,17 +258,17 @@ namespace Elredor.NavegaDoc.BusinessRules
                 _working_database.consulta("SELECT COALESCE(i.FIELD01, '') AS FIELD01, COALESCE(c.CODIGO, CAST(p.Anyo AS CHAR)) AS COD_EJER, CAST(p.Anyo AS CHAR) AS YEAR_EJER, e.NOMBRE, e.NIF, e.Codigo AS CODIGO, COALESCE(e.PATHINSWG, '') AS PATHINSWG, COALESCE(i.GUID_SWG, '') AS GUID_SWG FROM EjercicioActividad p JOIN Empresa e ON e.GuidEmpresa = p.GuidEmpresa LEFT JOIN CMT_EJERCICIO c ON c.GUIDEJERCICIO = p.GuidPeriod LEFT JOIN INSTANCESSWG i ON i.GUID_INSTANCESWG = COALESCE(c.GUID_INSTANCESWG, e.Guid_InstanceSWG) WHERE p.Id = ?", owner, new List<object> { periods[0] });
 
             DataSet master = new DataSet("MAESTROCONTABLE");
-            DataTable company = Table(master, "COMPANYOWNER", "FIELD01", "COD_EJER", "YEAR_EJER", "NOMBRE", "NIF", "CODIGO", "PATHINSWG", "GUID_SWG");
+            DataTable company = Table(master, "COMPANYOWNER", "FIELD01", "COD_EJER", "YEAR_EJER", "NOMBRE", "NIF", "CODIGO", "PATHINSWG", "GUID_SWG", "codigodts");
             DataTable asiento = Table(master, "ASIENTO", "IDASIENTO", "NUMASIENTO", "EXPORTSTATE");
             DataTable apunte = Table(master, "APUNTE", "NUMASIENTO", "NUMREF", "FECHA", "COD_SUBCTA", "CONCEPTO", "DEBE_HABER", "DEBEHABER", "IMPORTE", "GUID_EFF2", "TITULOCUENTA", "TERNIF");
-            DataTable cuenta = Table(master, "CUENTANUEVA", "CODIGO", "TITULO", "NIF", "IDESTADOREGISTRO");
+            DataTable cuenta = Table(master, "CUENTANUEVA", "CODIGO", "TITULO", "NIF", "IDESTADOREGISTRO", "cuenta");
             DataTable entidades = Table(master, "Entidades", "Naturaleza", "FECHA_INICIO", "Cuenta", "DescripcionCuenta", "Referencia", "DescripcionApunte", "Importe", "TipoFactura", "BaseImponible", "PorcentajeIva", "PorcentajeRecargo", "PorcentajeRetencion");
             DataTable periodo = Table(master, "Export_getMaestroContabilidadData_Periodo", "Codigo", "CodigoEmpresa");
             // A3 writes the account of its subaccount line from CodigoEmpresa and the tax id from Direccion.
             DataTable detalle = Table(master, "PdContbDetail", "Cuenta", "CodigoEmpresa", "NombreFiscal", "Direccion", "Domicilio", "Poblacion", "Provincia", "CodPostal", "TelefonoEntidad", "FaxEntidad", "EmailEntidad");
             foreach (DataRow row in owner.Rows.Cast<DataRow>().Take(1))
             {
-                company.Rows.Add(row["FIELD01"], row["COD_EJER"], row["YEAR_EJER"], row["NOMBRE"], row["NIF"], row["CODIGO"], row["PATHINSWG"], row["GUID_SWG"]);
+                company.Rows.Add(row["FIELD01"], row["COD_EJER"], row["YEAR_EJER"], row["NOMBRE"], row["NIF"], row["CODIGO"], row["PATHINSWG"], row["GUID_SWG"], row["PATHINSWG"]);
                 periodo.Rows.Add(row["YEAR_EJER"], row["CODIGO"]);
             }
 
@@ -282,11 +285,11 @@ namespace Elredor.NavegaDoc.BusinessRules
                     string nif = account == null ? string.Empty : account["NIF"].ToString();
                     decimal debit = Convert.ToDecimal(line[AMOUNT_DEBIT_FIELD]), credit = Convert.ToDecimal(line[AMOUNT_CREDIT_FIELD]);
                     string date = line[FECHA_ASIENTO_FIELD] == DBNull.Value ? string.Empty : Convert.ToDateTime(line[FECHA_ASIENTO_FIELD]).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
-                    apunte.Rows.Add(line[NUMERO_ASIENTO_FIELD], line[ID_DOCUMENTO_FIELD], date, code, title, debit != 0 ? "D" : "H", debit != 0 ? "D" : "H", (debit + credit).ToString(), line[ID_DOCUMENTO_FIELD], title, nif);
+                    apunte.Rows.Add(line[NUMERO_ASIENTO_FIELD], line[ID_DOCUMENTO_FIELD], date, code, title, debit != 0 ? "0" : "1", debit != 0 ? "0" : "1", (debit + credit).ToString(), line[ID_DOCUMENTO_FIELD], title, nif);
                     entidades.Rows.Add(entry.Key, date, code, title, line[NUMERO_ASIENTO_FIELD], title, (debit - credit).ToString(), "1", taxBase.ToString(), string.Empty, string.Empty, string.Empty);
                     if (code.Length > 0 && cuenta.Select("CODIGO = '" + code.Replace("'", "''") + "'").Length == 0)
                     {
-                        cuenta.Rows.Add(code, title, nif, account == null ? DBNull.Value : account["IDESTADOREGISTRO"]);
+                        cuenta.Rows.Add(code, title, nif, account == null ? DBNull.Value : account["IDESTADOREGISTRO"], code);
                         detalle.Rows.Add(code, code, title, nif, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                     }
                 }

@@ -88,6 +88,8 @@ public class AccountingMasterTests
         master.ReadXml(output);
         Assert.Equal("CBCDEFGH-2cbc-4a47-a780-7ae01d5e0d13", master.COMPANYOWNER[0].GUID_SWG);
         Assert.Equal(3, master.APUNTE.Rows.Count);
+        // Sides as 023's result forms and the plug-ins read them: "0" debit (the customer's total), "1" credit.
+        Assert.Equal(new[] { "1", "1", "0" }, master.APUNTE.Rows.Cast<DataRow>().Select(r => (string)r["DEBE_HABER"]));
         Assert.Single(master.ASIENTO.Rows);
 
         output.Seek(0, SeekOrigin.Begin);
