@@ -158,7 +158,7 @@ namespace Elredor.DTS.Contanet
                     int number = (int)Call("NuevoAsiento", lines[0]["FECHA"] as string, lines[0]["GUID_EFF2"] as string);
                     foreach (DataRow line in lines)
                     {
-                        decimal amount = Convert.ToDecimal(line["IMPORTE"] as string, CultureInfo.InvariantCulture);
+                        decimal amount = Convert.ToDecimal(line["IMPORTE"] as string, CultureInfo.CurrentCulture);
                         bool debit = line["DEBE_HABER"] as string == "0";
                         exported = (bool)Call("NuevoApunte", number, line["COD_SUBCTA"] as string, line["COD_CONTRA"] as string, line["CONCEPTO"] as string, debit ? amount : 0m, debit ? 0m : amount) && exported;
                     }
