@@ -13,20 +13,19 @@ namespace ImportExport.Tests
 {
     public class FiscalImportTests
     {
-        [Fact]
-        public void TheProgressFormRunsTheFiscalImportAndClosesWhenItEnds()
+        // One company of a made NIF with one period, imported from the given package.
+        static ImportDataFiscal MadeImport(string software_guid, string path)
         {
-            string nif = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
             ImportDataFiscal data = new ImportDataFiscal();
             ImportDataFiscal.SoftwareFiscalRow software = data.SoftwareFiscal.NewSoftwareFiscalRow();
-            software.GUIDSoftware = Guid.NewGuid().ToString();
+            software.GUIDSoftware = software_guid;
             data.SoftwareFiscal.AddSoftwareFiscalRow(software);
             ImportDataFiscal.EmpresaRow company = data.Empresa.NewEmpresaRow();
-            company.NIF = nif;
+            company.NIF = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
             company.Codigo = "1";
             company.Company_Id = 7;
             company.Guid_InstanceSWG = Guid.NewGuid().ToString();
-            company.PATHINSWG = @"C:\FJ13\71";
+            company.PATHINSWG = path;
             data.Empresa.AddEmpresaRow(company);
             ImportDataFiscal.EjercicioActividadRow period = data.EjercicioActividad.NewEjercicioActividadRow();
             period.Anyo = "2026";
@@ -34,6 +33,20 @@ namespace ImportExport.Tests
             period.Company_Id = 7;
             period.DescripcionActividad = "Actividad";
             data.EjercicioActividad.AddEjercicioActividadRow(period);
+            return data;
+        }
+
+        static void Remove(ImportDataFiscal data)
+        {
+            AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", data.Empresa[0].NIF);
+            AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", data.Empresa[0].NIF);
+            AccountingLinkTests.Execute("DELETE FROM empresadataimport WHERE Guid_InstanceSWG = ?", data.Empresa[0].Guid_InstanceSWG);
+        }
+
+        [Fact]
+        public void TheProgressFormRunsTheFiscalImportAndClosesWhenItEnds()
+        {
+            ImportDataFiscal data = MadeImport(Guid.NewGuid().ToString(), @"C:\FJ13\71");
 
             try
             {
@@ -51,39 +64,20 @@ namespace ImportExport.Tests
                 {
                     db.connectDataBase(AccountingLinkTests.Parameters);
                     System.Data.DataTable stored = new System.Data.DataTable();
-                    db.consulta("SELECT PATHINSWG FROM empresadataimport WHERE Guid_InstanceSWG = ?", stored, new System.Collections.Generic.List<object> { company.Guid_InstanceSWG });
+                    db.consulta("SELECT PATHINSWG FROM empresadataimport WHERE Guid_InstanceSWG = ?", stored, new System.Collections.Generic.List<object> { data.Empresa[0].Guid_InstanceSWG });
                     Assert.Equal(@"C:\FJ13\71", stored.Rows[0][0]);
                 }
             }
             finally
             {
-                AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", nif);
-                AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", nif);
-                AccountingLinkTests.Execute("DELETE FROM empresadataimport WHERE Guid_InstanceSWG = ?", company.Guid_InstanceSWG);
+                Remove(data);
             }
         }
 
         [Fact]
         public void AFiscalPeriodsFilterNamesThePackageOfItsImport()
         {
-            string nif = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
-            ImportDataFiscal data = new ImportDataFiscal();
-            ImportDataFiscal.SoftwareFiscalRow software = data.SoftwareFiscal.NewSoftwareFiscalRow();
-            software.GUIDSoftware = FiscalEnums.GUID_ALRITRA;
-            data.SoftwareFiscal.AddSoftwareFiscalRow(software);
-            ImportDataFiscal.EmpresaRow company = data.Empresa.NewEmpresaRow();
-            company.NIF = nif;
-            company.Codigo = "1";
-            company.Company_Id = 7;
-            company.Guid_InstanceSWG = Guid.NewGuid().ToString();
-            company.PATHINSWG = "";
-            data.Empresa.AddEmpresaRow(company);
-            ImportDataFiscal.EjercicioActividadRow period = data.EjercicioActividad.NewEjercicioActividadRow();
-            period.Anyo = "2026";
-            period.CodActividad = 1;
-            period.Company_Id = 7;
-            period.DescripcionActividad = "Actividad";
-            data.EjercicioActividad.AddEjercicioActividadRow(period);
+            ImportDataFiscal data = MadeImport(FiscalEnums.GUID_ALRITRA, "");
             try
             {
                 new ImportFiscalBR(AccountingLinkTests.Parameters, null).DoImport(data);
@@ -96,9 +90,7 @@ namespace ImportExport.Tests
             }
             finally
             {
-                AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", nif);
-                AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", nif);
-                AccountingLinkTests.Execute("DELETE FROM empresadataimport WHERE Guid_InstanceSWG = ?", company.Guid_InstanceSWG);
+                Remove(data);
             }
         }
     }
