@@ -148,6 +148,9 @@ namespace Elredor.IUNavegadoc
             {
                 components.Dispose();
             }
+            // The business rule is the validation page's: its later completions must not reach a disposed form.
+            if (disposing)
+                _contamatica_business_rule.ProcessFinish -= InvokeBR;
             base.Dispose(disposing);
         }
 
@@ -643,10 +646,9 @@ namespace Elredor.IUNavegadoc
 
                     DataSet tablasEmpresaPeriodo = _contamatica_business_rule.GetCompanyPeriodData(false);
                     String month = DocumentWraper.GetPeriod(document);
-                    // The period is put into the filter unquoted. For example, a period of "3"
-                    // selects with "NUM_PERIODO=3". If no row matches, a null period row goes to
+                    // The document holds its period's GUID. If no row matches, a null period row goes to
                     // the viewer.
-                    DataRow[] periodos = tablasEmpresaPeriodo.Tables[NavegaDocEnums.ContextItemTypes.CompanyPeriod.ToString()].Select(String.Format("NUM_PERIODO={0}", month));
+                    DataRow[] periodos = tablasEmpresaPeriodo.Tables[Tablenames.PERIOD].Select(String.Format("GUID='{0}'", month));
                     DataRow periodoDr = null;
                     if (periodos.Length > 0)
                     {
