@@ -1,11 +1,10 @@
-// ContamaticaBR members the Contamatica boxes of 028 and its ECA fiscal editor call (added by h17, 028/029 helper,
+// ContamaticaBR members the Contamatica boxes of 028 call (added by h17, 028/029 helper,
 // while 005 had no active maintainer); built on ContamaticaBR's own methods.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using Elredor.ContamaticaUtils;
 using Elredor.NavegaDoc.Data;
 using Elredor.NavegaDoc.Utils;
 
@@ -79,24 +78,6 @@ namespace Elredor.NavegaDoc.BusinessRules
                 if (document == null) continue;
                 UpdateEdocAndContamaticaStatus(document, DocumentWraper.GetContamaticaState(document), (DocumentEnums.MetadataState)metadata_state);
             }
-            return true;
-        }
-
-        /// <summary>
-        /// ECA fiscal editor (id storeOCR): saves the document whose page-1 OCR metadata the editor
-        /// has just replaced, with the metadata state computed from it (as SaveFiscalDocument does).
-        /// </summary>
-        public bool UpdateMetadatosDocumento(XElement document)
-        {
-            SemanticRegionCollection metadata = new SemanticRegionCollection();
-            MemoryStream stream = new MemoryStream();
-            Elredor.NavegaDoc.Utils.Utils.XElementToStream(DocumentWraper.GetOCRData(document, 1), stream);
-            stream.Seek(0, SeekOrigin.Begin);
-            metadata.Load(stream);
-            FieldInfo number = metadata.FindField(SemanticRegionCollection.InvoiceFields.NUM_IN_EDOC);
-            DocumentEnums.MetadataState state = GetMetadataDocumentStatus(metadata, new ContamaticaUserProfileOptions());
-            UpdateEdocAndContamaticaStatus(document, DocumentEnums.ContamaticaStatus.ESPERANDO_CONFIRMACION, state,
-                                           number == null ? string.Empty : number.Value, DocumentEnums.Verified.No);
             return true;
         }
 

@@ -158,12 +158,12 @@ namespace Elredor.IUNavegadoc
                 // then skips this document even if its metadata is not yet Completed.
                 this._noteMissingOCR.Add(guid);
 
-                // The metadata update runs through contamaticaBR.Invoke, and its completion
+                // The fiscal save runs through contamaticaBR.Invoke, and its completion
                 // reaches OnProcessFinish with the id "storeOCR". The id strings here and in
                 // LoadSearchResult must match the case labels there.
                 this.contamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate
                 {
-                    this.contamaticaBR.UpdateMetadatosDocumento(document);
+                    this.contamaticaBR.SaveDocumentFiscalData(document, this.adspxInvoicesInformation[0], stream, this.taxc, this.userProfile);
                     return null;
                 }), "storeOCR");
             }
