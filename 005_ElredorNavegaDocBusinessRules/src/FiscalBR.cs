@@ -156,7 +156,10 @@ namespace Elredor.NavegaDoc.BusinessRules
             string nombreColumnaClave = tipo_categoria == TerceroBR.TipoNombreTabla.ejercicio ? @"CONCE" : @"IdEmp";
 
             string sql = @"select    id as ID,Razon as NOMBRE,cif as NIF,case when CIF='{0}' then 1 else 0 end as ESTITULAR,case when CIF != '{0}' then 1 else 0 end as ESPROVEEDOR from NS_TERCEROS where id_empresa={1} and activo=1 and cif!=''";
-            sql = string.Format(sql, dbname, schema_db, idCategoria, nombreColumnaClave);
+            // The query takes the company's own NIF ({0}, its holder row) and the company id ({1}).
+            DataTable empresa = new DataTable();
+            _working_database.consulta("SELECT NIF FROM Empresa WHERE Id=?", empresa, new List<object> { idCategoria });
+            sql = string.Format(sql, empresa.Rows.Count > 0 ? EscapeSqlValue(empresa.Rows[0][0].ToString()) : string.Empty, idCategoria);
             Neutral_BBDD.Neutral_BBDD nbbdd = new Neutral_BBDD.Neutral_BBDD();
             nbbdd.connectDataBase(_working_database_par_con);
             bool ret = nbbdd.consulta(sql, entidades);

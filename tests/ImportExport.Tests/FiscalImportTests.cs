@@ -93,5 +93,29 @@ namespace ImportExport.Tests
                 Remove(data);
             }
         }
+
+        [Fact]
+        public void TheEcaEditorReadsTheThirdPartiesOfItsPeriodsCompanyWithTheCompanyAsHolder()
+        {
+            ImportDataFiscal data = MadeImport(FiscalEnums.GUID_ECA, "");
+            int company = 0;
+            try
+            {
+                new ImportFiscalBR(AccountingLinkTests.Parameters, null).DoImport(data);
+                // The period row becomes the filter's period attributes; the ECA editor reads ICompanyID there.
+                company = Convert.ToInt32(new CompanyPeriodBR(AccountingLinkTests.Parameters, null, null).GetPeriod(data.EjercicioActividad[0].GuidPeriod)["ICompanyID"]);
+                AccountingLinkTests.Execute("INSERT INTO NS_TERCEROS VALUES (?, 'EMPRESA', ?, ?, 1), (?, 'PROVEEDOR', 'B11111111', ?, 1)", company, data.Empresa[0].NIF, company, company + 1, company);
+
+                System.Data.DataTable parties = new FiscalBR(AccountingLinkTests.Parameters, null).GetEntitiesForFiscal(company, TerceroBR.TipoNombreTabla.Nombre, NavegaDocEnums.SoftwareGestion.Contamatica);
+
+                Assert.Equal(2, parties.Rows.Count);
+                Assert.Equal(data.Empresa[0].NIF, parties.Select("ESTITULAR = 1").Single()["NIF"]);
+            }
+            finally
+            {
+                AccountingLinkTests.Execute("DELETE FROM NS_TERCEROS WHERE id_empresa = ?", company);
+                Remove(data);
+            }
+        }
     }
 }
