@@ -42,6 +42,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         internal const string SQL_PERIODS = "SELECT p.Id AS EJERCICIO_ID, p.GuidPeriod AS GUID, p.Anyo AS YEAR, p.DescripcionActividad AS NAME, e.Id AS EMPRESA_ID, e.GuidEmpresa AS COMPANY_GUID, e.NOMBRE AS COMPANY_NAME, e.NIF AS VAT, e.Guid_InstanceSWG AS GUID_INSTANCE_SWG, COALESCE((SELECT MAX(d.GUIDSOFTWARE) FROM EMPRESADATAIMPORT d WHERE d.GUID_INSTANCESWG = e.Guid_InstanceSWG), (SELECT MAX(i.GUID_SWG) FROM INSTANCESSWG i WHERE i.GUID_INSTANCESWG = e.Guid_InstanceSWG)) AS GUID_SWG, p.EDOC_FISCAL, p.EDOC_CREADO_MANUAL"
             // The Alritra company code (the plug-in imports Suj_Codigo) and the VAT regime, as the Alritra editor reads them.
             + ", e.Codigo AS COMPANY_INIT, p.RegimenIVA AS tipo"
+            // The local company id the ECA editor reads its third parties under.
+            + ", e.Id AS ICompanyID"
             + " FROM EjercicioActividad p JOIN Empresa e ON e.GuidEmpresa = p.GuidEmpresa";
 
         // Validation context of each period (by period id), built once from the database.
