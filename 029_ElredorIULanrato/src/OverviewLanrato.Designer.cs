@@ -26,6 +26,8 @@ namespace Elredor.IULanrato
             this.lblDocsUsados = new System.Windows.Forms.Label();
             this.lblLeyendaVerde = new System.Windows.Forms.Label();
             this.linkUpgrade = new System.Windows.Forms.LinkLabel();
+            this.linkRenovar = new System.Windows.Forms.LinkLabel();
+            this.linkUpgradeDocs = new System.Windows.Forms.LinkLabel();
             this.lblTextoEspacioSinUtilizar = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
             this.lblLeyendaGris = new System.Windows.Forms.Label();
@@ -35,6 +37,7 @@ namespace Elredor.IULanrato
             this.gridProductos = new C1.Win.C1FlexGrid.C1FlexGrid();
             this.panel1 = new System.Windows.Forms.Panel();
             this.linkNumSerie = new System.Windows.Forms.LinkLabel();
+            this.panelBonos = new System.Windows.Forms.Panel();
             this.panel15.SuspendLayout();
             this.panel2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.gridProductos)).BeginInit();
@@ -63,6 +66,8 @@ namespace Elredor.IULanrato
             this.panel2.Controls.Add(this.lblDocsUsados);
             this.panel2.Controls.Add(this.lblLeyendaVerde);
             this.panel2.Controls.Add(this.linkUpgrade);
+            this.panel2.Controls.Add(this.linkRenovar);
+            this.panel2.Controls.Add(this.linkUpgradeDocs);
             this.panel2.Controls.Add(this.lblTextoEspacioSinUtilizar);
             this.panel2.Controls.Add(this.label4);
             this.panel2.Controls.Add(this.lblLeyendaGris);
@@ -132,6 +137,28 @@ namespace Elredor.IULanrato
             this.linkUpgrade.TabStop = true;
             this.linkUpgrade.Text = "Cambiar cuenta y duración";
             this.linkUpgrade.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkUpgrade_LinkClicked);
+            // 
+            // linkRenovar
+            // 
+            this.linkRenovar.AutoSize = true;
+            this.linkRenovar.Location = new System.Drawing.Point(400, 24);
+            this.linkRenovar.Name = "linkRenovar";
+            this.linkRenovar.Size = new System.Drawing.Size(47, 13);
+            this.linkRenovar.TabIndex = 151;
+            this.linkRenovar.TabStop = true;
+            this.linkRenovar.Text = "Renovar";
+            this.linkRenovar.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkRenovar_LinkClicked);
+            // 
+            // linkUpgradeDocs
+            // 
+            this.linkUpgradeDocs.AutoSize = true;
+            this.linkUpgradeDocs.Location = new System.Drawing.Point(562, 94);
+            this.linkUpgradeDocs.Name = "linkUpgradeDocs";
+            this.linkUpgradeDocs.Size = new System.Drawing.Size(106, 13);
+            this.linkUpgradeDocs.TabIndex = 152;
+            this.linkUpgradeDocs.TabStop = true;
+            this.linkUpgradeDocs.Text = "Ampliar documentos";
+            this.linkUpgradeDocs.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkUpgradeDocs_LinkClicked);
             // 
             // lblTextoEspacioSinUtilizar
             // 
@@ -212,6 +239,7 @@ namespace Elredor.IULanrato
             // panel1
             // 
             this.panel1.Controls.Add(this.linkNumSerie);
+            this.panel1.Controls.Add(this.panelBonos);
             this.panel1.Controls.Add(this.panel15);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel1.Location = new System.Drawing.Point(0, 0);
@@ -230,6 +258,16 @@ namespace Elredor.IULanrato
             this.linkNumSerie.TabStop = true;
             this.linkNumSerie.Text = "Activar códigos canjeables";
             this.linkNumSerie.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkNumSerie_LinkClicked);
+            // 
+            // panelBonos
+            // 
+            this.panelBonos.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.panelBonos.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.panelBonos.Location = new System.Drawing.Point(541, 449);
+            this.panelBonos.Name = "panelBonos";
+            this.panelBonos.Size = new System.Drawing.Size(200, 30);
+            this.panelBonos.TabIndex = 160;
+            this.panelBonos.Click += new System.EventHandler(this.panelBonos_Click);
             // 
             // OverviewLanrato
             // 
@@ -270,5 +308,8 @@ namespace Elredor.IULanrato
         private C1.Win.C1FlexGrid.C1FlexGrid gridProductos;
         private System.Windows.Forms.Label label13;
         private System.Windows.Forms.Panel panel2;
+        private System.Windows.Forms.LinkLabel linkRenovar;
+        private System.Windows.Forms.LinkLabel linkUpgradeDocs;
+        private System.Windows.Forms.Panel panelBonos;
     }
 }
