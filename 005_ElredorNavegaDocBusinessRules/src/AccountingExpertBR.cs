@@ -244,7 +244,9 @@ namespace Elredor.NavegaDoc.BusinessRules
         /// one APUNTE per line (DEBE_HABER/DEBEHABER "0" debit, "1" credit, as 023's result forms and the
         /// plug-ins read them) and one CUENTANUEVA per account used (its code also as cuenta, which Contanet
         /// reads); and the tables A3 (012)
-        /// reads: Entidades (the lines, grouped by entry in Naturaleza),
+        /// reads: Entidades (the lines, grouped by entry in Naturaleza; the n-th base 000 and VAT 111 line
+        /// of an entry with the base and rate of the n-th output tax of the document's metadata, as
+        /// StoreEntries stores them, the other lines with the entry's base),
         /// Export_getMaestroContabilidadData_Periodo and PdContbDetail.
         /// </summary>
         public bool generateUniversalMaestroContableXML(Stream data, List<string> documents, Session session)
@@ -277,6 +279,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 DataRow first = entry.First();
                 asiento.Rows.Add(entry.Key, first[NUMERO_ASIENTO_FIELD], first[EXPORTATED_STATUS_FIELD]);
                 decimal taxBase = entry.Where(r => r["TIPO_APUNTE"].ToString() == "000").Sum(r => Convert.ToDecimal(r[AMOUNT_DEBIT_FIELD]) + Convert.ToDecimal(r[AMOUNT_CREDIT_FIELD]));
+                List<AccountingTransformer.tipo_Tax> taxes = AccountingTransformer.GetMetadataTaxes(ReadMetadata(DocumentWraper.GetAccountingMetadata(_working_repository.Query(first[ID_DOCUMENTO_FIELD].ToString()))), AccountingTransformer.accountingMetadataListFields.taxOutput).ToList();
                 foreach (DataRow line in entry)
                 {
                     string code = line["COD_SUBCTA"].ToString();
@@ -286,7 +289,10 @@ namespace Elredor.NavegaDoc.BusinessRules
                     decimal debit = Convert.ToDecimal(line[AMOUNT_DEBIT_FIELD]), credit = Convert.ToDecimal(line[AMOUNT_CREDIT_FIELD]);
                     string date = line[FECHA_ASIENTO_FIELD] == DBNull.Value ? string.Empty : Convert.ToDateTime(line[FECHA_ASIENTO_FIELD]).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     apunte.Rows.Add(line[NUMERO_ASIENTO_FIELD], line[ID_DOCUMENTO_FIELD], date, code, title, debit != 0 ? "0" : "1", debit != 0 ? "0" : "1", (debit + credit).ToString(), line[ID_DOCUMENTO_FIELD], title, nif);
-                    entidades.Rows.Add(entry.Key, date, code, title, line[NUMERO_ASIENTO_FIELD], title, (debit - credit).ToString(), "1", taxBase.ToString(), string.Empty, string.Empty, string.Empty);
+                    string type = line["TIPO_APUNTE"].ToString();
+                    int group = type == "000" || type == "111" ? entry.Where(r => r["TIPO_APUNTE"].ToString() == type).ToList().IndexOf(line) : -1;
+                    bool own = group >= 0 && group < taxes.Count;
+                    entidades.Rows.Add(entry.Key, date, code, title, line[NUMERO_ASIENTO_FIELD], title, (debit - credit).ToString(), "1", own ? taxes[group].TaxableBase.valor.ToString() : taxBase.ToString(), own ? taxes[group].TaxRate.valor.ToString() : string.Empty, string.Empty, string.Empty);
                     if (code.Length > 0 && cuenta.Select("CODIGO = '" + code.Replace("'", "''") + "'").Length == 0)
                     {
                         cuenta.Rows.Add(code, title, nif, account == null ? DBNull.Value : account["IDESTADOREGISTRO"], code);
