@@ -39,7 +39,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         public const string PERIOD_TABLE = "Period";
 
         internal const string SQL_COMPANIES = "SELECT Id AS EMPRESA_ID, GuidEmpresa AS GUID, NOMBRE AS NAME, NIF AS VAT, Guid_InstanceSWG AS GUID_INSTANCE_SWG FROM Empresa ORDER BY NOMBRE";
-        internal const string SQL_PERIODS = "SELECT p.Id AS EJERCICIO_ID, p.GuidPeriod AS GUID, p.Anyo AS YEAR, p.DescripcionActividad AS NAME, e.Id AS EMPRESA_ID, e.GuidEmpresa AS COMPANY_GUID, e.NOMBRE AS COMPANY_NAME, e.NIF AS VAT, e.Guid_InstanceSWG AS GUID_INSTANCE_SWG, COALESCE((SELECT MAX(d.GUIDSOFTWARE) FROM EMPRESADATAIMPORT d WHERE d.GUID_INSTANCESWG = e.Guid_InstanceSWG), (SELECT MAX(i.GUID_SWG) FROM INSTANCESSWG i WHERE i.GUID_INSTANCESWG = e.Guid_InstanceSWG)) AS GUID_SWG, p.EDOC_FISCAL, p.EDOC_CREADO_MANUAL FROM EjercicioActividad p JOIN Empresa e ON e.GuidEmpresa = p.GuidEmpresa";
+        // HAS_ACCOUNTING_DATA: the period has book accounts; the validation page then shows and exports its entries.
+        internal const string SQL_PERIODS = "SELECT p.Id AS EJERCICIO_ID, p.GuidPeriod AS GUID, p.Anyo AS YEAR, p.DescripcionActividad AS NAME, e.Id AS EMPRESA_ID, e.GuidEmpresa AS COMPANY_GUID, e.NOMBRE AS COMPANY_NAME, e.NIF AS VAT, e.Guid_InstanceSWG AS GUID_INSTANCE_SWG, COALESCE((SELECT MAX(d.GUIDSOFTWARE) FROM EMPRESADATAIMPORT d WHERE d.GUID_INSTANCESWG = e.Guid_InstanceSWG), (SELECT MAX(i.GUID_SWG) FROM INSTANCESSWG i WHERE i.GUID_INSTANCESWG = e.Guid_InstanceSWG)) AS GUID_SWG, p.EDOC_FISCAL, p.EDOC_CREADO_MANUAL, CASE WHEN EXISTS (SELECT 1 FROM SUBCTA s WHERE s.IDEJERCICIO = p.Id) THEN 1 ELSE 0 END AS HAS_ACCOUNTING_DATA FROM EjercicioActividad p JOIN Empresa e ON e.GuidEmpresa = p.GuidEmpresa";
 
         // Validation context of each period (by period id), built once from the database.
         private static readonly Dictionary<string, byte[]> validation_cache = new Dictionary<string, byte[]>();
