@@ -19,13 +19,14 @@ if ! dpkg -s $packages >/dev/null 2>&1; then
 fi
 
 # --- MariaDB ----------------------------------------------------------------------------------
-# Table names are compared without case, as the callers name one table in several cases.
+# Table names are compared without case, as the callers name one table in several cases. The given SQL is
+# SQL Server's: a backslash is an ordinary character and [bracketed] names are quoted names (MSSQL).
 cat > /etc/mysql/mariadb.conf.d/60-elredor.cnf <<'EOF'
 [mysqld]
 bind-address = 127.0.0.1
 port = 3306
 lower_case_table_names = 1
-sql_mode = STRICT_TRANS_TABLES,ERROR_FOR_DIVISION_BY_ZERO,NO_AUTO_CREATE_USER,NO_ENGINE_SUBSTITUTION,NO_BACKSLASH_ESCAPES
+sql_mode = MSSQL,STRICT_TRANS_TABLES,ERROR_FOR_DIVISION_BY_ZERO,NO_AUTO_CREATE_USER,NO_ENGINE_SUBSTITUTION,NO_BACKSLASH_ESCAPES
 EOF
 if mysqladmin ping >/dev/null 2>&1; then
     [ "$(mysql -N -e 'select @@lower_case_table_names')" = 1 ] || service mariadb restart >/dev/null

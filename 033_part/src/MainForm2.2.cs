@@ -833,17 +833,23 @@ public sealed partial class MainForm2 : C1RibbonForm
             }
             connectionParams.baseDatos = StringResolver.Resolve(-406585456) + accountId + StringResolver.Resolve(-406585471);
             // On MariaDB the account database lives in the server: when the server lacks it, it is
-            // made from the configured one (its tables and their rows), as the template is copied above.
+            // made from the configured one (its tables and their rows, and its views), as the template is copied above.
             using (Elredor.Neutral_BBDD.Neutral_BBDD db = new Elredor.Neutral_BBDD.Neutral_BBDD())
             {
                 DataTable tables = new DataTable();
-                if (db.connectDataBase(AppGlobals.GetConnectionParameters()) && db.consulta("SELECT TABLE_NAME FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND NOT EXISTS (SELECT 1 FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = ?)", tables, new List<object> { connectionParams.baseDatos }) && tables.Rows.Count > 0)
+                if (db.connectDataBase(AppGlobals.GetConnectionParameters()) && db.consulta("SELECT t.TABLE_NAME, v.VIEW_DEFINITION, v.TABLE_SCHEMA FROM information_schema.TABLES t LEFT JOIN information_schema.VIEWS v ON v.TABLE_SCHEMA = t.TABLE_SCHEMA AND v.TABLE_NAME = t.TABLE_NAME WHERE t.TABLE_SCHEMA = DATABASE() AND NOT EXISTS (SELECT 1 FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = ?) ORDER BY t.TABLE_TYPE", tables, new List<object> { connectionParams.baseDatos }) && tables.Rows.Count > 0)
                 {
                     string accountSchema = "`" + connectionParams.baseDatos.Replace("`", "``") + "`";
                     db.ejecutaCommando("CREATE DATABASE " + accountSchema);
                     foreach (DataRow table in tables.Rows)
                     {
                         string name = "`" + table[0].ToString().Replace("`", "``") + "`";
+                        // A view (after the tables) reads the account's own tables.
+                        if (table[1] != DBNull.Value)
+                        {
+                            db.ejecutaCommando("CREATE VIEW " + accountSchema + "." + name + " AS " + table[1].ToString().Replace("`" + table[2] + "`", accountSchema));
+                            continue;
+                        }
                         db.ejecutaCommando("CREATE TABLE " + accountSchema + "." + name + " LIKE " + name);
                         db.ejecutaCommando("INSERT INTO " + accountSchema + "." + name + " SELECT * FROM " + name);
                     }

@@ -117,5 +117,30 @@ namespace ImportExport.Tests
                 Remove(data);
             }
         }
+
+        [Fact]
+        public void AlritraFiscalValuesSavedByTheEditorsSaveAreLoadedAgain()
+        {
+            string document = Guid.NewGuid().ToString();
+            FiscalInvoiceData.AlritraInvoiceValuesDataTable values = new FiscalInvoiceData.AlritraInvoiceValuesDataTable();
+            FiscalInvoiceData.AlritraInvoiceValuesRow row = values.NewAlritraInvoiceValuesRow();
+            row.DOCUMENTGUID = document;
+            row.FECHAIMPUTACION = new DateTime(2026, 3, 15);
+            row.IMPORTEMETALICO = 150m;
+            values.AddAlritraInvoiceValuesRow(row);
+            try
+            {
+                // The given save writes [NVDOC__ALRITRA_FISCAL_VALUES]; with no holder among the third parties its tax settings are not saved.
+                new FiscalBR(AccountingLinkTests.Parameters, null).SaveDocumentFiscalData(document, new Elredor.ContamaticaUtils.SemanticRegionCollection(), row, new Elredor.ContamaticaUtils.Data.InvoiceFiscalContextData.ENTIDAD_ALRITRADataTable());
+
+                FiscalInvoiceData.AlritraInvoiceValuesDataTable loaded = new FiscalInvoiceData.AlritraInvoiceValuesDataTable();
+                Assert.True(new FiscalBR(AccountingLinkTests.Parameters, null).GetDocumentFiscalData(document, loaded, NavegaDocEnums.SoftwareGestion.Alritra));
+                Assert.Equal(150m, loaded.Single().IMPORTEMETALICO);
+            }
+            finally
+            {
+                AccountingLinkTests.Execute("DELETE FROM NVDOC__ALRITRA_FISCAL_VALUES WHERE DOCUMENTGUID = ?", document);
+            }
+        }
     }
 }
