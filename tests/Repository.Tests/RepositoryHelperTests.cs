@@ -32,14 +32,20 @@ namespace Repository.Tests
             }
         }
 
-        private string CreateRepository()
+        // A new repository name whose index folder exists and is writable by the server.
+        private string NewRepositoryFolder()
         {
             string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
             string index_dir = Path.Combine(Common.GetRepositoryBaseDir(), name, "Index");
             Directory.CreateDirectory(index_dir);
             Process.Start("chmod", "777 " + index_dir).WaitForExit();
             created.Add(name);
+            return name;
+        }
 
+        private string CreateRepository()
+        {
+            string name = NewRepositoryFolder();
             Assert.NotNull(new RepositoryFactory().Create(name, USER));
 
             return name;
@@ -276,12 +282,7 @@ namespace Repository.Tests
         [Fact]
         public void OpeningARepositoryThatDoesNotExistCreatesIt()
         {
-            string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
-            string index_dir = Path.Combine(Common.GetRepositoryBaseDir(), name, "Index");
-            Directory.CreateDirectory(index_dir);
-            Process.Start("chmod", "777 " + index_dir).WaitForExit();
-            created.Add(name);
-
+            string name = NewRepositoryFolder();
             RepositoryHelper helper = Open(name);
             Assert.True(helper.AddDocument(MakeDocument("d1", "INVOICE", 5, "first", "p1", MakeImage(10, 10))));
             Assert.Equal(1, helper.GetDocumentsCount());
