@@ -89,12 +89,15 @@ namespace FirebirdElredorInstance {
             return result;
         }
         /// <summary>
-        /// Kills every process with this name whatever its path. Returns true if any was found.
+        /// Kills every other process with this name whatever its path, never the calling one.
+        /// Returns true if any was found.
         /// </summary>
         public bool KillProcess(string processName) {
             bool result = false;
             Process[] processlist = Process.GetProcessesByName(processName);
             foreach (Process process in processlist) {
+                if (process.Id == Process.GetCurrentProcess().Id)
+                    continue;
                 try {
                     process.Kill();
                 } catch { }

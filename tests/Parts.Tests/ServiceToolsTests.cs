@@ -15,6 +15,17 @@ namespace Parts.Tests
             Assert.False(u.ExecProcess("no-such-program-here", ""));
         }
 
+        [Fact]
+        public void FirebirdElredorInstance_stop_ends_normally()
+        {
+            string exe = typeof(FirebirdElredorInstance.FBElredor).Assembly.Location;
+            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" /stop") { UseShellExecute = false }))
+            {
+                p.WaitForExit();
+                Assert.Equal(0, p.ExitCode);
+            }
+        }
+
         // LorviTec's Program is internal to its exe.
         private static MethodInfo LorviTec(string name)
         {
