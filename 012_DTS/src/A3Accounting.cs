@@ -1203,10 +1203,12 @@ public partial class A3Accounting : IExportacion, IImportacionContable
     {
         decimal importe = System.Convert.ToDecimal(row[Campo]);
         decimal entero = Math.Truncate(importe);
-        decimal decimales = importe - entero;
+        decimal decimales = Math.Abs(importe - entero);
         // The integer part is left-padded with zeros to 10 digits and the fraction is right-padded
         // to 2; the "0," strip assumes a comma decimal separator, so the result follows the thread
-        // culture. Example: 1234,5 gives "+0000001234#5" then padded to "+0000001234#50".
+        // culture. Example: 1234,5 gives "+0000001234#5" then padded to "+0000001234#50". The
+        // fraction is taken as an absolute value, so a credit keeps its sign only in the integer
+        // part: -44,10 gives "+0000000-44#10".
         string resultado = "+" + FormatoIzquierda(entero.ToString(), "0", 10) + "#" + Formato(decimales.ToString().Replace("0,", string.Empty), "0", 2);
         return resultado;
     }
@@ -1215,9 +1217,9 @@ public partial class A3Accounting : IExportacion, IImportacionContable
     {
         decimal importe = System.Convert.ToDecimal(Valor);
         decimal entero = Math.Truncate(importe);
-        // The fraction is computed as integer minus amount, the reverse of the other overload;
-        // with the only shown input "0" both are zero and the field becomes "+0000000000#00".
-        decimal decimales = entero - importe;
+        // The fraction is taken as an absolute value, as in the other overload; with the only
+        // shown input "0" the field becomes "+0000000000#00".
+        decimal decimales = Math.Abs(importe - entero);
         string resultado = "+" + FormatoIzquierda(entero.ToString(), "0", 10) + "#" + Formato(decimales.ToString(), "0", 2);
         return resultado;
     }

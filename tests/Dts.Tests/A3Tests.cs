@@ -10,6 +10,7 @@ public class A3Tests
 {
     // 012 export: each Naturaleza group becomes one invoice header line ("1", the customer/supplier account)
     // and one detail line per entry ("9", the base account), the last of them flagged "U" and the others "M".
+    // A credit amount carries its sign once, in the integer part.
     [Fact]
     public void Export_WritesInvoiceHeaderAndDetailLinesPerGroup()
     {
@@ -20,6 +21,7 @@ public class A3Tests
             entidades.Columns.Add(c);
         entidades.Rows.Add("F1", "15/01/2024", "430000001", "Cliente", "FAC-1", "Venta", "121", "1", "100", "21", "", "");
         entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Venta", "100", "1", "100", "21", "", "");
+        entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Abono", "-44,10", "1", "-44,10", "21", "", "");
         DataTable resumen = new DataTable("Export_getMaestroContabilidadData_Periodo");
         resumen.Columns.Add("CodigoEmpresa");
         resumen.Rows.Add("1");
@@ -31,10 +33,11 @@ public class A3Tests
         sw.Flush();
         string[] lines = Encoding.GetEncoding(1250).GetString(ms.ToArray()).TrimEnd('\r', '\n').Split('\n');
 
-        Assert.Equal(3, lines.Length);
+        Assert.Equal(4, lines.Length);
         Assert.StartsWith("500001202401151430000001000", lines[0]);
         Assert.StartsWith("500001202401159700000000000", lines[1]);
         Assert.Equal('M', lines[1][68]);
-        Assert.Equal('U', lines[2][68]);
+        Assert.Equal('U', lines[3][68]);
+        Assert.Contains("S+0000000-44#10", lines[3]);
     }
 }
