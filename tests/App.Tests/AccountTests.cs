@@ -28,6 +28,14 @@ namespace App.Tests
             return session;
         }
 
+        // The Firebird server (user firebird) writes the signed-in account repository's index there.
+        static void MakeRepositoryIndexFolder()
+        {
+            string index = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(typeof(Elredor.DocumentRepository.RepositoryHelper).Assembly.Location)), "Repositories", "Cliente" + AppGlobals.Session.IdCuentaCliente, "Index");
+            Directory.CreateDirectory(index);
+            System.Diagnostics.Process.Start("chmod", "777 " + index).WaitForExit();
+        }
+
         static int StatisticsReceived()
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:8085/admin/stats");
@@ -45,10 +53,7 @@ namespace App.Tests
                 // The window's handle, as on screen: the session's outcomes come back through it.
                 Assert.NotEqual(IntPtr.Zero, form.Handle);
                 SignIn(AppGlobals.Session);
-                // The Firebird server (user firebird) writes the account repository's index there.
-                string index = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(typeof(Elredor.DocumentRepository.RepositoryHelper).Assembly.Location)), "Repositories", "Cliente" + AppGlobals.Session.IdCuentaCliente, "Index");
-                Directory.CreateDirectory(index);
-                System.Diagnostics.Process.Start("chmod", "777 " + index).WaitForExit();
+                MakeRepositoryIndexFolder();
                 int before = StatisticsReceived();
                 // The load stops later, at what this machine lacks, with a message box: close it.
                 System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 200 };
@@ -58,6 +63,60 @@ namespace App.Tests
                 closer.Stop();
                 for (int i = 0; i < 300 && StatisticsReceived() == before; i++)
                     Thread.Sleep(100);
+                Assert.True(StatisticsReceived() > before);
+            }
+        }
+
+        // After the ribbon's sign-out, the other user's sign-in loads that user's session: a batch
+        // manager of its own and the login statistics posted again.
+        [Fact]
+        public void SignOut_NextSignInLoadsItsOwnSession()
+        {
+            using (MainForm2 form = new MainForm2())
+            {
+                Assert.NotEqual(IntPtr.Zero, form.Handle);
+                SignIn(AppGlobals.Session);
+                MakeRepositoryIndexFolder();
+                // The test host's base folder has no closing separator: what the load writes and reads
+                // there (<base>temp, <base>Media\Boxes.xml) is beside it.
+                string home = AppDomain.CurrentDomain.BaseDirectory;
+                Directory.CreateDirectory(home + "temp");
+                Directory.CreateDirectory(home + "Media");
+                File.Copy(Path.Combine(home, "Media", "Boxes.xml"), home + "Media/Boxes.xml", true);
+                const BindingFlags ALL = BindingFlags.Instance | BindingFlags.NonPublic;
+                bool answered = false;
+                // Closes the message boxes; fills the sign-in that the sign-out brings back, and closes
+                // it once signed in and the licence stand-in's refusal is answered, as a user would.
+                System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+                user.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) { box.Close(); answered = true; }
+                    LoginForm3 login = Application.OpenForms.OfType<LoginForm3>().FirstOrDefault(f => f.Visible);
+                    TextBox name = login == null ? null : (TextBox)typeof(LoginForm3).GetField("userTextBox", ALL).GetValue(login);
+                    if (name != null && name.Text == "")
+                    {
+                        name.Text = "usuario@elredor.test";
+                        ((TextBox)typeof(LoginForm3).GetField("passwordTextBox", ALL).GetValue(login)).Text = "usuario";
+                        answered = false;
+                        ((Button)typeof(LoginForm3).GetField("acceptButton", ALL).GetValue(login)).PerformClick();
+                    }
+                    else if (name != null && answered && AppGlobals.Session.isLogged) login.Close();
+                };
+                user.Start();
+                int before = StatisticsReceived();
+                typeof(MainForm2).GetMethod("LoadUserSession", ALL).Invoke(form, null);
+                object first = AppGlobals.BatchManager;
+                for (int i = 0; i < 300 && StatisticsReceived() == before; i++)
+                    Thread.Sleep(100);
+                before = StatisticsReceived();
+                // The sign-out item of the ribbon's settings drop-down is clicked.
+                object signOut = typeof(MainForm2).GetField("ribbonButton92", ALL).GetValue(form);
+                typeof(C1.Win.C1Ribbon.RibbonItem).GetMethod("OnClick", ALL).Invoke(signOut, new object[] { EventArgs.Empty });
+                for (int i = 0; i < 300 && (AppGlobals.BatchManager == first || StatisticsReceived() == before); i++, Thread.Sleep(100))
+                    Application.DoEvents();
+                user.Stop();
+                Assert.Equal("usuario@elredor.test", AppGlobals.Session.User);
+                Assert.NotSame(first, AppGlobals.BatchManager);
                 Assert.True(StatisticsReceived() > before);
             }
         }

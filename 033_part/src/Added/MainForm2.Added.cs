@@ -336,6 +336,15 @@ public sealed partial class MainForm2 : C1RibbonForm
         sender.StatusUpdater -= Session_SignedOut;
         BeginInvoke(new MethodInvoker(() =>
         {
+            // The window is left as before a first sign-in: the next one loads its own session and
+            // ties the views to the window again.
+            sessionReady = false;
+            contamaticaView.ChangeFilter -= m_oContamaticaControl_ChangeFilter;
+            documentsView.ChangeFilter -= m_oDocumentsManagerControl_ChangeFilter;
+            contamaticaView.onBeginProcess -= Control_onBeginProcess;
+            contamaticaView.onEndProcess -= Control_onEndProcess;
+            documentsView.onBeginProcess -= Control_onBeginProcess;
+            documentsView.onEndProcess -= Control_onEndProcess;
             OnSignInClick(this, EventArgs.Empty);
             if (AppState.IsLoggedIn())
             {
