@@ -510,13 +510,13 @@ namespace Elredor.IUNavegadoc
             if (filteredByCompany)
             {
                 //Añado los modelos a los que pertenece la caja de modelosdocumento/modeloDocumento 
-                xleCajas.Add(xlfggetcajas.XPathSelectElements("cajas/caja[(empresa/res_report)]"));
+                xleCajas.Add(xlfggetcajas.XPathSelectElements("cajas/box[(empresa/res_report)]"));
             }
 
             if (filteredByPeriod)
             {
                 //Añado todas las cajas que no tienen ningún modelo asociado
-                xleCajas.Add(xlfggetcajas.XPathSelectElements("cajas/caja[not(empresa)]"));
+                xleCajas.Add(xlfggetcajas.XPathSelectElements("cajas/box[not(empresa)]"));
             }
 
             //Obtengo la selección actual
