@@ -14,14 +14,13 @@ namespace Elredor.IUContamatica
 
 		public SemanticInvoiceEditor()
 		{
-			// The switches below treat combo indices 0 to 3 as Accounted, NotAccounted, Pending
-			// and Revision, so the enum's values must keep that order for the translated names to
-			// line up.
+			// The combo lists the four statuses that the switches below treat as indices 0 to 3:
+			// Accounted, NotAccounted, Pending and Revision.
 			InitializeComponent();
 			ReadOnlyAccountingFields = false;
 
 			comboAccounting.SelectedIndexChanged += new EventHandler(comboAccounting_SelectedIndexChanged);
-			string[] names = Enum.GetNames(typeof(NavegaDoc.Data.DocumentEnums.AccountingStatus));
+			string[] names = { nameof(NavegaDoc.Data.DocumentEnums.AccountingStatus.Accounted), nameof(NavegaDoc.Data.DocumentEnums.AccountingStatus.NotAccounted), nameof(NavegaDoc.Data.DocumentEnums.AccountingStatus.Pending), nameof(NavegaDoc.Data.DocumentEnums.AccountingStatus.Revision) };
 			foreach (string item in names)
 			{
 				comboAccounting.Items.Add(Multilenguaje.Multilenguaje.GetString(item));

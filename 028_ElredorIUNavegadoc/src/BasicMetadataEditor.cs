@@ -65,11 +65,10 @@ namespace Elredor.IUNavegadoc
 			this.InitializeComponent();
 			this.cmbAccountingStatus.SelectedIndexChanged += new EventHandler(this.cmbAccountingStatus_SelectedIndexChanged);
 			this.visor.DocumentsPanelVisible = false;
-			string[] names = Enum.GetNames(typeof(AccountingStatus));
+			string[] names = { nameof(AccountingStatus.Apta), nameof(AccountingStatus.Rechazada), nameof(AccountingStatus.Publicada), nameof(AccountingStatus.Manual) };
 			foreach (string text in names)
 			{
-				// Items follow Enum.GetNames order, which the switches below map as indexes 0 to
-				// 3; keep them in step.
+				// The four statuses the switches below map as indexes 0 to 3, in that order.
 				this.cmbAccountingStatus.Items.Add(Multilenguaje.Multilenguaje.GetString(text));
 			}
 		}
@@ -223,7 +222,7 @@ namespace Elredor.IUNavegadoc
 		private void ValidateStatusChange()
 		{
 			bool readOnlyAccountingFields = this.ReadOnlyAccountingFields;
-			if (readOnlyAccountingFields && this.cmbAccountingStatus.SelectedIndex != (int)this.accountingStatus - 1)
+			if (readOnlyAccountingFields && this.cmbAccountingStatus.SelectedIndex != (int)this.accountingStatus - (int)AccountingStatus.Apta)
 			{
 				bool flag2 = false;
 				switch (this.cmbAccountingStatus.SelectedIndex)
@@ -249,7 +248,7 @@ namespace Elredor.IUNavegadoc
 					MessageBox.Show(message, text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					// This raises SelectedIndexChanged again; the nested check then matches the
 					// stored status and does nothing.
-					this.cmbAccountingStatus.SelectedIndex = (int)this.accountingStatus - 1;
+					this.cmbAccountingStatus.SelectedIndex = (int)this.accountingStatus - (int)AccountingStatus.Apta;
 				}
 			}
 		}

@@ -9,8 +9,8 @@ namespace Elredor.NavegaDoc.Data
     public static class DocumentEnums
     {
         /// <summary>
-        /// 026 SemanticInvoiceEditor lists the names by value in a combo and takes index i as
-        /// value i+1: Accounted, NotAccounted, Pending and Revision are 1 to 4 and nothing is 0.
+        /// 026 SemanticInvoiceEditor takes its status list's index i as value i+1: Accounted,
+        /// NotAccounted, Pending and Revision are 1 to 4 and nothing is 0.
         /// </summary>
         public enum AccountingStatus
         {
