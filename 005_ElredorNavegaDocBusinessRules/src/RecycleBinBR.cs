@@ -132,8 +132,9 @@ namespace Elredor.NavegaDoc.BusinessRules
 
         /// <summary>
         /// An empty list does nothing and returns true. The database rows are deleted inside a
-        /// transaction, and the repository copies are removed only after the commit succeeds. Guids
-        /// are quote-escaped and joined into one IN list.
+        /// transaction, and only after the commit succeeds the repository deletes each document once
+        /// (a live one into the recycle bin, one in the bin for good). Guids are quote-escaped and
+        /// joined into one IN list.
         /// </summary>
         public bool DeleteDocumentsDefinitely(List<string> document_guids)
         {
@@ -195,7 +196,6 @@ namespace Elredor.NavegaDoc.BusinessRules
                     if (ok)
                     {
                         _navegadocDB.commitTransaction();
-                        _repository.DeleteDefinitely(document_guids);
                     }
                     else
                     {

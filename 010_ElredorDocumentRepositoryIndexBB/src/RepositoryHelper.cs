@@ -243,9 +243,12 @@ namespace Elredor.DocumentRepository
             return repository.GetDeleted(from_time, to_time);
         }
 
+        /// <summary>
+        /// A live document goes to the recycle bin (Delete); one already in the bin is removed for good.
+        /// </summary>
         public bool DeleteDefinitely(string document_id)
         {
-            return repository.RemoveDefinitely(document_id);
+            return repository.ExistsDocument(document_id) ? repository.Delete(document_id) : repository.RemoveDefinitely(document_id);
         }
 
         public bool DeleteDefinitely(List<string> document_ids)
@@ -253,7 +256,7 @@ namespace Elredor.DocumentRepository
             bool result = true;
             foreach (string document_id in document_ids)
             {
-                result = repository.RemoveDefinitely(document_id) && result;
+                result = DeleteDefinitely(document_id) && result;
             }
 
             return result;

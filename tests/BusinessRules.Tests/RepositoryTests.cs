@@ -221,6 +221,34 @@ namespace BusinessRules.Tests
             Assert.True(new RecycleBinBR(repository, Database.Parameters, null).DeleteDocumentsDefinitely(new List<string> { guid }));
             Assert.False(repository.ExistsDocument(guid));
         }
+
+        /// <summary>
+        /// The documents manager's delete puts the documents in the bin; one is restored, and
+        /// emptying the bin removes the other for good.
+        /// </summary>
+        [Fact]
+        public void DeletedDocuments_GoToTheBin_AreRestoredOrEmptied()
+        {
+            List<string> ids = new[] { "one", "two" }.Select(description =>
+            {
+                XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, description, DateTime.Today);
+                Assert.True(repository.AddDocument(document));
+                return DocumentWraper.GetGuid(document);
+            }).ToList();
+            RecycleBinBR bin = new RecycleBinBR(repository, Database.Parameters, new Elredor.JalveZo.Session());
+
+            Assert.True(bin.DeleteDocuments(ids));
+            List<XElement> deleted = bin.GetDeletedDocuments(DateTime.MinValue, DateTime.MaxValue);
+            Assert.Equal(ids.OrderBy(id => id), deleted.Select(DocumentWraper.GetGuid).OrderBy(id => id));
+
+            Assert.True(bin.RestoreDocuments(new List<string> { ids[0] }, deleted.Where(d => DocumentWraper.GetGuid(d) == ids[0]).ToList()));
+            Assert.True(repository.ExistsDocument(ids[0]));
+
+            Assert.True(bin.EmptyRecycleBin());
+            Assert.Empty(bin.GetDeletedDocuments(DateTime.MinValue, DateTime.MaxValue));
+            Assert.False(repository.ExistsDocument(ids[1]));
+            Assert.True(repository.ExistsDocument(ids[0]));
+        }
     
         [Fact]
         public void SearchDocuments_FindsTheVerifiedDocumentsOfThePeriodWhoseTextMatches()
