@@ -41,6 +41,8 @@ namespace Elredor.IUNavegadoc
             Controls.Add(recycleBin);
             Controls.Add(tools);
             Shown += (s, e) => recycleBin.ShowDeletedDocuments(dtFrom.Value.Date, dtTo.Value.Date.AddDays(1).AddTicks(-1));
+            // The control's own Dispose unhooks it from the shared rules' ProcessFinish.
+            FormClosed += (s, e) => recycleBin.Dispose();
         }
 
         private static ToolStripButton Button(string key, Action action)
