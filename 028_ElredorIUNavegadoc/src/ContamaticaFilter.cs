@@ -50,6 +50,9 @@ namespace Elredor.IUNavegadoc
             // The business rule is still null here, so this only subscribes the child control
             // events.
             this.InitializeFilters();
+            // The rule's results come on a worker thread and HandleAsyncEvents marshals them with
+            // Invoke, which needs this control's window even while the filter is not shown.
+            this.CreateHandle();
         }
 
         #region Dispose
