@@ -3,7 +3,10 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using Elredor.IUJalveZo;
 using Elredor.JalveZo;
 using Xunit;
 
@@ -128,6 +131,26 @@ namespace Web.Tests
             referral.GetReferral();
             Assert.True(done.WaitOne(15000), "no referral list");
             Assert.Contains(email, referral.referrals.Rows.Cast<DataRow>().Select(r => (string)r["email"]));
+        }
+
+        // The referral window shows the invitation's answer, also after the list it then reads again.
+        [Fact]
+        public void ReferralForm_ShowsTheInvitationAnswer()
+        {
+            string info, email = Guid.NewGuid().ToString("N") + "@amigo.test";
+            using (FrmReferral form = new FrmReferral(Login("admin@elredor.test", "admin", out info), "Invitaciones"))
+            {
+                AutoResetEvent listed = new AutoResetEvent(false);
+                ((Referral)typeof(FrmReferral).GetField("referral", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).ReferralReceived += (s, e) => listed.Set();
+                Action waitList = () => { for (int i = 0; i < 150 && !listed.WaitOne(100); i++) Application.DoEvents(); Application.DoEvents(); };
+                form.Show();
+                waitList();
+                Control bottom = form.Controls.OfType<Panel>().Single();
+                bottom.Controls.OfType<TextBox>().Single().Text = email;
+                bottom.Controls.OfType<Button>().Single().PerformClick();
+                waitList();
+                Assert.Equal("Invitación enviada a " + email, bottom.Controls.OfType<Label>().Single().Text);
+            }
         }
 
         [Fact]

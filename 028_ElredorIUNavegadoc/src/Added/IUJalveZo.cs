@@ -59,7 +59,7 @@ namespace Elredor.IUJalveZo
             Controls.Add(bottom);
 
             referral = new Referral(session);
-            referral.ReferralReceived += (s, e) => OnUi(() => { grid.DataSource = referral.referrals; lblStatus.Text = e.Message; });
+            referral.ReferralReceived += (s, e) => OnUi(() => grid.DataSource = referral.referrals);
             referral.Invited += (s, e) => OnUi(() => { lblStatus.Text = e.Message; referral.GetReferral(); });
             referral.StatusUpdater += (s, e) => OnUi(() => lblStatus.Text = e.Message);
             btnInvite.Click += (s, e) => Run(() => referral.EnviarInvitacion(txtEmail.Text.Trim()));
