@@ -122,7 +122,7 @@ namespace Elredor.IUJalveZo
             usersGrid.AllowUserToAddRows = false;
             pages[(int)Screens.Users].Controls.Add(usersGrid);
             ShowTabs();
-            Shown += (s, e) => LoadUsers();
+            Load += (s, e) => LoadUsers();
         }
 
         public void AddTab(Control control)
