@@ -59,7 +59,7 @@ namespace Elredor.IUJalveZo
             Controls.Add(bottom);
 
             referral = new Referral(session);
-            referral.ReferralReceived += (s, e) => OnUi(() => { grid.DataSource = referral.referrals; lblStatus.Text = e.Message; });
+            referral.ReferralReceived += (s, e) => OnUi(() => grid.DataSource = referral.referrals);
             referral.Invited += (s, e) => OnUi(() => { lblStatus.Text = e.Message; referral.GetReferral(); });
             referral.StatusUpdater += (s, e) => OnUi(() => lblStatus.Text = e.Message);
             btnInvite.Click += (s, e) => Run(() => referral.EnviarInvitacion(txtEmail.Text.Trim()));
@@ -122,7 +122,7 @@ namespace Elredor.IUJalveZo
             usersGrid.AllowUserToAddRows = false;
             pages[(int)Screens.Users].Controls.Add(usersGrid);
             ShowTabs();
-            Shown += (s, e) => LoadUsers();
+            Load += (s, e) => LoadUsers();
         }
 
         public void AddTab(Control control)
