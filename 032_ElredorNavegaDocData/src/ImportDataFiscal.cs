@@ -69,6 +69,7 @@ namespace Elredor.NavegaDoc.Data
                 Columns.Add("Guid_InstanceSWG", typeof(string));
                 Columns.Add("NIF", typeof(string));
                 Columns.Add("Codigo", typeof(string));
+                Columns.Add("Nombre", typeof(string));
                 Columns.Add("Company_Id", typeof(int));
                 Columns.Add("PATHINSWG", typeof(string));
             }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using System.Windows.Forms;
@@ -13,40 +14,53 @@ namespace ImportExport.Tests
 {
     public class FiscalImportTests
     {
-        // One company of a made NIF with one period, imported from the given package.
+        // Two named companies of made NIFs under one instance, each with one period, imported from the given package.
         static ImportDataFiscal MadeImport(string software_guid, string path)
         {
             ImportDataFiscal data = new ImportDataFiscal();
             ImportDataFiscal.SoftwareFiscalRow software = data.SoftwareFiscal.NewSoftwareFiscalRow();
             software.GUIDSoftware = software_guid;
             data.SoftwareFiscal.AddSoftwareFiscalRow(software);
-            ImportDataFiscal.EmpresaRow company = data.Empresa.NewEmpresaRow();
-            company.NIF = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
-            company.Codigo = "1";
-            company.Company_Id = 7;
-            company.Guid_InstanceSWG = Guid.NewGuid().ToString();
-            company.PATHINSWG = path;
-            data.Empresa.AddEmpresaRow(company);
-            ImportDataFiscal.EjercicioActividadRow period = data.EjercicioActividad.NewEjercicioActividadRow();
-            period.Anyo = "2026";
-            period.CodActividad = 1;
-            period.Company_Id = 7;
-            period.DescripcionActividad = "Actividad";
-            data.EjercicioActividad.AddEjercicioActividadRow(period);
+            string instance = Guid.NewGuid().ToString();
+            for (int id = 7; id <= 8; id++)
+            {
+                ImportDataFiscal.EmpresaRow company = data.Empresa.NewEmpresaRow();
+                company.NIF = "T" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpperInvariant();
+                company.Codigo = id.ToString();
+                company["Nombre"] = "Empresa " + id;
+                company.Company_Id = id;
+                company.Guid_InstanceSWG = instance;
+                company.PATHINSWG = path;
+                data.Empresa.AddEmpresaRow(company);
+                ImportDataFiscal.EjercicioActividadRow period = data.EjercicioActividad.NewEjercicioActividadRow();
+                period.Anyo = "2026";
+                period.CodActividad = 1;
+                period.Company_Id = id;
+                period.DescripcionActividad = "Actividad";
+                data.EjercicioActividad.AddEjercicioActividadRow(period);
+            }
             return data;
         }
 
         static void Remove(ImportDataFiscal data)
         {
-            AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", data.Empresa[0].NIF);
-            AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", data.Empresa[0].NIF);
+            foreach (ImportDataFiscal.EmpresaRow company in data.Empresa)
+            {
+                AccountingLinkTests.Execute("DELETE p FROM EjercicioActividad p JOIN Empresa e ON p.GuidEmpresa = e.GuidEmpresa WHERE e.NIF = ?", company.NIF);
+                AccountingLinkTests.Execute("DELETE FROM Empresa WHERE NIF = ?", company.NIF);
+            }
             AccountingLinkTests.Execute("DELETE FROM empresadataimport WHERE Guid_InstanceSWG = ?", data.Empresa[0].Guid_InstanceSWG);
         }
 
         [Fact]
         public void TheProgressFormRunsTheFiscalImportAndClosesWhenItEnds()
         {
-            ImportDataFiscal data = MadeImport(Guid.NewGuid().ToString(), @"C:\FJ13\71");
+            // The plug-in's result as ImportFiscalData hands it on: its XML read into a new dataset.
+            MemoryStream result = new MemoryStream();
+            MadeImport(Guid.NewGuid().ToString(), @"C:\FJ13\71").WriteXml(result);
+            result.Seek(0, SeekOrigin.Begin);
+            ImportDataFiscal data = new ImportDataFiscal();
+            data.ReadXml(result);
 
             try
             {
@@ -66,6 +80,9 @@ namespace ImportExport.Tests
                     System.Data.DataTable stored = new System.Data.DataTable();
                     db.consulta("SELECT PATHINSWG FROM empresadataimport WHERE Guid_InstanceSWG = ?", stored, new System.Collections.Generic.List<object> { data.Empresa[0].Guid_InstanceSWG });
                     Assert.Equal(@"C:\FJ13\71", stored.Rows[0][0]);
+                    System.Data.DataTable names = new System.Data.DataTable();
+                    db.consulta("SELECT NOMBRE FROM Empresa WHERE NIF IN (?, ?) ORDER BY Codigo", names, new System.Collections.Generic.List<object> { data.Empresa[0].NIF, data.Empresa[1].NIF });
+                    Assert.Equal(new object[] { "Empresa 7", "Empresa 8" }, names.Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
                 }
             }
             finally
