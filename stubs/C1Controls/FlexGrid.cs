@@ -461,8 +461,12 @@ namespace C1.Win.C1FlexGrid
                 {
                     if (colW[c] <= 0) continue;
                     Rectangle rc = CellRect(r, c);
-                    if (rc.X > clip.Right || rc.Right < clip.Left || (c >= Cols.Fixed && rc.Right <= fw)) continue;
-                    DrawOne(g, rc, r, c);
+                    int first = c;
+                    // AllowMerging.Nodes: a node row's text spreads over the empty cells beside it.
+                    if (AllowMerging == AllowMergingEnum.Nodes && Rows[r].isNode && r >= Rows.Fixed)
+                        while (c + 1 < c1 && string.IsNullOrEmpty(GetDataDisplay(r, c + 1))) rc.Width += Math.Max(0, colW[++c]);
+                    if (rc.X > clip.Right || rc.Right < clip.Left || (first >= Cols.Fixed && rc.Right <= fw)) continue;
+                    DrawOne(g, rc, r, first);
                 }
             }
         }
