@@ -64,6 +64,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         public bool SetWorkingDataBase(ParametrosConexion connection_params)
         {
             Dispose();
+            // What was read from the previous database is not this one's companies and periods.
+            CompaniesAndPeriodsCache.Clear();
             _working_database = new Neutral_BBDD.Neutral_BBDD();
             return _working_database.connectDataBase(connection_params);
         }

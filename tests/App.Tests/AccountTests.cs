@@ -67,8 +67,20 @@ namespace App.Tests
             }
         }
 
+        // The company names of the documents page's company/period tree.
+        static string[] DocumentsTree(MainForm2 form)
+        {
+            const BindingFlags ALL = BindingFlags.Instance | BindingFlags.NonPublic;
+            object view = typeof(MainForm2).GetField("documentsView", ALL).GetValue(form);
+            object filter = view.GetType().GetField("documentsFilter", ALL).GetValue(view);
+            object tree = filter.GetType().GetField("CompanyPeriodControl", ALL).GetValue(filter);
+            C1.Win.C1FlexGrid.C1FlexGrid grid = (C1.Win.C1FlexGrid.C1FlexGrid)tree.GetType().GetField("gridControl", ALL).GetValue(tree);
+            return grid.Rows.Cast<C1.Win.C1FlexGrid.Row>().Select(r => ((DataRow)r.UserData)["NAME"].ToString()).ToArray();
+        }
+
         // After the ribbon's sign-out, the other user's sign-in loads that user's session: a batch
-        // manager of its own and the login statistics posted again.
+        // manager of its own, the login statistics posted again and the account's companies as
+        // they are now.
         [Fact]
         public void SignOut_NextSignInLoadsItsOwnSession()
         {
@@ -102,12 +114,23 @@ namespace App.Tests
                     }
                     else if (name != null && answered && AppGlobals.Session.isLogged) login.Close();
                 };
+                // A company that the first session lists and that is gone before the next one.
+                string gone = "Issue30 " + Guid.NewGuid().ToString("N");
+                typeof(MainForm2).GetMethod("SwitchUserDatabase", ALL).Invoke(form, new object[] { AppGlobals.Session.IdCuentaCliente });
+                Neutral_BBDD db = new Neutral_BBDD();
+                db.connectDataBase((Estructuras.ParametrosConexion)typeof(MainForm2).GetField("connectionParams", ALL).GetValue(form));
+                DataTable company = new DataTable();
+                company.Columns.Add("NOMBRE");
+                string guid = Elredor.NavegaDoc.BusinessRules.CompanyPeriodBR.InsertCompany(company.Rows.Add(gone), "", db, null).guid;
                 user.Start();
                 int before = StatisticsReceived();
                 typeof(MainForm2).GetMethod("LoadUserSession", ALL).Invoke(form, null);
                 object first = AppGlobals.BatchManager;
                 for (int i = 0; i < 300 && StatisticsReceived() == before; i++)
                     Thread.Sleep(100);
+                Assert.Contains(gone, DocumentsTree(form));
+                db.ejecutaCommando("DELETE FROM Empresa WHERE GuidEmpresa = ?", new List<object> { guid });
+                db.Dispose();
                 before = StatisticsReceived();
                 // The sign-out item of the ribbon's settings drop-down is clicked.
                 object signOut = typeof(MainForm2).GetField("ribbonButton92", ALL).GetValue(form);
@@ -118,6 +141,7 @@ namespace App.Tests
                 Assert.Equal("usuario@elredor.test", AppGlobals.Session.User);
                 Assert.NotSame(first, AppGlobals.BatchManager);
                 Assert.True(StatisticsReceived() > before);
+                Assert.DoesNotContain(gone, DocumentsTree(form));
             }
         }
 

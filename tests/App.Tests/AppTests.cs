@@ -113,6 +113,9 @@ namespace App.Tests
                     Assert.True((bool)switchDatabase.Invoke(form, new object[] { "913013" }));
                     CompanyPeriodBR rules = (CompanyPeriodBR)typeof(MainForm2).GetField("companyPeriodRules", ALL).GetValue(form);
                     Assert.Contains(rules.GetCompanyPeriod(true).Tables[CompanyPeriodBR.COMPANY_TABLE].Rows.Cast<DataRow>(), r => r["NAME"].ToString() == company);
+                    // The next session's account lists its own companies, not those read before.
+                    Assert.True((bool)switchDatabase.Invoke(form, new object[] { "913014" }));
+                    Assert.DoesNotContain(rules.GetCompanyPeriod().Tables[CompanyPeriodBR.COMPANY_TABLE].Rows.Cast<DataRow>(), r => r["NAME"].ToString() == company);
                 }
                 finally
                 {
@@ -120,6 +123,7 @@ namespace App.Tests
                     {
                         db.connectDataBase(AppGlobals.GetConnectionParameters());
                         db.ejecutaCommando("DROP DATABASE IF EXISTS `" + account.baseDatos + "`");
+                        db.ejecutaCommando("DROP DATABASE IF EXISTS `" + account.baseDatos.Replace("913013", "913014") + "`");
                         db.disconnectDataBase();
                     }
                 }

@@ -349,6 +349,9 @@ public sealed partial class MainForm2 : C1RibbonForm
             if (AppState.IsLoggedIn())
             {
                 RefreshView();
+                // The views list the new account's companies and periods and select among them.
+                contamaticaView.RefreshFilters();
+                documentsView.RefreshFilters();
             }
         }));
     }
