@@ -101,15 +101,15 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
         }
 
         /// <summary>
-        /// Runs a write in one transaction. A failure is written to the repository log file and
-        /// reported as false.
+        /// Runs a write in one transaction, which fails at once on a lock unless options say to
+        /// wait. A failure is written to the repository log file and reported as false.
         /// </summary>
-        private bool Write(string operation, Action<FbConnection, FbTransaction> work)
+        private bool Write(string operation, Action<FbConnection, FbTransaction> work, FbTransactionOptions options = null)
         {
             try
             {
                 using (FbConnection connection = OpenConnection())
-                using (FbTransaction transaction = connection.BeginTransaction())
+                using (FbTransaction transaction = options == null ? connection.BeginTransaction() : connection.BeginTransaction(options))
                 {
                     work(connection, transaction);
                     transaction.Commit();
@@ -168,7 +168,10 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
                 {
                     Execute(connection, transaction, "DROP TABLE " + row[0]);
                 }
-            });
+            },
+            // A pooled connection that ClearAllPools has just closed may still hold a table until the
+            // server has finished detaching it; the drop waits for it, for a bounded time.
+            new FbTransactionOptions { TransactionBehavior = FbTransactionBehavior.ReadCommitted | FbTransactionBehavior.RecVersion | FbTransactionBehavior.Wait, WaitTimeout = TimeSpan.FromSeconds(30) });
 
             return result && CreateTables() && SetVersion(Common.GetImplementsVersion().ToString());
         }
