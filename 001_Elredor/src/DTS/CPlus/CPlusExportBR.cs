@@ -218,7 +218,16 @@ namespace Elredor.DTS.CPlus
             bd.connectDataBase(parametersConexion);
 
             string query = string.Format(Resources.Strings.CPlusExportBR_Queries_CountAccountsWithCode, new_code);
-            object result = bd.ejecutaScript(query);
+            object result;
+            try
+            {
+                result = bd.ejecutaScript(query);
+            }
+            finally
+            {
+                bd.disconnectDataBase();
+                bd.Dispose();
+            }
 
             if (result != null)
             {
@@ -384,7 +393,7 @@ namespace Elredor.DTS.CPlus
 
                                 if (referenceFitsLiteral && !list.Contains(ncontaapun) && r["R_INMOVILIZADO"] == DBNull.Value)
                                 {
-                                    string updateQuery = string.Format("UPDATE savasien SET ccbenro = \"{0}\" where ctapunte LIKE \"%{0}%\" and ncontaapun = {1}", transformedDocumentReference, ncontaapun);
+                                    string updateQuery = string.Format("UPDATE savasien SET ccbenro = \"{0}\" where ctapunte LIKE \"%{2}%\" and ncontaapun = {1}", transformedDocumentReference, ncontaapun, customer_account);
                                     bd.ejecutaCommando(updateQuery);
 
                                     list.Add(ncontaapun);
@@ -406,6 +415,9 @@ namespace Elredor.DTS.CPlus
 
             }
             
+            bd.disconnectDataBase();
+            bd.Dispose();
+
             return true;
         }
 
@@ -507,6 +519,9 @@ namespace Elredor.DTS.CPlus
                     }
                 }
             }
+
+            bd.disconnectDataBase();
+            bd.Dispose();
 
             return true;
         }
@@ -725,7 +740,7 @@ namespace Elredor.DTS.CPlus
         internal static string GetAssemblyDirectory()
         {
             //carpeta donde esta este exe
-            return Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            return Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         }
 
         #endregion
