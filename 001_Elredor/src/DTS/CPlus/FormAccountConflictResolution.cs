@@ -180,6 +180,13 @@ namespace Elredor.DTS.CPlus
             if (second_level_account != null)
             {
                 DataRow conflicted_account = GetConflictedAccount(second_level_account);
+                if (conflicted_account == null)
+                {
+                    // Without a matching ContaPlus row the conflict cannot be shown.
+                    this.DialogResult = DialogResult.Cancel;
+                    this.Close();
+                    return;
+                }
 
                 string conflictReenumeracionCode = second_level_account[CORE005.CODIGOColumn.ColumnName] as string;
                 string conflictedAccount = conflicted_account[CORE005.CODIGOColumn.ColumnName] as string;
