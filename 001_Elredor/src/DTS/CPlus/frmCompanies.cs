@@ -152,8 +152,8 @@ namespace Elredor.DTS.CPlus
 		{
 			this.cplusGrid.DoubleClick += new System.EventHandler(SelectRow);
 			btImport.Click += new EventHandler(btHelp_Click);
-			btExecute.Click += new EventHandler(btExit_Click);
-			btExit.Click += new EventHandler(btExecute_Click);
+			btExecute.Click += new EventHandler(btExecute_Click);
+			btExit.Click += new EventHandler(btExit_Click);
 			btCancel.Click += new EventHandler(btCancel_Click);
 			button5.Click += new EventHandler(cplusGrid_DoubleClick);
 			CPlusImportBussRule.ProcessFinish += new AsyncInvoker.ProcessFinishHandler(CPlusImportBussRule_ProcessFinish);
@@ -665,7 +665,7 @@ namespace Elredor.DTS.CPlus
 					foreach (DataRow drCompany in txCompaniesSelected.Rows)
 					{
 						string sCodidgo = drCompany["suj_Codigo"].ToString();
-						DataRow[] dataRows = txPeriodsSelected.Select("suj_Codigo = " + sCodidgo);
+						DataRow[] dataRows = txPeriodsSelected.Select("suj_Codigo = '" + sCodidgo + "'");
 						if (dataRows.Length > 0)
 						{
 							drCompany["cuenta_ini_pag"] = dataRows[0]["cuenta_ini_pag"];
