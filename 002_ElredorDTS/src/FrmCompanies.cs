@@ -218,7 +218,7 @@ namespace Elredor.DTS
         {
             // The grid has no rows when there are no companies, so there is nothing selected to
             // edit.
-            if (this.companies.Rows.Count == 0) return;
+            if (this.companies.Rows.Count == 0 || this.flexData.RowSel < 0) return;
             DataRow rowPeriod = ObtenerDataRowPeriodSeleccionado();
             string persCode = rowPeriod["PersCode"].ToString();
 
