@@ -56,9 +56,9 @@ namespace C1.Win.Util
         {
             if (_fbCount >= 1)
             { throw new Exception("Recursive Fallback Exception"); }
-            // Each half of a surrogate pair is written as its own entity, for example
-            // "&#55357;&#56832;", not as one code point.
-            _str = String.Format("&#{0};&#{1};", (int)charUnknownHigh, (int)charUnknownLow);
+            // A surrogate pair is combined into one code point and written as a single entity,
+            // for example "&#128512;".
+            _str = String.Format("&#{0};", Char.ConvertToUtf32(charUnknownHigh, charUnknownLow));
             _fbCount = _str.Length;
             _strIndex = -1;
             return (_fbCount != 0);
