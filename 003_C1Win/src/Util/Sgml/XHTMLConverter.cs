@@ -262,15 +262,15 @@ namespace C1.Win.Util.Sgml
 					sr.Close();
 			}
 
-			// The source file is deleted before the target is replaced. When source and target are
-			// the same path, the source is overwritten through the temp file move instead.
-			if (!leaveOriginal && htmlFileNameFrom != htmlFileNameTo)
-				File.Delete(htmlFileNameFrom);
-
 			// File.Move fails if the target exists, so the target is deleted first; if the move
 			// then fails, the target is gone and the output stays in the temp file.
 			File.Delete(htmlFileNameTo);
 			File.Move(tempFile, htmlFileNameTo);
+
+			// The source file is deleted after the target is replaced. When source and target are
+			// the same path, the source is overwritten through the temp file move instead.
+			if (!leaveOriginal && htmlFileNameFrom != htmlFileNameTo)
+				File.Delete(htmlFileNameFrom);
 		}
 		#endregion
 
@@ -346,12 +346,14 @@ namespace C1.Win.Util.Sgml
 					else
 					{
 						xnl = body.SelectNodes("preceding-sibling::*", xnsm);
-						foreach (XmlNode n in xnl) root.RemoveChild(n);
+						List<XmlNode> moved = new List<XmlNode>();
+						foreach (XmlNode n in xnl) moved.Add(n);
+						foreach (XmlNode n in moved) root.RemoveChild(n);
 
 						head = xmlDoc.CreateElement("head", html.NamespaceURI);
 						root.InsertAfter(head, null);
 
-						foreach (XmlNode n in xnl) head.AppendChild(n);
+						foreach (XmlNode n in moved) head.AppendChild(n);
 					}
 				}
 
@@ -360,12 +362,14 @@ namespace C1.Win.Util.Sgml
 				if (body == null)
 				{
 					xnl = head.SelectNodes("following-sibling::*", xnsm);
-					foreach (XmlNode n in xnl) root.RemoveChild(n);
+					List<XmlNode> moved = new List<XmlNode>();
+					foreach (XmlNode n in xnl) moved.Add(n);
+					foreach (XmlNode n in moved) root.RemoveChild(n);
 
 					body = xmlDoc.CreateElement("body", html.NamespaceURI);
 					root.AppendChild(body);
 
-					foreach (XmlNode n in xnl) body.AppendChild(n);
+					foreach (XmlNode n in moved) body.AppendChild(n);
 				}
 
 				// The "//" path searches the whole document, not only head, so a title anywhere
