@@ -9,8 +9,8 @@ namespace C1.Win.Util
 	internal class StringList : List<string>
 	{
 		/// <summary>
-		/// A null item matches only a null entry; any other item is compared ignoring case under
-		/// the invariant culture.
+		/// A null item matches only a null entry; any other item is compared under the invariant
+		/// culture, ignoring case when ignoreCase is true.
 		/// </summary>
 		public bool Contains(string item, bool ignoreCase)
 		{
@@ -29,7 +29,7 @@ namespace C1.Win.Util
 			{
 				for (int i = 0; i < this.Count; i++)
 				{
-					if (_comparer.Equals(this[i], item))
+					if ((ignoreCase ? _comparer : StringComparer.InvariantCulture).Equals(this[i], item))
 					{
 						return true;
 					}
