@@ -157,7 +157,7 @@ namespace C1.Win.Util
 			}
 		}
         [DllImport("user32.Dll", EntryPoint = "RemoveMenu")]
-        private static extern IntPtr RemoveMenu(int hWnd, int uPosition, long uFlags);
+        private static extern IntPtr RemoveMenu(int hWnd, int uPosition, int uFlags);
 
 		[DllImport("User32.Dll", EntryPoint="GetSystemMenu")]
 		private static extern IntPtr GetSystemMenu(int hWnd, bool bRevert);
@@ -200,7 +200,7 @@ namespace C1.Win.Util
 		/// <summary>
 		/// The field order must match the native tree-view item layout for TVM_SETITEM.
 		/// </summary>
-		[StructLayout( LayoutKind.Sequential, Pack=1, CharSet=CharSet.Auto)]
+		[StructLayout( LayoutKind.Sequential, CharSet=CharSet.Auto)]
 			private struct TV_ITEM 
 		{
 			public int mask; 
