@@ -1095,6 +1095,9 @@ namespace C1.Win.XmlEditor.Internal
 					}
 				}
 
+				else
+					notifyChangesLocked = false;
+
 				System.Windows.Forms.Application.DoEvents();
 
 				// The loop waits while both the control and the document report not-complete, and
@@ -1656,6 +1659,8 @@ namespace C1.Win.XmlEditor.Internal
 			public void StoreCursor()
 			{
 				//stores the beginning of the selection
+				if (htmlDocument == null)
+					return;
 				C1.Win.XmlEditor.Internal.HTML.IHTMLSelectionObject selection = htmlDocument.selection as C1.Win.XmlEditor.Internal.HTML.IHTMLSelectionObject;
 				if (selection == null)
 					return;
