@@ -130,7 +130,7 @@ namespace C1.Win.XmlEditor.Internal
                 {
                     // The parent's height changes by the same amount as the box's. For example,
                     // collapsing a box from 120 to 13 pixels shrinks the parent by 107.
-                    int diff = this.Height - oldParentHeight;
+                    int diff = controlToCollapse.Height - oldParentHeight;
                     controlToCollapse.Parent.Height += diff;
                 }
                 // Raised only after a real change, because repeated values return early above.
