@@ -2382,7 +2382,7 @@ namespace C1.Win.XmlEditor.Internal
 					int count = this.list.Count;
 					for (int j = 0; j < count; j++)
 					{
-						if (j != i)
+						if (j != i && this.list[j] != null)
 						{
 							// Releasing other slots leaves their references in the list. Later Add
 							// calls may release the same objects again when they overwrite them.
