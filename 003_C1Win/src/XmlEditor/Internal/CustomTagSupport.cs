@@ -21,6 +21,7 @@ namespace C1.Win.XmlEditor.Internal
 		private Hashtable _customTags;
 		private List<String> _customAttrs;
 		private XmlDocument _xmlTempDoc;
+		private List<string> _importing = new List<string>();
 		#endregion
 
 		#region ** constructor
@@ -581,6 +582,11 @@ namespace C1.Win.XmlEditor.Internal
 			{
 				return "";
 			}
+			string key = Path.GetFullPath(filename).ToLowerInvariant();
+			if (_importing.Contains(key))
+			{
+				return "";
+			}
 			// A first pass reads only the first line to look for an @charset rule before the whole
 			// file is read.
 			string line = null;
@@ -619,10 +625,15 @@ namespace C1.Win.XmlEditor.Internal
 						try
 						{
 							string href2 = Common.GetImportedFileName(lowerline);
+							_importing.Add(key);
 							cssbuilder.Append(GetImportCSSString(href2, Path.GetDirectoryName(filename)));
 						}
 						catch
 						{
+						}
+						finally
+						{
+							_importing.Remove(key);
 						}
 					}
 					else if (!lowerline.StartsWith("@charset"))
@@ -663,11 +674,12 @@ namespace C1.Win.XmlEditor.Internal
 		internal string ConvertStyleSheet(string text, ConvertMode mode)
 		{
 			StringBuilder sb = new StringBuilder();
-			// Splits on closing braces, so nested blocks such as @media rules are not kept whole;
-			// text after the last '}' is dropped.
+			// Splits on closing braces; pieces without an opening brace, such as the ends of
+			// nested blocks and text after the last '}', are kept as they are.
 			string[] pairs = text.Split(new char[] { '}' });
-            foreach (string pair in pairs)
+            for (int i = 0; i < pairs.Length; i++)
 			{
+				string pair = pairs[i];
 				string[] item = pair.Split(new char[] { '{' }, 2);
 				if (item.Length == 2)
 				{
@@ -675,6 +687,10 @@ namespace C1.Win.XmlEditor.Internal
 					string value = item[1];
 					sb.Append(ConvertIds(key, mode));
 					sb.Append("{" + value + "}");
+				}
+				else
+				{
+					sb.Append(i < pairs.Length - 1 ? pair + "}" : pair);
 				}
 			}
 			return sb.ToString();
@@ -706,7 +722,7 @@ namespace C1.Win.XmlEditor.Internal
 							// After a swap the scan resumes after the inserted name; toLen differs
 							// from curLen by the length of the prefix and "\:".
 							svalue = svalue.Substring(0,prevpos+1) + toName + svalue.Substring(endpos);
-							pos = prevpos + toLen;
+							pos = prevpos + 1 + toLen;
 							continue;
 						}
 					}
