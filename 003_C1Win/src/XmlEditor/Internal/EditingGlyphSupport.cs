@@ -113,6 +113,7 @@ namespace C1.Win.XmlEditor.Internal
             try
             {
                 doc.LoadXml(_table_xml);
+                _glyphTable.Clear();
 
                 // Any error while parsing quietly leaves whatever entries were already built.
                 XmlNodeList glyphList = doc.SelectNodes("//glyph");
