@@ -122,6 +122,8 @@ namespace C1.Win.XmlEditor.Internal.HTML
 		object nodeValue { get; set; }
 		IHTMLDOMNode previousSibling { get; }
 		IHTMLDOMNode nextSibling { get; }
+		bool hasChildNodes();
+		IHTMLDOMNode firstChild { get; }
 	}
 
 	public interface IHTMLDocument2

@@ -74,9 +74,9 @@ namespace C1.Win.XmlEditor.Internal
 				HTML.IHTMLDOMChildrenCollection children = headDOMNode.childNodes;
 				// Every existing head child is removed first, so the head is rebuilt only from the
 				// new markup plus the two style blocks added below.
-				foreach (HTML.IHTMLDOMNode child in children)
+				while (headDOMNode.hasChildNodes())
 				{
-					headDOMNode.removeChild(child);
+					headDOMNode.removeChild(headDOMNode.firstChild);
 				}
 
 				int begin = _htmlString.IndexOf("<head", StringComparison.OrdinalIgnoreCase);
