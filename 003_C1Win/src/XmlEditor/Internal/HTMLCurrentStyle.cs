@@ -24,6 +24,7 @@ namespace C1.Win.XmlEditor.Internal
 		private bool lockUnderline;
 		private bool lockLineThrough;
 		private List<string> _styles;
+		private bool _stylesSeeded;
 		#endregion
 
 		#region Constructors
@@ -280,11 +281,11 @@ namespace C1.Win.XmlEditor.Internal
 			{
 				List<string> list = new List<string>(
 					XmlNodeHelper.GetQualifiedStyleNameCollection(node as XmlElement));
-				// The first element seeds the list; each later one removes names it lacks. An
-				// empty list from a later element is treated as a first call again, so an earlier
-				// empty result can be refilled.
-				if (styles.Count == 0)
+				// The first element seeds the list; each later one removes names it lacks. Once
+				// the list has been emptied it stays empty.
+				if (!_stylesSeeded)
 				{
+					_stylesSeeded = true;
 					styles.AddRange(list);
 					return;
 				}
