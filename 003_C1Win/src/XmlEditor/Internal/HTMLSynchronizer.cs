@@ -979,7 +979,7 @@ namespace C1.Win.XmlEditor.Internal
                 if (element.CreateMethod == CreateElementMethod.ReplaceContent)
                 {
                   _isSingleAction = true;
-                  element.CopyFrom(this);
+                  CopyFrom(element);
                 }
             }
             break;
@@ -995,7 +995,7 @@ namespace C1.Win.XmlEditor.Internal
             {
               if (element.CreateMethod == CreateElementMethod.ReplaceContent)
               {
-                element.CopyFrom(this);
+                CopyFrom(element);
                 _isSingleAction = true;
               }
             }
