@@ -154,7 +154,7 @@ namespace C1.Win.XmlEditor.Internal
 			{
 				_writer.WriteEntityRef("nbsp");
 			}
-			_currentLength += alignLevel;
+			_currentLength += Math.Max(alignLevel, 0);
 		}
 
 		private void OutputStartBlockElement(XmlNode node, XmlNodeInfo nodeInfo, int alignLevel)
