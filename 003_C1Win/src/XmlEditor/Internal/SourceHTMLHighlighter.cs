@@ -857,6 +857,7 @@ namespace C1.Win.XmlEditor.Internal
         private string Encode(string experession)
         {
             StringBuilder content = new StringBuilder(experession);
+            content.Replace("&", "&amp;");
 
             //convert all spaces at the end of string to &nbsp;
             for (int i = content.Length - 1; i > 0; i--)
