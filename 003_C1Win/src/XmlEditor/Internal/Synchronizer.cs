@@ -80,7 +80,7 @@ namespace C1.Win.XmlEditor.Internal
 			XmlDocumentFragment cloneDocumentElement = null;
 
             if (_document != null && _document.Document != null &&
-                _document.Document.FirstChild != null) // document isn't empty
+                _document.Document.DocumentElement != null) // document isn't empty
             {
                 try
                 {
