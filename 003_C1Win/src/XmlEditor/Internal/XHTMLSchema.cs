@@ -260,7 +260,7 @@ namespace C1.Win.XmlEditor.Internal
 		/// Registers the node's id in _ids, renaming it when another element already holds it. A
 		/// normal id gets a numeric suffix: "x" becomes "x1", then "x2", and so on. Temporary ids
 		/// (those with PrefixTempID) get a new generated id instead. An empty id is skipped.
-		/// counter &gt; 1 shows that the id was renamed and must be written back.
+		/// A newID that differs from id shows that the id was renamed and must be written back.
 		/// </summary>
 		private void CleanupTagID(XmlElement node)
 		{
@@ -283,7 +283,7 @@ namespace C1.Win.XmlEditor.Internal
 				if (registered)
 				{
 					_ids[newID] = node;
-					if (counter > 1)
+					if (newID != id)
 					{
 						node.SetAttribute( "id", newID );
 					}
@@ -882,7 +882,7 @@ namespace C1.Win.XmlEditor.Internal
 			Attribute cellspacingAttr = new Attribute("cellspacing", Attribute.Type.CDATA, Attribute.Default.Implied, null, null);
 			Attribute cellpaddingAttr = new Attribute("cellpadding", Attribute.Type.CDATA, Attribute.Default.Implied, null, null);
 			Attribute selectedAttr = new Attribute("selected", Attribute.Type.ENUM, Attribute.Default.Implied, "selected", new string[] {"selected"});
-			Attribute spanAttr = new Attribute("span", Attribute.Type.ENUM, Attribute.Default.Implied, "1", null);
+			Attribute spanAttr = new Attribute("span", Attribute.Type.CDATA, Attribute.Default.Implied, "1", null);
 			Attribute abbrAttr = new Attribute("abbr", Attribute.Type.CDATA, Attribute.Default.Implied, null, null);
 			Attribute axisAttr = new Attribute("axis", Attribute.Type.CDATA, Attribute.Default.Implied, null, null);
 			Attribute headersAttr = new Attribute("headers", Attribute.Type.IDREFS, Attribute.Default.Implied, null, null);
