@@ -579,8 +579,8 @@ namespace C1.Win.XmlEditor.Internal
 				}
 
 				// With elementsOnly, non-element nodes are skipped by looping again from them;
-				// null always ends the loop.
-				success = nextNode == null || !elementsOnly || nextNode.NodeType == XmlNodeType.Element;
+				// null or lastNode always ends the loop.
+				success = nextNode == null || nextNode == lastNode || !elementsOnly || nextNode.NodeType == XmlNodeType.Element;
 				if (!success)
 					currentNode = nextNode;
 			}
