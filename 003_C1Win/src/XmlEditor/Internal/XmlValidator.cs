@@ -1647,11 +1647,12 @@ namespace C1.Win.XmlEditor.Internal
                                 newSpan == 1 ? "" : newSpan.ToString());
                         }
 
-                        // Every col after the one that reaches the count is removed, along with
-                        // any other sibling of it.
-                        while (col.NextSibling != null)
+                        // Every later col that shares a parent with the one that reaches the
+                        // count is removed.
+                        for (int j = i + 1; j < cols.Count; ++j)
                         {
-                            col.ParentNode.RemoveChild(col.NextSibling);
+                            if (cols[j].ParentNode == col.ParentNode)
+                                col.ParentNode.RemoveChild(cols[j]);
                         }
                         return;
                     }
