@@ -12,6 +12,7 @@ namespace C1.Win.XmlEditor.ToolStrips
 	{
 		private CommandComboBox _command;
 		private C1XmlEditor _editor;
+		private bool _suppressAction;
 
 		/// <summary>
 		/// ComboBox command.
@@ -65,7 +66,16 @@ namespace C1.Win.XmlEditor.ToolStrips
 		/// </summary>
 		protected virtual void OnEditorChanging()
 		{
-			SelectedIndex = 0;
+			_suppressAction = true;
+			try
+			{
+				if (Items.Count > 0)
+					SelectedIndex = 0;
+			}
+			finally
+			{
+				_suppressAction = false;
+			}
 			UnsubscribeForEditorEvents();
 		}
 
@@ -96,7 +106,8 @@ namespace C1.Win.XmlEditor.ToolStrips
         protected override void OnSelectedIndexChanged(EventArgs e)
 		{
             base.OnSelectedIndexChanged(e);
-			DoComboBoxAction();
+			if (!_suppressAction)
+				DoComboBoxAction();
 		}
 
         /// <summary>
