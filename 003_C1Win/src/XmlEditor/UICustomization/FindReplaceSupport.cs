@@ -177,8 +177,8 @@ namespace C1.Win.XmlEditor.UICustomization
 		internal void Show(bool startWithFindDialog)
 		{
 			// A new dialog starts from the current selection. A dialog that is being reused keeps
-			// its last position.
-			if( needCreateNewDialog )
+			// its last position unless the cached objects were dropped.
+			if( needCreateNewDialog || !fInit )
 			{
 				UpdateLastPosition();
 				UpdateLastRange();
