@@ -282,6 +282,10 @@ namespace C1.Win.XmlEditor.UICustomization
 			{
 				_newValues[tagName] = new StyleItem(tagName, null, null, C1StyleType.Any, state);
 			}
+			else
+			{
+				_newValues.Remove(tagName);
+			}
 		}
 
 		private void SetDecoratedState(string styleName, string styleValue, object value, C1StyleType styleType)
@@ -291,7 +295,7 @@ namespace C1.Win.XmlEditor.UICustomization
 			{
 				_oldValues[key] = _selectedRange.GetStyleValue(styleName);
 			}
-			if (GetValue(null, styleName, styleValue) != value)
+			if (!object.Equals(GetValue(null, styleName, styleValue), value))
 			{
 				if (_newValues.ContainsKey(key))
 				{
@@ -304,7 +308,7 @@ namespace C1.Win.XmlEditor.UICustomization
 			}
 			else
 			{
-				_newValues.Remove(styleName);
+				_newValues.Remove(key);
 			}
 		}
 
