@@ -205,14 +205,14 @@ namespace C1.Win.XmlEditor.UICustomization
 			// last, falls back to the bookmark before it.
 			foreach ( Bookmark bookmark in bookmarks )
 			{
-				if ( needSelect )
+				if ( needSelect && !bookmark.IsRemoved )
 				{
 					bookmark.SetSelected( true );
 					return;
 				}
 
 				// Removed bookmarks are never recorded as previous, so the fallback skips them.
-				if ( currentBookmark == prevBookmark )
+				if ( currentBookmark == bookmark )
 					needSelect = true;
 				else if ( !bookmark.IsRemoved )
 					prevBookmark = bookmark;
