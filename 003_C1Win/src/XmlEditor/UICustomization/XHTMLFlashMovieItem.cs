@@ -43,7 +43,7 @@ namespace C1.Win.XmlEditor.UICustomization
 			// A paragraph wrapping the movie is swapped for its object child; if there is none
 			// _sourceNode becomes null.
 			if ( _sourceNode.Name.Equals( HTMLTag.P ) )
-				_sourceNode = _sourceNode.SelectSingleNode( HTMLTag.Object );
+				_sourceNode = SelectSingleNode( "child::xhtml:" + HTMLTag.Object );
 
 			XmlAttributeCollection attrColl = _sourceNode.Attributes;
 
