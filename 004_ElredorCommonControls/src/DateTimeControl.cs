@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using System.Globalization;
 
 namespace Elredor.Common.Controls
 {
@@ -22,7 +23,8 @@ namespace Elredor.Common.Controls
             {
                 DateTime data_ret = new DateTime();
                 string s = this.Text;
-                if (!DateTime.TryParse(s, out data_ret))
+                if (!DateTime.TryParseExact(s, "dd/MM/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out data_ret)
+                    && !DateTime.TryParse(s, out data_ret))
                 {
                     s = null;
                     data_ret = DateTime.MinValue;
