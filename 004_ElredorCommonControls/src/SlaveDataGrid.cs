@@ -279,6 +279,7 @@ namespace Elredor.Common.Controls
                 // Single quotes are doubled so the text stays inside the quoted DataView filter
                 // literal; "O'Neil" becomes O''Neil.
                 text_auto_filter = text_auto_filter.Replace("'", "''");
+                string text_contains_filter = text.Replace("'", "''");
 
                 //realizamos el filtro en la propiedad
                 try
@@ -310,7 +311,7 @@ namespace Elredor.Common.Controls
                                 // The filter is an OR across all search columns; with columns A
                                 // and B and text x, contains mode yields A like '%x%' OR B like
                                 // '%x%'.
-                                filter += string.Format("{0} like '%{1}%'", column, text_auto_filter);
+                                filter += string.Format("{0} like '%{1}%'", column, text_contains_filter);
                             }
                             else
                             {
@@ -353,16 +354,15 @@ namespace Elredor.Common.Controls
             //filtramos...
             if (show && datos != null && datos.Count > 0 && master.Focused)
             {
-                if (master.Text.Trim() == string.Empty)
+                if (master.Text.Trim() == string.Empty && !ShowAllRowsOnEmptyControl)
                     show = false;
 
                 //si la propiedad sólo tiene una fila, significa que el texto del control es igual al valor
                 //de esa columna, luego es absurdo mostrar la grid....
                 if (datos.Count == 1)
                 {
-                    // This cast needs the value column to hold strings; a numeric or DBNull value
-                    // makes it throw.
-                    show = (string)datos[0][e.Columna_valor] != master.Text;
+                    // The value is converted to text, so numeric or DBNull values compare as strings.
+                    show = Convert.ToString(datos[0][e.Columna_valor]) != master.Text;
                 }
             }
             else
@@ -486,7 +486,10 @@ namespace Elredor.Common.Controls
                 if (master != null && master.Focus())
                 {
                     master.SelectionStart = master.Text.Length;
-                    SendKeys.Send(e.KeyChar.ToString());
+                    string key = e.KeyChar.ToString();
+                    if ("+^%~(){}[]".IndexOf(e.KeyChar) >= 0)
+                        key = "{" + key + "}";
+                    SendKeys.Send(key);
                 }
             }
         }
