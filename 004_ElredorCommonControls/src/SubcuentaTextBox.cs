@@ -94,7 +94,7 @@ namespace Elredor.Common.Controls
                 default:
                     // Oemtilde is allowed together with letters, so it is also accepted only when
                     // AllowCharacters is set.
-                    if ((e.KeyData >= Keys.A && e.KeyData <= Keys.Z) || (e.KeyData == Keys.Oemtilde))
+                    if ((e.KeyCode >= Keys.A && e.KeyCode <= Keys.Z) || (e.KeyCode == Keys.Oemtilde))
                     {
                         _special = AllowCharacters;
                     }
