@@ -86,6 +86,8 @@ namespace Elredor.NavegaDoc.BusinessRules
                                         document_image.SelectActiveFrame(current_document_frames, 0);
                                         //Copiar la imagen primera del documento
                                         AddPageImage(new_document, (Bitmap)document_image);
+                                        for (int i = 1; i < animated_document_counter; i++)
+                                            AddPageImage(new_document, null);
                                     }
                                     //Marcar el documento como "Con procesamiento de páginas pendiente"
                                     if (animated_document_counter > 1)
@@ -149,6 +151,8 @@ namespace Elredor.NavegaDoc.BusinessRules
                                             AddPageImage(new_document, page_bmp);
                                             page_bmp.Dispose();
                                         }
+                                        for (int i = 1; i < animated_document_counter; i++)
+                                            AddPageImage(new_document, null);
                                     }
                                     //Marcar el documento como "Con procesamiento de páginas pendiente"
                                     if (animated_document_counter > 1)
