@@ -232,6 +232,10 @@ namespace Elredor.NavegaDoc.BusinessRules
             {
                 // Se realiza la operación
                 block = _working_repository.LockDocument(guid_document);
+                if (!block)
+                {
+                    return false;
+                }
                 XElement doc = _working_repository.Query(guid_document);
                 if (doc != null)
                 {
