@@ -112,8 +112,14 @@ namespace Elredor.NavegaDoc.BusinessRules
                     XElement head__client__description = head__client.Element("SECTION_HEAD_CLIENT_DESCRIPTION");
                     XElement head__client__URLWeb = head__client.Element("SECTION_HEAD_CLIENT_URLWEB");
 
-                    writeXmlNode(myXmlTextWriter, "SECTION_HEAD_CLIENT_DESCRIPTION", head__client__description.Element("SECTION_HEAD_CLIENT_DESCRIPTION_FIELD").Value.ToString().Trim());
-                    writeXmlNode(myXmlTextWriter, "SECTION_HEAD_CLIENT_URLWEB", head__client__URLWeb.Element("SECTION_HEAD_CLIENT_URLWEB_FIELD").Value.ToString().Trim());
+                    if (head__client__description != null)
+                    {
+                        writeXmlNode(myXmlTextWriter, "SECTION_HEAD_CLIENT_DESCRIPTION", head__client__description.Element("SECTION_HEAD_CLIENT_DESCRIPTION_FIELD").Value.ToString().Trim());
+                    }
+                    if (head__client__URLWeb != null)
+                    {
+                        writeXmlNode(myXmlTextWriter, "SECTION_HEAD_CLIENT_URLWEB", head__client__URLWeb.Element("SECTION_HEAD_CLIENT_URLWEB_FIELD").Value.ToString().Trim());
+                    }
                 }
 
                 if (head__invoice != null)
@@ -168,7 +174,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                         // Each matched field element is iterated by its child nodes, so one level
                         // below SECTION_HEAD_SUPPLIER_FIELD is read, and each child must itself
                         // hold the LABEL, TYPE and VALUE elements.
-                        foreach (XElement field in arrayField.Nodes())
+                        foreach (XElement field in arrayField.Elements())
                         {
                             XElement head__supplier__fields__label = field.XPathSelectElement("SECTION_HEAD_SUPPLIER_FIELD_LABEL");
                             XElement head__supplier__fields__type = field.XPathSelectElement("SECTION_HEAD_SUPPLIER_FIELD_TYPE");
