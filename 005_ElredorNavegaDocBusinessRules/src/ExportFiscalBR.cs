@@ -71,9 +71,8 @@ namespace Elredor.NavegaDoc.BusinessRules
 
                     if (!ValidarFecha(_d, yearFilter))
                     {
-                        // The key is the document type, not the guid. Dictionary.Add throws
-                        // ArgumentException when a second flagged document has the same type.
-                        to_disable_guids.Add(type, "FechaIncoherente");
+                        // The key is the document guid.
+                        to_disable_guids.Add(document_guid, "FechaIncoherente");
                     }
                 }
             }
@@ -158,7 +157,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                     var xmlTaxesWithheld = DocumentInvoiceWrapper.GetTaxesWithheld(xmlAccounting);
 
                     xDocument.Add(new XElement("GUID", a_guid));
-                    xDocument.Add(new XElement("Empresaid", officeTown));
+                    xDocument.Add(new XElement("Empresaid", id));
                     xDocument.Add(new XElement("Fecha", DocumentInvoiceWrapper.GetInvoiceDate(xmlAccounting)));
                     // PadLeft right-aligns the number in 12 characters. "123" becomes nine spaces
                     // followed by "123". Numbers of 12 or more characters pass through unchanged.
@@ -412,7 +411,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                         // Both sides of the comparison go through forceDecimalFormat, so equal
                         // bases render identically. Only the first Bases with that BaseImponible
                         // is a candidate.
-                        var xpath = string.Format("(.//Bases[BaseImponible={0}])[1]", forceDecimalFormat(taxItem.Element("TaxableBase").Value.ToString()));
+                        var xpath = string.Format("(.//Bases[BaseImponible='{0}'])[1]", forceDecimalFormat(taxItem.Element("TaxableBase").Value.ToString()));
 
                         foreach (var tax in bases2.XPathSelectElements(xpath))
                         {
@@ -422,8 +421,8 @@ namespace Elredor.NavegaDoc.BusinessRules
                             {
                                 tax.Add(new XElement("PorCentReten", forceDecimalFormat(DocumentInvoiceWrapper.GetTaxRate(taxItem))));
                                 tax.Add(new XElement("TotalRetenida", forceDecimalFormat(DocumentInvoiceWrapper.GetTaxAmount(taxItem))));
-                                // forceDecimalFormat with false uses the integer-only signed
-                                // formatter, not the decimal parser.
+                                // forceDecimalFormat with false uses the signed formatter's
+                                // second format set.
                                 tax.Add(new XElement("BaseImpRetenida", forceDecimalFormat(dr["BaseImpRetenida"].ToString(), false)));
                                 tax.Add(new XElement("PaseContaImpAj", formatDate(dr["PaseContaImpAj"].ToString())));
                                 break;
@@ -555,21 +554,20 @@ namespace Elredor.NavegaDoc.BusinessRules
         }
 
         /// <summary>
-        /// Only whole integers are accepted; anything else, such as "4.5" or "", returns empty
-        /// text. The value is incremented by one before formatting.
+        /// The value is parsed as a decimal; text that does not parse, such as "", returns empty
+        /// text.
         /// </summary>
         private string forceDecimalFormat(string strDecimal, bool addSignedSign) {
             // The format sections are positive;negative;zero. The negative section has no minus
             // sign, so the sign shows only as the trailing character.
             string format = addSignedSign ? "{0:0.00+ ;0.00- ; +;-}" : "{0:0.00+; 0.00-;}";
 
-            int int_value = -1;
-            if (int.TryParse(strDecimal, out int_value)) {
-                int_value = int_value + 1;
-                // With the sign on, "4" gives 5, written "5.00+ ". "-3" gives -2, written "2.00-
-                // ". "-1" gives 0, written " +". The decimal separator follows the current
+            decimal dec_value = 0;
+            if (forceDecimalFormat(strDecimal, out dec_value)) {
+                // With the sign on, "4" is written "4.00+ ". "-3" is written "3.00-
+                // ". "0" is written " +". The decimal separator follows the current
                 // culture.
-                strDecimal = string.Format(format, int_value);
+                strDecimal = string.Format(format, dec_value);
                 return strDecimal;
             }
             return string.Empty;
