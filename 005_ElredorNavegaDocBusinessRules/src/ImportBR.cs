@@ -1101,11 +1101,11 @@ namespace Elredor.NavegaDoc.BusinessRules
                 Neutral_BBDD.consulta(consulta, dtCompanies);
 
                 DataRow[] rowsCompany;
-                rowsCompany = dtCompanies.Select(string.Format(g.ap(-65741053), guid_empresa_result));
+                rowsCompany = dtCompanies.Select(string.Format(g.ap(-65741053), guid_empresa_result.Replace("'", "''")));
 
                 if (rowsCompany.Length == 0)
                 {
-                    rowsCompany = dtCompanies.Select(string.Format(g.ap(-65741022), guid_empresa_applicacion));
+                    rowsCompany = dtCompanies.Select(string.Format(g.ap(-65741022), guid_empresa_applicacion.Replace("'", "''")));
 
                     if (rowsCompany.Length == 0)
                     {
@@ -1115,13 +1115,13 @@ namespace Elredor.NavegaDoc.BusinessRules
                     {
                         string guidCompany = rowsCompany[0][g.ap(-65742648)].ToString();
 
-                        consulta = string.Format(g.ap(-65742625), guid_empresa_result, guidCompany);
+                        consulta = string.Format(g.ap(-65742625), guid_empresa_result.Replace("'", "''"), guidCompany);
                         Neutral_BBDD.ejecutaCommando(consulta);
 
-                        consulta = string.Format(g.ap(-65742683), guid_empresa_result, guidCompany);
+                        consulta = string.Format(g.ap(-65742683), guid_empresa_result.Replace("'", "''"), guidCompany);
                         Neutral_BBDD.ejecutaCommando(consulta);
 
-                        consulta = string.Format(g.ap(-65742838), guid_empresa_result, guidCompany);
+                        consulta = string.Format(g.ap(-65742838), guid_empresa_result.Replace("'", "''"), guidCompany);
                         Neutral_BBDD.ejecutaCommando(consulta);
 
                     }
@@ -1419,10 +1419,10 @@ namespace Elredor.NavegaDoc.BusinessRules
 
                 if (string.IsNullOrEmpty(codigo))
                 {
-                    break;
+                    continue;
                 }
 
-                DataRow[] existentes = storedAccounts.Select(string.Format(g.ap(-65744147), codigo));
+                DataRow[] existentes = storedAccounts.Select(string.Format(g.ap(-65744147), codigo.Replace("'", "''")));
 
                 if (existentes.Length > 0)
                 {
@@ -1508,11 +1508,11 @@ namespace Elredor.NavegaDoc.BusinessRules
             string rowFilter = formatFileInfo.RowFilter;
             string codigo = cuenta[g.ap(-65747934)].ToString().Trim();
             DataTable formatTable = formatFileInfo.ToTable();
-            string filter = string.Format(rowFilter + g.ap(-65745783), codigo);
+            string filter = string.Format(rowFilter + g.ap(-65745783), codigo.Replace("'", "''"));
             DataRow[] formatRows = formatTable.Select(filter);
 
             DataTable storedFormat = new DataTable();
-            Neutral_BBDD.consulta(string.Format(g.ap(-65745731), idEjercicio, codigo), storedFormat);
+            Neutral_BBDD.consulta(string.Format(g.ap(-65745731), idEjercicio, codigo.Replace("'", "''")), storedFormat);
 
             foreach (DataRow formatRow in formatRows)
             {
@@ -1836,7 +1836,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             Neutral_BBDD.ejecutaCommando(sql, BuildCompanyOwnerParameters(guidEmpresa, guidSWG, valor, codigoEmpresaAplicacion));
 
             DataTable empresas = new DataTable();
-            Neutral_BBDD.consulta(g.ap(-65735401) + guidEmpresa + g.ap(-65743841), empresas);
+            Neutral_BBDD.consulta(g.ap(-65735401) + guidEmpresa.Replace("'", "''") + g.ap(-65743841), empresas);
 
             idEmpresa = Convert.ToInt32(empresas.Rows[0][g.ap(-65734934)]);
         }
@@ -1920,7 +1920,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 {
                     if (!string.IsNullOrEmpty(ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735138)].ToString()))
                     {
-                        if (ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735138)].ToString() == g.ap(-65745660) || !Convert.ToBoolean(ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735138)]))
+                        if (ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735138)].ToString() == g.ap(-65745660) || (ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735138)].ToString().Trim() != "1" && !Convert.ToBoolean(ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735138)])))
                         {
                             return false;
                         }
@@ -1941,7 +1941,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 {
                     if (!string.IsNullOrEmpty(ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735112)].ToString()))
                     {
-                        if (ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735112)].ToString() == g.ap(-65745660) || !Convert.ToBoolean(ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735112)]))
+                        if (ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735112)].ToString() == g.ap(-65745660) || (ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735112)].ToString().Trim() != "1" && !Convert.ToBoolean(ds.Tables[g.ap(-65735159)].Rows[0][g.ap(-65735112)])))
                         {
                             return false;
                         }
@@ -1957,7 +1957,7 @@ namespace Elredor.NavegaDoc.BusinessRules
         private void SetBookAccountState(string cuenta, string idEjercicio, EstadoRegistro estadoRegistro)
         {
             string estado = Convert.ToInt32(estadoRegistro).ToString();
-            string sql = string.Format(g.ap(-65734716), estado, idEjercicio, cuenta);
+            string sql = string.Format(g.ap(-65734716), estado, idEjercicio, cuenta.Replace("'", "''"));
             Neutral_BBDD.ejecutaCommando(sql);
         }
 
