@@ -68,6 +68,7 @@ namespace Elredor.ContamaticaUtils
 			// All three values start equal, so OCR, user and final values agree until one is
 			// changed.
 			ocrValue = validatorValue = fieldValue = value;
+            this.source = source;
             SemanticRegions = null;
 			this.zone = zone;
 		}
@@ -111,15 +112,13 @@ namespace Elredor.ContamaticaUtils
             row_num = 0;
             real_name = index_name;
             // A trailing "_n" suffix is taken as the repetition number: "Total_2" gives name
-            // "Total" and row 2. Only the first segment is kept as the name, so "Net_Amount_3"
-            // gives "Net".
-            string[] field = index_name.Split('_');
-            if (field.Length > 1)
+            // "Total" and row 2. Everything before the last underscore is kept as the name, so
+            // "Net_Amount_3" gives "Net_Amount".
+            int sep = index_name.LastIndexOf('_');
+            if (sep > 0 && int.TryParse(index_name.Substring(sep + 1), out row_num))
             {
-                // A non-numeric suffix leaves the row number at 0, while the name is still cut at
-                // the first underscore.
-                int.TryParse(field[field.Length - 1], out row_num);
-                real_name = field[0];
+                // A non-numeric suffix leaves the row number at 0 and the name whole.
+                real_name = index_name.Substring(0, sep);
             }
             return true;
         }
