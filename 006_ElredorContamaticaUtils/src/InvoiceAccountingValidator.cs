@@ -226,9 +226,9 @@ namespace Elredor.ContamaticaUtils
 
 
         /// <summary>
-        /// A group that is wholly empty, or has no readable taxable base, is not checked and
-        /// returns None. all_accounts and tax_group_data's amount are not used to choose
-        /// candidates.
+        /// A group that has data but no readable taxable base is not checked and returns None.
+        /// A wholly empty group is checked only for a superfluous account. all_accounts and
+        /// tax_group_data's amount are not used to choose candidates.
         /// </summary>
         public static ValidationResult.ErrorType ValidateNetAmountAccount(
             AccountingExpert accounting_expert,
@@ -248,10 +248,10 @@ namespace Elredor.ContamaticaUtils
             bool group_is_empty = IsEmptyBaseImponibleStruct(tax_group_data);
 
             //Caso2: Grupo completamente vacio y Cuenta != 0 =>Error SUPERFLUOUS 
-            if (!group_is_empty && taxable_amount != -1m)
+            if (group_is_empty || taxable_amount != -1m)
             {
                 //obtenemos las cuentas candidatas
-                DataView candidate_accounts = GetSubcuentasIngresoGasto(accounting_expert, third_party, invoice_type, total_account_code);
+                DataView candidate_accounts = group_is_empty ? null : GetSubcuentasIngresoGasto(accounting_expert, third_party, invoice_type, total_account_code);
                 //Validamos
                 et = ValidateTaxgroupAccount(
                     tax_group_data,
@@ -266,8 +266,8 @@ namespace Elredor.ContamaticaUtils
         }
 
         /// <summary>
-        /// The VAT account is checked only when the group has a parsed VAT percentage. That
-        /// percentage selects the candidate accounts. third_party is not used.
+        /// The VAT account is checked only when the group has a parsed VAT percentage or is wholly
+        /// empty. That percentage selects the candidate accounts. third_party is not used.
         /// </summary>
         public static ValidationResult.ErrorType ValidateVatRateAccount(
             AccountingExpert accounting_expert,
@@ -285,10 +285,10 @@ namespace Elredor.ContamaticaUtils
             bool group_is_empty = IsEmptyBaseImponibleStruct(tax_group_data);
 
             //Caso2: Grupo completamente vacio y Cuenta != 0 =>Error SUPERFLUOUS 
-            if (!group_is_empty && vat != -1m)
+            if (group_is_empty || vat != -1m)
             {
                 //obtenemos las cuentas candidatas
-                DataView candidate_accounts = GetSubcuentasIva(accounting_expert, tax_group_data, invoice_type, total_account_code);
+                DataView candidate_accounts = group_is_empty ? null : GetSubcuentasIva(accounting_expert, tax_group_data, invoice_type, total_account_code);
                 //Validamos
                 et = ValidateTaxgroupAccount(
                     tax_group_data,
@@ -303,8 +303,9 @@ namespace Elredor.ContamaticaUtils
         }
 
         /// <summary>
-        /// The surcharge account is checked only when porcentaje_recequiv was parsed. With no
-        /// surcharge the result is None, even if an account is present.
+        /// The surcharge account is checked only when porcentaje_recequiv was parsed or the group
+        /// is wholly empty. In a non-empty group with no surcharge the result is None, even if an
+        /// account is present.
         /// </summary>
         public static ValidationResult.ErrorType ValidateRecAccount(
             AccountingExpert accounting_expert,
@@ -322,10 +323,10 @@ namespace Elredor.ContamaticaUtils
             bool group_is_empty = IsEmptyBaseImponibleStruct(tax_group_data);
 
             //Caso2: Grupo completamente vacio y Cuenta != 0 =>Error SUPERFLUOUS 
-            if (!group_is_empty && rec != -1m)
+            if (group_is_empty || rec != -1m)
             {
                 //obtenemos las cuentas candidatas
-                DataView candidate_accounts = GetSubcuentasRecargo(accounting_expert, tax_group_data, invoice_type, total_account_code);
+                DataView candidate_accounts = group_is_empty ? null : GetSubcuentasRecargo(accounting_expert, tax_group_data, invoice_type, total_account_code);
                 //Validamos
                 et = ValidateTaxgroupAccount(
                     tax_group_data,
@@ -340,8 +341,8 @@ namespace Elredor.ContamaticaUtils
         }
 
         /// <summary>
-        /// The withholding account is checked only when porcentaje_retencion was parsed. Its
-        /// candidates come from getCuentaRetencion.
+        /// The withholding account is checked only when porcentaje_retencion was parsed or the
+        /// group is wholly empty. Its candidates come from getCuentaRetencion.
         /// </summary>
         public static ValidationResult.ErrorType ValidateDiscountAccount(
             AccountingExpert accounting_expert,
@@ -359,10 +360,10 @@ namespace Elredor.ContamaticaUtils
             bool group_is_empty = IsEmptyBaseImponibleStruct(tax_group_data);
 
             //Caso2: Grupo completamente vacio y Cuenta != 0 =>Error SUPERFLUOUS 
-            if (!group_is_empty && disccount != -1m)
+            if (group_is_empty || disccount != -1m)
             {
                 //obtenemos las cuentas candidatas
-                DataView candidate_accounts = GetSubcuentasRetencion(accounting_expert, tax_group_data, invoice_type, total_account_code);
+                DataView candidate_accounts = group_is_empty ? null : GetSubcuentasRetencion(accounting_expert, tax_group_data, invoice_type, total_account_code);
                 //Validamos
                 et = ValidateTaxgroupAccount(
                     tax_group_data,
