@@ -206,9 +206,11 @@ namespace Elredor.ContamaticaUtils
                 FieldInfo base_imponible_fi = invoice_data.FindByName("BASEIMPONIBLE");
                 if (base_imponible_fi != null && !string.IsNullOrEmpty(base_imponible_fi.Value))
                 {
-                    // Decimal.Parse throws on text it cannot read, unlike the TryParse used by the
-                    // other validator.
-                    base_imponible = Decimal.Parse(base_imponible_fi.Value);
+                    // Text that cannot be read leaves the limit at Decimal.MaxValue, as the other
+                    // validator's TryParse does.
+                    Decimal parsed_base_imponible;
+                    if (Decimal.TryParse(base_imponible_fi.Value, out parsed_base_imponible))
+                        base_imponible = parsed_base_imponible;
                 }
                 
                 // PORCENTAJERETGARANTIA
