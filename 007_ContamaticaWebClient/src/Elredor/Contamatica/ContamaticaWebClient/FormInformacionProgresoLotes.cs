@@ -564,6 +564,10 @@ namespace Elredor.Contamatica.ContamaticaWebClient
                     // 38 pixels. Integer math truncates.
                     rectangle.Width = rectangle.Width * progreso / 100;
                     e.Graphics.DrawImage(myBitmap, rectangle);
+                    colourBrush.Dispose();
+                    bsGraphic.Dispose();
+                    myBitmap.Dispose();
+                    pen.Dispose();
 
                     e.Text = string.Format("{0}%", progreso);
                     
