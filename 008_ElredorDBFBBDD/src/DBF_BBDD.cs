@@ -56,11 +56,12 @@ namespace Elredor.DBF_BBDD
         }
 
         /// <summary>
-        /// Only suppresses finalization; it does not close the connection, so callers must call
-        /// disconnectDataBase before Dispose.
+        /// Closes the connection, rolling back any pending transaction, and suppresses
+        /// finalization.
         /// </summary>
         public void Dispose()
         {
+            closeDataBase();
             GC.SuppressFinalize(this);
         }
         private void closeDataBase()
@@ -231,9 +232,17 @@ namespace Elredor.DBF_BBDD
                 // Zero means no time limit, so a slow query blocks the caller indefinitely.
                 dataCommand.CommandTimeout = 0;
                 dataAdapter.SelectCommand = dataCommand;
-                // If Fill throws, a transaction started here stays open until the next
-                // startTransaction or disconnect rolls it back.
-                dataAdapter.Fill(dataResult);
+                // If Fill throws, a transaction started here is rolled back.
+                try
+                {
+                    dataAdapter.Fill(dataResult);
+                }
+                catch
+                {
+                    if (tran)
+                        rollbackTransaction();
+                    throw;
+                }
             }
             if (tran)
             {
@@ -266,7 +275,16 @@ namespace Elredor.DBF_BBDD
                 cmd.CommandTimeout = 0;
                 // Returns the first column of the first row, or null when the script yields no
                 // rows.
-                result = cmd.ExecuteScalar();
+                try
+                {
+                    result = cmd.ExecuteScalar();
+                }
+                catch
+                {
+                    if (tran)
+                        rollbackTransaction();
+                    throw;
+                }
                 cmd.Dispose();
             }
             if (tran)
@@ -290,7 +308,16 @@ namespace Elredor.DBF_BBDD
             using (OleDbCommand cmd = new OleDbCommand(sqlCommand, _dataBase, _transaction))
             {
                 cmd.CommandTimeout = 0;
-                cmd.ExecuteNonQuery();
+                try
+                {
+                    cmd.ExecuteNonQuery();
+                }
+                catch
+                {
+                    if (tran)
+                        rollbackTransaction();
+                    throw;
+                }
                 cmd.Dispose();
             }
             if (tran)
@@ -325,7 +352,16 @@ namespace Elredor.DBF_BBDD
                         cmdQuery.Parameters.AddWithValue(i.ToString(), parameters[i]);
                 }
                 cmdQuery.CommandTimeout = 0;
-                cmdQuery.ExecuteNonQuery();
+                try
+                {
+                    cmdQuery.ExecuteNonQuery();
+                }
+                catch
+                {
+                    if (tran)
+                        rollbackTransaction();
+                    throw;
+                }
                 cmdQuery.Dispose();
             }
             if (tran)
@@ -402,8 +438,8 @@ namespace Elredor.DBF_BBDD
 
         }
         /// <summary>
-        /// Maps the neutral type to an OleDbType value. Only Decimal and String get a real type;
-        /// Date, DateTime and any other value fall to Empty, leaving the provider to infer the
+        /// Maps the neutral type to an OleDbType value. Decimal, String, Date and DateTime get a
+        /// real type; any other value falls to Empty, leaving the provider to infer the
         /// type.
         /// </summary>
         public int PasoDeParametroA_DBF(DbType tipoDato)
@@ -416,6 +452,7 @@ namespace Elredor.DBF_BBDD
                     return (int)OleDbType.VarChar;
                 case DbType.Date:
                 case DbType.DateTime:
+                    return (int)OleDbType.Date;
                 default:
                     return (int)OleDbType.Empty;
             }

@@ -33,6 +33,7 @@ namespace Elredor.MySQL_BBDD
         /// <summary>Libera los recursos utilizados</summary>
         public void Dispose()
         {
+            releaseHere();
             GC.SuppressFinalize(this);
         }
         //--
