@@ -82,6 +82,7 @@ namespace Elredor.DBF_EXE_BBDD
 			Param_exe.StartInfo.RedirectStandardOutput = true;
 
 			Param_exe.Start();
+			Param_exe.StandardOutput.ReadToEnd();
             Param_exe.WaitForExit();
 
 			result = Param_exe.ExitCode == 0;
