@@ -140,8 +140,9 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
               {
                 image_id_value = image_id_element.Value;
                 image_content_element = image_container.XPathSelectElement( image_content_relative_xpath );
-                // Throws if the id exists but the content xpath selects nothing.
-                image_content_element.Value = String.Empty;
+                // Skipped if the id exists but the content xpath selects nothing.
+                if ( image_content_element != null )
+                  image_content_element.Value = String.Empty;
               }
             }
           }
