@@ -110,7 +110,7 @@ public partial class A3Accounting : IExportacion, IImportacionContable
             //Ahora recorremos periodos de cada una de ellas 
             foreach (DataRow RowPer in ds.Tables["Export_getMaestroContabilidadData_Periodo"].Select("Codigo = '" + Codigo + "'"))
             {
-                int Ano = System.Convert.ToInt32(RowPer["Periodo"]);
+                int Ano = RowPer.Table.Columns.Contains("Periodo") ? System.Convert.ToInt32(RowPer["Periodo"]) : empresa.Periodo;
                 ImportedFile ep = getEmpresaPeriodo(CodigoArchivo, Ano);
                 xmlWriter.WriteStartElement("Export_getMaestroContabilidadData_Periodo");
                 WritePeriodoData(xmlWriter, RowPer);
@@ -858,8 +858,9 @@ public partial class A3Accounting : IExportacion, IImportacionContable
                 ds.Dispose();
               
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(parent, ex.Message, Multilenguaje.Multilenguaje.GetString("144"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
         return null;
@@ -1242,9 +1243,9 @@ public partial class A3Accounting : IExportacion, IImportacionContable
         decimal porcentaje = System.Convert.ToDecimal(row[Campo]);
         decimal entero = Math.Truncate(porcentaje);
         decimal decimales = porcentaje - entero;
-        // Here the strip looks for "0." rather than "0,", so with a comma culture the fraction
-        // text is appended unchanged; the integer part is left-padded to 2 digits.
-        string resultado = FormatoIzquierda(entero.ToString(), "0", 2) + "#" + Formato(decimales.ToString().Replace("0.", string.Empty), "0", 2);
+        // Here the strip uses the current culture's decimal separator, so the "0" prefix of the
+        // fraction text is removed in any culture; the integer part is left-padded to 2 digits.
+        string resultado = FormatoIzquierda(entero.ToString(), "0", 2) + "#" + Formato(decimales.ToString().Replace("0" + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, string.Empty), "0", 2);
         return resultado;
     }
 
