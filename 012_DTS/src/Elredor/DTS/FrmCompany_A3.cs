@@ -300,10 +300,10 @@ namespace Elredor.DTS
             }
 
             System.Data.DataView newChannelView = this.accountingData.DefaultView;
-            newChannelView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.ToString());
+            newChannelView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.Replace("'", "''"));
 
             System.Data.DataView newPeriodView = this.channelsData.DefaultView;
-            newPeriodView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.ToString());
+            newPeriodView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.Replace("'", "''"));
 
             frmCompanyDetail fCD = new frmCompanyDetail(newChannelView, newPeriodView, LocalA3());
             if (fCD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -337,10 +337,10 @@ namespace Elredor.DTS
             string companyCode = selRow["EMPRESA"].ToString();
 
             System.Data.DataView newChannelView = this.accountingData.DefaultView;
-            newChannelView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.ToString());
+            newChannelView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.Replace("'", "''"));
 
             System.Data.DataView newPeriodView = this.channelsData.DefaultView;
-            newPeriodView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.ToString());
+            newPeriodView.RowFilter = string.Format("A3ECL_DESCRI = '{0}'", companyCode.Replace("'", "''"));
             
             frmPeriodDetail fPD = new frmPeriodDetail(selRow, newPeriodView);
             if (fPD.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -485,7 +485,7 @@ namespace Elredor.DTS
                 string empCode = periodDR["EMPRESA"].ToString();
                 // A period is kept only if its EMPRESA value matches some company's A3ECL_DESCRI.
                 // AcceptChanges below then drops every row marked deleted.
-                System.Data.DataRow[] accRows = accountingData.Select("A3ECL_DESCRI = '" + empCode + "'");
+                System.Data.DataRow[] accRows = accountingData.Select("A3ECL_DESCRI = '" + empCode.Replace("'", "''") + "'");
                 if (accRows.Length == 0)
                 {
                     periodDR.Delete();
