@@ -65,11 +65,12 @@ namespace Elredor.DTS.Alritra
             FormExportAlritra frm = new FormExportAlritra();
             frm.setXmltoExpot(Data);
             frm.ShowDialog(parent);
-            // The result is written whatever way the form was closed, and the stream is left
-            // positioned at its end.
+            // The result is written whatever way the form was closed, and the stream is
+            // rewound so the caller reads the XML from the start.
             MemoryStream ms = new MemoryStream();
             DataSet ds = frm.GetResult();
             ds.WriteXml(ms);
+            ms.Seek(0, SeekOrigin.Begin);
             return ms;
         }
     }
