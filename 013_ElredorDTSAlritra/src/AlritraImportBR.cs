@@ -225,7 +225,7 @@ namespace Elredor.DTS.Alritra
 
             foreach (DataRow tercero in tercerosTable.Rows)
             {
-                // A party flagged as both client and supplier is imported only as a client. A
+                // A party flagged as both client and supplier is imported in both roles. A
                 // party with neither flag falls through to perceptor.
                 if (Convert.ToBoolean(tercero["Cli_Cliente"]))
                 {
@@ -233,11 +233,11 @@ namespace Elredor.DTS.Alritra
                     // lookup ignores case, so this resolves.
                     AddTerceroComoCliente(importedData, empresa.Company_Id, tercero["Nombre"].ToString(), tercero["NIF"].ToString(), tercero["CODPOSTAL"].ToString(), tercero["Poblacion"].ToString(), tercero["Telefono1"].ToString(), false, 0, tercero["GUID_Tercero"].ToString());
                 }
-                else if (Convert.ToBoolean(tercero["Cli_Proveedor"]))
+                if (Convert.ToBoolean(tercero["Cli_Proveedor"]))
                 {
                     AddTerceroComoProveedor(importedData, empresa.Company_Id, tercero["Nombre"].ToString(), tercero["NIF"].ToString(), tercero["CODPOSTAL"].ToString(), tercero["Poblacion"].ToString(), tercero["Telefono1"].ToString(), false, 0, tercero["GUID_Tercero"].ToString());
                 }
-                else
+                else if (!Convert.ToBoolean(tercero["Cli_Cliente"]))
                 {
                     AddTerceroComoPerceptor(importedData, empresa.Company_Id, tercero["Nombre"].ToString(), tercero["NIF"].ToString(), tercero["CODPOSTAL"].ToString(), tercero["Poblacion"].ToString(), tercero["Telefono1"].ToString(), false, 0, tercero["GUID_Tercero"].ToString());
                 }
