@@ -54,6 +54,12 @@ namespace Elredor.DTS.Contanet
             if (export_account != null)
             {
                 DataRow packageAccount = GetCorrespondingAccount(export_account);
+                if (packageAccount == null)
+                {
+                    base.DialogResult = DialogResult.Cancel;
+                    base.Close();
+                    return;
+                }
 
                 string actualCode = export_account["cuenta"] as string;
                 string packageCode = packageAccount["cuenta"] as string;
