@@ -1088,7 +1088,7 @@ namespace Elredor.DTS.ContaSol
                 DataRow[] taxRows = assentdetail.Select(string.Format(StringTable.ae(-1205064398), row.NUMASIENTO));
                 DataRow[] entryRows = assentdetail.Select(string.Format(StringTable.ae(-1205067029), row.NUMASIENTO));
 
-                if (taxRows.Length > 0)
+                if (taxRows.Length > 0 && thirdPartyRows.Length > 0)
                     sw.WriteLine(createIssuedInvoiceRecord(thirdPartyRows, taxRows, entryRows, thirdPartyRows[0][StringTable.ae(-1205064292)].ToString()));
             }
             sw.Flush(); sw.Close(); fs.Close(); fs.Dispose();
@@ -1153,7 +1153,7 @@ namespace Elredor.DTS.ContaSol
                 DataRow[] taxRows = assentdetail.Select(string.Format(StringTable.ae(-1205064277), row.NUMASIENTO));
                 DataRow[] entryRows = assentdetail.Select(string.Format(StringTable.ae(-1205067029), row.NUMASIENTO));
 
-                if (taxRows.Length > 0)
+                if (taxRows.Length > 0 && thirdPartyRows.Length > 0)
                     sw.WriteLine(createReceivedInvoiceRecord(thirdPartyRows, taxRows, entryRows, thirdPartyRows[0][StringTable.ae(-1205064292)].ToString()));
             }
             sw.Flush(); sw.Close(); fs.Close(); fs.Dispose();
