@@ -33,7 +33,7 @@ namespace FirebirdElredorInstance {
                 u.ExecProcess("SC", "DELETE \"Firebird Server - Elredor\"");
                 // sc needs the space after "binpath=" and "start=". "auto" starts the service with
                 // Windows.
-                u.ExecProcess("SC", "CREATE \"Firebird Server - Elredor\" binpath= \"" + DirInstalazione + "FirebirdElredorInstance.exe\" start= auto");
+                u.ExecProcess("SC", "CREATE \"Firebird Server - Elredor\" binpath= \"\\\"" + DirInstalazione + "FirebirdElredorInstance.exe\\\"\" start= auto");
                 u.ExecProcess("NET", "START \"Firebird Server - Elredor\"");
                 return;
             }
