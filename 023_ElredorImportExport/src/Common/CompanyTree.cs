@@ -103,6 +103,10 @@ namespace Elredor.Import_Export.Common
                 DataRow dataRowRow = (DataRow)row.UserData;
                 // Company_Id is read from period rows too, so both tables need a numeric
                 // Company_Id column.
+                if (dataRowRow.RowState == System.Data.DataRowState.Detached)
+                {
+                    continue;
+                }
                 companyId = Convert.ToInt32(dataRowRow["Company_Id"]);
 
                 if (row[ColSeleccionIndex].ToString() == "0")
@@ -145,8 +149,10 @@ namespace Elredor.Import_Export.Common
                 }
             }
 
-            companyTable = aux.Copy();
-            periodTable = aux2.Copy();
+            companyTable.Clear();
+            companyTable.Merge(aux.Copy());
+            periodTable.Clear();
+            periodTable.Merge(aux2.Copy());
         }
 
         /// <summary>
