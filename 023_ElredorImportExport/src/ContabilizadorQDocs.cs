@@ -1333,6 +1333,7 @@ namespace Elredor.Import_Export
         {
             // The list of data sources is read from the application folder each time the period
             // changes.
+            IContabilizador = null;
             XElement xOrigenes = XElement.Load(AppDomain.CurrentDomain.BaseDirectory + "OrigenesDatos.xml");            
             DataRow Datos_Periodo = this.getPeriodData(periodGuid);            
             if (Datos_Periodo != null)
@@ -1360,9 +1361,8 @@ namespace Elredor.Import_Export
                                         Type typeInterface = type.GetInterface("IContabilizadorQDocs", true);
                                         if (typeInterface != null)
                                         {
-                                            // Any load failure is swallowed. IContabilizador then
-                                            // keeps its earlier value, possibly a plug-in from the
-                                            // previous period.
+                                            // Any load failure leaves IContabilizador empty and is
+                                            // passed on to the caller.
                                             IContabilizador = Activator.CreateInstance(type) as IContabilizadorQDocs;
                                         }
                                     }
@@ -1370,7 +1370,8 @@ namespace Elredor.Import_Export
                             }
                             catch 
                             {
-                                //do nothing
+                                IContabilizador = null;
+                                throw;
                             }
                         }
                     }
