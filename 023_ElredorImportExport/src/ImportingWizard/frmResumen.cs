@@ -261,7 +261,12 @@ namespace Elredor.Import_Export.ImportingWizard
             // The import has ended, whatever its outcome, so the form may be closed again.
             wizardState = WizardState.idle;
             SetState();
-            if (error != null) return;
+            if (error != null)
+            {
+                HideProgressBar();
+                MessageBox.Show(error.Message, Multilenguaje.Multilenguaje.GetString("Atención"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             switch (invoke_id)
             {
