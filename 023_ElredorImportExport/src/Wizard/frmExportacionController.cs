@@ -199,7 +199,7 @@ namespace Elredor.Import_Export.Wizard
 
     public static string ObtenerPathEjecutable()
     {
-      return System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+      return System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
     }
   }
 }
