@@ -2201,6 +2201,8 @@ namespace Elredor.IUContamatica
                     if (nextControl != null && nextControl.TabStop && nextControl.CanFocus)
                     {
                         success = nextControl.Focus();
+                        if (!success)
+                            nextControl = container.GetNextControl(nextControl, forward);
                     }
                     else
                     {
@@ -2224,6 +2226,8 @@ namespace Elredor.IUContamatica
                     if (nextControl != null && nextControl.TabStop && nextControl.CanFocus && nextControl.BackColor == BGColorWrongField)
                     {
                         success = nextControl.Focus();
+                        if (!success)
+                            nextControl = container.GetNextControl(nextControl, forward);
                     }
                     else
                     {
@@ -2506,7 +2510,7 @@ namespace Elredor.IUContamatica
             {
                 ZoomOut();
             }
-            else if (((int)e.KeyCode >= 0x41 && (int)e.KeyCode <= 0x90) && !controls_modified_by_user.Contains(cnt))
+            else if (((int)e.KeyCode >= 0x30 && (int)e.KeyCode <= 0x90) && !controls_modified_by_user.Contains(cnt))
             {
                 controls_modified_by_user.Add(cnt);
             }
