@@ -222,7 +222,7 @@ namespace Elredor.IUContamatica
     /// </summary>
     ~SemanticDocumentViewer()
     {
-      this.Dispose();
+      this.Dispose(false);
     }//void ~SemanticDocumentViewer()
 
     #endregion
@@ -836,10 +836,9 @@ namespace Elredor.IUContamatica
     /// <param name="movement">the scroll movement to perform</param>
     public void DoScroll(ScrollMovement movement)
     {
-      // A value of -1 is clamped to the minimum by ScrollTo, so an axis left at -1 goes to its
-      // start.
-      int vertical=-1;
-      int horizontal=-1;
+      // An axis that the movement does not touch keeps its current scroll value.
+      int vertical=this.VerticalScroll.Value;
+      int horizontal=this.HorizontalScroll.Value;
       // One step is halfway between the small and the large scroll change.
       int vertical_step = (this.VerticalScroll.LargeChange + this.VerticalScroll.SmallChange) / 2;
       int horizontal_step = (this.HorizontalScroll.LargeChange + this.HorizontalScroll.SmallChange) / 2;
@@ -1002,9 +1001,7 @@ namespace Elredor.IUContamatica
       if (image != null && image.CanSeek)
         image.Seek(0, SeekOrigin.Begin);
 
-      // to deallocate the resources for decoding
-      if (_inner_image != null)
-        _inner_image.Dispose();
+      Bitmap old_image = _inner_image;
 
       // generate a standar buffered image for speed and internal cache
       if (image == null || (image.CanSeek && image.Length == 0))
@@ -1019,6 +1016,9 @@ namespace Elredor.IUContamatica
         DrawingHelper.CopyBitmap(_image, srcRect, _inner_image, srcRect);
         _image.Dispose();
       }
+      // to deallocate the resources for decoding
+      if (old_image != null)
+        old_image.Dispose();
       this._fit_to_height = false;
       // Every newly loaded document starts fitted to width; any earlier fit or zoom choice is
       // reset here.
@@ -2092,6 +2092,7 @@ namespace Elredor.IUContamatica
         changed = false;
       else
       {
+        zone.Offset(this.HScroll ? this.HorizontalScroll.Value : 0, this.VScroll ? this.VerticalScroll.Value : 0);
         changed = this.set_zoom(scale * _zoom);
         if (changed)
         {
@@ -2264,9 +2265,10 @@ namespace Elredor.IUContamatica
       if (_visible_fields != null && _visible_fields.Count > 0)
       {
         FieldInfo marker = this.search_major_field();
-        Clipboard.SetText(marker.Value);
+        if (!string.IsNullOrEmpty(marker.Value))
+          Clipboard.SetText(marker.Value);
       }
-      else if (_highlighted_field != null)
+      else if (_highlighted_field != null && !string.IsNullOrEmpty(_highlighted_field.Value))
         Clipboard.SetText(_highlighted_field.Value);
     }
     #endregion
@@ -2325,7 +2327,7 @@ namespace Elredor.IUContamatica
     {
       FieldsArguments e = new FieldsArguments();
       e.Field = search_major_field;
-      this.OnClickOnField(e);
+      this.OnMouseOverField(e);
     }//void ExecMouseOverField(FieldInfo search_major_field)
     
     public virtual void OnMouseOverField(FieldsArguments e)
@@ -2346,7 +2348,7 @@ namespace Elredor.IUContamatica
     {
       FieldsArguments e = new FieldsArguments();
       e.Field = search_major_field;
-      this.OnClickOnField(e);
+      this.OnMouseOutField(e);
     }//void ExecMouseOutField(FieldInfo search_major_field)
     
     public virtual void OnMouseOutField(FieldsArguments e)
