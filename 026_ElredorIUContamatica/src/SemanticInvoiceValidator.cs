@@ -111,7 +111,7 @@ namespace Elredor.IUContamatica
                     // Skips filled fields to land on the first empty one. The loop stops if it
                     // comes back to the starting control, so a form where every field is filled
                     // cannot loop forever.
-                    while ((nextErrorControl != null) && (string.IsNullOrEmpty (nextErrorControl.Text)) && (current_control != nextErrorControl))
+                    while ((nextErrorControl != null) && (!string.IsNullOrEmpty (nextErrorControl.Text)) && (current_control != nextErrorControl))
                     {
                         nextErrorControl = GetNextNormalControl(nextErrorControl, panel_Factura, forward);
                     }
