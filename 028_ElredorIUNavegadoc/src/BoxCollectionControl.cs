@@ -226,8 +226,11 @@ namespace Elredor.IUNavegadoc {
                 // Read only when a match sets retval.
                 int rowIndex = 0;
                 foreach (Row row in _flexControl.Rows ) {
-                    // Assumes every row carries an XElement with a "subtype" attribute.
-                    XElement element = (XElement)row.UserData;
+                    // Rows without UserData are skipped. The others must carry a "subtype" attribute.
+                    XElement element = row.UserData as XElement;
+                    if (element == null) {
+                        continue;
+                    }
                     string itemSubtype = element.Attribute("subtype").Value;
                     if( itemSubtype == subtype ) {
                         rowIndex = row.Index;
@@ -374,7 +377,7 @@ namespace Elredor.IUNavegadoc {
             }
             // Two rows without ids compare equal (both empty), so moving between them raises no
             // event.
-            if (lastName != currentName) {
+            if (lastName != currentName && row != null && row.UserData is XElement) {
                 _currentBox = row;
                 // The copy is emptied of child nodes (image, document_counter) but keeps its
                 // attributes. Listeners therefore get the box attributes only and cannot alter the
@@ -429,11 +432,11 @@ namespace Elredor.IUNavegadoc {
                 return true;
             }
             foreach (Row row in _flexControl.Rows) {
-                // Assumes every row carries an XElement with an "id" attribute.
-                XElement el = (XElement)row.UserData;
-                XAttribute att = el.Attribute("id");
+                // Rows without an XElement or an "id" attribute never match.
+                XElement el = row.UserData as XElement;
+                XAttribute att = el != null ? el.Attribute("id") : null;
 
-                if (att.Value.ToString() == idBox) {
+                if (att != null && att.Value.ToString() == idBox) {
                     row.Grid.RowSel = index;
                     break;
                 }
