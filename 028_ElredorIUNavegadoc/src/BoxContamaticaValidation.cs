@@ -1362,6 +1362,7 @@ namespace Elredor.IUNavegadoc
 
                     //Cargo el documento en el Visor
                     xVisModuleCmtca.AddDocument(document);
+                    m_working_document = document;
 
                     //Selecciono el primer documento del Visor
                     xVisModuleCmtca.SelectDocument(selection_document_guid);
@@ -1835,6 +1836,7 @@ namespace Elredor.IUNavegadoc
                         Dictionary<string,string> multicheckResults = result as Dictionary<string, string>;
 
                         StringBuilder sb = new StringBuilder();
+                        if (multicheckResults != null)
                         foreach (KeyValuePair<string,string> kp in multicheckResults)
                         {
                             sb.AppendLine(
