@@ -297,6 +297,7 @@ namespace Elredor.IUNavegadoc
 			DocumentEnums.Type document_type;
 			document_type = FiltersHelper.GetFilteredDocumentType(current_filters);
 
+			m_filter = current_filters;
 			LoadDocuments(document_type);
 		}
 
@@ -314,7 +315,7 @@ namespace Elredor.IUNavegadoc
 				DocumentEnums.Type filtered_document_type;
 				filtered_document_type = FiltersHelper.GetFilteredDocumentType(filter_values);
 
-				UpdateDocumentInBoxDocument(filter_values, documentGuidList, newEff2Type, filtered_document_type);
+				UpdateDocumentInBoxDocument(filter_values, documentGuidList, filtered_document_type, newEff2Type);
 				// The documents leave the viewer at once. The business rule then updates their
 				// type in the background.
 				this.CloseImageControl.DeleteSelectedDocuments();
