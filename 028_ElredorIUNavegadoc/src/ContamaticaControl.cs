@@ -487,6 +487,8 @@ namespace Elredor.IUNavegadoc
 
             // The returned stream is the lock handle that UnLockBatch later releases.
             FileStream lockFile = contamaticaBR.LockBatch(guidLote);
+            try
+            {
             this.contamaticaBR.WriteLog(string.Format("Se comienza a importar el lote del servidor de contamatica Guid -> {0}" + Environment.NewLine, guidLote));
             DataRow documentosDataEj = null;
             try
@@ -553,8 +555,11 @@ namespace Elredor.IUNavegadoc
             this.contamaticaBR.GenerateRecivedOCRStadistics(documentosDataEj, guidLote, documentosConResultadoOK.Length + documentosConResultadoERROR.Length, documentosConResultadoOK.Length, documentosConResultadoERROR.Length);
 
             this.contamaticaBR.WriteLog(string.Format("Finalizada la importacion del lote Guid-> {0}" + Environment.NewLine, guidLote));
-
-            contamaticaBR.UnLockBatch(lockFile);
+            }
+            finally
+            {
+                contamaticaBR.UnLockBatch(lockFile);
+            }
 
             if (endProcess != null)
             {
