@@ -1136,12 +1136,22 @@ namespace Elredor.IUNavegadoc
         /// <summary>
         /// Runs on the UI thread. callerId is the id given to Invoke ("ListaDocumentos" or
         /// "SaveFiscalContextToDocument"). Results are dropped once the form is hidden, and a
-        /// failed call shows nothing and leaves the form as it is.
+        /// failed call is reported to the user and otherwise leaves the form as it is.
         /// </summary>
         private void InvokeBR(object result, string callerId, Exception error)
         {
             if (!this.Visible) return;
-            if (error != null) return;
+            if (error != null)
+            {
+                MessageBox.Show(this, error.Message, Multilenguaje.Multilenguaje.GetString("NavegaDoc"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                _contamatica_business_rule.WriteLog(error);
+                // A failed save must not keep the document on the skip list, so it can be saved again.
+                if (callerId == "SaveFiscalContextToDocument" && _current_document != null)
+                    _ids_pendientes_grabar.Remove(DocumentWraper.GetGuid(_current_document));
+                if (callerId == "ListaDocumentos")
+                    _splash.Hide();
+                return;
+            }
             switch (callerId)
             {
                 case "ListaDocumentos":

@@ -566,7 +566,7 @@ namespace Elredor.IUNavegadoc
 
         /// <summary>
         /// Completion handler, always run on the UI thread. Results are ignored once the form is
-        /// hidden, and so is any call that ended with an error. In that case the form stays open
+        /// hidden. A call that ended with an error is reported; the form stays open
         /// and the shield progress bar is not hidden here. "storeOCR" either starts the search for
         /// the next document or closes with OK, depending on rtgEdicion.Pressed.
         /// </summary>
@@ -576,7 +576,14 @@ namespace Elredor.IUNavegadoc
                 return;
 
             if (Error != null)
+            {
+                MessageBox.Show(this, Error.Message, Multilenguaje.Multilenguaje.GetString("tituloMensaje"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.contamaticaBR.WriteLog(Error);
+                // A failed save must not keep the document on the skip list, so it can be saved again.
+                if (InvokeID == "storeOCR" && this.documentToLoad != null)
+                    this._noteMissingOCR.Remove(DocumentWraper.GetGuid(this.documentToLoad));
                 return;
+            }
 
             switch (InvokeID)
             {
