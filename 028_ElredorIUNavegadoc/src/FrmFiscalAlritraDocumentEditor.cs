@@ -951,11 +951,10 @@ namespace Elredor.IUNavegadoc
                     SaveToDocumentLocal();
                     break;
                 default:
-                    base.ProcessCmdKey(ref msg, keyData);
-                    break;
+                    return base.ProcessCmdKey(ref msg, keyData);
             }
 
-            return base.ProcessCmdKey(ref msg, keyData);
+            return true;
         }
 
         #endregion

@@ -404,11 +404,10 @@ namespace Elredor.IUNavegadoc
                     StoreOCR();
                     break;
                 default:
-                    base.ProcessCmdKey(ref msg, keyData);
-                    break;
+                    return base.ProcessCmdKey(ref msg, keyData);
             }
 
-            return base.ProcessCmdKey(ref msg, keyData);
+            return true;
         }
 
         public void Movimiento(SemanticDocumentViewer.ScrollMovement tipo_moviemiento)
