@@ -351,6 +351,7 @@ namespace Elredor.IUNavegadoc
         public void Dispose()
         {
             _recycleBinBR.ProcessFinish -= new AsyncInvoker.ProcessFinishHandler(recycleBinBRInvokeResult);
+            base.Dispose();
         }
 
         /// <summary>
