@@ -579,6 +579,11 @@ namespace Elredor.IULanrato
             rbtnUseLocal.Enabled = true;
             rbtnDeleteServer.Enabled = true;
             rbtnDeleteLocal.Enabled = true;
+            if (e.Error != null)
+            {
+                MessageBox.Show(this, e.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             Close();
         }
 

@@ -198,7 +198,7 @@ namespace Elredor.IULanrato
         }
 
         /// <summary>
-        /// Runs on the UI thread. The form closes whatever the outcome of the resolution.
+        /// Runs on the UI thread. The form closes once the resolution has succeeded.
         /// </summary>
         void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -206,6 +206,11 @@ namespace Elredor.IULanrato
             rbtnUseLocal.Enabled = true;
             rbtnDeleteServer.Enabled = true;
             rbtnDeleteLocal.Enabled = true;
+            if (e.Error != null)
+            {
+                MessageBox.Show(this, e.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             this.Close();
         }
