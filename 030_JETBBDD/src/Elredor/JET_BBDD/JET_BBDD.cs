@@ -53,11 +53,12 @@ namespace Elredor.JET_BBDD
         }
 
         /// <summary>
-        /// This only suppresses finalization. Call disconnectDataBase before it so the connection
-        /// is closed and any pending transaction is rolled back.
+        /// Closes the connection, rolling back any pending transaction, and suppresses
+        /// finalization.
         /// </summary>
         public void Dispose()
         {
+            CloseConnection();
             GC.SuppressFinalize(this);
         }
 
@@ -213,9 +214,12 @@ namespace Elredor.JET_BBDD
                 }
                 catch (Exception ex)
                 {
-                    // On failure the transaction opened here is left pending. The next
-                    // startTransaction or disconnectDataBase rolls it back.
+                    // On failure the transaction opened here is rolled back.
                     WriteLog(ex);
+                    if (ownTransaction)
+                    {
+                        rollbackTransaction();
+                    }
                     throw ex;
                 }
             }
@@ -256,6 +260,10 @@ namespace Elredor.JET_BBDD
             catch (Exception ex)
             {
                 WriteLog(ex);
+                if (ownTransaction)
+                {
+                    rollbackTransaction();
+                }
                 throw ex;
             }
             if (ownTransaction)
@@ -293,6 +301,10 @@ namespace Elredor.JET_BBDD
             catch (Exception ex)
             {
                 WriteLog(ex);
+                if (ownTransaction)
+                {
+                    rollbackTransaction();
+                }
                 throw ex;
             }
             if (ownTransaction)
@@ -334,6 +346,10 @@ namespace Elredor.JET_BBDD
             catch (Exception ex)
             {
                 WriteLog(ex);
+                if (ownTransaction)
+                {
+                    rollbackTransaction();
+                }
                 throw ex;
             }
             if (ownTransaction)
@@ -438,6 +454,7 @@ namespace Elredor.JET_BBDD
                 case Enumerados.DbType.Date:
                     return (int)OleDbType.Date;
                 case Enumerados.DbType.DateTime:
+                    return (int)OleDbType.Date;
                 default:
                     return (int)OleDbType.Empty;
             }
