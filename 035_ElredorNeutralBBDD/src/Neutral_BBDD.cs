@@ -140,9 +140,8 @@ namespace Elredor.Neutral_BBDD
         {
             if (servidor == null)
                 return false;
-            // The backend result is ignored, so true only means a backend was present.
-            this.servidor.startTransaction();
-            return true;
+            // The backend result is passed on, so true means the transaction was started.
+            return this.servidor.startTransaction();
         }
         public bool commitTransaction()
         {
