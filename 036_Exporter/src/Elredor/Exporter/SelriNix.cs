@@ -150,11 +150,11 @@ namespace Elredor.Exporter
 						if (invoiceData.Tables[StringTable.j(-192501457)] != null)
 						{
 							DataRow[] lineTaxRows = invoiceData.Tables[StringTable.j(-192501457)].Select("Linea=" + line);
-							string filter = "(";
+							string filter = "ClaveIVA IN (";
 							DataRow[] lineTaxRowsCopy = lineTaxRows;
 							foreach (DataRow lineTaxRow in lineTaxRowsCopy)
 							{
-								filter = filter + "," + lineTaxRow["ClaveIVA"].ToString();
+								filter = filter + (filter.EndsWith("(") ? "" : ",") + "'" + lineTaxRow["ClaveIVA"].ToString().Replace("'", "''") + "'";
 							}
 							filter += ") ";
 							DataRow[] taxRows = invoiceData.Tables["PorIVA"].Select(filter);
@@ -204,6 +204,10 @@ namespace Elredor.Exporter
 									surchargeRow = null;
 								}
 								taxIndex++;
+							}
+							if (!invoiceTable.Columns.Contains("TotalLinea"))
+							{
+								invoiceTable.Columns.Add("TotalLinea");
 							}
 							invoiceRow["TotalLinea"] = lineTotal;
 						}
@@ -262,7 +266,7 @@ namespace Elredor.Exporter
 			};
 			List<ColumnType> columnTypes = new List<ColumnType>
 			{
-				ColumnType.Date, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Number, ColumnType.Number,
+				ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text, ColumnType.Text,
 				ColumnType.Number, ColumnType.Number, ColumnType.Number, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal, ColumnType.Number,
 				ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Number, ColumnType.Decimal, ColumnType.Number,
 				ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal, ColumnType.Number, ColumnType.Decimal,
