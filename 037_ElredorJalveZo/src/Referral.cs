@@ -270,17 +270,19 @@ namespace Elredor.JalveZo
             {
                 if (ex.Source == Resources.LEXREPORT_ERRORLEX)
                 {
-                    // strResult is still empty here, so the token is never cleared in this
-                    // handler.
+                    // The response body is read first so the token error can be detected.
+                    evArg.Resultado.Seek(0, SeekOrigin.Begin);
+                    StreamReader sr = new StreamReader(evArg.Resultado);
+                    strResult = sr.ReadToEnd().Trim();
                     if (strResult.Contains(Resources.TOKEN_ERROR_CONTENIDO))
                     {
                         //Borramos los datos del token, tenemos que volver a hacer el login
                         m_session.Token = string.Empty;
-
-                        StreamReader sr = new StreamReader(evArg.Resultado);
-                        strResult = sr.ReadToEnd().Trim();
                     }
                 }
+
+                if (m_evStatusUpdater != null)
+                    m_evStatusUpdater.Invoke(this, new ReferalEventArg("Error", ex.Message));
             }
         }
     }
