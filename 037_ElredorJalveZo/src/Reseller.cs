@@ -147,6 +147,10 @@ namespace Elredor.JalveZo
                         evStatusUpdater(this, null, strResult);
                     }
                 }
+                else if (evStatusUpdater != null)
+                {
+                    evStatusUpdater(this, null, ex.Message);
+                }
             }
         }
     }
