@@ -235,18 +235,26 @@ namespace Elredor.JalveZo
         /// </summary>
         public Document GetNext()
         {
-            if (_Documents.Count == 0)
+            _lockQueue.WaitOne();
+            try
             {
-                RefreshQueue();
-                return null;
+                if (_Documents.Count == 0)
+                {
+                    RefreshQueue();
+                    return null;
+                }
+                else
+                {
+                    Document sendDocument = null;
+                    sendDocument = _Documents[0];
+                    _Documents.Remove(_Documents[0]);
+                    RefreshQueue();
+                    return sendDocument;
+                }
             }
-            else
+            finally
             {
-                Document sendDocument = null;
-                sendDocument = _Documents[0];
-                _Documents.Remove(_Documents[0]);
-                RefreshQueue();
-                return sendDocument;
+                _lockQueue.ReleaseMutex();
             }
         }
 
