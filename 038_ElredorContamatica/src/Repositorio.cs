@@ -45,8 +45,7 @@ namespace Elredor.Contamatica
         {
             string sPathFicheroUsuario = CombinarRuta(ObtenerPathFicherosUsuario(), nombre);
 
-            EscribirFichero(sPathFicheroUsuario, contenido);
-            return true;
+            return EscribirFichero(sPathFicheroUsuario, contenido);
         }
 
         public bool LeerFicheroUsuario(string nombre, System.IO.Stream contenido)
@@ -149,9 +148,7 @@ namespace Elredor.Contamatica
         {
             string sPathFicheroBandejaSalida = CombinarRuta(ObtenerPathBandejaSalidaLote(idLote), nombre);
 
-            EscribirFichero(sPathFicheroBandejaSalida, contenido);
-
-            return true;
+            return EscribirFichero(sPathFicheroBandejaSalida, contenido);
         }
 
         public bool ObtenerFicheroBandejaSalida(string idLote, string nombre, System.IO.Stream contenido)
@@ -406,11 +403,11 @@ namespace Elredor.Contamatica
                 }
                 catch
                 {
-
+                    return false;
                 }
             }
-            // Errors while opening or copying are swallowed and true is still returned, so callers
-            // cannot tell whether the file was written.
+            // Errors while opening or copying give false, so callers can tell whether the file
+            // was written.
             return true;
         }
 
