@@ -95,8 +95,9 @@ namespace LorviTec
                     newPermissionSet.Assert();
 
                     sc.Start();
-                    // With no timeout this call waits until the service reports Running.
-                    sc.WaitForStatus(ServiceControllerStatus.Running);
+                    // This call waits up to 30 seconds (the default service start timeout) for the
+                    // service to report Running, and throws if it does not.
+                    sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 }
                 else
                 {
