@@ -1527,7 +1527,7 @@ namespace Elredor.SubasientosLogic
             while (posicion >= 0)
             {
                 // Advances the last group that still has untried combinations, like the rightmost
-                // digit of an odometer. Groups to its right keep their current position. The
+                // digit of an odometer. Groups to its right reset to 0. The
                 // method returns false once every group is at its last combination.
                 int posicionActual = listaCombinatorias[posicion].posicionEltoDeListaACombinar;
                 int posicionUltima = listaCombinatorias[posicion].listaCombinaciones.Count - 1;
@@ -1536,6 +1536,13 @@ namespace Elredor.SubasientosLogic
                     tipoCombinatoria combinatoria = listaCombinatorias[posicion];
                     combinatoria.posicionEltoDeListaACombinar = combinatoria.posicionEltoDeListaACombinar + 1;
                     listaCombinatorias[posicion] = combinatoria;
+                    for (int i = posicion + 1; i < listaCombinatorias.Count; i++)
+                    {
+                        tipoCombinatoria siguiente = listaCombinatorias[i];
+                        siguiente.posicionEltoDeListaACombinar = 0;
+                        listaCombinatorias[i] = siguiente;
+                    }
+
                     return true;
                 }
 
@@ -1592,13 +1599,17 @@ namespace Elredor.SubasientosLogic
 
             List<tipoSumaImporte> combinaciones = listaCombinatorias[posicion].listaCombinaciones;
             int posicionElto = listaCombinatorias[posicion].posicionEltoDeListaACombinar;
-            // Stops going deeper once any apunte already chosen has been taken. In that case this
-            // branch produces nothing, and the search for this starting state simply ends.
+            // Stops going deeper once any apunte already chosen has been taken. In that case the
+            // search moves on to the next selection.
             if (ApuntesCombinacionLibres(idsCombinados, listaApuntes))
             {
                 // Ids are prepended, so the string is built in reverse group order and ends with a
                 // trailing separator from the first call's empty idsCombinados.
                 BuscarCombinacion(posicion + 1, importe + combinaciones[posicionElto].debemenoshaberEltosCombinados, combinaciones[posicionElto].eltosCombinados + StringLookup.j(-1560411464) + idsCombinados, listaApuntes, laTablaApuntes);
+            }
+            else if (SiguienteCombinacion())
+            {
+                BuscarCombinacion(0, 0, string.Empty, listaApuntes, laTablaApuntes);
             }
         }
         /// <summary>
