@@ -497,11 +497,11 @@ namespace Elredor.SubasientosLogic
         {
             get
             {
-                if (_subasiento_Fecha.ToString() == "0/0/0000 0:00:00")
+                if (_subasiento_Fecha == DateTime.MinValue)
                 {
                     if (_filaSubasiento != null)
                     {
-                        if (_filaSubasiento[ColumnDB._col_Fecha] == null)
+                        if (_filaSubasiento[ColumnDB._col_Fecha] == DBNull.Value)
                         {
                             return DateTime.Now;
                         }
