@@ -64,7 +64,13 @@ namespace Elredor.ThirdPartybridge
 					exception = e;
 				}
 
-				WriteLog(e);
+				try {
+					WriteLog(e);
+				}
+				catch(Exception)
+				{
+					//Logging failure must not prevent the finish event
+				}
 			}
 
 			AsyncInvokerEventArgs args = new AsyncInvokerEventArgs(invokerResult, job.call_id, job.parameters, exception);
