@@ -922,7 +922,7 @@ namespace Elredor.LanratoClient
             for (int index = 1; index <= pages_count; index++)
             {
                 XElement actual_document = Common.repository.Query(document_id);
-                XElement page = DocumentWraper.GetPage(document, index);
+                XElement page = DocumentWraper.GetPage(actual_document, index);
                 var guid = DocumentPageWrapper.GetGuid(page);
                 Stream stream = GetElement(guid, document_id, SourceLocation.Server);
                 if (stream != null)
