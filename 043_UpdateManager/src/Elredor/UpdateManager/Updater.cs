@@ -79,7 +79,7 @@ namespace Elredor.UpdateManager
             web_helper = new WebWrapper(SERVER_URL_UPDATE);
             web_helper.OnCambioPeticion += new EventHandler<ArgumentoProgresoPeticionWebService>(web_helper_OnCambioPeticion);
 
-            log_file = new FileStream(GetLogFilename(), FileMode.Append, FileAccess.Write);
+            log_file = new FileStream(GetLogFilename(), FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
         }
 
 
@@ -119,7 +119,7 @@ namespace Elredor.UpdateManager
             {
                 product_name = process_info.FileName;
             }
-            string arguments = string.Format(@"{1} {0}", process_info.FileName, product_name);
+            string arguments = string.Format("\"{1}\" \"{0}\"", process_info.FileName, product_name);
             Log(string.Format("Iniciando instalador: {0} {1}", UPDATE_EXE_FILENAME, arguments));
             log_file.Close();
 
@@ -143,7 +143,7 @@ namespace Elredor.UpdateManager
             {
                 Log("Comprobando si existe nueva versión en el servidor.");
                 status = CheckStatus.CheckingVersion;
-                string filename = string.Format( FILENAME_MASK, Path.GetFileNameWithoutExtension(product_name) , process_info.ProductVersion.Substring(0, 8));
+                string filename = string.Format( FILENAME_MASK, Path.GetFileNameWithoutExtension(product_name) , process_info.ProductVersion.Substring(0, Math.Min(8, process_info.ProductVersion.Length)));
                 Log(filename);
                 web_helper.InvocarAsincrono(Acciones.GET, FILE_SERVER_PATH, filename, (Stream)null, ContentType.XML, status);
             }
@@ -494,7 +494,7 @@ namespace Elredor.UpdateManager
                 string arguments = string.Empty;
                 foreach (var arg in Environment.GetCommandLineArgs())
                 {
-                    if ( arg == Path.GetFileName(Application.ExecutablePath) )
+                    if ( arg == Environment.GetCommandLineArgs()[0] )
                     {
                         //No lo añadimos
                     }
@@ -910,8 +910,20 @@ namespace Elredor.UpdateManager
 
         private Version GetLocalFileVersion(string file_path)
         {
-            AssemblyName file_name = AssemblyName.GetAssemblyName(file_path);
-            return file_name.Version;
+            try
+            {
+                AssemblyName file_name = AssemblyName.GetAssemblyName(file_path);
+                return file_name.Version;
+            }
+            catch (FileNotFoundException)
+            {
+                return new Version(0, 0, 0, 0);
+            }
+            catch (BadImageFormatException)
+            {
+                FileVersionInfo info = FileVersionInfo.GetVersionInfo(file_path);
+                return new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
+            }
         }
         #endregion
 
