@@ -178,6 +178,10 @@ namespace Elredor.Controls
             // The old border is painted out first, so the rotated bitmap does not carry it to a
             // new edge.
             this.SetUnselected();
+            if (this.localOriginalImage == null)
+            {
+                this.SetThumbBackground();
+            }
 
             Graphics graph = this.CreateGraphics();
             graph.Clear(Color.FromArgb(234, 241, 250));
@@ -419,7 +423,10 @@ namespace Elredor.Controls
                     // Generate Bitmap
                     if (stream != null)
                     {
-                        this.localOriginalImage = Image.FromStream(stream);
+                        using (Image streamImage = Image.FromStream(stream))
+                        {
+                            this.localOriginalImage = new Bitmap(streamImage);
+                        }
                         stream.Close();
                         stream.Dispose();
                     }
