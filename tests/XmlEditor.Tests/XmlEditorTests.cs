@@ -154,5 +154,51 @@ namespace XmlEditor.Tests
 				Assert.Contains("<span class=\"c1_tag_inv\">&lt;blink&gt;</span>there<span class=\"c1_tag_inv\">&lt;/blink&gt;</span>", source);
 			}
 		}
+
+		[Fact]
+		public void TableFixupKeepsTheRowsAfterItsCols()
+		{
+			XmlValidator validator = new XmlValidator(null);
+			validator.LoadCustomization(null);
+			XmlDocument doc = new XmlDocument();
+			validator.LoadXmlDocument(doc, "<html><head><title>T</title></head><body><table><col span=\"2\" /><col /><tr><td>a</td><td>b</td></tr></table></body></html>", true, false, ConvertExtraWhitespacesMode.None);
+			Assert.Equal(2, doc.SelectNodes("//*[local-name()='td']").Count);
+			Assert.Equal(1, doc.SelectNodes("//*[local-name()='col']").Count);
+		}
+
+		[Fact]
+		public void StyleSheetConversionKeepsNestedBlocks()
+		{
+			CustomTagSupport tags = new CustomTagSupport(null);
+			tags.Load(null);
+			string css = "@media print { p { color: red } } div { margin: 0 }";
+			Assert.Equal(css, tags.ConvertStyleSheet(css, CustomTagSupport.ConvertMode.ToHTML));
+		}
+
+		[Fact]
+		public void EditorCanBeSetOnAnEmptyComboBox()
+		{
+			Assert.False(Licence.First.IsValid);
+			using (C1XmlEditor editor = new C1XmlEditor())
+			using (C1XmlEditorToolStripComboBox combo = new C1XmlEditorToolStripComboBox())
+			{
+				combo.Editor = editor;
+				Assert.Same(editor, combo.Editor);
+			}
+		}
+
+		[Fact]
+		public void NextElementWalkEndsAtATextLastNode()
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<p><b>x</b>tail</p>");
+			XmlNode b = doc.DocumentElement.FirstChild, tail = b.NextSibling;
+			XmlNode next = b;
+			System.Threading.Thread walk = new System.Threading.Thread(delegate() { next = XmlNodeHelper.GetNextXmlNode(b, tail, false, true); });
+			walk.IsBackground = true;
+			walk.Start();
+			Assert.True(walk.Join(5000));
+			Assert.Same(tail, next);
+		}
 	}
 }
