@@ -32,6 +32,18 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void FieldNamesWithUnderscoresKeepTheirWholeNameAndTheirRow()
+        {
+            string name;
+            int row;
+            FieldInfo.GetRealFieldName("Receipt_000_ReceiptNumber_2", out name, out row);
+
+            Assert.Equal("Receipt_000_ReceiptNumber", name);
+            Assert.Equal(2, row);
+            Assert.Equal("Receipt_000_ReceiptNumber_2", FieldInfo.GetIndexFieldName(name, row));
+        }
+
+        [Fact]
         public void MetadataValidatorAcceptsABalancedInvoiceAndSuggestsTheTotalOfAnUnbalancedOne()
         {
             ContamaticaUserProfileOptions options = new ContamaticaUserProfileOptions();
@@ -107,6 +119,26 @@ namespace Accounting.Tests
             Assert.Equal(ValidationResult.ErrorType.AccountWrong, error.Type);
             Assert.Equal("CuentaIva_1", error.RelatedFields[0]);
             Assert.Equal("477000021", wrong.SuggestedValues["CuentaIva_1"]);
+        }
+
+        [Fact]
+        public void AccountingValidatorReportsAnAccountEnteredForATaxGroupTheInvoiceLacks()
+        {
+            InvoiceContextData context = ContextData.Create();
+            AccountingExpert expert = new AccountingExpert(context);
+            DataRow vendor = context.ENTIDAD.Select("NIF = '" + ContextData.ThirdParty + "'")[0];
+            SemanticRegionCollection fields = Invoices.Create("1210", new[] { "1000", "21", "210" });
+            InvoiceEntries entries = Entries("430000001", "709300000", "477000021");
+            InvoiceEntries.SUBCUENTABASEIMPONIBLERow second = entries.SUBCUENTABASEIMPONIBLE.NewSUBCUENTABASEIMPONIBLERow();
+            second.COD_SUBCTA = "709300000";
+            second.BI_Id = 1;
+            entries.SUBCUENTABASEIMPONIBLE.AddSUBCUENTABASEIMPONIBLERow(second);
+
+            ValidationResult result = InvoiceAccountingValidator.Validate(fields, context, entries, vendor, AccountingExpert.InvoiceType.emitida, expert);
+
+            ValidationResult.Error error = Assert.Single(result.ErrorList);
+            Assert.Equal(ValidationResult.ErrorType.MissingTaxs, error.Type);
+            Assert.Equal("CuentaBaseImponible_2", error.RelatedFields[0]);
         }
     }
 }
