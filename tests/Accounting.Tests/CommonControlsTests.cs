@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using Elredor.Common.Controls;
 using Xunit;
 
@@ -19,6 +22,24 @@ namespace Accounting.Tests
             panel.RestorePanel();
 
             Assert.Equal(new[] { "minimizing:True", "minimized:False", "restored:True" }, events);
+        }
+
+        [Fact]
+        public void DateTimeControlReadsBackItsDateUnderAMonthFirstCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                DateTimeControl control = new DateTimeControl();
+                control.Value = new DateTime(2024, 3, 25);
+
+                Assert.Equal(new DateTime(2024, 3, 25), control.Value);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
