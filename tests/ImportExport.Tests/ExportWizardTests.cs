@@ -93,6 +93,53 @@ namespace ImportExport.Tests
             }
         }
 
+        [Fact]
+        public void TheExcelPlugInWritesTheAddressAndRemarksAsText()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "ImportExport.Tests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string previousFolder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            MemoryStream invoice = Xml("<Facturas><Factura><Linea>1</Linea><Pedido_x0020_Venta>PV-12</Pedido_x0020_Venta>"
+                + "<Dirección_x0020_Autofactura>Calle Mayor 1</Dirección_x0020_Autofactura>"
+                + "<Observaciones_x0020_Autofactura>Entregar por la tarde</Observaciones_x0020_Autofactura></Factura></Facturas>");
+            bool dialogAnswered = false;
+            Stream result;
+            using (Timer user = new Timer { Interval = 300 })
+            {
+                // Plays the user: picks the file in the save dialog, then closes the message that follows.
+                user.Tick += (s, e) =>
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        Button save = Controls(open).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
+                        if (save != null && !dialogAnswered)
+                        {
+                            dialogAnswered = true;
+                            save.PerformClick();
+                        }
+                        else if (save == null)
+                            open.Close();
+                    }
+                };
+                user.Start();
+                result = new Elredor.Exporter.SelriNix().Export(null, invoice);
+            }
+
+            DataSet state = new DataSet();
+            state.ReadXml(result);
+            Assert.Equal("OK", state.Tables["Result"].Rows[0]["ExportState"]);
+            Environment.CurrentDirectory = previousFolder;
+            using (FileStream xls = File.OpenRead(Directory.GetFiles(folder, "*.xls").Single()))
+            {
+                IRow row = new HSSFWorkbook(xls).GetSheetAt(0).GetRow(2);
+                Assert.Equal("PV-12", row.GetCell(0).StringCellValue);
+                Assert.Equal("Calle Mayor 1", row.GetCell(8).StringCellValue);
+                Assert.Equal("Entregar por la tarde", row.GetCell(9).StringCellValue);
+            }
+            Directory.Delete(folder, true);
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
         {
             foreach (Control child in parent.Controls)
