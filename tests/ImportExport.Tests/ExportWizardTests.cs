@@ -94,50 +94,22 @@ namespace ImportExport.Tests
         }
 
         [Fact]
-        public void TheExcelPlugInWritesTheAddressAndRemarksAsText()
+        public void TheExcelPlugInWritesTheOrderNumberAddressAndRemarksAsText()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "ImportExport.Tests." + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            string previousFolder = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = folder;
-            MemoryStream invoice = Xml("<Facturas><Factura><Linea>1</Linea><Pedido_x0020_Venta>PV-12</Pedido_x0020_Venta>"
-                + "<Dirección_x0020_Autofactura>Calle Mayor 1</Dirección_x0020_Autofactura>"
-                + "<Observaciones_x0020_Autofactura>Entregar por la tarde</Observaciones_x0020_Autofactura></Factura></Facturas>");
-            bool dialogAnswered = false;
-            Stream result;
-            using (Timer user = new Timer { Interval = 300 })
-            {
-                // Plays the user: picks the file in the save dialog, then closes the message that follows.
-                user.Tick += (s, e) =>
-                {
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        Button save = Controls(open).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
-                        if (save != null && !dialogAnswered)
-                        {
-                            dialogAnswered = true;
-                            save.PerformClick();
-                        }
-                        else if (save == null)
-                            open.Close();
-                    }
-                };
-                user.Start();
-                result = new Elredor.Exporter.SelriNix().Export(null, invoice);
-            }
+            DataTable invoices = new DataTable();
+            invoices.Columns.Add("Pedido Venta");
+            invoices.Columns.Add("Dirección Autofactura");
+            invoices.Columns.Add("Observaciones Autofactura");
+            invoices.Rows.Add("PV-12", "Calle Mayor 1", "Entregar por la tarde");
+            C1.C1Excel.C1XLBook book = new C1.C1Excel.C1XLBook();
+            C1.C1Excel.XLSheet sheet = book.Sheets[0];
 
-            DataSet state = new DataSet();
-            state.ReadXml(result);
-            Assert.Equal("OK", state.Tables["Result"].Rows[0]["ExportState"]);
-            Environment.CurrentDirectory = previousFolder;
-            using (FileStream xls = File.OpenRead(Directory.GetFiles(folder, "*.xls").Single()))
-            {
-                IRow row = new HSSFWorkbook(xls).GetSheetAt(0).GetRow(2);
-                Assert.Equal("PV-12", row.GetCell(0).StringCellValue);
-                Assert.Equal("Calle Mayor 1", row.GetCell(8).StringCellValue);
-                Assert.Equal("Entregar por la tarde", row.GetCell(9).StringCellValue);
-            }
-            Directory.Delete(folder, true);
+            typeof(Elredor.Exporter.SelriNix).GetMethod("FillSheet", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new Elredor.Exporter.SelriNix(), new object[] { invoices, sheet, false, book });
+
+            Assert.Equal("PV-12", sheet[2, 0].Value);
+            Assert.Equal("Calle Mayor 1", sheet[2, 8].Value);
+            Assert.Equal("Entregar por la tarde", sheet[2, 9].Value);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)

@@ -140,6 +140,17 @@ namespace Repository.Tests
         }
 
         [Fact]
+        public void DocumentWithAPageWithoutImageIsAdded()
+        {
+            RepositoryHelper helper = Open(CreateRepository());
+            XElement document = MakeDocument("d1", "INVOICE", 5, "first", "p1", new byte[1]);
+            document.Descendants("Image").Single().Remove();
+
+            Assert.True(helper.AddDocument(document));
+            Assert.True(helper.ExistsDocument("d1"));
+        }
+
+        [Fact]
         public void SearchAndMultiValueIndexFindTheirDocuments()
         {
             RepositoryHelper helper = Open(CreateRepository());
