@@ -51,6 +51,22 @@ namespace Navegadoc.Tests
             }
         }
 
+        // A box without a name still gets a row (with no data); selecting by subtype or by id
+        // passes over it.
+        [Fact]
+        public void SelectingPassesOverABoxWithoutName()
+        {
+            using (BoxCollectionControl boxes = new BoxCollectionControl())
+            {
+                boxes.SetBoxes(new XElement("boxes",
+                    new XElement("box", new XAttribute("id", "DRAFT"), new XAttribute("subtype", "DRAFT")),
+                    new XElement("box", new XAttribute("id", "PROCESSED"), new XAttribute("subtype", "PROCESSED"), new XAttribute("name", "Buzon_PROCESSED"))));
+                boxes.SetValue(new XElement("box", new XAttribute("subtype", "PROCESSED")));
+                Assert.Equal("PROCESSED", (string)boxes.GetCurrentSelection().Attribute("id"));
+                Assert.True(boxes.SelectBox("PROCESSED"));
+            }
+        }
+
         // Forms are translated by walking their controls and the ribbon's tabs, groups and items;
         // ribbon items are matched by their exact type name.
         [Fact]
