@@ -24,6 +24,7 @@ namespace UI.Tests
             public Control Total { get { return txtImporte_Factura; } }
             public Control Vat1 { get { return txtTotalImp1; } }
             public void Type(Control box, string text) { box.Text = text; ValidateControl(box); }
+            public void Press(Control box, Keys key) { Control_KeyDown(box, new KeyEventArgs(key)); }
         }
 
         private static string Field(string name, string value)
@@ -75,6 +76,20 @@ namespace UI.Tests
                 editor.SetDocument(Image(), Invoice("150"));
                 Assert.Equal("121", editor.Total.Text.Split('.')[0]);
                 Assert.Equal(editor.BGColorSuggestedField, editor.Total.BackColor);
+            }
+        }
+
+        // A total typed with the digit keys above the letters is the user's own, so the computed
+        // suggestion no longer replaces it.
+        [Fact]
+        public void ATotalTypedWithTheDigitKeysKeepsItsValue()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.SetDocument(Image(), Invoice("121"));
+                editor.Press(editor.Total, Keys.D1);
+                editor.Type(editor.Total, "150");
+                Assert.Equal("150", editor.Total.Text.Split('.')[0]);
             }
         }
     }
