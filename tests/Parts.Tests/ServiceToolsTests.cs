@@ -65,6 +65,22 @@ namespace Parts.Tests
         }
 
         [Fact]
+        public void A_failing_job_is_reported_finished_where_its_log_cannot_be_written()
+        {
+            // The log goes to a temp folder beside the program, which the tests' folder lacks.
+            Assert.False(Directory.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "temp")));
+            var invoker = new Elredor.ThirdPartybridge.ThirdPartyAsyncInvoker();
+            var finished = new System.Threading.ManualResetEvent(false);
+            Exception error = null;
+            invoker.ProcessFinish += args => { error = args.Error; finished.Set(); };
+
+            invoker.Invoke(() => { throw new InvalidOperationException("job failed"); }, "job", null);
+
+            Assert.True(finished.WaitOne(10000));
+            Assert.IsType<InvalidOperationException>(error);
+        }
+
+        [Fact]
         public void IsCallerThirdParty_follows_config_AppSettings_when_there_is_no_InteropPS()
         {
             string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
