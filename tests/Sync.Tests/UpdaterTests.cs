@@ -62,6 +62,42 @@ namespace Sync.Tests
         }
 
         [Fact]
+        public void CheckForNewVersions_TakesAProductVersionShorterThanEightCharacters()
+        {
+            Assert.NotNull(StandIn.BaseUrl);
+            string program = Path.Combine(Path.GetTempPath(), "short-" + Guid.NewGuid().ToString("N") + ".exe");
+            CompilerResults built = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters { GenerateExecutable = true, OutputAssembly = program },
+                "[assembly: System.Reflection.AssemblyInformationalVersion(\"1.0.0.1\")] class P { static void Main() { } }");
+            Assert.Empty(built.Errors);
+            updater = new Updater(program, "ACTUAL", FileVersionInfo.GetVersionInfo(program));
+            CheckUpdateData last = null;
+            AutoResetEvent changed = new AutoResetEvent(false);
+            updater.UpdateDataChanged += (s, e) => { if (e.Error || e.CurrentCheckStatus == CheckStatus.NewVersionFound) { last = e; changed.Set(); } };
+
+            updater.CheckForNewVersions();
+
+            Assert.True(changed.WaitOne(20000));
+            Assert.False(last.Error);
+            Assert.Equal(ProductStatus.UpToDate, last.CurrentProductStatus);
+            Assert.Equal("1.0.0.1", last.VersionInstalada);
+            File.Delete(program);
+        }
+
+        /// <summary>A second instance (the elevated relaunch, Update.exe) opens the day's log while the first holds it.</summary>
+        [Fact]
+        public void A_second_Updater_opens_the_log_that_the_first_holds()
+        {
+            CheckUpdateData[] last;
+            AutoResetEvent changed;
+            Create("ACTUAL", out last, out changed);
+            string assembly = typeof(UpdaterTests).Assembly.Location;
+
+            Updater second = new Updater(assembly, "ACTUAL", FileVersionInfo.GetVersionInfo(assembly));
+
+            ((FileStream)typeof(Updater).GetField("log_file", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(second)).Close();
+        }
+
+        [Fact]
         public void DownloadNewVersion_ChecksTheMd5AndLeavesTheVersionReadyToInstall()
         {
             CheckUpdateData[] last;
