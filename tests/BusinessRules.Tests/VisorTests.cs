@@ -40,5 +40,19 @@ namespace BusinessRules.Tests
                 Assert.Equal(new[] { documents[0] }, visor.GetAllDocuments());
             }
         }
+
+        [Fact]
+        public void RotateImage_TurnsAThumbnailThatWasNeverPainted()
+        {
+            XElement document = Document();
+            using (xThumb thumb = new xThumb())
+            {
+                thumb.SetImage(DocumentWraper.GetPage(document, 1), document);
+
+                thumb.RotateImage(System.Drawing.RotateFlipType.Rotate90FlipNone);
+
+                Assert.True(thumb.Width > thumb.Height);
+            }
+        }
     }
 }
