@@ -40,4 +40,28 @@ public class A3Tests
         Assert.Equal('U', lines[3][68]);
         Assert.Contains("S+0000000-44#10", lines[3]);
     }
+
+    // A fractional rate (a 5,2 surcharge) keeps its 5-character field "05#20" under a comma-decimal culture.
+    [Fact]
+    public void Export_WritesAFractionalRateInItsFixedWidthField()
+    {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
+        DataTable entidades = new DataTable("Entidades");
+        foreach (string c in new[] { "Naturaleza", "FECHA_INICIO", "Cuenta", "DescripcionCuenta", "Referencia", "DescripcionApunte",
+                                     "Importe", "TipoFactura", "BaseImponible", "PorcentajeIva", "PorcentajeRecargo", "PorcentajeRetencion" })
+            entidades.Columns.Add(c);
+        entidades.Rows.Add("F1", "15/01/2024", "430000001", "Cliente", "FAC-1", "Venta", "126,2", "1", "100", "21", "5,2", "");
+        entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Venta", "100", "1", "100", "21", "5,2", "");
+        DataTable resumen = new DataTable("Export_getMaestroContabilidadData_Periodo");
+        resumen.Columns.Add("CodigoEmpresa");
+        resumen.Rows.Add("1");
+
+        MemoryStream ms = new MemoryStream();
+        StreamWriter sw = new StreamWriter(ms, Encoding.GetEncoding(1250));
+        typeof(A3Accounting).GetMethod("WriteFilePSEModificar", BindingFlags.NonPublic | BindingFlags.Static)
+            .Invoke(null, new object[] { entidades, resumen, sw });
+        sw.Flush();
+
+        Assert.Contains("S+0000000100#0021#00+0000000100#0005#20", Encoding.GetEncoding(1250).GetString(ms.ToArray()));
+    }
 }
