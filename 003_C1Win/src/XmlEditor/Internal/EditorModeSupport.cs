@@ -71,7 +71,6 @@ namespace C1.Win.XmlEditor.Internal
 			private void ReplaceHeadBodyContent(HTML.IHTMLElement el)
 			{
 				HTML.IHTMLDOMNode headDOMNode = el as HTML.IHTMLDOMNode;
-				HTML.IHTMLDOMChildrenCollection children = headDOMNode.childNodes;
 				// Every existing head child is removed first, so the head is rebuilt only from the
 				// new markup plus the two style blocks added below.
 				while (headDOMNode.hasChildNodes())
