@@ -378,12 +378,12 @@ namespace C1.Win.XmlEditor.Internal
         private void ScrollToNode(TreeNode node)
         {
             int xImageStart = node.Bounds.Left;
-            int scrollPos = WinAPI.GetScrollPos(Handle, 0);
+            int scrollPos = WinAPI.GetScrollPos(Handle, (int)WinAPI.ScrollBarDirection.SB_HORZ);
             // Target horizontal position: the node's left edge plus the current horizontal scroll,
             // minus the image width and a 20 px margin. ImageList must contain node.ImageKey.
             int x = xImageStart + scrollPos - this.ImageList.Images[node.ImageKey].Width - 20;
             // The position goes into the high word of wParam, hence the multiplication by 0x10000.
-            WinAPI.SendMessage(Handle, 276, (IntPtr)(4 + 0x10000 * x), IntPtr.Zero);
+            WinAPI.SendMessage(Handle, WinAPI.WM_HSCROLL, (IntPtr)((int)WinAPI.ScrollBarCommands.SB_THUMBPOSITION + 0x10000 * x), IntPtr.Zero);
         }
 
         

@@ -693,7 +693,7 @@ namespace C1.Win.XmlEditor.Internal
 			switch (m.Msg)
 			{
 				//WM_DRAWCLIPBOARD  0x0308
-				case 776:	
+				case C1.Win.Util.WinAPI.WM_DRAWCLIPBOARD:	
 					// clipboardSet is raised by this control's own cut or copy, so only clipboard
 					// updates from elsewhere mark clipboardChanged. The flag is consumed by
 					// exactly one clipboard message.
@@ -710,7 +710,7 @@ namespace C1.Win.XmlEditor.Internal
 					Internal.HTML.WinApis.SendMessage(clipboadViewerChain, m.Msg, m.WParam, m.LParam);
 					break;
 				//WM_CHANGECBCHAIN = 0x030D
-				case 781:	
+				case C1.Win.Util.WinAPI.WM_CHANGECBCHAIN:	
 					// When the viewer being removed is our direct successor, its successor becomes
 					// our next link. Otherwise the notice is passed down the chain.
 					if (m.WParam == clipboadViewerChain)
