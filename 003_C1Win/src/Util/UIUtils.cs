@@ -21,10 +21,10 @@ namespace C1.Win.Util
 			IntPtr menuItemCount;		// メニューの項目数を格納
 			IntPtr Wind;				// フォームのハンドル値格納
 			Wind = form.Handle;		
-			hMenu = (IntPtr)GetSystemMenu(Wind.ToInt32(), false); //<= フォームのシステムメニュー取得
+			hMenu = GetSystemMenu(Wind.ToInt32(), false); //<= フォームのシステムメニュー取得
 			//--------
 			// メニューアイテムのカウント 
-			menuItemCount = (IntPtr)GetMenuItemCount(hMenu.ToInt32());
+			menuItemCount = GetMenuItemCount(hMenu.ToInt32());
 
 			//--------
 			// MenuItem.RemoveAt(1)=> 「(システムメニュー)&x : 閉じる」を削除

@@ -639,13 +639,13 @@ namespace C1.Win.XmlEditor.Internal
 						// A paste started from the host marks insertedInHeader, and the next
 						// change notification reports it.
 						OnBeforePaste(null);
-						Common.ExecuteCommand(htmlDocument, C1.Win.XmlEditor.Internal.HTML.MSHTML_COMMAND_IDS.IDM_PASTE, (object)text);
+						Common.ExecuteCommand(htmlDocument, C1.Win.XmlEditor.Internal.HTML.MSHTML_COMMAND_IDS.IDM_PASTE, text);
 					}
 				}
 				else if (command == "Paste")
 				{
 					OnBeforePaste(null);
-					Common.ExecuteCommand(htmlDocument, C1.Win.XmlEditor.Internal.HTML.MSHTML_COMMAND_IDS.IDM_PASTE, (object)null);
+					Common.ExecuteCommand(htmlDocument, C1.Win.XmlEditor.Internal.HTML.MSHTML_COMMAND_IDS.IDM_PASTE, null);
 				}
 				else
 				{

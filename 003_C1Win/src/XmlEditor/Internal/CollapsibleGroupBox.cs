@@ -96,7 +96,7 @@ namespace C1.Win.XmlEditor.Internal
 
                 // A box docked to fill its parent cannot change its own height, so the parent is
                 // resized instead.
-                Control controlToCollapse = this.Dock == DockStyle.Fill ? this.Parent : (Control)this;
+                Control controlToCollapse = this.Dock == DockStyle.Fill ? this.Parent : this;
 
                 int oldParentHeight = controlToCollapse.Height;
                 if (this.collapsed)

@@ -484,15 +484,15 @@ namespace C1.Win.XmlEditor.Internal
 				{
 					// Ctrl+Z and Ctrl+Y are routed through this history so the transaction-aware
 					// undo and redo run instead of the browser's own.
-					if (pIEventObj.keyCode == (int)'Z' || pIEventObj.keyCode == (int)'Y')
+					if (pIEventObj.keyCode == 'Z' || pIEventObj.keyCode == 'Y')
 					{
 						if (pIEventObj.EventType == "keydown" && !this.owner.inTransaction)
 						{
 							// there can be typed ctrl+Z
 							// we cann't do it throught ole notification, because IE dose not throw any exeptions if record was got from empty stack
-							if (pIEventObj.keyCode == (int)'Z')
+							if (pIEventObj.keyCode == 'Z')
 								this.owner.Undo();
-							if (pIEventObj.keyCode == (int)'Y')
+							if (pIEventObj.keyCode == 'Y')
 								this.owner.Redo();
 						}
 						// Returned for both keydown and keyup of these keys, and while a

@@ -173,7 +173,7 @@ namespace C1.Win.XmlEditor.Internal.HTML
 					{
 						// This removes every sink on the element's connection point, not only this
 						// receiver.
-						ipCP.Unadvise((int)(cd[0].dwCookie));
+						ipCP.Unadvise(cd[0].dwCookie);
 					}
 					catch
 					{ }
