@@ -25,8 +25,6 @@ namespace C1.Win.XmlEditor.Internal
 		{
 			if(e.Index > -1)
 			{	
-				string sItem = this.Text;
-
 				Graphics g = this.CreateGraphics();
 				e.ItemHeight = (int)g.MeasureString(this.Text,this.Font).Height;
 				e.ItemWidth = Math.Max((int)g.MeasureString(this.Text,this.Font).Width, this.Width);

@@ -1320,7 +1320,6 @@ namespace C1.Win.XmlEditor.Internal
 				// one parent for both elements (elements themselves)
 			{
 				IHTMLElement neighbour1 = null;
-				IHTMLElement neighbour2 = null;
 				IHTMLElement current1 = null;
 
 				IHTMLElement child2 = element2;
