@@ -125,13 +125,13 @@ namespace C1.Win.XmlEditor.Internal
 					stylesheet.cssText = _css;
 				}
 
-				HTML.IHTMLDOMNode node1 = _doc.createElement("style") as HTML.IHTMLDOMNode;
-				HTML.IHTMLElement customSelectionStyleElem = headDOMNode.appendChild(node1) as HTML.IHTMLElement;
+				HTML.IHTMLDOMNode customSelectionNode = _doc.createElement("style") as HTML.IHTMLDOMNode;
+				HTML.IHTMLElement customSelectionStyleElem = headDOMNode.appendChild(customSelectionNode) as HTML.IHTMLElement;
 				customSelectionStyleElem.setAttribute("id", Const.IDs.CustomSelectionStyleID, 0);
 				customSelectionStyleElem.setAttribute("type", "text/css", 0);
-				HTML.IHTMLStyleSheetsCollection stylesheets1 = _doc.styleSheets as HTML.IHTMLStyleSheetsCollection;
-				HTML.IHTMLStyleSheet stylesheet1 = stylesheets1.item(stylesheets1.length - 1) as HTML.IHTMLStyleSheet;
-				stylesheet1.cssText = string.Empty;
+				HTML.IHTMLStyleSheetsCollection documentStyleSheets = _doc.styleSheets as HTML.IHTMLStyleSheetsCollection;
+				HTML.IHTMLStyleSheet customSelectionStyleSheet = documentStyleSheets.item(documentStyleSheets.length - 1) as HTML.IHTMLStyleSheet;
+				customSelectionStyleSheet.cssText = string.Empty;
 
 				string id = GetId("head");
 				if (!string.IsNullOrEmpty(id))
