@@ -40,13 +40,13 @@ namespace C1.Win.XmlEditor.UICustomization
 
 		protected override bool StateEqual(XHTMLItemBase item)
 		{
-			XHTMLHyperlinkItem obj = item as XHTMLHyperlinkItem;
-			return (this.Text == obj.Text)
-				&& (this.Href == obj.Href)
-				&& (this.Title == obj.Title)
-				&& (this.AccessKey == obj.AccessKey)
-				&& (this.TabIndex == obj.TabIndex)
-				&& (this.Target == obj.Target);
+			XHTMLHyperlinkItem xhtmlItem = item as XHTMLHyperlinkItem;
+			return (this.Text == xhtmlItem.Text)
+				&& (this.Href == xhtmlItem.Href)
+				&& (this.Title == xhtmlItem.Title)
+				&& (this.AccessKey == xhtmlItem.AccessKey)
+				&& (this.TabIndex == xhtmlItem.TabIndex)
+				&& (this.Target == xhtmlItem.Target);
 		}
 
 		protected override void ParseSourceNode()

@@ -199,21 +199,21 @@ namespace C1.Win.XmlEditor.UICustomization
 		{
 			// The cast's result is used with no null check, so the argument has to be an
 			// XHTMLTableItem.
-			XHTMLTableItem item2 = item as XHTMLTableItem;
-			if( Caption != item2.Caption || Summary != item2.Summary ||
-				Border != item2.Border ||
-				CellPadding != item2.CellPadding ||
-				CellSpacing != item2.CellSpacing ||
-				RowCount != item2.RowCount ||
-				ColumnCount != item2.ColumnCount ||
-				UseWidth != item2.UseWidth )
+			XHTMLTableItem xhtmlItem = item as XHTMLTableItem;
+			if( Caption != xhtmlItem.Caption || Summary != xhtmlItem.Summary ||
+				Border != xhtmlItem.Border ||
+				CellPadding != xhtmlItem.CellPadding ||
+				CellSpacing != xhtmlItem.CellSpacing ||
+				RowCount != xhtmlItem.RowCount ||
+				ColumnCount != xhtmlItem.ColumnCount ||
+				UseWidth != xhtmlItem.UseWidth )
 			{
 				return false;
 			}
 			// Width type and value count only while UseWidth is on; otherwise a differing width is
 			// ignored.
 			if( UseWidth )
-				return WidthType == item2.WidthType && WidthValue == item2.WidthValue;
+				return WidthType == xhtmlItem.WidthType && WidthValue == xhtmlItem.WidthValue;
 			else
 				return true;
 		}
