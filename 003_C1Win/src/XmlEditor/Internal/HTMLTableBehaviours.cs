@@ -190,17 +190,17 @@ namespace C1.Win.XmlEditor.Internal
       if (_lastCell != null)
         Common.ReleaseComObject(_lastCell);
       _lastCell = null;
-      IHTMLElement obj = _webBrowser.Document.elementFromPoint(_cursorX, _cursorY);
-      if (obj == null)
+      IHTMLElement hitElement = _webBrowser.Document.elementFromPoint(_cursorX, _cursorY);
+      if (hitElement == null)
         _lastCell = null;
-      else if (obj is IHTMLTableCell)
-        _lastCell = obj;
-      else if (obj is IHTMLTable)
+      else if (hitElement is IHTMLTableCell)
+        _lastCell = hitElement;
+      else if (hitElement is IHTMLTable)
       {
         // A hit on the table itself means the point is in the spacing between cells. The code
         // probes 2 * cellspacing to the left to find the cell whose right border was grabbed.
         // Missing cellspacing counts as 2, so the probe is 4 pixels left.
-        object cellSpacingObj = obj.getAttribute("cellspacing", 0);
+        object cellSpacingObj = hitElement.getAttribute("cellspacing", 0);
         int cellSpacing = (cellSpacingObj == null) ? 2 : Convert.ToInt32((cellSpacingObj));
         IHTMLElement elem = _webBrowser.Document.elementFromPoint(_cursorX - 2 * cellSpacing, _cursorY);
         _lastCell = elem is IHTMLTableCell ? elem : null;
@@ -209,11 +209,11 @@ namespace C1.Win.XmlEditor.Internal
           Common.ReleaseComObject(elem);
       }
       else
-        _lastCell = GetParentCell(obj);
+        _lastCell = GetParentCell(hitElement);
       // The hit element is released unless it became _lastCell, which is then owned until the next
       // call or Dispose.
-      if (!Object.ReferenceEquals(obj, _lastCell))
-        Common.ReleaseComObject(obj);
+      if (!Object.ReferenceEquals(hitElement, _lastCell))
+        Common.ReleaseComObject(hitElement);
     }
 
     /// <summary>
