@@ -1,5 +1,4 @@
-// ContamaticaBR members the Contamatica boxes of 028 call (added by h17, 028/029 helper,
-// while 005 had no active maintainer); built on ContamaticaBR's own methods.
+// ContamaticaBR members the Contamatica boxes of 028 call; built on ContamaticaBR's own methods.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
