@@ -323,9 +323,9 @@ namespace Elredor.ContamaticaUtils
             {
                 // Values are stored in neutral form both in memory and in the XML node, so files
                 // read the same under any culture.
-                string value2 = GetNeutralCultureString(value, getFieldType(fieldName));
-                fieldValue = value2;
-                setField("Value", value2);
+                string neutralValue = GetNeutralCultureString(value, getFieldType(fieldName));
+                fieldValue = neutralValue;
+                setField("Value", neutralValue);
             }
         }
 
@@ -338,9 +338,9 @@ namespace Elredor.ContamaticaUtils
             }
             set
             {
-                string value2 = GetNeutralCultureString(value, getFieldType(fieldName));
-                ocrValue = value2;
-                setField("OcrValue", value2);
+                string neutralValue = GetNeutralCultureString(value, getFieldType(fieldName));
+                ocrValue = neutralValue;
+                setField("OcrValue", neutralValue);
             }
         }
 
@@ -353,9 +353,9 @@ namespace Elredor.ContamaticaUtils
             }
             set
             {
-                string value2 = GetNeutralCultureString(value, getFieldType(fieldName));
-                validatorValue = value2;
-                setField("ValidatorValue", value2);
+                string neutralValue = GetNeutralCultureString(value, getFieldType(fieldName));
+                validatorValue = neutralValue;
+                setField("ValidatorValue", neutralValue);
             }
         }
 
