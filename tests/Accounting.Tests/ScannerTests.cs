@@ -14,7 +14,7 @@ namespace Accounting.Tests
     /// </summary>
     public class ScannerTests : IDisposable
     {
-        private readonly string source = Path.Combine(Path.GetTempPath(), "h8-scan-" + Guid.NewGuid().ToString("N"));
+        private readonly string source = Path.Combine(Path.GetTempPath(), "scan-" + Guid.NewGuid().ToString("N"));
 
         public ScannerTests()
         {

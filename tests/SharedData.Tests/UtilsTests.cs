@@ -127,7 +127,7 @@ namespace SharedData.Tests
         [Fact]
         public void UserProfile_SavesItsSectionsPerUserAndReadsThemBack()
         {
-            string app_data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "h4-profile-" + Guid.NewGuid());
+            string app_data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "profile-" + Guid.NewGuid());
             string previous = Environment.GetEnvironmentVariable("AppData");
             Environment.SetEnvironmentVariable("AppData", app_data);
             try
