@@ -606,9 +606,8 @@ namespace Elredor.ContamaticaUtils
                     dr_grupobi.IMPORTE_RECEQUIV = auxTax.TaxAmountRecargo.valor;
                 }
                 //Lets go through the list of retentions and get the sums of the amounts, beware, there is only retention     
-                foreach (AccountingTransformer.tipo_Tax iterator2 in AccountingTransformer.GetMetadataTaxes(metaAccountingData, ListaMetadatada.taxWithHeld))
+                foreach (AccountingTransformer.tipo_Tax auxTaxWithheld in AccountingTransformer.GetMetadataTaxes(metaAccountingData, ListaMetadatada.taxWithHeld))
                 {
-                    AccountingTransformer.tipo_Tax auxTaxWithheld = iterator2;
                     // A withholding attaches to an output tax only when their taxable bases are
                     // exactly equal. For example, a base of 1000 at 21% IVA plus a 15% withholding
                     // on 1000 land in the same GRUPO_BI. If two output taxes share a base, the
@@ -1129,10 +1128,9 @@ namespace Elredor.ContamaticaUtils
             {
                 int replaceValue;
                 EntriesDS.ASIENTORow drAuxDs = (EntriesDS.ASIENTORow)dsContamativa.ASIENTO.Rows[0];
-                short val2 = drAuxDs.TIPOBIEN;
                 // Parsing the string form of a short always succeeds, so these branches always
                 // copy the value from the Contamatica entries.
-                if (int.TryParse(val2.ToString(), out replaceValue))
+                if (int.TryParse(drAuxDs.TIPOBIEN.ToString(), out replaceValue))
                 {
                     dr.TIPOBIEN = drAuxDs.TIPOBIEN;
                 }
@@ -1140,8 +1138,7 @@ namespace Elredor.ContamaticaUtils
                 {
                     dr.TIPOBIEN = 0;
                 }
-                short val3 = drAuxDs.TIPOOPERACION;
-                if (int.TryParse(val3.ToString(), out replaceValue))
+                if (int.TryParse(drAuxDs.TIPOOPERACION.ToString(), out replaceValue))
                 {
                     dr.TIPOOPERACION = drAuxDs.TIPOOPERACION;
                 }
@@ -1149,8 +1146,7 @@ namespace Elredor.ContamaticaUtils
                 {
                     dr.TIPOOPERACION = DEFAULT_TIPOOPARACION;
                 }
-                short val4 = drAuxDs.INCL_347_349;
-                if (int.TryParse(val4.ToString(), out replaceValue))
+                if (int.TryParse(drAuxDs.INCL_347_349.ToString(), out replaceValue))
                 {
                     dr.INCL_347_349 = drAuxDs.INCL_347_349;
                 }
