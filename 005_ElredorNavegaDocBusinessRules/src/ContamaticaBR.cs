@@ -564,12 +564,11 @@ namespace Elredor.NavegaDoc.BusinessRules
                         entry_data = account_entries.Select(AccountingExpertBR.ID_DOCUMENTO_FIELD + " = '" + single_doc[DocumentWraper.XP_ELEMENT_REPOSITORY_GUID].ToString() + "'");
                     }
                     // No accounting id counts as Error, which sends the row to the metadata path.
-                    AccountingExpertBR.AcountingEntryStatus accounting_entry_status1 = AccountingExpertBR.AcountingEntryStatus.Error;
+                    AccountingExpertBR.AcountingEntryStatus accounting_entry_status = AccountingExpertBR.AcountingEntryStatus.Error;
                     if (single_doc[InvoiceDocListDataTable.ACCOUNTING_ID_COLUMN] != DBNull.Value)
                     {
-                        accounting_entry_status1 = (AccountingExpertBR.AcountingEntryStatus)Convert.ToInt32(single_doc[InvoiceDocListDataTable.ACCOUNTING_ID_COLUMN]);
+                        accounting_entry_status = (AccountingExpertBR.AcountingEntryStatus)Convert.ToInt32(single_doc[InvoiceDocListDataTable.ACCOUNTING_ID_COLUMN]);
                     }
-                    AccountingExpertBR.AcountingEntryStatus accounting_entry_status = accounting_entry_status1;
                     int metadata_state_int;
                     switch (accounting_entry_status)
                     {
