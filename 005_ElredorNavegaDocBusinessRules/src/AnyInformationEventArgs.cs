@@ -16,13 +16,13 @@ namespace Elredor.NavegaDoc.BusinessRules
             this.texto = texto;
         }
 
-        private string texto1;
+        private string _texto;
         
         /// <summary>Texto de información sobre la carga de fichero</summary>
         public string texto
         {
-            get { return texto1; }
-            set { texto1 = value; }
+            get { return _texto; }
+            set { _texto = value; }
         }
     }
 }
