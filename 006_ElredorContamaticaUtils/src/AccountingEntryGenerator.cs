@@ -804,9 +804,9 @@ namespace Elredor.ContamaticaUtils
             }
             // Rows with group 0, which means only the total, are written after all groups under
             // APUNTES.
-            DataRow[] dataRows2 = this.setApuntesPreCarga.APUNTE.Select("IDGRUPOBI=0");
+            DataRow[] totalRows = this.setApuntesPreCarga.APUNTE.Select("IDGRUPOBI=0");
             xmlWriter.WriteStartElement("APUNTES");
-            foreach (DataRow dr in dataRows2)
+            foreach (DataRow dr in totalRows)
             {
                 this.WriteDataRow(xmlWriter, dr);
             }

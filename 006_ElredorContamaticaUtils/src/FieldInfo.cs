@@ -195,7 +195,7 @@ namespace Elredor.ContamaticaUtils
                     return value.Trim();
             }
 
-            DateTime d1 = new DateTime();
+            DateTime parsedDate = new DateTime();
             // Only values that match one of these digit layouts are tried as dates; anything else
             // goes straight to the numeric attempt or is returned unchanged.
             Regex r = new Regex(@"(((\d|\d\d)-(\d|\d\d)-(\d\d\d\d))|((\d|\d\d)/(\d|\d\d)/(\d\d\d\d))|((\d\d\d\d)-(\d|\d\d)-(\d|\d\d))|((\d\d\d\d)/(\d|\d\d)/(\d|\d\d))|((\d|\d\d)\.(\d|\d\d)\.(\d\d\d\d))|((\d\d\d\d)\.(\d|\d\d)\.(\d|\d\d))|((\d\d)\.(\d|\d\d)\.(\d\d))|((\d)\+(\d\d\d)\.(\d+))|((\d\d)\.(\d\d)\+(\d\d\d\d)))");
@@ -204,10 +204,10 @@ namespace Elredor.ContamaticaUtils
             {
                 // The user's culture is tried first, so "03/04/2020" is read day-first under a
                 // day-first culture and month-first only when that fails and en-US is tried.
-                b = DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.None, out d1);
+                b = DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.None, out parsedDate);
                 if (!b)
                 {
-                    b = DateTime.TryParse(value, CultureInfo.GetCultureInfo("en-US"), DateTimeStyles.None, out d1);
+                    b = DateTime.TryParse(value, CultureInfo.GetCultureInfo("en-US"), DateTimeStyles.None, out parsedDate);
                 }
 
                 // The value is translated from the culture of the supervisor to the neutral one
@@ -215,21 +215,21 @@ namespace Elredor.ContamaticaUtils
                 {
                     // Dates are stored as year/month/day with en-US formatting, e.g. 2020/04/03,
                     // so the stored form does not depend on the user's separators.
-                    s = d1.ToString("yyyy/MM/dd", (IFormatProvider)CultureInfo.GetCultureInfo("en-US"));
+                    s = parsedDate.ToString("yyyy/MM/dd", (IFormatProvider)CultureInfo.GetCultureInfo("en-US"));
                 }
             }
             // Numbers of 12 or more characters are never parsed, so long digit runs such as
             // account or receipt numbers keep their text instead of being rounded.
             if ((!b) && (value.Length < 12))
             {
-                decimal d2 = new decimal(0);
-                b = decimal.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out d2);
+                decimal parsedNumber = new decimal(0);
+                b = decimal.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out parsedNumber);
                 if (b)
                 {
                     // Stored numbers keep at most two decimals, rounding halves away from zero:
                     // 12.345 becomes 12.35 and -12.345 becomes -12.35.
-                    d2 = Math.Round(d2, 2, MidpointRounding.AwayFromZero);
-                    s = d2.ToString(CultureInfo.InvariantCulture);
+                    parsedNumber = Math.Round(parsedNumber, 2, MidpointRounding.AwayFromZero);
+                    s = parsedNumber.ToString(CultureInfo.InvariantCulture);
                 }
             }
 
@@ -257,7 +257,7 @@ namespace Elredor.ContamaticaUtils
         {
             string s = string.Empty;
             bool b = false;
-            DateTime d1 = new DateTime();
+            DateTime parsedDate = new DateTime();
 
             switch (filed_type)
             {
@@ -270,28 +270,28 @@ namespace Elredor.ContamaticaUtils
             Regex r = new Regex("(((\\d|\\d\\d)-(\\d|\\d\\d)-(\\d\\d\\d\\d))|((\\d|\\d\\d)/(\\d|\\d\\d)/(\\d\\d\\d\\d))|((\\d\\d\\d\\d)-(\\d|\\d\\d)-(\\d|\\d\\d))|((\\d\\d\\d\\d)/(\\d|\\d\\d)/(\\d|\\d\\d))|((\\d\\d)\\.(\\d\\d)\\.(\\d\\d\\d\\d))|((\\d\\d\\d\\d)\\.(\\d\\d)\\.(\\d\\d)))");
             // The stored form is read back first with en-US, which parses the year/month/day form
             // written by GetNeutralCultureString; the invariant culture is the fallback.
-            b = r.IsMatch(value) && DateTime.TryParse(value, CultureInfo.GetCultureInfo("en-US"), DateTimeStyles.None, out d1);
+            b = r.IsMatch(value) && DateTime.TryParse(value, CultureInfo.GetCultureInfo("en-US"), DateTimeStyles.None, out parsedDate);
             if (!b)
             {
                 r = new Regex("(((\\d|\\d\\d)-(\\d|\\d\\d)-(\\d\\d\\d\\d))|((\\d|\\d\\d)/(\\d|\\d\\d)/(\\d\\d\\d\\d))|((\\d\\d\\d\\d)-(\\d|\\d\\d)-(\\d|\\d\\d))|((\\d\\d\\d\\d)/(\\d|\\d\\d)/(\\d|\\d\\d))|((\\d\\d)\\.(\\d\\d)\\.(\\d\\d\\d\\d))|((\\d\\d\\d\\d)\\.(\\d\\d)\\.(\\d\\d)))");
-                b = r.IsMatch(value) && DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out d1);
+                b = r.IsMatch(value) && DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedDate);
             }
             if (b)
             {
                 // The value is translated from the neutral culture to the culture of the supervisor
-                s = d1.ToString("d", CultureInfo.CurrentCulture);
+                s = parsedDate.ToString("d", CultureInfo.CurrentCulture);
             }
 
             // Reading with the invariant culture expects the dot decimal separator written on
             // storage; the result is shown with the current culture's separator.
             if ((!b) && (value.Length < 12))
             {
-                decimal d2 = new decimal(0);
-                b = decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d2);
+                decimal parsedNumber = new decimal(0);
+                b = decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedNumber);
                 if (b)
                 {
-                    d2 = Math.Round(d2, 2, MidpointRounding.AwayFromZero);
-                    s = d2.ToString(CultureInfo.CurrentCulture);
+                    parsedNumber = Math.Round(parsedNumber, 2, MidpointRounding.AwayFromZero);
+                    s = parsedNumber.ToString(CultureInfo.CurrentCulture);
                 }
             }
 
