@@ -832,7 +832,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 }
             }
 
-            ((IDisposable)ctx).Dispose();
+            ctx.Dispose();
 
             return bsuccess;
         }

@@ -215,7 +215,7 @@ namespace Elredor.ContamaticaUtils
                 {
                     // Dates are stored as year/month/day with en-US formatting, e.g. 2020/04/03,
                     // so the stored form does not depend on the user's separators.
-                    s = parsedDate.ToString("yyyy/MM/dd", (IFormatProvider)CultureInfo.GetCultureInfo("en-US"));
+                    s = parsedDate.ToString("yyyy/MM/dd", CultureInfo.GetCultureInfo("en-US"));
                 }
             }
             // Numbers of 12 or more characters are never parsed, so long digit runs such as
