@@ -50,46 +50,46 @@ namespace Elredor.DBF_EXE_BBDD
 			bool result = true;
 			Guid guid;
 			string sNombreFicheroAuxiliar;
-			string sNombreFicheroAuxiliarEscape;
-			string str_cabecera;
-			Process Param_exe;
-			string query_crear_puente;
+			string argumentos;
+			string formatoArgumentos;
+			Process procesoDbfExe;
+			string query_leer_puente;
 			string query_borrar_puente;
 
 			guid = Guid.NewGuid();
 			sNombreFicheroAuxiliar = guid.ToString();
 
-            str_cabecera = @"'{0}' {1} '{2}' '{3}' {4} {5} {6} {7} {8} {9} {10}";
+            formatoArgumentos = @"'{0}' {1} '{2}' '{3}' {4} {5} {6} {7} {8} {9} {10}";
 
-            sNombreFicheroAuxiliarEscape = string.Format(str_cabecera, param_con_actual.baseDatos, isTransactional? @"""-d""" : @"""--""", sqlQuery, sNombreFicheroAuxiliar, parametrosConexionBD.usuario, parametrosConexionBD.password, parametrosConexionBD.servidor, parametrosConexionBD.puerto, parametrosConexionBD.charset, tabla_puente, parametrosConexionBD.dominio + parametrosConexionBD.baseDatos);
+            argumentos = string.Format(formatoArgumentos, param_con_actual.baseDatos, isTransactional? @"""-d""" : @"""--""", sqlQuery, sNombreFicheroAuxiliar, parametrosConexionBD.usuario, parametrosConexionBD.password, parametrosConexionBD.servidor, parametrosConexionBD.puerto, parametrosConexionBD.charset, tabla_puente, parametrosConexionBD.dominio + parametrosConexionBD.baseDatos);
 
-			sNombreFicheroAuxiliarEscape = sNombreFicheroAuxiliarEscape.Replace('\r', ' ');
-			sNombreFicheroAuxiliarEscape = sNombreFicheroAuxiliarEscape.Replace('\n', ' ');
+			argumentos = argumentos.Replace('\r', ' ');
+			argumentos = argumentos.Replace('\n', ' ');
 
-			Param_exe = new Process();
-			Param_exe.StartInfo.FileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"libs\DBF_EXE_BBDD.EXE";
-			Param_exe.StartInfo.Arguments = sNombreFicheroAuxiliarEscape;
+			procesoDbfExe = new Process();
+			procesoDbfExe.StartInfo.FileName = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"libs\DBF_EXE_BBDD.EXE";
+			procesoDbfExe.StartInfo.Arguments = argumentos;
 
-			if (Param_exe.StartInfo.EnvironmentVariables.ContainsKey("FB_CLIENT")){
-				Param_exe.StartInfo.EnvironmentVariables["FB_CLIENT"] = "fbclient.dll";
+			if (procesoDbfExe.StartInfo.EnvironmentVariables.ContainsKey("FB_CLIENT")){
+				procesoDbfExe.StartInfo.EnvironmentVariables["FB_CLIENT"] = "fbclient.dll";
 			}else{
-				Param_exe.StartInfo.EnvironmentVariables.Add("FB_CLIENT", "fbclient.dll");
+				procesoDbfExe.StartInfo.EnvironmentVariables.Add("FB_CLIENT", "fbclient.dll");
 			}
 
-			Param_exe.StartInfo.UseShellExecute = false;
-			Param_exe.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-			Param_exe.StartInfo.CreateNoWindow = true;
-			Param_exe.StartInfo.RedirectStandardOutput = true;
+			procesoDbfExe.StartInfo.UseShellExecute = false;
+			procesoDbfExe.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+			procesoDbfExe.StartInfo.CreateNoWindow = true;
+			procesoDbfExe.StartInfo.RedirectStandardOutput = true;
 
-			Param_exe.Start();
-			Param_exe.StandardOutput.ReadToEnd();
-            Param_exe.WaitForExit();
+			procesoDbfExe.Start();
+			procesoDbfExe.StandardOutput.ReadToEnd();
+            procesoDbfExe.WaitForExit();
 
-			result = Param_exe.ExitCode == 0;
+			result = procesoDbfExe.ExitCode == 0;
 			if (result)
 			{
-                query_crear_puente = string.Format(@"SELECT Codigo_Error, Texto_Error, Columnas FROM {0} WHERE NOMBRE = '{1}'", tabla_puente, sNombreFicheroAuxiliar);
-				result = oFireBird.consulta(query_crear_puente, dataResult);
+                query_leer_puente = string.Format(@"SELECT Codigo_Error, Texto_Error, Columnas FROM {0} WHERE NOMBRE = '{1}'", tabla_puente, sNombreFicheroAuxiliar);
+				result = oFireBird.consulta(query_leer_puente, dataResult);
 			}
 
 			if (result)
