@@ -35,9 +35,9 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
             this.database_helper = database_helper;
             this.repository_name = repository_name;
             this.behavior = behavior;
-            Process x = Process.GetCurrentProcess();
+            Process current_process = Process.GetCurrentProcess();
             computer_id = Environment.MachineName;
-            process_id = x.Id.ToString();
+            process_id = current_process.Id.ToString();
             this.user_id = user_id;
         }
 
@@ -503,9 +503,9 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
         private bool RemoveDefinitelyAllDeletedDocuments()
         {
             bool res = true;
-            XElement x = database_helper.GetDeletedDocuments( DateTime.MinValue, DateTime.MaxValue );
+            XElement deleted_documents = database_helper.GetDeletedDocuments( DateTime.MinValue, DateTime.MaxValue );
 
-            foreach( XElement id_element in x.XPathSelectElements("descendant::ID_DOC") )
+            foreach( XElement id_element in deleted_documents.XPathSelectElements("descendant::ID_DOC") )
             {
                 string id_doc = id_element.Value;
                 RemoveDocumentDefinitely( id_doc );
@@ -767,8 +767,8 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
                 foreach (string image_id in doc_images_references.Keys)
                 {
-                    XElement x = doc_images_references[image_id];
-                    if (x != null)
+                    XElement image_element = doc_images_references[image_id];
+                    if (image_element != null)
                     {
                         Stream image_source_raw = ImageHelper.GetDocumentImage(repository_name, document_id, image_id, image_quality);
                         // Reads the whole stream in one Read call and casts its length to int, so
@@ -777,7 +777,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
                         image_source_raw.Read(raw, 0, (int)image_source_raw.Length);
                         image_source_raw.Close();
                         image_source_raw.Dispose();
-                        x.Value = Convert.ToBase64String(raw);
+                        image_element.Value = Convert.ToBase64String(raw);
                         raw = null;
                     }
                 }
@@ -952,11 +952,11 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
             foreach (string image_id in all_images.Keys)
             {
-                XElement x = all_images[image_id];
+                XElement image_element = all_images[image_id];
                 string hash = String.Empty;
-                if (x != null)
+                if (image_element != null)
                 {
-                    string image_64 = x.Value;
+                    string image_64 = image_element.Value;
                     if (!String.IsNullOrEmpty(image_64))
                     {
                         bool is_edit = ImageHelper.ExitsImage(repository_name, document, image_id);
