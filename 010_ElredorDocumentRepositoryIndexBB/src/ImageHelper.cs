@@ -97,7 +97,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
             return Directory.GetFiles(images_dir, "*." + Common.IMG_EXTENSION).Select(path => Path.GetFileNameWithoutExtension(path)).ToList();
         }
 
-        internal static bool ExitsImage(string repository_name, DocumentHelper document, string image_id)
+        internal static bool ExistsImage(string repository_name, DocumentHelper document, string image_id)
         {
             return File.Exists(GetImagePath(Common.GetRepositoryDocumentImagesDir(repository_name, document.GetId()), image_id));
         }

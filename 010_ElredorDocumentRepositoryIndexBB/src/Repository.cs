@@ -115,7 +115,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
         /// <returns>Devuelve true o false en función de la existencia del documento.</returns>
         public bool ExistsDocument(string document_id)
         {
-            return CheckExitsDocument(document_id);
+            return CheckExistsDocument(document_id);
         }
 
         /// <summary>
@@ -733,7 +733,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
         }
 
         /// <summary>
-        /// Unlike CheckExitsDocument, this does not check that the folder exists;
+        /// Unlike CheckExistsDocument, this does not check that the folder exists;
         /// Directory.GetFiles throws on a missing folder.
         /// </summary>
         private XElement GetDocument(string document_id)
@@ -819,7 +819,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
             return docs;
         }
 
-        private bool CheckExitsDocument(string document_id)
+        private bool CheckExistsDocument(string document_id)
         {
             string dir_path = Common.GetRepositoryDocumentDir(repository_name, document_id);
 
@@ -959,7 +959,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
                     string image_64 = image_element.Value;
                     if (!String.IsNullOrEmpty(image_64))
                     {
-                        bool is_edit = ImageHelper.ExitsImage(repository_name, document, image_id);
+                        bool is_edit = ImageHelper.ExistsImage(repository_name, document, image_id);
                         hash = SaveDocumentImage(document, image_id, image_64);
                         RepositoryOperationEnum op = ((is_edit)?RepositoryOperationEnum.Edit:RepositoryOperationEnum.Add);
 
