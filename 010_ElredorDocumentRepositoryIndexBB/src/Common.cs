@@ -398,9 +398,6 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
         internal static string GetHash(byte[] bytes)
         {
-            MemoryStream stream = new MemoryStream(bytes);
-            string var = GetHash(stream);
-
             MD5CryptoServiceProvider md5File = new MD5CryptoServiceProvider();
 
             // The hash is of the raw bytes, so it matches the Stream overload for the same

@@ -725,7 +725,6 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
                 if (doc_files.Count() == 1)
                 {
                     doc = LoadXmlDocument(doc_files[0]);
-                    DocumentHelper dh = new DocumentHelper(doc, behavior);
                 }
             }
 
