@@ -47,7 +47,7 @@ namespace Elredor.Neutral_BBDD
                 // anything.
                 servidor.rollbackTransaction();
                 servidor.disconnectDataBase();
-                ((IDisposable)servidor).Dispose();
+                servidor.Dispose();
                 // Clearing servidor makes every later call take the not-connected path.
                 servidor = null;
             }
