@@ -40,7 +40,6 @@ namespace Elredor.Exporter
 		/// </summary>
 		public Stream Export(IWin32Window parent, Stream InvoiceXMLData)
 		{
-			new MAESTROCONTABLE();
 			this.saveFileDialog.Filter = "Excel (*.xls)|*.xls|Todos los archivos (*.*)|*.*";
 			this.saveFileDialog.Title = "Exportar Factura a Excel";
 			this.saveFileDialog.DefaultExt = ".xls";
@@ -151,8 +150,7 @@ namespace Elredor.Exporter
 						{
 							DataRow[] lineTaxRows = invoiceData.Tables[StringTable.j(-192501457)].Select("Linea=" + line);
 							string filter = "ClaveIVA IN (";
-							DataRow[] lineTaxRowsCopy = lineTaxRows;
-							foreach (DataRow lineTaxRow in lineTaxRowsCopy)
+							foreach (DataRow lineTaxRow in lineTaxRows)
 							{
 								filter = filter + (filter.EndsWith("(") ? "" : ",") + "'" + lineTaxRow["ClaveIVA"].ToString().Replace("'", "''") + "'";
 							}
@@ -162,8 +160,7 @@ namespace Elredor.Exporter
 							// column suffix follows the row's position in taxRows.
 							int taxIndex = 0;
 							decimal lineTotal = default(decimal);
-							DataRow[] taxRowsCopy = taxRows;
-							foreach (DataRow taxRow in taxRowsCopy)
+							foreach (DataRow taxRow in taxRows)
 							{
 								string taxType = taxRow["TipoPorcentajeIva"].ToString();
 								if (taxType == "S")
