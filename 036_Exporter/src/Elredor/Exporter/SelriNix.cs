@@ -94,9 +94,9 @@ namespace Elredor.Exporter
 					{
 						if (invoiceData.Tables["PorIVA"] != null)
 						{
-							foreach (DataColumn item in invoiceData.Tables["PorIVA"].Columns)
+							foreach (DataColumn taxColumn in invoiceData.Tables["PorIVA"].Columns)
 							{
-								string taxColumnName = item.ColumnName + "_" + i;
+								string taxColumnName = taxColumn.ColumnName + "_" + i;
 								// The substring checks are case-sensitive and drop any column
 								// whose name contains "Id", not only key columns.
 								if (invoiceTable.Columns.IndexOf(taxColumnName) == -1 && taxColumnName.IndexOf("Id") == -1 && taxColumnName.IndexOf("TipoPorcentajeIva") == -1)
@@ -130,9 +130,9 @@ namespace Elredor.Exporter
 							DataRow[] extraRows = invoiceData.Tables["Datosvarios_QX"].Select("Linea=" + line);
 							foreach (DataRow extraRow in extraRows)
 							{
-								foreach (DataColumn item2 in invoiceData.Tables["Datosvarios_QX"].Columns)
+								foreach (DataColumn extraColumn in invoiceData.Tables["Datosvarios_QX"].Columns)
 								{
-									string columnName = item2.ColumnName;
+									string columnName = extraColumn.ColumnName;
 									// Extra columns are added on first sight. Rows seen earlier
 									// stay empty in those columns.
 									if (invoiceTable.Columns.IndexOf(columnName) == -1 && columnName.IndexOf("Id") == -1)
@@ -141,7 +141,7 @@ namespace Elredor.Exporter
 									}
 									if (columnName.IndexOf("Id") == -1)
 									{
-										invoiceRow[columnName] = extraRow[item2.ColumnName];
+										invoiceRow[columnName] = extraRow[extraColumn.ColumnName];
 									}
 								}
 							}
@@ -282,12 +282,12 @@ namespace Elredor.Exporter
 			headerStyle.Font = headerFont;
 			headerStyle.AlignHorz = XLAlignHorzEnum.Center;
 			headerRow.Style = headerStyle;
-			foreach (string item in columnNames)
+			foreach (string columnName in columnNames)
 			{
 				XLCell headerCell = sheet[rowIndex, columnIndex];
 				// The names are translation keys. The same untranslated names are used to read the
 				// DataRow.
-				headerCell.Value = Multilenguaje.Multilenguaje.GetString(item);
+				headerCell.Value = Multilenguaje.Multilenguaje.GetString(columnName);
 				column = sheet.Columns[columnIndex];
 				column.Width = columnWidths[columnIndex];
 				columnIndex++;
@@ -296,10 +296,10 @@ namespace Elredor.Exporter
 			foreach (DataRow row in table.Rows)
 			{
 				int cellIndex = 0;
-				foreach (string item2 in columnNames)
+				foreach (string columnName in columnNames)
 				{
 					XLCell cell = sheet[rowIndex, cellIndex];
-					SetCellValue(cell, row, columnTypes[cellIndex], item2, book);
+					SetCellValue(cell, row, columnTypes[cellIndex], columnName, book);
 					cellIndex++;
 				}
 				rowIndex++;
