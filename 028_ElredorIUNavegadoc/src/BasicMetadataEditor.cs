@@ -66,10 +66,10 @@ namespace Elredor.IUNavegadoc
 			this.cmbAccountingStatus.SelectedIndexChanged += new EventHandler(this.cmbAccountingStatus_SelectedIndexChanged);
 			this.visor.DocumentsPanelVisible = false;
 			string[] names = { nameof(AccountingStatus.Apta), nameof(AccountingStatus.Rechazada), nameof(AccountingStatus.Publicada), nameof(AccountingStatus.Manual) };
-			foreach (string text in names)
+			foreach (string key in names)
 			{
 				// The four statuses the switches below map as indexes 0 to 3, in that order.
-				this.cmbAccountingStatus.Items.Add(Multilenguaje.Multilenguaje.GetString(text));
+				this.cmbAccountingStatus.Items.Add(Multilenguaje.Multilenguaje.GetString(key));
 			}
 		}
 
@@ -111,15 +111,15 @@ namespace Elredor.IUNavegadoc
 				DocumentWraper.SetAccountingStatus(document, AccountingStatus.Manual);
 				break;
 			}
-			DateTime minValue = DateTime.MinValue;
-			string text = string.Empty;
+			DateTime date = DateTime.MinValue;
+			string dateText = string.Empty;
 			// A blank or unparsable date is written as an empty string, clearing the stored date.
-			bool flag = DateTime.TryParse(this.txtFecha.Text, out minValue);
+			bool flag = DateTime.TryParse(this.txtFecha.Text, out date);
 			if (flag)
 			{
-				text = minValue.ToString(StringTable.fu(1052716707));
+				dateText = date.ToString(StringTable.fu(1052716707));
 			}
-			DocumentWraper.SetDocumentDate(document, text);
+			DocumentWraper.SetDocumentDate(document, dateText);
 			DocumentWraper.SetNumReference(document, this.txtReference.Text);
 			DocumentWraper.SetDescription(document, this.txtComentario.Text);
 			return true;
@@ -224,28 +224,28 @@ namespace Elredor.IUNavegadoc
 			bool readOnlyAccountingFields = this.ReadOnlyAccountingFields;
 			if (readOnlyAccountingFields && this.cmbAccountingStatus.SelectedIndex != (int)this.accountingStatus - (int)AccountingStatus.Apta)
 			{
-				bool flag2 = false;
+				bool statusChanged = false;
 				switch (this.cmbAccountingStatus.SelectedIndex)
 				{
 				case 0:
-					flag2 = (this.accountingStatus != AccountingStatus.Apta);
+					statusChanged = (this.accountingStatus != AccountingStatus.Apta);
 					break;
 				case 1:
-					flag2 = (this.accountingStatus != AccountingStatus.Rechazada);
+					statusChanged = (this.accountingStatus != AccountingStatus.Rechazada);
 					break;
 				case 2:
-					flag2 = (this.accountingStatus != AccountingStatus.Publicada);
+					statusChanged = (this.accountingStatus != AccountingStatus.Publicada);
 					break;
 				case 3:
-					flag2 = (this.accountingStatus != AccountingStatus.Manual);
+					statusChanged = (this.accountingStatus != AccountingStatus.Manual);
 					break;
 				}
-				bool flag3 = flag2;
+				bool flag3 = statusChanged;
 				if (flag3)
 				{
 					string message = Multilenguaje.Multilenguaje.GetString(StringTable.fu(1052716674));
-					string text = Multilenguaje.Multilenguaje.GetString(StringTable.fu(1052714815));
-					MessageBox.Show(message, text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					string caption = Multilenguaje.Multilenguaje.GetString(StringTable.fu(1052714815));
+					MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					// This raises SelectedIndexChanged again; the nested check then matches the
 					// stored status and does nothing.
 					this.cmbAccountingStatus.SelectedIndex = (int)this.accountingStatus - (int)AccountingStatus.Apta;

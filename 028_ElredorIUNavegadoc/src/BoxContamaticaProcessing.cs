@@ -432,17 +432,17 @@ namespace Elredor.IUNavegadoc
             int i = 1;
             for (int indice = 1; indice <= (this._docGrid.Rows.Count - 1); indice++)
             {
-                string text2 = string.Empty;
+                string description = string.Empty;
                 if (this._docGrid.Rows[indice].IsNode)
                 {
-                    text2 = string.Format("{0} {1} - {2}", Multilenguaje.Multilenguaje.GetString("lbl_right_envio"), i, this._docGrid.Rows[indice]["title"] as string);
+                    description = string.Format("{0} {1} - {2}", Multilenguaje.Multilenguaje.GetString("lbl_right_envio"), i, this._docGrid.Rows[indice]["title"] as string);
                     i++;
                 }
                 else
                 {
-                    text2 = string.Format("{0} {1}", Multilenguaje.Multilenguaje.GetString("lbl_document"), this._docGrid.Rows[indice]["GUID"] as string);
+                    description = string.Format("{0} {1}", Multilenguaje.Multilenguaje.GetString("lbl_document"), this._docGrid.Rows[indice]["GUID"] as string);
                 }
-                this._docGrid[indice, "description"] = text2;
+                this._docGrid[indice, "description"] = description;
             }
             this._docGrid.AutoSizeCols();
         }
