@@ -114,8 +114,7 @@ namespace Elredor.IUNavegadoc
 			DateTime date = DateTime.MinValue;
 			string dateText = string.Empty;
 			// A blank or unparsable date is written as an empty string, clearing the stored date.
-			bool flag = DateTime.TryParse(this.txtFecha.Text, out date);
-			if (flag)
+			if (DateTime.TryParse(this.txtFecha.Text, out date))
 			{
 				dateText = date.ToString(StringTable.fu(1052716707));
 			}
@@ -128,8 +127,7 @@ namespace Elredor.IUNavegadoc
 		public void SetDocument(List<XElement> documents)
 		{
 			// An empty list does nothing, so the previous document stays shown.
-			bool flag = documents.Count == 0;
-			if (!flag)
+			if (documents.Count != 0)
 			{
 				// Fields come from the first document only; the viewer gets all of them, with the
 				// first selected.
@@ -155,8 +153,7 @@ namespace Elredor.IUNavegadoc
 			this.txtComentario.Text = DocumentWraper.GetDescription(document);
 			DateTime documentDate = DocumentWraper.GetDocumentDate(document);
 			// DateTime.MinValue stands for "no date" and shows as an empty box.
-			bool flag = documentDate == DateTime.MinValue;
-			if (flag)
+			if (documentDate == DateTime.MinValue)
 			{
 				this.txtFecha.Text = string.Empty;
 			}
@@ -221,8 +218,7 @@ namespace Elredor.IUNavegadoc
 
 		private void ValidateStatusChange()
 		{
-			bool readOnlyAccountingFields = this.ReadOnlyAccountingFields;
-			if (readOnlyAccountingFields && this.cmbAccountingStatus.SelectedIndex != (int)this.accountingStatus - (int)AccountingStatus.Apta)
+			if (this.ReadOnlyAccountingFields && this.cmbAccountingStatus.SelectedIndex != (int)this.accountingStatus - (int)AccountingStatus.Apta)
 			{
 				bool statusChanged = false;
 				switch (this.cmbAccountingStatus.SelectedIndex)
@@ -240,8 +236,7 @@ namespace Elredor.IUNavegadoc
 					statusChanged = (this.accountingStatus != AccountingStatus.Manual);
 					break;
 				}
-				bool flag3 = statusChanged;
-				if (flag3)
+				if (statusChanged)
 				{
 					string message = Multilenguaje.Multilenguaje.GetString(StringTable.fu(1052716674));
 					string caption = Multilenguaje.Multilenguaje.GetString(StringTable.fu(1052714815));
@@ -256,8 +251,7 @@ namespace Elredor.IUNavegadoc
 		private void Control_KeyDown(object sender, KeyEventArgs e)
 		{
 			// Enter moves focus to the next control in tab order, and only when there is one.
-			bool flag = e.KeyCode == Keys.Return && this.GetNextControl(sender as Control, true) != null;
-			if (flag)
+			if (e.KeyCode == Keys.Return && this.GetNextControl(sender as Control, true) != null)
 			{
 				e.Handled = true;
 				this.GetNextControl(sender as Control, true).Focus();
@@ -266,8 +260,7 @@ namespace Elredor.IUNavegadoc
 
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing && this.components != null;
-			if (flag)
+			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
 			}
