@@ -115,7 +115,7 @@ namespace App.Tests
                     else if (name != null && answered && AppGlobals.Session.isLogged) login.Close();
                 };
                 // A company that the first session lists and that is gone before the next one.
-                string gone = "Issue30 " + Guid.NewGuid().ToString("N");
+                string gone = "Gone company " + Guid.NewGuid().ToString("N");
                 typeof(MainForm2).GetMethod("SwitchUserDatabase", ALL).Invoke(form, new object[] { AppGlobals.Session.IdCuentaCliente });
                 Neutral_BBDD db = new Neutral_BBDD();
                 db.connectDataBase((Estructuras.ParametrosConexion)typeof(MainForm2).GetField("connectionParams", ALL).GetValue(form));

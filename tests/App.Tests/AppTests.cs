@@ -95,7 +95,7 @@ namespace App.Tests
         {
             const BindingFlags ALL = BindingFlags.NonPublic | BindingFlags.Instance;
             MethodInfo switchDatabase = typeof(MainForm2).GetMethod("SwitchUserDatabase", ALL);
-            string company = "Issue13 " + Guid.NewGuid().ToString("N");
+            string company = "Test company " + Guid.NewGuid().ToString("N");
             using (MainForm2 form = new MainForm2())
             {
                 Assert.True((bool)switchDatabase.Invoke(form, new object[] { "913013" }));
