@@ -177,24 +177,24 @@ public sealed partial class MainForm2 : C1RibbonForm
     }
 
     /// <summary>
-    /// The fields are passed positionally, with Count between Field3 and Field4. Reordering them
+    /// The fields are passed positionally, with Product between Version and SerialNumber. Reordering them
     /// here changes which value each parameter receives.
     /// </summary>
     private sealed class LoginStatisticsContext
     {
-        public string Field1;
-        public string Field2;
-        public string Field3;
-        public int Count;
-        public string Field4;
-        public string Field5;
-        public string Field6;
-        public string Field7;
+        public string VersionType;
+        public string UserId;
+        public string Version;
+        public int Product;
+        public string SerialNumber;
+        public string Fingerprint;
+        public string ActivationKey;
+        public string FinalCompany;
         public MainForm2 Owner;
 
         public object GenerateLoginStatistics()
         {
-            return Owner.statisticsRules.GenerateLoginStadistics(Field1, Field2, Field3, Count, Field4, Field5, Field6, Field7);
+            return Owner.statisticsRules.GenerateLoginStadistics(VersionType, UserId, Version, Product, SerialNumber, Fingerprint, ActivationKey, FinalCompany);
         }
     }
 

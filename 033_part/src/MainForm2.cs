@@ -565,14 +565,14 @@ public sealed partial class MainForm2 : C1RibbonForm
         // no licence, so the serial number, fingerprint and activation key go empty.
         LoginStatisticsContext loginStatistics = new LoginStatisticsContext();
         loginStatistics.Owner = this;
-        loginStatistics.Field1 = AppGlobals.BusinessService.ToString();
-        loginStatistics.Field2 = AppGlobals.Session.UserId;
-        loginStatistics.Field3 = Application.ProductVersion;
-        loginStatistics.Count = (int)profile.callerId;
-        loginStatistics.Field4 = string.Empty;
-        loginStatistics.Field5 = string.Empty;
-        loginStatistics.Field6 = string.Empty;
-        loginStatistics.Field7 = AppGlobals.Session.IdCuentaCliente;
+        loginStatistics.VersionType = AppGlobals.BusinessService.ToString();
+        loginStatistics.UserId = AppGlobals.Session.UserId;
+        loginStatistics.Version = Application.ProductVersion;
+        loginStatistics.Product = (int)profile.callerId;
+        loginStatistics.SerialNumber = string.Empty;
+        loginStatistics.Fingerprint = string.Empty;
+        loginStatistics.ActivationKey = string.Empty;
+        loginStatistics.FinalCompany = AppGlobals.Session.IdCuentaCliente;
         statisticsRules.Invoke(new Elredor.JalveZo.AsyncInvoker.MethodInvoker(loginStatistics.GenerateLoginStatistics), nameof(LoginStatisticsContext));
 
         // Inicializa el planificador de lotes, que llevara el control de tareas pendientes (importar, exportar, etc.)
