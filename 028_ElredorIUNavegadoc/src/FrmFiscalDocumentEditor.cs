@@ -178,14 +178,14 @@ namespace Elredor.IUNavegadoc
             {
                 MethodInvoker del = delegate
                 {
-                    OnProcessFinish((object)e.Result, e.InvokeId, e.Error);
+                    OnProcessFinish(e.Result, e.InvokeId, e.Error);
                 };
 
                 this.Invoke(del);
             }
             else
             {
-                OnProcessFinish((object)e.Result, e.InvokeId, e.Error);
+                OnProcessFinish(e.Result, e.InvokeId, e.Error);
             }
         }
         /// <summary>
