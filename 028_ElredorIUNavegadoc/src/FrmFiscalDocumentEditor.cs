@@ -569,7 +569,7 @@ namespace Elredor.IUNavegadoc
         /// and the shield progress bar is not hidden here. "storeOCR" either starts the search for
         /// the next document or closes with OK, depending on rtgEdicion.Pressed.
         /// </summary>
-        private void OnProcessFinish(object e, string InvokeID, Exception Error)
+        private void OnProcessFinish(object result, string InvokeID, Exception Error)
         {
             if (!this.Visible)
                 return;
@@ -590,7 +590,7 @@ namespace Elredor.IUNavegadoc
                     {
                         // A result that is not a DataTable becomes null, and LoadSearchCallback
                         // then closes the form with OK.
-                        DataTable returnvalue = e as DataTable;
+                        DataTable returnvalue = result as DataTable;
                         LoadSearchCallback(returnvalue);
                         this.shield_progress.Hide();
                         break;
