@@ -1289,10 +1289,10 @@ namespace Elredor.IUContamatica
             if (control != null)
             {
                 string new_name = ConvertFieldNameFromControlName(control.Name);
-                int num = 0;
-                foc_arg.IsTaxGroupControl = IsTaxGroupField(new_name, ref new_name, ref num);
+                int row_num = 0;
+                foc_arg.IsTaxGroupControl = IsTaxGroupField(new_name, ref new_name, ref row_num);
                 foc_arg.Name = new_name;
-                foc_arg.RowNum = num;
+                foc_arg.RowNum = row_num;
                 OnFocusInvoiceControl(foc_arg);
             }
         }
@@ -1694,9 +1694,9 @@ namespace Elredor.IUContamatica
                 {
                     string processed_field = related_fields[0];
                     string new_name = string.Empty;
-                    int num = 0;
-                    FieldInfo.GetRealFieldName(processed_field, out new_name, out num);
-                    control_with_focus = GetControlByField(new_name, num);
+                    int row_num = 0;
+                    FieldInfo.GetRealFieldName(processed_field, out new_name, out row_num);
+                    control_with_focus = GetControlByField(new_name, row_num);
                 }
             }
             if (control_with_focus == null)
@@ -1846,9 +1846,9 @@ namespace Elredor.IUContamatica
                     foreach (string processed_field in related_fields)
                     {
                         string new_name = string.Empty;
-                        int num = 0;
-                        FieldInfo.GetRealFieldName(processed_field, out new_name, out num);
-                        Control control_to_mark = GetControlByField(new_name, num);
+                        int row_num = 0;
+                        FieldInfo.GetRealFieldName(processed_field, out new_name, out row_num);
+                        Control control_to_mark = GetControlByField(new_name, row_num);
                         if (control_to_mark != null)
                             control_to_mark.BackColor = BGColorWrongField;
                     }
@@ -1941,9 +1941,9 @@ namespace Elredor.IUContamatica
                 foreach (string processed_field in invoice_metadata_state.SuggestedValues.Keys)
                 {
                     string new_name = string.Empty;
-                    int num = 0;
-                    FieldInfo.GetRealFieldName(processed_field, out new_name, out num);
-                    Control field_control = GetControlByField(new_name, num);
+                    int row_num = 0;
+                    FieldInfo.GetRealFieldName(processed_field, out new_name, out row_num);
+                    Control field_control = GetControlByField(new_name, row_num);
                     string new_value = invoice_metadata_state.SuggestedValues[processed_field].ToString();
                     if (field_control != null && !this.controls_modified_by_user.Contains(field_control))
                     {
@@ -1974,9 +1974,9 @@ namespace Elredor.IUContamatica
                     foreach (string processed_field in error.RelatedFields)
                     {
                         string new_name = string.Empty;
-                        int num = 0;
-                        FieldInfo.GetRealFieldName(processed_field, out new_name, out num);
-                        Control field_control = GetControlByField(new_name, num);
+                        int row_num = 0;
+                        FieldInfo.GetRealFieldName(processed_field, out new_name, out row_num);
+                        Control field_control = GetControlByField(new_name, row_num);
                         if (control_with_suggested_values.Contains(field_control))
                             tmp_fields.Add(processed_field);
                     }
