@@ -67,8 +67,8 @@ namespace Elredor.DTS.CPlus
             {
                 found = true;
 
-                DataRow[] aux = export_data.CUENTANAVEGADOC.Select(String.Format(Resources.Strings.CPlusExportBR_DataNavegadoc_SelectItemWithCode, code));
-                if (aux.Length > 0)
+                DataRow[] navegadoc_accounts_with_code = export_data.CUENTANAVEGADOC.Select(String.Format(Resources.Strings.CPlusExportBR_DataNavegadoc_SelectItemWithCode, code));
+                if (navegadoc_accounts_with_code.Length > 0)
                 {
                     DataView accounts = new DataView(export_data.CUENTANAVEGADOC);
                     accounts.Sort = Resources.Strings.CPlusExportBR_AccountTable_CODIGO_NAVEGADOCColumn;
@@ -83,8 +83,8 @@ namespace Elredor.DTS.CPlus
                 }
                 else
                 {
-                    DataRow[] aux2 = export_data.CUENTANUEVA.Select(String.Format(Resources.Strings.CPlusExportBR_DataNavegadoc_SelectItemWithCode, code));
-                    if (aux2.Length > 0)
+                    DataRow[] new_accounts_with_code = export_data.CUENTANUEVA.Select(String.Format(Resources.Strings.CPlusExportBR_DataNavegadoc_SelectItemWithCode, code));
+                    if (new_accounts_with_code.Length > 0)
                     {
                         DataView accounts = new DataView(export_data.CUENTANUEVA);
                         accounts.Sort = Resources.Strings.CPlusExportBR_AccountTable_CODIGO_NAVEGADOCColumn;
@@ -277,15 +277,15 @@ namespace Elredor.DTS.CPlus
                     string code = row["CODIGO_NAVEGADOC"] as string;
                     string nif = Import_Export.Utils.NormalizeNIF(row["NIF"] as string);
 
-                    DataRow[] aux = accounts_from_plan.Select(string.Format(Resources.Strings.CPlusExportBR_Queries_AccountCodesWithFilter_CodeColumtFilter, code));
+                    DataRow[] plan_accounts_with_code = accounts_from_plan.Select(string.Format(Resources.Strings.CPlusExportBR_Queries_AccountCodesWithFilter_CodeColumtFilter, code));
                     //la cuenta no existe en el plan, inserción obligatoria
-                    if (aux.Length == 0)
+                    if (plan_accounts_with_code.Length == 0)
                     {
                         row["NUEVACUENTA"] = 0;
                     }
                     else
                     {
-                        DataRow account_plan = aux[0];
+                        DataRow account_plan = plan_accounts_with_code[0];
                         string nif_plan = Import_Export.Utils.NormalizeNIF(account_plan["NIF"] as string);
 
                         //la cuenta existe en el plan, se comprueban los nif
