@@ -415,22 +415,22 @@ namespace Elredor.DTS.Alritra
 
             if (!string.IsNullOrEmpty(empresa_selected))
             {
-                DataRow[] items_to_delete = ((DataTable)import_data.Empresa).Select(string.Format("CODIGO NOT IN ({0})", empresa_selected));
+                DataRow[] items_to_delete = import_data.Empresa.Select(string.Format("CODIGO NOT IN ({0})", empresa_selected));
                 foreach (DataRow item in items_to_delete)
                 {
                     item.Delete();
                 }
-                ((DataTable)import_data.Empresa).AcceptChanges();
+                import_data.Empresa.AcceptChanges();
             }
 
             if (!string.IsNullOrEmpty(ejAct_selected))
             {
-                DataRow[] items_to_delete = ((DataTable)import_data.EjercicioActividad).Select(string.Format("(Anyo + CodActividad + Company_Id) NOT IN ({0})", ejAct_selected));
+                DataRow[] items_to_delete = import_data.EjercicioActividad.Select(string.Format("(Anyo + CodActividad + Company_Id) NOT IN ({0})", ejAct_selected));
                 foreach (DataRow item in items_to_delete)
                 {
                     item.Delete();
                 }
-                ((DataTable)import_data.EjercicioActividad).AcceptChanges();
+                import_data.EjercicioActividad.AcceptChanges();
             }
 
             return true;
