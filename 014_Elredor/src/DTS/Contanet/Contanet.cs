@@ -51,24 +51,24 @@ namespace Elredor.DTS.Contanet
         /// </summary>
         private System.String dataPath
         {
-            get { return ((System.String)(this.m_dataPath)); }
-            set { this.m_dataPath = ((System.String)(value)); }
+            get { return this.m_dataPath; }
+            set { this.m_dataPath = value; }
         }
         /// <summary>
         /// 
         /// </summary>
         private System.Windows.Forms.IWin32Window parent
         {
-            get { return ((System.Windows.Forms.IWin32Window)(this.m_parent)); }
-            set { this.m_parent = ((System.Windows.Forms.IWin32Window)(value)); }
+            get { return this.m_parent; }
+            set { this.m_parent = value; }
         }
         /// <summary>
         /// 
         /// </summary>
         private System.IO.Stream contabilizar_data
         {
-            get { return ((System.IO.Stream)(this.m_contabilizar_data)); }
-            set { this.m_contabilizar_data = ((System.IO.Stream)(value) ); }
+            get { return this.m_contabilizar_data; }
+            set { this.m_contabilizar_data = value; }
         }
         #endregion endregion private properties
 
