@@ -213,8 +213,7 @@ namespace Elredor.DTS.Contanet
             }
 
             // Returning true keeps the enumeration going through every window of the thread.
-            bool val = true;
-            return val;
+            return true;
         }
 
         #endregion
