@@ -359,10 +359,10 @@ namespace Elredor.DTS.CPlus
                     decimal importe = Decimal.Parse(importe_string, System.Globalization.CultureInfo.CurrentCulture);
                     string[] fecha = (row1[0][export_data.APUNTE.FECHAEntryColumn] as string).Split('/');
                     string debehaber = row1[0][export_data.APUNTE.DEBEHABERColumn] as string;
-                    string debehaber2 = (debehaber == "0" ? Resources.Strings.CPlusExportBR_Queries_AssetsWithoutCustomerAccount : Resources.Strings.CPlusExportBR_Queries_AccountsWhitoutCustomerAccount);
+                    string debehaber_query = (debehaber == "0" ? Resources.Strings.CPlusExportBR_Queries_AssetsWithoutCustomerAccount : Resources.Strings.CPlusExportBR_Queries_AccountsWhitoutCustomerAccount);
 
                     string query = string.Format(Resources.Strings.CPlusExportBR_Queries_EntryTableInsert,
-                                                            borrador_o_definitivo, debehaber2,
+                                                            borrador_o_definitivo, debehaber_query,
                                                             importe.ToString(System.Globalization.CultureInfo.InvariantCulture),
                                                             fecha[1], fecha[0], fecha[2]);
 
@@ -618,7 +618,7 @@ namespace Elredor.DTS.CPlus
         private void KillMultiuserAccounts(MAESTROCONTABLE data_export)
         {
             MAESTROCONTABLE.COMPANYOWNERRow ownerRow = (MAESTROCONTABLE.COMPANYOWNERRow)data_export.COMPANYOWNER.Rows[0];
-            string nif2 = ownerRow.NIF;
+            string owner_nif = ownerRow.NIF;
 
             foreach (DataRow row in data_export.APUNTE)
             {
@@ -626,7 +626,7 @@ namespace Elredor.DTS.CPlus
 
                 if (!string.IsNullOrEmpty(apunte.COD_CONTRA) && string.IsNullOrEmpty(apunte.TERNIF))
                 {
-                    if (nif2.Trim() != apunte.FACTURA_TITULAR_NIF.Trim())
+                    if (owner_nif.Trim() != apunte.FACTURA_TITULAR_NIF.Trim())
                     {
                         apunte.TERNIF = apunte.FACTURA_TITULAR_NIF;
                         apunte.TERNOM = apunte.FACTURA_TITULAR_NOMBRE;
