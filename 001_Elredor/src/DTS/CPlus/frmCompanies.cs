@@ -579,8 +579,7 @@ namespace Elredor.DTS.CPlus
 			{
 				return nRow;
 			}
-			int nRow2 = nRow - 1;
-			return FindRow(nRow2);
+			return FindRow(nRow - 1);
 		}
 
 		private void btHelp_Click(object sender, EventArgs e)
