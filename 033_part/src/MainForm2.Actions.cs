@@ -59,7 +59,7 @@ public sealed partial class MainForm2 : C1RibbonForm
     {
         if (result != null)
         {
-            System.Type exporterType = Elredor.NavegaDoc.Utils.Utils.GetAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.Resolve(-406585504)), StringResolver.Resolve(-406586216));
+            System.Type exporterType = Elredor.NavegaDoc.Utils.Utils.GetTypeFromAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.Resolve(-406585504)), StringResolver.Resolve(-406586216));
             if (exporterType != null)
             {
                 IExportacion exporter = (IExportacion)Activator.CreateInstance(exporterType);

@@ -592,7 +592,7 @@ public sealed partial class MainForm2 : C1RibbonForm
         {
           // A null type means the client assembly or type was not found. Lanrato setup is then
           // skipped and AppGlobals.LanratoClient is not assigned here.
-          Type tLanratoClient = Elredor.NavegaDoc.Utils.Utils.GetAssembly(AppDomain.CurrentDomain.BaseDirectory + Constantes.s_IU_LANRATO_PATH, Constantes.s_TYPE_GET_LANRATO_INSTANCE);
+          Type tLanratoClient = Elredor.NavegaDoc.Utils.Utils.GetTypeFromAssembly(AppDomain.CurrentDomain.BaseDirectory + Constantes.s_IU_LANRATO_PATH, Constantes.s_TYPE_GET_LANRATO_INSTANCE);
 
           if (tLanratoClient != null)
           {

@@ -65,7 +65,7 @@ namespace Elredor.NavegaDoc.Utils
         /// <summary>
         /// The type from the assembly at the path; null when the file or the type is missing.
         /// </summary>
-        public static Type GetAssembly(string assembly_path, string type_name)
+        public static Type GetTypeFromAssembly(string assembly_path, string type_name)
         {
             if (!File.Exists(assembly_path))
                 return null;
