@@ -30,7 +30,6 @@ namespace Elredor.UpdateManager
         private static string XML_PATCH_RETRY_COUNT = "intentos";
         private static string XML_ATT_FILE_DOWNLOAD_OK = "descargado";
         private static string XML_XPATH_PATCHES = "ficheros/fichero";
-        private static string TRUNForPATCH = "ficheros/fichero";
         // {0}: valor de XML_ATT_FILE_DOWNLOAD_OK de los ya descargados
         private static string XML_PATCHES_NOT_DOWNLOADED_XPATH = "ficheros/fichero[not(@descargado) or @descargado!='{0}']";
 

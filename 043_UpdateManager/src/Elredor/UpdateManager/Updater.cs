@@ -864,7 +864,7 @@ namespace Elredor.UpdateManager
                         XElement current_update_xml_filtered = new XElement(current_update_xml);
                         current_update_xml_filtered.Elements(XML_PATCH_FILES).Elements().Remove();
 
-                        var all_files = current_update_xml.XPathSelectElements(TRUNForPATCH);
+                        var all_files = current_update_xml.XPathSelectElements(XML_XPATH_PATCHES);
                         foreach (var file in all_files)
                         {
                             var file_name = file.Element(XML_PATCH_FILE_NAME).Value;
