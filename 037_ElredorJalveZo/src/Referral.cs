@@ -65,8 +65,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    EventHandler<ReferalEventArg> value2 = (EventHandler<ReferalEventArg>)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evInvited, value2, comparand);
+                    EventHandler<ReferalEventArg> updated = (EventHandler<ReferalEventArg>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evInvited, updated, comparand);
                 }
                 while (handler != comparand);
             }
@@ -78,8 +78,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    EventHandler<ReferalEventArg> value2 = (EventHandler<ReferalEventArg>)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evInvited, value2, comparand);
+                    EventHandler<ReferalEventArg> updated = (EventHandler<ReferalEventArg>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evInvited, updated, comparand);
                 }
                 while (handler != comparand);
             }
@@ -97,8 +97,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    EventHandler<ReferalEventArg> value2 = (EventHandler<ReferalEventArg>)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evReferralReceived, value2, comparand);
+                    EventHandler<ReferalEventArg> updated = (EventHandler<ReferalEventArg>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evReferralReceived, updated, comparand);
                 }
                 while (handler != comparand);
             }
@@ -110,8 +110,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    EventHandler<ReferalEventArg> value2 = (EventHandler<ReferalEventArg>)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evReferralReceived, value2, comparand);
+                    EventHandler<ReferalEventArg> updated = (EventHandler<ReferalEventArg>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evReferralReceived, updated, comparand);
                 }
                 while (handler != comparand);
             }
@@ -129,8 +129,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    EventHandler<ReferalEventArg> value2 = (EventHandler<ReferalEventArg>)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evStatusUpdater, value2, comparand);
+                    EventHandler<ReferalEventArg> updated = (EventHandler<ReferalEventArg>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evStatusUpdater, updated, comparand);
                 }
                 while (handler != comparand);
             }
@@ -142,8 +142,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    EventHandler<ReferalEventArg> value2 = (EventHandler<ReferalEventArg>)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evStatusUpdater, value2, comparand);
+                    EventHandler<ReferalEventArg> updated = (EventHandler<ReferalEventArg>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<EventHandler<ReferalEventArg>>(ref this.m_evStatusUpdater, updated, comparand);
                 }
                 while (handler != comparand);
             }

@@ -42,8 +42,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    StatusUpdaterEvent value2 = (StatusUpdaterEvent)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<StatusUpdaterEvent>(ref this.evStatusUpdater, value2, comparand);
+                    StatusUpdaterEvent updated = (StatusUpdaterEvent)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<StatusUpdaterEvent>(ref this.evStatusUpdater, updated, comparand);
                 }
                 while (handler != comparand);
             }
@@ -55,8 +55,8 @@ namespace Elredor.JalveZo
                 do
                 {
                     comparand = handler;
-                    StatusUpdaterEvent value2 = (StatusUpdaterEvent)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<StatusUpdaterEvent>(ref this.evStatusUpdater, value2, comparand);
+                    StatusUpdaterEvent updated = (StatusUpdaterEvent)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<StatusUpdaterEvent>(ref this.evStatusUpdater, updated, comparand);
                 }
                 while (handler != comparand);
             }

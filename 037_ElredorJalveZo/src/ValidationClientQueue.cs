@@ -34,27 +34,27 @@ namespace Elredor.JalveZo
         {
             add
             {
-                EventHandler handler2;
+                EventHandler comparand;
                 EventHandler queueUpdatedHandler = this.QueueUpdatedHandler;
                 do
                 {
-                    handler2 = queueUpdatedHandler;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    queueUpdatedHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.QueueUpdatedHandler, handler3, handler2);
+                    comparand = queueUpdatedHandler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(comparand, value);
+                    queueUpdatedHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.QueueUpdatedHandler, updated, comparand);
                 }
-                while (ReferenceEquals(queueUpdatedHandler, handler2) == false);
+                while (ReferenceEquals(queueUpdatedHandler, comparand) == false);
             }
             remove
             {
-                EventHandler handler2;
+                EventHandler comparand;
                 EventHandler queueUpdatedHandler = this.QueueUpdatedHandler;
                 do
                 {
-                    handler2 = queueUpdatedHandler;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    queueUpdatedHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.QueueUpdatedHandler, handler3, handler2);
+                    comparand = queueUpdatedHandler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(comparand, value);
+                    queueUpdatedHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.QueueUpdatedHandler, updated, comparand);
                 }
-                while ((object)queueUpdatedHandler != (object)handler2);
+                while ((object)queueUpdatedHandler != (object)comparand);
             }
         }
 
