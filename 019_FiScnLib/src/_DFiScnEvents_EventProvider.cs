@@ -73,8 +73,8 @@ namespace FiScnLib
                 // removed. Removal is then a no-op.
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         _DFiScnEvents_SinkHelper helper = (_DFiScnEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         // Delegate equality compares target and method, so a separate delegate
@@ -86,11 +86,11 @@ namespace FiScnLib
                             // never read.
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            // num is the count before removal, so this holds when the list has
-                            // just become empty. For example, one handler gives num 1, and after
+                            // count is taken before removal, so this holds when the list has
+                            // just become empty. For example, one handler gives count 1, and after
                             // removal the list is empty. The point is then released and the list
                             // nulled, so the next add runs Init again.
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -143,15 +143,15 @@ namespace FiScnLib
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         _DFiScnEvents_SinkHelper helper = (_DFiScnEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_ScanToRawDelegate != null) && helper.m_ScanToRawDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -203,15 +203,15 @@ namespace FiScnLib
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         _DFiScnEvents_SinkHelper helper = (_DFiScnEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_DetectJobSeparatorDelegate != null) && helper.m_DetectJobSeparatorDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -263,15 +263,15 @@ namespace FiScnLib
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         _DFiScnEvents_SinkHelper helper = (_DFiScnEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_NegotiateCapabilitiesDelegate != null) && helper.m_NegotiateCapabilitiesDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -323,15 +323,15 @@ namespace FiScnLib
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         _DFiScnEvents_SinkHelper helper = (_DFiScnEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_ScanToFileDelegate != null) && helper.m_ScanToFileDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -383,15 +383,15 @@ namespace FiScnLib
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         _DFiScnEvents_SinkHelper helper = (_DFiScnEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_BeforeScanDelegate != null) && helper.m_BeforeScanDelegate.Equals(value))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
