@@ -35,28 +35,28 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentChanged;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentChangedEvent;
                 // Lock-free subscription: the combined delegate is only stored if no other thread
                 // changed the field in the meantime; otherwise the loop retries with the newer
                 // value. The other event accessors follow the same pattern.
                 do
                 {
-                    documentChanged = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(documentChanged, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentChangedEvent, eventHandler, documentChanged);
-                } while ((object)handler != (object)documentChanged);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentChangedEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentChanged;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentChangedEvent;
                 do
                 {
-                    documentChanged = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(documentChanged, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentChangedEvent, eventHandler, documentChanged);
-                } while ((object)handler != (object)documentChanged);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentChangedEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
@@ -64,25 +64,25 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentBeginSynchronize;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentBeginSynchronizeEvent;
                 do
                 {
-                    documentBeginSynchronize = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(documentBeginSynchronize, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentBeginSynchronizeEvent, eventHandler, documentBeginSynchronize);
-                } while ((object)handler != (object)documentBeginSynchronize);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentBeginSynchronizeEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentBeginSynchronize;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentBeginSynchronizeEvent;
                 do
                 {
-                    documentBeginSynchronize = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(documentBeginSynchronize, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentBeginSynchronizeEvent, eventHandler, documentBeginSynchronize);
-                } while ((object)handler != (object)documentBeginSynchronize);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentBeginSynchronizeEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
@@ -90,25 +90,25 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentSynchronizeFailed;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentSynchronizeFailedEvent;
                 do
                 {
-                    documentSynchronizeFailed = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(documentSynchronizeFailed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeFailedEvent, eventHandler, documentSynchronizeFailed);
-                } while ((object)handler != (object)documentSynchronizeFailed);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeFailedEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentSynchronizeFailed;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentSynchronizeFailedEvent;
                 do
                 {
-                    documentSynchronizeFailed = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(documentSynchronizeFailed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeFailedEvent, eventHandler, documentSynchronizeFailed);
-                } while ((object)handler != (object)documentSynchronizeFailed);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeFailedEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
@@ -116,25 +116,25 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentSynchronizeConflict;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentSynchronizeConflictEvent;
                 do
                 {
-                    documentSynchronizeConflict = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(documentSynchronizeConflict, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeConflictEvent, eventHandler, documentSynchronizeConflict);
-                } while ((object)handler != (object)documentSynchronizeConflict);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeConflictEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> documentSynchronizeConflict;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> handler = DocumentSynchronizeConflictEvent;
                 do
                 {
-                    documentSynchronizeConflict = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(documentSynchronizeConflict, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeConflictEvent, eventHandler, documentSynchronizeConflict);
-                } while ((object)handler != (object)documentSynchronizeConflict);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LanratoOperation>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref DocumentSynchronizeConflictEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
@@ -142,25 +142,25 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> licenseError;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> handler = LicenseErrorEvent;
                 do
                 {
-                    licenseError = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError>)Delegate.Combine(licenseError, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref LicenseErrorEvent, eventHandler, licenseError);
-                } while ((object)handler != (object)licenseError);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError>)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref LicenseErrorEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> licenseError;
+                EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> comparand;
                 EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> handler = LicenseErrorEvent;
                 do
                 {
-                    licenseError = handler;
-                    EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> eventHandler = (EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError>)Delegate.Remove(licenseError, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref LicenseErrorEvent, eventHandler, licenseError);
-                } while ((object)handler != (object)licenseError);
+                    comparand = handler;
+                    EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError> updated = (EventHandler<Elredor.Interfaces.ILanratoClient.LicenseError>)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref LicenseErrorEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
@@ -168,25 +168,25 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler synchronizeBegin;
+                EventHandler comparand;
                 EventHandler handler = SynchronizeBeginEvent;
                 do
                 {
-                    synchronizeBegin = handler;
-                    EventHandler eventHandler = (EventHandler)Delegate.Combine(synchronizeBegin, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeBeginEvent, eventHandler, synchronizeBegin);
-                } while ((object)handler != (object)synchronizeBegin);
+                    comparand = handler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeBeginEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler synchronizeBegin;
+                EventHandler comparand;
                 EventHandler handler = SynchronizeBeginEvent;
                 do
                 {
-                    synchronizeBegin = handler;
-                    EventHandler eventHandler = (EventHandler)Delegate.Remove(synchronizeBegin, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeBeginEvent, eventHandler, synchronizeBegin);
-                } while ((object)handler != (object)synchronizeBegin);
+                    comparand = handler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeBeginEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
@@ -194,25 +194,25 @@ namespace Elredor.LanratoClient
         {
             add
             {
-                EventHandler synchronizeFinish;
+                EventHandler comparand;
                 EventHandler handler = SynchronizeFinishEvent;
                 do
                 {
-                    synchronizeFinish = handler;
-                    EventHandler eventHandler = (EventHandler)Delegate.Combine(synchronizeFinish, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeFinishEvent, eventHandler, synchronizeFinish);
-                } while ((object)handler != (object)synchronizeFinish);
+                    comparand = handler;
+                    EventHandler updated = (EventHandler)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeFinishEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
             remove
             {
-                EventHandler synchronizeFinish;
+                EventHandler comparand;
                 EventHandler handler = SynchronizeFinishEvent;
                 do
                 {
-                    synchronizeFinish = handler;
-                    EventHandler eventHandler = (EventHandler)Delegate.Remove(synchronizeFinish, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeFinishEvent, eventHandler, synchronizeFinish);
-                } while ((object)handler != (object)synchronizeFinish);
+                    comparand = handler;
+                    EventHandler updated = (EventHandler)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref SynchronizeFinishEvent, updated, comparand);
+                } while ((object)handler != (object)comparand);
             }
         }
 
