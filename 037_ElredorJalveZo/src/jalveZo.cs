@@ -703,12 +703,12 @@ namespace Elredor.JalveZo
 
             if (offLineCanConnect)
             {
-                string Array1 = tmp.cryptedPassword.Split('&')[0];
-                string Array2 = tmp.cryptedPassword.Split('&')[1];
+                string storedHash = tmp.cryptedPassword.Split('&')[0];
+                string salt = tmp.cryptedPassword.Split('&')[1];
 
-                string hashCodeComprobacion = Common.ab(this.password + Array2);
+                string hashCodeComprobacion = Common.ab(this.password + salt);
 
-                offLineCanConnect = Array1 == hashCodeComprobacion;
+                offLineCanConnect = storedHash == hashCodeComprobacion;
             }
 
             string resultText = string.Empty;
@@ -749,14 +749,14 @@ namespace Elredor.JalveZo
                 return dicOff;
             }
 
-            string Array1 = @"OFFLINE_KEY_PLACEHOLDER_1";
-            string Array2 = @"OFFLINE_KEY_PLACEHOLDER_2";
-            string Array3 = @"OFFLINE_KEY_PLACEHOLDER_3";
-            int Num = 5;
-            string Array4 = @"OFFLINE_KEY_PLACEHOLDER_4";
-            int Num1 = 256;
+            string frase = @"OFFLINE_KEY_PLACEHOLDER_1";
+            string sal = @"OFFLINE_KEY_PLACEHOLDER_2";
+            string algoritmo = @"OFFLINE_KEY_PLACEHOLDER_3";
+            int iteraciones = 5;
+            string vector = @"OFFLINE_KEY_PLACEHOLDER_4";
+            int bitsClave = 256;
 
-            string clearFileText = Common.ab(contentFile, Array1, Array2, Array3, Num, Array4, Num1);
+            string clearFileText = Common.ab(contentFile, frase, sal, algoritmo, iteraciones, vector, bitsClave);
             string[] Linea = System.Text.RegularExpressions.Regex.Split(clearFileText, System.Environment.NewLine);
 
 
@@ -799,14 +799,14 @@ namespace Elredor.JalveZo
                 return;
             }
 
-            string Array1 = @"OFFLINE_KEY_PLACEHOLDER_1";
-            string Array2 = @"OFFLINE_KEY_PLACEHOLDER_2";
-            string Array3 = @"OFFLINE_KEY_PLACEHOLDER_3";
-            int Num = 5;
-            string Array4 = @"OFFLINE_KEY_PLACEHOLDER_4";
-            int Num1 = 256;
+            string frase = @"OFFLINE_KEY_PLACEHOLDER_1";
+            string sal = @"OFFLINE_KEY_PLACEHOLDER_2";
+            string algoritmo = @"OFFLINE_KEY_PLACEHOLDER_3";
+            int iteraciones = 5;
+            string vector = @"OFFLINE_KEY_PLACEHOLDER_4";
+            int bitsClave = 256;
 
-            string clearFileText = Common.ab(contentFile, Array1, Array2, Array3, Num, Array4, Num1);
+            string clearFileText = Common.ab(contentFile, frase, sal, algoritmo, iteraciones, vector, bitsClave);
 
             System.IO.TextReader tr = new System.IO.StringReader(clearFileText);
 
@@ -856,14 +856,14 @@ namespace Elredor.JalveZo
                 plainText += Environment.NewLine;
             }
 
-            string Array1 = @"OFFLINE_KEY_PLACEHOLDER_1";
-            string Array2 = @"OFFLINE_KEY_PLACEHOLDER_2";
-            string Array3 = @"OFFLINE_KEY_PLACEHOLDER_3";
-            int Num = 5;
-            string Array4 = @"OFFLINE_KEY_PLACEHOLDER_4";
-            int Num1 = 256;
+            string frase = @"OFFLINE_KEY_PLACEHOLDER_1";
+            string sal = @"OFFLINE_KEY_PLACEHOLDER_2";
+            string algoritmo = @"OFFLINE_KEY_PLACEHOLDER_3";
+            int iteraciones = 5;
+            string vector = @"OFFLINE_KEY_PLACEHOLDER_4";
+            int bitsClave = 256;
 
-            string itCrypted = Common.aa(plainText, Array1, Array2, Array3, Num, Array4, Num1);
+            string itCrypted = Common.aa(plainText, frase, sal, algoritmo, iteraciones, vector, bitsClave);
 
             try
             {
@@ -892,14 +892,14 @@ namespace Elredor.JalveZo
 
             string plainText = tw.ToString();
 
-            string Array1 = @"OFFLINE_KEY_PLACEHOLDER_1";
-            string Array2 = @"OFFLINE_KEY_PLACEHOLDER_2";
-            string Array3 = @"OFFLINE_KEY_PLACEHOLDER_3";
-            int Num = 5;
-            string Array4 = @"OFFLINE_KEY_PLACEHOLDER_4";
-            int Num1 = 256;
+            string frase = @"OFFLINE_KEY_PLACEHOLDER_1";
+            string sal = @"OFFLINE_KEY_PLACEHOLDER_2";
+            string algoritmo = @"OFFLINE_KEY_PLACEHOLDER_3";
+            int iteraciones = 5;
+            string vector = @"OFFLINE_KEY_PLACEHOLDER_4";
+            int bitsClave = 256;
 
-            string itCrypted = Common.aa(plainText, Array1, Array2, Array3, Num, Array4, Num1);
+            string itCrypted = Common.aa(plainText, frase, sal, algoritmo, iteraciones, vector, bitsClave);
 
             try
             {
