@@ -14,24 +14,11 @@ public class A3Tests
     [Fact]
     public void Export_WritesInvoiceHeaderAndDetailLinesPerGroup()
     {
-        Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
-        DataTable entidades = new DataTable("Entidades");
-        foreach (string c in new[] { "Naturaleza", "FECHA_INICIO", "Cuenta", "DescripcionCuenta", "Referencia", "DescripcionApunte",
-                                     "Importe", "TipoFactura", "BaseImponible", "PorcentajeIva", "PorcentajeRecargo", "PorcentajeRetencion" })
-            entidades.Columns.Add(c);
+        DataTable entidades = Entidades();
         entidades.Rows.Add("F1", "15/01/2024", "430000001", "Cliente", "FAC-1", "Venta", "121", "1", "100", "21", "", "");
         entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Venta", "100", "1", "100", "21", "", "");
         entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Abono", "-44,10", "1", "-44,10", "21", "", "");
-        DataTable resumen = new DataTable("Export_getMaestroContabilidadData_Periodo");
-        resumen.Columns.Add("CodigoEmpresa");
-        resumen.Rows.Add("1");
-
-        MemoryStream ms = new MemoryStream();
-        StreamWriter sw = new StreamWriter(ms, Encoding.GetEncoding(1250));
-        typeof(A3Accounting).GetMethod("WriteFilePSEModificar", BindingFlags.NonPublic | BindingFlags.Static)
-            .Invoke(null, new object[] { entidades, resumen, sw });
-        sw.Flush();
-        string[] lines = Encoding.GetEncoding(1250).GetString(ms.ToArray()).TrimEnd('\r', '\n').Split('\n');
+        string[] lines = Export(entidades).TrimEnd('\r', '\n').Split('\n');
 
         Assert.Equal(4, lines.Length);
         Assert.StartsWith("500001202401151430000001000", lines[0]);
@@ -45,13 +32,27 @@ public class A3Tests
     [Fact]
     public void Export_WritesAFractionalRateInItsFixedWidthField()
     {
+        DataTable entidades = Entidades();
+        entidades.Rows.Add("F1", "15/01/2024", "430000001", "Cliente", "FAC-1", "Venta", "126,2", "1", "100", "21", "5,2", "");
+        entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Venta", "100", "1", "100", "21", "5,2", "");
+
+        Assert.Contains("S+0000000100#0021#00+0000000100#0005#20", Export(entidades));
+    }
+
+    // The export's entries table, under the comma-decimal culture the amounts are written in.
+    private static DataTable Entidades()
+    {
         Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
         DataTable entidades = new DataTable("Entidades");
         foreach (string c in new[] { "Naturaleza", "FECHA_INICIO", "Cuenta", "DescripcionCuenta", "Referencia", "DescripcionApunte",
                                      "Importe", "TipoFactura", "BaseImponible", "PorcentajeIva", "PorcentajeRecargo", "PorcentajeRetencion" })
             entidades.Columns.Add(c);
-        entidades.Rows.Add("F1", "15/01/2024", "430000001", "Cliente", "FAC-1", "Venta", "126,2", "1", "100", "21", "5,2", "");
-        entidades.Rows.Add("F1", "15/01/2024", "700000000", "Ventas", "FAC-1", "Venta", "100", "1", "100", "21", "5,2", "");
+        return entidades;
+    }
+
+    // The text the 012 export writes for the entries of company 1.
+    private static string Export(DataTable entidades)
+    {
         DataTable resumen = new DataTable("Export_getMaestroContabilidadData_Periodo");
         resumen.Columns.Add("CodigoEmpresa");
         resumen.Rows.Add("1");
@@ -61,7 +62,6 @@ public class A3Tests
         typeof(A3Accounting).GetMethod("WriteFilePSEModificar", BindingFlags.NonPublic | BindingFlags.Static)
             .Invoke(null, new object[] { entidades, resumen, sw });
         sw.Flush();
-
-        Assert.Contains("S+0000000100#0021#00+0000000100#0005#20", Encoding.GetEncoding(1250).GetString(ms.ToArray()));
+        return Encoding.GetEncoding(1250).GetString(ms.ToArray());
     }
 }
