@@ -180,6 +180,23 @@ namespace Elredor.DBF_BBDD
             _transaction = null;
             return true;
         }
+
+        /// <summary>
+        /// Runs the command; when it throws, a transaction begun for it alone (own) is rolled back.
+        /// </summary>
+        private void RunRollingBackOnError(bool own, Action command)
+        {
+            try
+            {
+                command();
+            }
+            catch
+            {
+                if (own)
+                    rollbackTransaction();
+                throw;
+            }
+        }
         #endregion
 
         #region Funciones Generales
@@ -233,16 +250,7 @@ namespace Elredor.DBF_BBDD
                 dataCommand.CommandTimeout = 0;
                 dataAdapter.SelectCommand = dataCommand;
                 // If Fill throws, a transaction started here is rolled back.
-                try
-                {
-                    dataAdapter.Fill(dataResult);
-                }
-                catch
-                {
-                    if (tran)
-                        rollbackTransaction();
-                    throw;
-                }
+                RunRollingBackOnError(tran, () => dataAdapter.Fill(dataResult));
             }
             if (tran)
             {
@@ -275,16 +283,7 @@ namespace Elredor.DBF_BBDD
                 cmd.CommandTimeout = 0;
                 // Returns the first column of the first row, or null when the script yields no
                 // rows.
-                try
-                {
-                    result = cmd.ExecuteScalar();
-                }
-                catch
-                {
-                    if (tran)
-                        rollbackTransaction();
-                    throw;
-                }
+                RunRollingBackOnError(tran, () => result = cmd.ExecuteScalar());
                 cmd.Dispose();
             }
             if (tran)
@@ -308,16 +307,7 @@ namespace Elredor.DBF_BBDD
             using (OleDbCommand cmd = new OleDbCommand(sqlCommand, _dataBase, _transaction))
             {
                 cmd.CommandTimeout = 0;
-                try
-                {
-                    cmd.ExecuteNonQuery();
-                }
-                catch
-                {
-                    if (tran)
-                        rollbackTransaction();
-                    throw;
-                }
+                RunRollingBackOnError(tran, () => cmd.ExecuteNonQuery());
                 cmd.Dispose();
             }
             if (tran)
@@ -352,16 +342,7 @@ namespace Elredor.DBF_BBDD
                         cmdQuery.Parameters.AddWithValue(i.ToString(), parameters[i]);
                 }
                 cmdQuery.CommandTimeout = 0;
-                try
-                {
-                    cmdQuery.ExecuteNonQuery();
-                }
-                catch
-                {
-                    if (tran)
-                        rollbackTransaction();
-                    throw;
-                }
+                RunRollingBackOnError(tran, () => cmdQuery.ExecuteNonQuery());
                 cmdQuery.Dispose();
             }
             if (tran)

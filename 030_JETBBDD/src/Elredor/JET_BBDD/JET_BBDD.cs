@@ -452,7 +452,6 @@ namespace Elredor.JET_BBDD
                 case Enumerados.DbType.String:
                     return (int)OleDbType.VarChar;
                 case Enumerados.DbType.Date:
-                    return (int)OleDbType.Date;
                 case Enumerados.DbType.DateTime:
                     return (int)OleDbType.Date;
                 default:
