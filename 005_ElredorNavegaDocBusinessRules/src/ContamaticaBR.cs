@@ -985,7 +985,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 XElement queryResult = this.GetDocumentListByFilter(XElement.Parse(FiltersHelper.ALL_VALID_FILTERS));
                 // If no valid documents exist at all, no batch folder can hold orphans, so the
                 // scan ends before anything is locked.
-                if (queryResult.Elements("t_docref").Count() == 0) return;
+                if (queryResult.Elements("t_doccab").Elements("t_docref").Count() == 0) return;
                 foreach (string lote in lotes)
                 {
                     DirectoryInfo lote_directory = new DirectoryInfo(lote);
