@@ -3,7 +3,7 @@ using System;
 namespace Elredor.NavegaDoc.BusinessRules
 {
     /// <summary>
-    /// Carries an exit flag whose property is private, so code outside the class cannot read it.
+    /// Carries an exit flag that handlers can read and set.
     /// </summary>
     public class DeleteEventArgs : EventArgs
     {
@@ -14,7 +14,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             Exit = exit;
         }
 
-        private bool Exit
+        public bool Exit
         {
             get { return exit; }
             set { exit = value; }
