@@ -227,14 +227,17 @@ namespace Elredor.NavegaDoc.BusinessRules
                 }
 
                 // Header fields go into the same SECTION_HEAD_SUPPLIER_FIELD_LIST as the lower
-                // fields and come after them. Unlike the lower list, label, type and value are not
-                // checked before being read.
+                // fields and come after them. As in the lower list, a child without label, type or
+                // value is dropped.
                 if (head__upper_fields != null)
                 {
                     foreach (XElement arrayField in head__upper_fields)
                     {
                         foreach (XElement header_field in arrayField.Nodes())
                         {
+                            if (header_field.XPathSelectElement("SECTION_HEAD_SUPPLIER_FIELD_TYPE") == null || header_field.XPathSelectElement("SECTION_HEAD_SUPPLIER_FIELD_LABEL") == null || header_field.XPathSelectElement("SECTION_HEAD_SUPPLIER_FIELD_VALUE") == null)
+                                continue;
+
                             // Header fields write TYPE before LABEL, the reverse of the lower
                             // list, so readers should select children by name rather than by
                             // position.
