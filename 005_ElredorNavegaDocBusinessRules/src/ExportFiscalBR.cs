@@ -132,7 +132,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             guid_where_clause = guid_where_clause.TrimEnd(trimChars);
             guid_where_clause += ")";
 
-            string query = string.Format(@"SELECT DISTINCT C.GUID, C.Concepto, F.Serie , F.Numero, F.FechaContable, C.TipoComprobante
+            string query = string.Format(@"SELECT DISTINCT C.GUID, C.Concepto, F.Serie , F.Numero, F.FechaContable, C.TipoComprobante, F.RetencionGarantia, F.TraspasadaConta, F.TotalPagado, F.IRPF
                                           FROM Fact F
                                           JOIN comprob C ON C.GUID = F.GUID
                                           WHERE C.GUID IN {0}
@@ -343,7 +343,8 @@ namespace Elredor.NavegaDoc.BusinessRules
             guid_where_clause = guid_where_clause.TrimEnd(trimChars);
             guid_where_clause += ")";
 
-            string query = string.Format(@"SELECT DISTINCT C.GUID, C.Concepto, F.Serie + '/' + F.Numero AS [Numero Factura], C.TipoComprobante, F.SerieNumero AS Serie, F.Numero
+            string query = string.Format(@"SELECT DISTINCT C.GUID, C.Concepto, F.Serie + '/' + F.Numero AS [Numero Factura], C.TipoComprobante, F.SerieNumero AS Serie, F.Numero,
+                                          F.TotalPagado, F.ImportePagado, F.TraspasadaConta, F.IRPF, F.RetencionGarantia, F.BaseImpRetenida, F.PaseContaImpAj
                                           FROM Fact F
                                           JOIN comprob C ON C.GUID = F.GUID
                                           WHERE C.GUID IN {0}

@@ -309,5 +309,37 @@ namespace BusinessRules.Tests
                 Database.Execute("DELETE FROM Empresa WHERE NIF = ?", nif);
             }
         }
+
+        /// <summary>
+        /// The fiscal exports (Alritra and ECA) of a document with its invoice row in Fact and
+        /// comprob copy the row's payment values.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FiscalExport_CopiesThePaymentValuesOfTheInvoiceRow(bool eca)
+        {
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.FacturaRecibida, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+            DocumentWraper.AddPage(document, new XElement(DocumentWraper.XN_PAGE, new XElement("Guid", Guid.NewGuid().ToString()), new XElement("Image"), new XElement(DocumentWraper.XN_OCR)));
+            DocumentInvoiceWrapper.SetInvoiceDate(document, "2024-03-01");
+            Assert.True(repository.AddDocument(document));
+            string guid = DocumentWraper.GetGuid(document);
+            Database.Execute("INSERT INTO Fact (GUID, Serie, Numero, TotalPagado, IRPF) VALUES (?, 'A', '1', '121.00', '15')", guid);
+            Database.Execute("INSERT INTO comprob (GUID, Concepto, TipoComprobante) VALUES (?, 'Compra', 'FR')", guid);
+            try
+            {
+                ExportFiscalBR export = new ExportFiscalBR(Database.Parameters, repository, new Elredor.JalveZo.Session());
+                List<string> guids = new List<string> { guid };
+                ExportingRes result = eca ? export.ExportarDatosFiscalesECA(guids, 0) : export.ExportarDatosFiscalesAlritra(guids, 0);
+
+                result.universalXML.Position = 0;
+                Assert.Equal("121.00", XElement.Load(result.universalXML).Element("NavegaDocDocument").Element("TotalPagado").Value);
+            }
+            finally
+            {
+                Database.Execute("DELETE FROM Fact WHERE GUID = ?", guid);
+                Database.Execute("DELETE FROM comprob WHERE GUID = ?", guid);
+            }
+        }
     }
 }
