@@ -633,6 +633,8 @@ namespace Elredor.ContamaticaUtils
                 {
                     filterCoincidence = "('60','70','32','322','61','71','33','323','7093')";
                 }
+                // Each code is a group prefix of its own length, two to four digits.
+                filterCoincidence = "(SUBSTRING(CODIGO,1,2) IN " + filterCoincidence + " OR SUBSTRING(CODIGO,1,3) IN " + filterCoincidence + " OR SUBSTRING(CODIGO,1,4) IN " + filterCoincidence + ")";
 
                 //fitro de coincidencia para los criterios de la ficha
                 foreach (DataRow row in rows)
@@ -643,7 +645,7 @@ namespace Elredor.ContamaticaUtils
                 filterSign += "";
                 // The OR chain is not parenthesised, so AND binds tighter than OR. The prefix IN
                 // test therefore applies only to the last OR term, not to the whole chain.
-                DataRow[] rowsSubcta = mContextData.SUBCTA.Select(filterSign + " AND SUBSTRING(CODIGO,1,4) IN " + filterCoincidence);
+                DataRow[] rowsSubcta = mContextData.SUBCTA.Select(filterSign + " AND " + filterCoincidence);
 
                 if (rowsSubcta.Length == 1)
                 {
@@ -654,7 +656,7 @@ namespace Elredor.ContamaticaUtils
                     setSugerenciaCuenta(rowsSubcta, 20000);
                 }
 
-                     viewCuentasGastoIngreso = new DataView(mContextData.SUBCTA, "SUBSTRING(CODIGO,1,4) IN " + filterCoincidence, "ORDENSUGERENCIA", DataViewRowState.CurrentRows);
+                     viewCuentasGastoIngreso = new DataView(mContextData.SUBCTA, filterCoincidence, "ORDENSUGERENCIA", DataViewRowState.CurrentRows);
 
                     return viewCuentasGastoIngreso;
                 }

@@ -62,6 +62,15 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void IncomeAndExpenseAccountsAreThoseStartingWithAListedGroup()
+        {
+            AccountingExpert expert = new AccountingExpert(ContextData.Create());
+
+            // Received invoices list the groups 60, 70, 32 and 322: both 70 accounts qualify.
+            Assert.Equal(new[] { "700000000", "709300000" }, Codes(expert.getCuentaIngresoGasto("400000001", AccountingExpert.InvoiceType.recibida)).OrderBy(c => c));
+        }
+
+        [Fact]
         public void EntityAccountsAreFoundByRole()
         {
             AccountingExpert expert = new AccountingExpert(ContextData.Create());
