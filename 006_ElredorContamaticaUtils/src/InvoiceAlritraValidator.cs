@@ -24,7 +24,7 @@ namespace Elredor.ContamaticaUtils
         public const string DEFAULT_CLAVE_OPERACION = "#"; //Factura Normal
 
         public const string DEFAULT_TIPO_OPERACION_INGRESO = "1210"; //Régimen General
-        public const string DEFAULT_TIPO_OPERACION_INGRESO_SIMPLIFICADO = "1210"; //Régimen simplificado
+        public const string DEFAULT_TIPO_OPERACION_INGRESO_SIMPLIFICADO = "1310"; //Régimen simplificado
         /// <summary>
         /// The equivalence-surcharge defaults are empty strings. They are still added as
         /// suggestions and so count toward AllRight.

@@ -85,6 +85,24 @@ namespace Accounting.Tests
             Assert.Equal(strictly, InvoiceMetatadaValidator.ValidateCIFStrictly(cif));
         }
 
+        [Fact]
+        public void AlritraValidatorSuggestsTheSimplifiedRegimeOperationTypeForASimplifiedPeriod()
+        {
+            DataTable values = new DataTable();
+            foreach (string c in new[] { "TIPOINGRESO", "REGTERAPLICABLEINGRESO", "TIPOOPERACIONINGRESO", "CLAVEOPERACIONINGRESO", "PORCENTAJERETGARANTIA", "IMPORTERETGARANTIA" })
+                values.Columns.Add(c);
+            InvoiceFiscalContextData fiscal = new InvoiceFiscalContextData();
+            DataRow period = fiscal.PERIODO_ENTIDAD.NewRow();
+            period["tipo"] = 2;
+            InvoiceFiscalContextData.ENTIDAD_ALRITRARow customer = fiscal.ENTIDAD_ALRITRA.NewENTIDAD_ALRITRARow();
+            customer.NIF = ContextData.ThirdParty;
+
+            ValidationResult result = InvoiceAlritraValidator.Validate(period, Invoices.Create("1210", new[] { "1000", "21", "210" }), values.Rows.Add(), customer, AccountingExpert.InvoiceType.emitida);
+
+            // The simplified regime's code for sales, as 2310 is for purchases (the general regime's are 1210 and 2210).
+            Assert.Equal("1310", result.SuggestedValues["TIPOOPERACIONINGRESO"]);
+        }
+
         private static InvoiceEntries Entries(string total, string net, string vat)
         {
             InvoiceEntries entries = new InvoiceEntries();
