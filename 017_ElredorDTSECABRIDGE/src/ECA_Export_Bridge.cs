@@ -396,14 +396,16 @@ namespace Elredor.DTS.ECA.BRIDGE
         {
             result = 0;
 
-            // Cultures are tried in order: current, invariant, en-US. NumberStyles.Any also
-            // accepts currency symbols, thousands separators and parentheses. Under a Spanish
-            // current culture, "1.234,56" parses as 1234.56. A string that fits both cultures is
-            // read by the first one.
-            if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out result))
+            // Cultures are tried in order: current, invariant, en-US, then current again with
+            // thousands separators. NumberStyles.Any also accepts currency symbols, thousands
+            // separators and parentheses. Under a Spanish current culture "1000.50" is read by the
+            // invariant culture as 1000.50, not as 100050, and "1.234,56" by the last try as
+            // 1234.56. A string that fits both cultures is read by the first one.
+            if (!decimal.TryParse(value, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out result))
                 if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
                     if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out result))
-                        return false;
+                        if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out result))
+                            return false;
 
             return true;
         }

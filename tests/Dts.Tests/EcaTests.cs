@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using Elredor.DTS.ECA.BRIDGE;
 using Elredor.NavegaDoc.Data;
 using Xunit;
@@ -38,5 +40,29 @@ public class EcaTests
         DataSet ds = new DataSet();
         Assert.False(ECA_Export_Bridge.ExportarFacturas(1, 2024, 1, ref ds));
         Assert.Empty(InteropPS.EnlaceFiscal.Importadas);
+    }
+
+    // 017: an amount kept as text with a dot decimal point keeps its value under a comma-decimal culture, as a
+    // comma-decimal amount does.
+    [Fact]
+    public void GetDecimal_ReadsDotAndCommaDecimalAmountsUnderASpanishCulture()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("es-ES");
+        try
+        {
+            MethodInfo getDecimal = typeof(ECA_Export_Bridge).GetMethod("GetDecimal", BindingFlags.NonPublic | BindingFlags.Static);
+            object[] dot = { "1000.50", null };
+            object[] comma = { "21,5", null };
+            getDecimal.Invoke(null, dot);
+            getDecimal.Invoke(null, comma);
+
+            Assert.Equal(1000.50m, dot[1]);
+            Assert.Equal(21.5m, comma[1]);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 }
