@@ -39,6 +39,33 @@ public class A3Tests
         Assert.Contains("S+0000000100#0021#00+0000000100#0005#20", Export(entidades));
     }
 
+    // 012 company selection: each company shows the exercises whose company key is its description, here one with a space.
+    [Fact]
+    public void CompanySelection_ShowsEachCompanysExercisesUnderIt()
+    {
+        DataTable companies = new DataTable();
+        companies.Columns.Add("A3ECL_DESCRI");
+        companies.Columns.Add("A3ECL_DESCRI_ALIAS");
+        companies.Rows.Add("Acme SL", "ACME");
+        DataTable periods = new DataTable();
+        periods.Columns.Add("A3ERC_FKECL");
+        periods.Columns.Add("A3ERC_DESCRI");
+        periods.Rows.Add("Acme SL", "2024");
+        periods.Rows.Add("Otra SA", "2023");
+
+        using (Elredor.DTS.FrmCompany_A3 form = new Elredor.DTS.FrmCompany_A3(null))
+        {
+            const BindingFlags ALL = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(Elredor.DTS.FrmCompany_A3).GetMethod("InitFlexGrid", ALL).Invoke(form, null);
+            typeof(Elredor.DTS.FrmCompany_A3).GetMethod("SetCompaniesTreeWithPeriods", ALL).Invoke(form, new object[] { companies, periods });
+            C1.Win.C1FlexGrid.C1FlexGrid grid = (C1.Win.C1FlexGrid.C1FlexGrid)typeof(Elredor.DTS.FrmCompany_A3).GetField("m_flexGrid", ALL).GetValue(form);
+
+            Assert.Equal(2, grid.Rows.Count);
+            Assert.Equal("Acme SL / ACME", grid[0, 1]);
+            Assert.Equal("2024", grid[1, 1]);
+        }
+    }
+
     // The export's entries table, under the comma-decimal culture the amounts are written in.
     private static DataTable Entidades()
     {

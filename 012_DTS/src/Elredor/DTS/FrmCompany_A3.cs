@@ -144,7 +144,7 @@ namespace Elredor.DTS
                 // company stay set after the loop.
                 dataView = periodsTable.DefaultView;
                 dataView.Sort = "A3ERC_DESCRI";
-                dataView.RowFilter = string.Format("A3ERC_FKECL = {0}", empCode);
+                dataView.RowFilter = string.Format("A3ERC_FKECL = '{0}'", empCode.Replace("'", "''"));
                 foreach (DataRowView periodRowView in dataView)
                 {
                     ExerciseRow(periodRowView.Row);
