@@ -103,6 +103,8 @@ namespace Elredor.SubasientosLogic
             }
 
             ConstructorPrivado(cjtoDataRowApuntes);
+            this.tipo_SubAsiento = (int)tipoSubAsiento;
+            this.categoria_SubAsiento = (int)categoriaSubAsiento;
         }
         public SubAsiento(DataRow[] cjtoDataRowApuntes)
         {

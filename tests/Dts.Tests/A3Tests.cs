@@ -66,6 +66,21 @@ public class A3Tests
         }
     }
 
+    // The sub-entry made with a type and category keeps both.
+    [Fact]
+    public void SubAsiento_KeepsTheTypeAndCategoryItIsMadeWith()
+    {
+        DataTable apuntes = new DataTable();
+        apuntes.Columns.Add("CodigoSubCuenta");
+        apuntes.Rows.Add("430000001");
+
+        Elredor.SubasientosLogic.SubAsiento subasiento = new Elredor.SubasientosLogic.SubAsiento(apuntes.Select(),
+            Elredor.SubasientosLogic.SubAsiento.TipoSubAsiento.Factura_Emitida, Elredor.SubasientosLogic.SubAsiento.CategoriaSubAsiento.Indivisible);
+
+        Assert.Equal((int)Elredor.SubasientosLogic.SubAsiento.TipoSubAsiento.Factura_Emitida, subasiento.tipo_SubAsiento);
+        Assert.Equal((int)Elredor.SubasientosLogic.SubAsiento.CategoriaSubAsiento.Indivisible, subasiento.categoria_SubAsiento);
+    }
+
     // The export's entries table, under the comma-decimal culture the amounts are written in.
     private static DataTable Entidades()
     {
