@@ -555,11 +555,13 @@ namespace IUFiscal
             }
             else if (target_control == txtImporte_Metalico)
             {
-                if (!string.IsNullOrEmpty(txtImporte_Metalico.Text))
+                decimal importe_metalico;
+                if (decimal.TryParse(txtImporte_Metalico.Text, out importe_metalico))
                 {
-                    // Convert.ToDecimal uses the current culture; with a comma separator, as this
-                    // box is set up, "12,50" reads as 12.5 on a Spanish culture.
-                    fiscal_data.IMPORTEMETALICO = Convert.ToDecimal(txtImporte_Metalico.Text);
+                    // TryParse uses the current culture; with a comma separator, as this box is
+                    // set up, "12,50" reads as 12.5 on a Spanish culture. Text that reads as no
+                    // number leaves the amount empty.
+                    fiscal_data.IMPORTEMETALICO = importe_metalico;
                 }
                 else
                 {
@@ -624,11 +626,11 @@ namespace IUFiscal
 			if (entities != null)
 			{
 				// The holder's role decides whose NIF and name describe the third party: if the
-				// holder is the recipient, the recipient fields are read; if the vendor, the
+				// holder is the vendor, the recipient fields are read; if the recipient, the
 				// vendor fields. With role none both stay empty and no entity is found or created.
 				AccountHolderRole account_holder_role = IdentifyHolder();
 
-				if (account_holder_role == AccountHolderRole.recipient)
+				if (account_holder_role == AccountHolderRole.vendor)
 				{
 					FieldInfo receptor_cif = fields_collection.FindField(SemanticRegionCollection.InvoiceFields.RecipientVATID);
 					emisor_nif = receptor_cif == null ? string.Empty : receptor_cif.Value.Trim().ToUpper();
@@ -637,7 +639,7 @@ namespace IUFiscal
 					emisor_name = receptor_name == null ? string.Empty : receptor_name.Value.Trim().ToUpper();
 				}
 
-				else if (account_holder_role == AccountHolderRole.vendor)
+				else if (account_holder_role == AccountHolderRole.recipient)
 				{
 					FieldInfo proveedor_cif = fields_collection.FindField(SemanticRegionCollection.InvoiceFields.VendorVATID);
 					emisor_nif = proveedor_cif == null ? string.Empty : proveedor_cif.Value.Trim().ToUpper();
@@ -680,12 +682,12 @@ namespace IUFiscal
 					{
 						// A negative IDTERCERO marks a provisional entity made here earlier. It is
 						// reused in place so repeated validations do not pile up new rows, unless
-						// it is still attached to the table, in which case a fresh row is added.
+						// it is no longer in the table, in which case a fresh row is added.
 						if ((int)current_third_party["IDTERCERO"] < 0)
 						{
 							third_party = current_third_party;
 
-							crear_nueva_entidad = third_party.RowState != DataRowState.Detached;
+							crear_nueva_entidad = third_party.RowState == DataRowState.Detached;
 						}
 						else
 						{

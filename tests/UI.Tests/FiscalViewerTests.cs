@@ -17,6 +17,60 @@ namespace UI.Tests
                 combo.SelectedIndex = index;
                 ValidateControl(combo);
             }
+
+            public void Type(string box_name, string text)
+            {
+                Control box = Controls.Find(box_name, true)[0];
+                box.Text = text;
+                ValidateControl(box);
+            }
+        }
+
+        /// <summary>The holder A22222222 and a viewer showing its purchase from B11111111.</summary>
+        private static Viewer Open(InvoiceFiscalContextData.ENTIDAD_ECADataTable entities, FiscalInvoiceData.ECAInvoiceValuesDataTable values)
+        {
+            InvoiceFiscalContextData.ENTIDAD_ECARow holder = entities.NewENTIDAD_ECARow();
+            holder["ID"] = 1;
+            holder["IDTERCERO"] = 1;
+            holder["NIF"] = "A22222222";
+            holder["NOMBRE"] = "EMPRESA";
+            holder["ESTITULAR"] = 1;
+            entities.AddENTIDAD_ECARow(holder);
+            Viewer viewer = new Viewer();
+            ContamaticaUserProfileOptions profile = new ContamaticaUserProfileOptions();
+            profile.SetWarmOnNifErrors(false);
+            viewer.SetUserProfile(profile);
+            viewer.SetDocument(SemanticEditorTests.Image(), new SemanticRegionCollection(SemanticEditorTests.Invoice("121")), entities, values);
+            return viewer;
+        }
+
+        // The vendor of a purchase, not in the entity list, is one provisional third party that
+        // follows its NIF as the user corrects it.
+        [Fact]
+        public void ANewVendorStaysOneProvisionalThirdPartyWhileItsNifIsEdited()
+        {
+            InvoiceFiscalContextData.ENTIDAD_ECADataTable entities = new InvoiceFiscalContextData.ENTIDAD_ECADataTable();
+            using (Viewer viewer = Open(entities, new FiscalInvoiceData.ECAInvoiceValuesDataTable()))
+            {
+                Assert.Equal("B11111111", entities[entities.Rows.Count - 1].NIF);
+                viewer.Type("txtNifEmisor", "B33333333");
+                Assert.Equal(2, entities.Rows.Count);
+                Assert.Equal("B33333333", entities[1].NIF);
+            }
+        }
+
+        // A cash amount that reads as no number (a lone separator, which the box takes) is left empty.
+        [Fact]
+        public void ACashAmountThatIsNoNumberIsLeftEmpty()
+        {
+            FiscalInvoiceData.ECAInvoiceValuesDataTable values = new FiscalInvoiceData.ECAInvoiceValuesDataTable();
+            using (Viewer viewer = Open(new InvoiceFiscalContextData.ENTIDAD_ECADataTable(), values))
+            {
+                viewer.Type("txtImporte_Metalico", "12");
+                Assert.Equal(12m, values[0].IMPORTEMETALICO);
+                viewer.Type("txtImporte_Metalico", ",");
+                Assert.True(values[0].IsIMPORTEMETALICONull());
+            }
         }
 
         [Fact]
