@@ -343,7 +343,7 @@ namespace Elredor.IUNavegadoc
             if (exportState == ExportState.ExportErrorDuplicateDocument)
                 this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, ExportState.Ready); }), "SetState");
             else if (exportState == ExportState.Accepted)
-                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, ExportState.ExportedError); }), "SetState");
+                this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, ExportState.Accepted); }), "SetState");
             else
                 this.ContamaticaBR.Invoke(new AsyncInvoker.MethodInvoker(delegate { return this.ContamaticaBR.SetExportState(selectedGuids, exportState); }), "SetState");
 

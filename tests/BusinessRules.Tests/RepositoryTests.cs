@@ -223,6 +223,41 @@ namespace BusinessRules.Tests
         }
 
         /// <summary>
+        /// The Accepted item of the exported box's state menu stores the selected document as
+        /// Accepted; the work ends on the UI thread, pumped here.
+        /// </summary>
+        [Fact]
+        public void ExportedBox_AcceptedStateIsStoredForTheSelectedDocument()
+        {
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+            Assert.True(repository.AddDocument(document));
+            string guid = DocumentWraper.GetGuid(document);
+            ContamaticaBR rules = new ContamaticaBR(repository, null, Database.Parameters);
+            List<string> finished = new List<string>();
+            rules.ProcessFinish += e => finished.Add(e.InvokeId);
+            using (Form form = new Form())
+            {
+                BoxContamaticaExported box = new BoxContamaticaExported(null);
+                form.Controls.Add(box);
+                form.Show();
+                box.SetWorkingBussinesRule(rules);
+                System.Data.DataTable rows = new System.Data.DataTable();
+                rows.Columns.Add("GUID");
+                rows.Rows.Add(guid);
+                C1.Win.C1FlexGrid.C1FlexGrid grid = (C1.Win.C1FlexGrid.C1FlexGrid)typeof(BoxContamaticaExported).GetField("FlexInvoicesHeader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                grid.DataSource = rows;
+                grid.Select(1, 0);
+
+                box.SetSelectedExportState(DocumentEnums.ExportState.Accepted);
+                for (DateTime end = DateTime.Now.AddSeconds(60); !finished.Contains("SetState") && DateTime.Now < end; )
+                    Application.DoEvents();
+            }
+            Database.Execute("DELETE FROM COLA_EXPORT WHERE ID_DOCUMENTO = ?", guid);
+
+            Assert.Equal(DocumentEnums.ExportState.Accepted, DocumentWraper.GetExportState(repository.Query(guid)));
+        }
+
+        /// <summary>
         /// The documents manager's delete puts the documents in the bin; one is restored, and
         /// emptying the bin removes the other for good.
         /// </summary>
