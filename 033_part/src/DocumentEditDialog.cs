@@ -313,8 +313,8 @@ public sealed partial class DocumentEditDialog : C1RibbonForm
 		finally
 		{
 			this.Cursor = Cursors.Default;
+			this.Opacity = 1d;
 		}
-		this.Opacity = 1d;
 		this.Invalidate();
 		Application.DoEvents();
 	}
@@ -337,8 +337,8 @@ public sealed partial class DocumentEditDialog : C1RibbonForm
 		finally
 		{
 			this.Cursor = Cursors.Default;
+			this.Opacity = 1d;
 		}
-		this.Opacity = 1d;
 		this.Invalidate();
 		Application.DoEvents();
 	}
