@@ -676,7 +676,7 @@ namespace Elredor.JalveZo
         public void Login(string user, string password)
         {
             string tmpQueryString = @"Login/User/{0}/PassWord/{1}/MachineId/{2}";
-            tmpQueryString = string.Format(tmpQueryString, user.Trim(), password.Trim(), mMachineID.Trim());
+            tmpQueryString = string.Format(tmpQueryString, Uri.EscapeDataString(user.Trim()), Uri.EscapeDataString(password.Trim()), mMachineID.Trim());
 
             tmpQueryString = SignQuery( tmpQueryString, user.Trim(), password.Trim(), this.mMachineID);
 

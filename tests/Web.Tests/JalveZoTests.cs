@@ -59,6 +59,13 @@ namespace Web.Tests
         }
 
         [Fact]
+        public void Login_PasswordWithHash_OpensOnlineSession()
+        {
+            string info;
+            Assert.True(Login("clave@elredor.test", "clave#2026", out info).isLogged, info);
+        }
+
+        [Fact]
         public void Login_BadCredentials_IsRefused()
         {
             string info;
