@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -9,6 +11,7 @@ using C1.Win.Util.Sgml;
 using C1.Win.XmlEditor;
 using C1.Win.XmlEditor.Internal;
 using C1.Win.XmlEditor.ToolStrips;
+using C1.Win.XmlEditor.UICustomization;
 using Xunit;
 
 namespace XmlEditor.Tests
@@ -136,6 +139,36 @@ namespace XmlEditor.Tests
 				Assert.Equal(2, editor.Document.SelectNodes("//*[local-name()='ul']/*[local-name()='li']").Count);
 			}
 			File.Delete(input);
+		}
+
+		[Fact]
+		public void MediaCopyCancelledInTheSaveDialogLeavesTheSourceAsEntered()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "xmleditor-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, "media"));
+			Directory.CreateDirectory(Path.Combine(dir, "doc"));
+			File.WriteAllText(Path.Combine(dir, "media", "logo.png"), "png");
+			File.WriteAllText(Path.Combine(dir, "doc", "page.xhtml"), Page, Encoding.UTF8);
+			using (Form form = new Form())
+			using (Timer answer = new Timer { Interval = 200 })
+			{
+				C1XmlEditor editor = new C1XmlEditor();
+				form.Controls.Add(editor);
+				editor.OpenDocument(Path.Combine(dir, "doc", "page.xhtml"));
+				// The copy is accepted, then the save dialog is cancelled.
+				Func<Control, Button> find = null;
+				find = c => c is Button && (c.Text == "Yes" || c.Text == "Cancel") ? (Button)c : c.Controls.Cast<Control>().Select(find).FirstOrDefault(b => b != null);
+				answer.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms)
+						if (find(box) != null) { find(box).PerformClick(); return; }
+				};
+				answer.Start();
+				object local = typeof(XHTMLItemBase).GetMethod("TryGetLocalPath", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(new XHTMLImageItem(editor), new object[] { "../media/logo.png" });
+				Assert.Null(local);
+			}
+			Directory.Delete(dir, true);
 		}
 
 		[Fact]

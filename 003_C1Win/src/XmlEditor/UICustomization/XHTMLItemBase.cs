@@ -388,8 +388,8 @@ namespace C1.Win.XmlEditor.UICustomization
 						{
 							// An existing file at the destination is overwritten.
 							File.Copy(absPath, dialog.FileName, true);
+							return FileWorks.GetUriFromPath(fileDir, dialog.FileName);
 						}
-						return FileWorks.GetUriFromPath(fileDir, dialog.FileName);
 					}
 				}
 			}
