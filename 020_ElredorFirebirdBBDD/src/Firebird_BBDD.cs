@@ -45,8 +45,8 @@ namespace Elredor.Firebird_BBDD
         /// <summary>Libera los recursos utilizados</summary>
         public void Dispose()
         {
-            // Only suppresses finalization. The connection stays open until disconnectDataBase is
-            // called.
+            // Closes the connection, rolling back any open transaction, and suppresses finalization.
+            releaseHere();
             GC.SuppressFinalize(this);
         }
         //--

@@ -78,6 +78,23 @@ namespace DataLayer.Tests
         }
 
         [Fact]
+        public void DisposeWithoutDisconnectRollsBackAndReleases()
+        {
+            Assert.True(db.ejecutaCommando("insert into CLIENTE (NOMBRE) values ('Ana')"));
+            Assert.True(db.startTransaction());
+            Assert.True(db.ejecutaCommando("update CLIENTE set NOMBRE = 'Eva'"));
+            db.Dispose();
+            // Another connection can change the row at once: nothing holds it any more.
+            using (FbConnection c = new FbConnection(admin))
+            {
+                c.Open();
+                using (FbTransaction t = c.BeginTransaction(new FbTransactionOptions { TransactionBehavior = FbTransactionBehavior.NoWait }))
+                using (FbCommand cmd = new FbCommand("update CLIENTE set NOMBRE = 'Luz' where NOMBRE = 'Ana'", c, t))
+                    Assert.Equal(1, cmd.ExecuteNonQuery());
+            }
+        }
+
+        [Fact]
         public void NewIdComesFromTheGeneratorOfTheTrigger()
         {
             Assert.Equal(1, db.getNewId("cliente", "id"));
