@@ -52,7 +52,8 @@ namespace FirebirdElredorInstance {
             // instance.
             KillProcess("fbserver", processPath);
             Utilidad u = new Utilidad();
-            u.ExecProcess(processPath, @"-a -n");
+            // The server runs until the service stops, so it is started without waiting for it.
+            u.ExecProcess(processPath, @"-a -n", 0);
             base.OnStart(args);
         }
 

@@ -3,10 +3,11 @@ using System.Diagnostics;
 namespace FirebirdElredorInstance {
     public class Utilidad {
         /// <summary>
-        /// Starts the program hidden, with output redirected, and waits up to 50 seconds. Returns
-        /// false if it could not start or was still running after the wait.
+        /// Starts the program hidden, with output redirected, and waits up to espera milliseconds
+        /// (50 seconds unless given). Returns false if it could not start or was still running
+        /// after the wait.
         /// </summary>
-        public bool ExecProcess(string ejecutable, string parametros) {
+        public bool ExecProcess(string ejecutable, string parametros, int espera = 50000) {
             Process objproc = new Process();
             ProcessStartInfo objpsi = new ProcessStartInfo(ejecutable);
             objpsi.CreateNoWindow = true;
@@ -22,7 +23,7 @@ namespace FirebirdElredorInstance {
             } catch {
                 return false;
             }
-            objproc.WaitForExit(50000);
+            objproc.WaitForExit(espera);
             return objproc.HasExited;
         }
     }

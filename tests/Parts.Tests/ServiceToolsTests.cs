@@ -26,6 +26,21 @@ namespace Parts.Tests
             }
         }
 
+        [Fact]
+        public void FirebirdElredorInstance_start_returns_while_the_server_runs()
+        {
+            // A server that keeps running for 15 seconds.
+            string server = Path.Combine(Path.GetTempPath(), "fbserver-" + Guid.NewGuid().ToString("N"));
+            File.WriteAllText(server, "#!/bin/sh\nsleep 15\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + server).WaitForExit();
+            var service = new FirebirdElredorInstance.FBElredor();
+            typeof(FirebirdElredorInstance.FBElredor).GetField("processPath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(service, server);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            typeof(FirebirdElredorInstance.FBElredor).GetMethod("OnStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(service, new object[] { new string[0] });
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "OnStart took " + watch.Elapsed);
+            File.Delete(server);
+        }
+
         // LorviTec's Program is internal to its exe.
         private static MethodInfo LorviTec(string name)
         {
