@@ -245,7 +245,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 XElement empty_filter = contamatica_filter.Element(DocumentWraper.XN_EMPTY_FILTER);
                 // An empty-filter marker returns a placeholder element, and the repository is not
                 // queried.
-                if (empty_filter.IsEmpty)
+                if ((empty_filter != null) && (empty_filter.IsEmpty))
                     return new XElement(DocumentWraper.XN_START_WITH_EMPTY_TAG);
                 query_document_list = this.working_repository.Query(query_request);
             }
@@ -260,7 +260,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             if (query_request != null)
             {
                 var empty_filter = contamatica_filter.Element(DocumentWraper.XN_EMPTY_FILTER);
-                // Same as the filtered overload, except that a missing marker is allowed here.
+                // Same as the filtered overload.
                 if ((empty_filter != null) && (empty_filter.IsEmpty))
 					return new XElement(DocumentWraper.XN_START_WITH_EMPTY_TAG);
                 query_document_list = this.working_repository.Query(query_request);

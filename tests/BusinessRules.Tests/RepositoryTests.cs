@@ -211,6 +211,24 @@ namespace BusinessRules.Tests
             Assert.Equal(period, DocumentWraper.GetGUIDPeriod(repository.Query(found[0])));
         }
     
+        // The exported box asks for its period's exported documents in the states it lists.
+        [Fact]
+        public void ContamaticaList_GivesThePeriodsExportedDocumentsInTheAskedStates()
+        {
+            string period = Guid.NewGuid().ToString();
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+            DocumentWraper.SetPeriod(document, period);
+            DocumentWraper.SetContamaticaState(document, DocumentEnums.ContamaticaStatus.EXPORTED);
+            DocumentWraper.SetMetadataState(document, DocumentEnums.MetadataState.OK);
+            DocumentWraper.SetExportState(document, DocumentEnums.ExportState.ExportedOk);
+            Assert.True(repository.AddDocument(document));
+            XElement filter = XElement.Parse("<filters><CompanyPeriodSelection><Period GUID=\"" + period + "\"/></CompanyPeriodSelection><box id=\"EXPORTED\" ESTADO_CONTAMATICA=\"EXPORTED\"/></filters>");
+
+            XElement result = new ContamaticaBR(repository, null, Database.Parameters).GetDocumentListByFilter(filter, new List<DocumentEnums.ExportState> { DocumentEnums.ExportState.ExportedOk, DocumentEnums.ExportState.Accepted });
+
+            Assert.Equal(new[] { DocumentWraper.GetGuid(document) }, result.XPathSelectElements(DocumentWraper.XP_REPOSITORY_GUID_VALUE).Select(e => e.Value));
+        }
+
         [Fact]
         public void DeleteDocumentsDefinitely_RemovesTheDocumentsFromTheRepository()
         {
