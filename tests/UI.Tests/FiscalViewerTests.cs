@@ -76,23 +76,10 @@ namespace UI.Tests
         [Fact]
         public void TheFiscalChoicesAndStatusGoIntoTheInvoiceFiscalRow()
         {
-            InvoiceFiscalContextData.ENTIDAD_ECADataTable entities = new InvoiceFiscalContextData.ENTIDAD_ECADataTable();
-            InvoiceFiscalContextData.ENTIDAD_ECARow holder = entities.NewENTIDAD_ECARow();
-            holder["ID"] = 1;
-            holder["IDTERCERO"] = 1;
-            holder["NIF"] = "A22222222";
-            holder["NOMBRE"] = "EMPRESA";
-            holder["ESTITULAR"] = 1;
-            entities.AddENTIDAD_ECARow(holder);
             FiscalInvoiceData.ECAInvoiceValuesDataTable values = new FiscalInvoiceData.ECAInvoiceValuesDataTable();
 
-            using (Viewer viewer = new Viewer())
+            using (Viewer viewer = Open(new InvoiceFiscalContextData.ENTIDAD_ECADataTable(), values))
             {
-                ContamaticaUserProfileOptions profile = new ContamaticaUserProfileOptions();
-                profile.SetWarmOnNifErrors(false);
-                viewer.SetUserProfile(profile);
-                viewer.SetDocument(SemanticEditorTests.Image(), new SemanticRegionCollection(SemanticEditorTests.Invoice("121")), entities, values);
-
                 Assert.Equal(1, values.Rows.Count);
                 Assert.False(values[0].IsFISCALSTATUSNull());
                 viewer.Choose("comboBoxTipoGasto", 1);
