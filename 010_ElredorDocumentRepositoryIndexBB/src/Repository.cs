@@ -625,7 +625,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
             try
             {
-                database_helper.LockDocument(doc_id, user_id, process_id, computer_id);
+                res = database_helper.LockDocument(doc_id, user_id, process_id, computer_id);
             }
             catch (Exception ex)
             {
@@ -653,7 +653,7 @@ namespace Elredor.DocumentRepository.IndexBBDDImplements
 
             try
             {
-                database_helper.UnLockDocument(doc_id, user_id, process_id, computer_id);
+                res = database_helper.UnLockDocument(doc_id, user_id, process_id, computer_id);
             }
             catch (Exception ex)
             {

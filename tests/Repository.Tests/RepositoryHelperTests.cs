@@ -224,6 +224,21 @@ namespace Repository.Tests
         }
 
         [Fact]
+        public void DocumentLockedByAnotherUserIsNeitherLockedNorUnlocked()
+        {
+            string name = CreateRepository();
+            RepositoryHelper helper = Open(name);
+            helper.AddDocument(MakeDocument("d1", "INVOICE", 5, "first", "p1", MakeImage(10, 10)));
+            RepositoryHelper other = new RepositoryHelper();
+            Assert.True(other.OpenRepository(name, "other", @"Schemas\Relationships.xsd"));
+
+            Assert.True(helper.LockDocument("d1"));
+            Assert.False(other.LockDocument("d1"));
+            Assert.False(other.UnLockDocument("d1"));
+            Assert.True(helper.UnLockDocument("d1"));
+        }
+
+        [Fact]
         public void DeletedDocumentIsListedRestoredAndDeletedDefinitely()
         {
             string name = CreateRepository();
