@@ -301,9 +301,8 @@ namespace Elredor.Firebird_BBDD
                         //--
                         dataAdapter.Dispose();
                         dataAdapter = null;
-                        // The commit result is overwritten here. Errors from the fill reach the
-                        // caller only as the exception rethrown below.
-                        ret = true;
+                        // A failed start or commit is returned as false. Errors from the fill
+                        // also reach the caller as the exception rethrown below.
                     }
                 }
                 catch (Exception anEx)
@@ -352,7 +351,7 @@ namespace Elredor.Firebird_BBDD
                 if (mustcommit)
                 {
                     if (ok) { ok = commitTransaction(); }
-                    if (!ok) { rollbackTransaction(); }
+                    if (!ok) { rollbackTransaction(); ret = null; }
                 }
             }
             return ret;

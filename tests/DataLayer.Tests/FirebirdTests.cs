@@ -24,7 +24,10 @@ namespace DataLayer.Tests
                 foreach (string sql in new[] {
                     "create table CLIENTE (ID integer, NOMBRE varchar(50))",
                     "create generator GEN_CLIENTE_ID",
-                    "create trigger CLIENTE_BI for CLIENTE before insert as begin if (NEW.ID is null) then NEW.ID = GEN_ID(GEN_CLIENTE_ID, 1); end" })
+                    "create trigger CLIENTE_BI for CLIENTE before insert as begin if (NEW.ID is null) then NEW.ID = GEN_ID(GEN_CLIENTE_ID, 1); end",
+                    // Refuses the commit of a transaction that marked itself REFUSE.
+                    "create exception COMMIT_REFUSED 'commit refused'",
+                    "create trigger REFUSE_MARKED on transaction commit as begin if (rdb$get_context('USER_TRANSACTION', 'REFUSE') = '1') then exception COMMIT_REFUSED; end" })
                 {
                     using (FbCommand cmd = new FbCommand(sql, c)) cmd.ExecuteNonQuery();
                 }
@@ -92,6 +95,14 @@ namespace DataLayer.Tests
                 using (FbCommand cmd = new FbCommand("update CLIENTE set NOMBRE = 'Luz' where NOMBRE = 'Ana'", c, t))
                     Assert.Equal(1, cmd.ExecuteNonQuery());
             }
+        }
+
+        [Fact]
+        public void QueryWhoseCommitIsRefusedIsReportedAsFailed()
+        {
+            const string mark = "select rdb$set_context('USER_TRANSACTION', 'REFUSE', '1') from rdb$database";
+            Assert.False(db.consulta(mark, new DataTable()));
+            Assert.Null(db.ejecutaScript(mark));
         }
 
         [Fact]
