@@ -24,6 +24,7 @@ namespace Elredor.DBF_EXE_BBDD
 		}
 		public void Dispose()
 		{
+			oFireBird.Dispose();
 			GC.SuppressFinalize(this);
 		}
 

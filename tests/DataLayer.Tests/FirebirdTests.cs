@@ -98,6 +98,25 @@ namespace DataLayer.Tests
         }
 
         [Fact]
+        public void BridgeDisposedWithoutDisconnectRollsBackAndReleases()
+        {
+            Assert.True(db.ejecutaCommando("insert into CLIENTE (NOMBRE) values ('Ana')"));
+            Neutral_BBDD dbf = new Neutral_BBDD();
+            var fb = new Estructuras.ParametrosConexion { servidor = "127.0.0.1", baseDatos = System.IO.Path.GetFileName(file) };
+            Assert.True(dbf.connectDataBase(new List<Estructuras.ParametrosConexion> { new Estructuras.ParametrosConexion { baseDatos = "/tmp/dbf" }, fb }));
+            Assert.True(dbf.startTransaction());
+            Assert.True(dbf.ejecutaCommando("update CLIENTE set NOMBRE = 'Eva'"));
+            dbf.Dispose();
+            using (FbConnection c = new FbConnection(admin))
+            {
+                c.Open();
+                using (FbTransaction t = c.BeginTransaction(new FbTransactionOptions { TransactionBehavior = FbTransactionBehavior.NoWait }))
+                using (FbCommand cmd = new FbCommand("update CLIENTE set NOMBRE = 'Luz' where NOMBRE = 'Ana'", c, t))
+                    Assert.Equal(1, cmd.ExecuteNonQuery());
+            }
+        }
+
+        [Fact]
         public void QueryWhoseCommitIsRefusedIsReportedAsFailed()
         {
             const string mark = "select rdb$set_context('USER_TRANSACTION', 'REFUSE', '1') from rdb$database";
