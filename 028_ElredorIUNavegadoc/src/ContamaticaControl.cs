@@ -494,10 +494,9 @@ namespace Elredor.IUNavegadoc
             try
             {
 
-                // Needs SetUserProfile to have been called. Any exception in this block, including
-                // one raised while processing a single document, sends the whole batch to the OCR
-                // import path, which then receives every row, including rows already processed
-                // above.
+                // Needs SetUserProfile to have been called. An exception before the period is read
+                // sends the whole batch to the OCR import path; one raised later is logged and the
+                // rows not yet processed stay in progress for the recovery of downloaded batches.
                 ContamaticaUserProfileOptions cpo = new ContamaticaUserProfileOptions(this.currentUserProfile.GetUserProfileSectionValue(ContamaticaUserProfileOptions.Name));
 
                 int ejercicio = 0;
@@ -545,9 +544,11 @@ namespace Elredor.IUNavegadoc
                     ImportarResultadosLoteOCRContamatica(guidLote, documentosConResultadoOK, documentosConResultadoERROR);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                ImportarResultadosLoteOCRContamatica(guidLote, documentosConResultadoOK, documentosConResultadoERROR);
+                this.contamaticaBR.WriteLog(ex);
+                if (documentosDataEj == null)
+                    ImportarResultadosLoteOCRContamatica(guidLote, documentosConResultadoOK, documentosConResultadoERROR);
             }
 
             // documentosDataEj is still null here when the period was not found or the lookup
