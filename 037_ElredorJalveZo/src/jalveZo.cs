@@ -1077,19 +1077,16 @@ namespace Elredor.JalveZo
                     }
                 }
             }
-            catch (Exception ERR)
+            catch (Exception)
             {
-                if (ERR.Source == "Elredor.JalveZo")
+                //Mirar si el token no ha sido reconocido
+                if (tmpToken.Contains("Token no encontrado"))
                 {
-                    //Mirar si el token no ha sido reconocido
-                    if (tmpToken.Contains("Token no encontrado"))
-                    {
-                        mToken = string.Empty;
-                    }
-
-                    if (StatusUpdater != null)
-                        StatusUpdater(this, EventType.Desconocido, tmpToken);
+                    mToken = string.Empty;
                 }
+
+                if (StatusUpdater != null)
+                    StatusUpdater(this, EventType.Desconocido, tmpToken);
             }
         }
 

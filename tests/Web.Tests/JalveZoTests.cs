@@ -94,6 +94,25 @@ namespace Web.Tests
             Assert.False(reused.checkSession());
         }
 
+        /// <summary>Hands the session's or balance's response handler a completed request with the given body.</summary>
+        private static void Answer(object handlerOwner, string body)
+        {
+            var e = new Elredor.WebHelper.ArgumentoProgresoPeticionWebService { Estado = Elredor.WebHelper.EstadoPeticion.Completada, IsAllDone = true, Resultado = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(body)) };
+            handlerOwner.GetType().GetMethod("mrWebLink_OnCambioPeticion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(handlerOwner, new object[] { null, e });
+        }
+
+        // The server's token-not-found answer is plain text, not XML.
+        [Fact]
+        public void Session_TokenNotFoundText_ClearsTokenAndNotifies()
+        {
+            Session session = new Session { Token = "caducado" };
+            string received = null;
+            session.StatusUpdater += (s, type, extra) => received = extra;
+            Answer(session, "Token no encontrado");
+            Assert.False(session.isLogged);
+            Assert.Equal("Token no encontrado", received);
+        }
+
         [Fact]
         public void Balance_IsUnpaid()
         {
