@@ -303,19 +303,16 @@ namespace Elredor.JalveZo
                     StatusUpdater(this, e.ErrorInf.Message);    
                 }
             }
-            catch (Exception ERR)
+            catch (Exception)
             {
-                if (ERR.Source == "Elredor.JalveZo")
+                //Mirar si el token no ha sido reconocido
+                if (tmpToken.Contains("Token no encontrado"))
                 {
-                    //Mirar si el token no ha sido reconocido
-                    if (tmpToken.Contains("Token no encontrado"))
-                    {
-                        mrSession.Token = String.Empty;
-                    }
-
-                    if (StatusUpdater != null)
-                        StatusUpdater(this, tmpToken);
+                    mrSession.Token = String.Empty;
                 }
+
+                if (StatusUpdater != null)
+                    StatusUpdater(this, tmpToken);
             }
 
         }

@@ -114,6 +114,18 @@ namespace Web.Tests
         }
 
         [Fact]
+        public void Balance_TokenNotFoundText_ClearsTokenAndNotifies()
+        {
+            Session session = new Session { Token = "caducado" };
+            Saldo saldo = new Saldo(session);
+            string received = null;
+            saldo.StatusUpdater += (s, extra) => received = extra;
+            Answer(saldo, "Token no encontrado");
+            Assert.False(session.isLogged);
+            Assert.Equal("Token no encontrado", received);
+        }
+
+        [Fact]
         public void Balance_IsUnpaid()
         {
             string info;
