@@ -268,7 +268,7 @@ namespace Elredor.JalveZo
             }
             catch (Exception ex)
             {
-                if (ex.Source == Resources.LEXREPORT_ERRORLEX)
+                if (ex.Source == Resources.LEXREPORT_ERRORLEX || ex is XmlException)
                 {
                     // The response body is read first so the token error can be detected.
                     evArg.Resultado.Seek(0, SeekOrigin.Begin);

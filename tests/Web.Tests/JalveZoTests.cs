@@ -94,11 +94,11 @@ namespace Web.Tests
             Assert.False(reused.checkSession());
         }
 
-        /// <summary>Hands the session's or balance's response handler a completed request with the given body.</summary>
-        private static void Answer(object handlerOwner, string body)
+        /// <summary>Hands the object's response handler a completed request with the given body.</summary>
+        private static void Answer(object handlerOwner, string body, string handler = "mrWebLink_OnCambioPeticion")
         {
             var e = new Elredor.WebHelper.ArgumentoProgresoPeticionWebService { Estado = Elredor.WebHelper.EstadoPeticion.Completada, IsAllDone = true, Resultado = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(body)) };
-            handlerOwner.GetType().GetMethod("mrWebLink_OnCambioPeticion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(handlerOwner, new object[] { null, e });
+            handlerOwner.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(handlerOwner, new object[] { null, e });
         }
 
         // The server's token-not-found answer is plain text, not XML.
@@ -123,6 +123,14 @@ namespace Web.Tests
             Answer(saldo, "Token no encontrado");
             Assert.False(session.isLogged);
             Assert.Equal("Token no encontrado", received);
+        }
+
+        [Fact]
+        public void Referral_TokenNotFoundText_ClearsToken()
+        {
+            Session session = new Session { Token = "caducado" };
+            Answer(new Referral(session), "Token no encontrado", "OnStateChangedWebService");
+            Assert.False(session.isLogged);
         }
 
         [Fact]
