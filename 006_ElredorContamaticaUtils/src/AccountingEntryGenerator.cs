@@ -930,11 +930,11 @@ namespace Elredor.ContamaticaUtils
 
             if (this._invoicetype == AccountingExpert.InvoiceType.recibida)
             {
-                codigoTercero = this.getInvoiceThirdpartyID(k.recipientVATID);
+                codigoTercero = this.getInvoiceThirdpartyID(k.vendorVATID);
             }
             else if (_invoicetype == AccountingExpert.InvoiceType.emitida)
             {
-                codigoTercero = this.getInvoiceThirdpartyID(k.vendorVATID);
+                codigoTercero = this.getInvoiceThirdpartyID(k.recipientVATID);
             }
             // Without a third-party id, the result carries default values: an id of 0 and a null
             // code.
@@ -1028,15 +1028,15 @@ namespace Elredor.ContamaticaUtils
                 {
                     CIF_Empresa = drTaxpayer["VALOR_PARAMETRO"].ToString();
                     // The comparison ignores case. The vendor match is tested first, so if both
-                    // ids equal the company id the invoice counts as recibida.
+                    // ids equal the company id the invoice counts as emitida.
                     if (vendorID.ToUpper() == CIF_Empresa.ToUpper())
                     {
-                        this._invoicetype = AccountingExpert.InvoiceType.recibida;
+                        this._invoicetype = AccountingExpert.InvoiceType.emitida;
                         return;
                     }
                     if (recipientID.ToUpper() == CIF_Empresa.ToUpper())
                     {
-                        _invoicetype = AccountingExpert.InvoiceType.emitida;
+                        _invoicetype = AccountingExpert.InvoiceType.recibida;
                         return;
                     }
                     this._invoicetype = AccountingExpert.InvoiceType.non_defined;

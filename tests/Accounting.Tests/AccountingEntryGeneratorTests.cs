@@ -9,11 +9,12 @@ namespace Accounting.Tests
 {
     public class AccountingEntryGeneratorTests
     {
+        /// <summary>An invoice the company issues to ContextData.ThirdParty.</summary>
         private static Stream Metadata(string withheldBase)
         {
             string xml = "<accountingMetadata>"
                 + "<invoice><date>2024-03-15</date><concept>Servicios</concept><documentNumber>F-12</documentNumber><serie>A</serie>"
-                + "<totalAmount>1280</totalAmount><vendorVATID>" + ContextData.ThirdParty + "</vendorVATID><recipientVATID>" + ContextData.Company + "</recipientVATID></invoice>"
+                + "<totalAmount>1280</totalAmount><vendorVATID>" + ContextData.Company + "</vendorVATID><recipientVATID>" + ContextData.ThirdParty + "</recipientVATID></invoice>"
                 + "<taxOutput><tax><TaxableBase>1000</TaxableBase><TaxRate>21</TaxRate><TaxAmount>210</TaxAmount></tax>"
                 + "<tax><TaxableBase>200</TaxableBase><TaxRate>10</TaxRate><TaxAmount>20</TaxAmount></tax></taxOutput>"
                 + "<taxWithHeld><tax><TaxableBase>" + withheldBase + "</TaxableBase><TaxRate>15</TaxRate><TaxAmount>150</TaxAmount></tax></taxWithHeld>"
