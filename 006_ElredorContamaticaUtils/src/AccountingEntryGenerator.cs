@@ -366,8 +366,8 @@ namespace Elredor.ContamaticaUtils
                     continue;
 
                 // As in the output path, base_imponible holds the withheld amount (type retencion)
-                // and iva holds the taxable base. Neither row is added to APUNTE in this method;
-                // only the GRUPO_BI row is.
+                // and iva holds the taxable base. Both are added to APUNTE under their own GRUPO_BI
+                // row.
                 EntriesDS.APUNTERow base_imponible = null, iva = null;
                 base_imponible = setApuntesPreCarga.APUNTE.NewAPUNTERow();
                 iva = setApuntesPreCarga.APUNTE.NewAPUNTERow();
@@ -456,6 +456,8 @@ namespace Elredor.ContamaticaUtils
                 this.setApuntesPreCarga.GRUPO_BI.AddGRUPO_BIRow(dr_grupobi);
                 base_imponible.IDGRUPOBI = idGrupoBi;
                 iva.IDGRUPOBI = idGrupoBi;
+                setApuntesPreCarga.APUNTE.AddAPUNTERow(iva);
+                setApuntesPreCarga.APUNTE.AddAPUNTERow(base_imponible);
                 comp++;
             }
             return true;

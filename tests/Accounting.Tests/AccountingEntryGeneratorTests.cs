@@ -56,7 +56,7 @@ namespace Accounting.Tests
                 + "<contraCta><COD_SUBCTA>473000000</COD_SUBCTA><IDSUBCTA>8</IDSUBCTA></contraCta>"
                 + "</NewDataSet>";
             MemoryStream output = new MemoryStream();
-            // The withholding's base (500) matches no output tax, so it forms a group of its own.
+            // The withholding's base (500) matches no output tax, so it forms a group of its own, on the contraCta account.
             new AccountingEntryGenerator().GenerateEntriesContamatica(output, ContextData.Create(), Metadata("500"),
                 new MemoryStream(Encoding.UTF8.GetBytes(book)), null, null);
 
@@ -65,7 +65,7 @@ namespace Accounting.Tests
             XElement[] groups = entries.Elements("AGRUPACION").ToArray();
             Assert.Equal(3, groups.Length);
             Assert.Equal(new[] { "APUNTE000:705000000", "APUNTE111:477000099" }, Codes(groups[0]));
-            Assert.Empty(groups[2].Elements());
+            Assert.Contains("APUNTE333:473000000", Codes(groups[2]));
             Assert.Equal(new[] { "APUNTE444:430000002" }, Codes(entries.Element("APUNTES")));
             Assert.Equal("3", (string)entries.Attribute("TipoOperacion"));
         }
