@@ -402,7 +402,7 @@ namespace Elredor.ContamaticaUtils
                     iva.DEBE_HABER = 1;
                     if (!existsAuxDatainLine)
                     {
-                        codSubcta_con_idAsientoCpto = this.getCurrentSubtaceIvaNonRectified(auxTax.TaxRate);
+                        codSubcta_con_idAsientoCpto = this.getCuentaRetencion(auxTax.TaxRate.valor);
                     }
                 }
                 else if (this._invoicetype == AccountingExpert.InvoiceType.emitida)
@@ -411,7 +411,7 @@ namespace Elredor.ContamaticaUtils
                     iva.DEBE_HABER = 0;
                     if (!existsAuxDatainLine)
                     {
-                        codSubcta_con_idAsientoCpto = this.getCurrentSubtaceIvaNonRectified(auxTax.TaxRate);
+                        codSubcta_con_idAsientoCpto = this.getCuentaRetencion(auxTax.TaxRate.valor);
                     }
                 }
 

@@ -46,6 +46,16 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void WithholdingOnABaseOfItsOwnGoesToAWithholdingAccount()
+        {
+            MemoryStream output = new MemoryStream();
+            new AccountingEntryGenerator().GenerateEntriesContamatica(output, ContextData.Create(), Metadata("500"), null, null, null);
+
+            output.Position = 0;
+            Assert.Contains("APUNTE333:475100015", Codes(XElement.Load(output).Elements("AGRUPACION").ElementAt(2)));
+        }
+
+        [Fact]
         public void BookAccountsGivenForTheEntryTakeThePlaceOfTheSuggestions()
         {
             string book = "<NewDataSet>"
