@@ -533,10 +533,9 @@ namespace Elredor.ContamaticaUtils
                         filter = string.Empty;
                     }
 
-                    // When invoiceType is non_defined, filter stays empty and the expression ends
-                    // in a dangling "AND ". DataTable.Select throws on that, so this branch relies
-                    // on a defined invoice type.
-                    DataRow[] cuentasFicha = mContextData.SUBCTA_ENTIDAD.Select("CODIGOENTIDAD = '" + nif + "' AND " + filter);
+                    // When invoiceType is non_defined, filter stays empty and only the entity is
+                    // matched, so every linked account of any nature counts.
+                    DataRow[] cuentasFicha = mContextData.SUBCTA_ENTIDAD.Select("CODIGOENTIDAD = '" + nif + "'" + (string.IsNullOrEmpty(filter) ? string.Empty : " AND " + filter));
 
                     foreach(DataRow cuentaFicha in cuentasFicha)
                     {

@@ -27,6 +27,8 @@ namespace Accounting.Tests
             Assert.Equal("400000009", received[2]);
             // A single linked customer account gets 100000, ahead of the other customer account.
             Assert.Equal(new[] { "430000001", "430000002" }, issued);
+            // With no invoice type, all three linked accounts come first.
+            Assert.Equal(new[] { "400000001", "410000002", "430000001" }, Codes(expert.getCuentaTercero(ContextData.ThirdParty, AccountingExpert.InvoiceType.non_defined)).Take(3).OrderBy(c => c));
         }
 
         [Fact]
