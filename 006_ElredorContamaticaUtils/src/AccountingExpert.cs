@@ -642,9 +642,9 @@ namespace Elredor.ContamaticaUtils
                 }
 
                 filterSign += "";
-                // The OR chain is not parenthesised, so AND binds tighter than OR. The prefix IN
-                // test therefore applies only to the last OR term, not to the whole chain.
-                DataRow[] rowsSubcta = mContextData.SUBCTA.Select(filterSign + " AND " + filterCoincidence);
+                // The OR chain is parenthesised, because AND binds tighter than OR. The prefix IN
+                // test therefore applies to the whole chain, not only to its last term.
+                DataRow[] rowsSubcta = mContextData.SUBCTA.Select("(" + filterSign + ") AND " + filterCoincidence);
 
                 if (rowsSubcta.Length == 1)
                 {

@@ -38,8 +38,8 @@ namespace Accounting.Tests
             XElement entries = XElement.Load(output);
             XElement[] groups = entries.Elements("AGRUPACION").ToArray();
             Assert.Equal(2, groups.Length);
-            Assert.Equal(new[] { "APUNTE000:700000000", "APUNTE111:477000021", "APUNTE333:475100015" }, Codes(groups[0]));
-            Assert.Equal(new[] { "APUNTE000:700000000", "APUNTE111:477000010" }, Codes(groups[1]));
+            Assert.Equal(new[] { "APUNTE000:709300000", "APUNTE111:477000021", "APUNTE333:475100015" }, Codes(groups[0]));
+            Assert.Equal(new[] { "APUNTE000:709300000", "APUNTE111:477000010" }, Codes(groups[1]));
             Assert.Equal(new[] { "0", "1" }, groups.Select(g => (string)g.Attribute("ORIGEN")));
             Assert.Equal(new[] { "APUNTE444:430000001" }, Codes(entries.Element("APUNTES")));
             Assert.Equal("17", (string)entries.Attribute("TipoOperacion"));

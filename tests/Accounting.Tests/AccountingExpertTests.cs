@@ -73,6 +73,16 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void IncomeAndExpenseRankingBoostsOnlyTheListedGroups()
+        {
+            InvoiceContextData context = ContextData.Create();
+            new AccountingExpert(context).getCuentaIngresoGasto("430000001", AccountingExpert.InvoiceType.emitida);
+
+            // Issued invoices list 7093 but not 70, so 700000000 keeps the neutral rank.
+            Assert.Equal(new[] { "709300000" }, context.SUBCTA.Select("ORDENSUGERENCIA < 200000").Select(r => (string)r["CODIGO"]));
+        }
+
+        [Fact]
         public void EntityAccountsAreFoundByRole()
         {
             AccountingExpert expert = new AccountingExpert(ContextData.Create());

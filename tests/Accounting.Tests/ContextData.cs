@@ -14,9 +14,8 @@ namespace Accounting.Tests
         internal static InvoiceContextData Create()
         {
             InvoiceContextData data = new InvoiceContextData();
-            foreach (string code in new[] { "430000001", "430000002", "400000001", "410000002", "400000009", "700000000", "477000021", "477000010", "475100015", "472000021" })
+            foreach (string code in new[] { "430000001", "430000002", "400000001", "410000002", "400000009", "700000000", "477000021", "477000010", "475100015", "472000021", "709300000" })
                 AddAccount(data, code, Elredor.ContamaticaUtils.EntliPlanCta.TIPOEPIASO.iva);
-            AddAccount(data, "709300000", Elredor.ContamaticaUtils.EntliPlanCta.TIPOEPIASO.general);
             AddLink(data, ThirdParty, "430000001");
             AddLink(data, ThirdParty, "400000001");
             AddLink(data, ThirdParty, "410000002");
