@@ -223,15 +223,16 @@ namespace Elredor.ContamaticaUtils
                 return false;
             }
             bool retOk = false;
+            string principioEpigrafeUnCaracter = codigoSubcta.Substring(0, 1);
             string principioEpigrafe2 = codigoSubcta.Substring(0, 2);
             string grupoIvaIrpf = codigoSubcta.Substring(0, 3);
             switch (billingType)
             {
                 case AccountingExpert.InvoiceType.emitida:
-                    retOk = principioEpigrafe2 == "4" || principioEpigrafe2 == "46";
+                    retOk = principioEpigrafeUnCaracter == "4" || principioEpigrafe2 == "46";
                     break;
                 case AccountingExpert.InvoiceType.recibida:
-                    retOk = principioEpigrafe2 == "4" || principioEpigrafe2 == "46" || grupoIvaIrpf == "400" || grupoIvaIrpf == "401" || grupoIvaIrpf == "402" || grupoIvaIrpf == "403" || grupoIvaIrpf == "472" || grupoIvaIrpf == "473" || grupoIvaIrpf == "474" || grupoIvaIrpf =="475";
+                    retOk = principioEpigrafeUnCaracter == "4" || principioEpigrafe2 == "46" || grupoIvaIrpf == "400" || grupoIvaIrpf == "401" || grupoIvaIrpf == "402" || grupoIvaIrpf == "403" || grupoIvaIrpf == "472" || grupoIvaIrpf == "473" || grupoIvaIrpf == "474" || grupoIvaIrpf =="475";
                     break;
             }
             return retOk;

@@ -56,6 +56,13 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void ThirdPartyAccountsOfGroup4SuitTheirInvoiceType()
+        {
+            Assert.True(AccountingEntryGenerator.checkNaturalezaTerceroCuentaCoherente("430000001", AccountingExpert.InvoiceType.emitida));
+            Assert.True(AccountingEntryGenerator.checkNaturalezaTerceroCuentaCoherente("410000002", AccountingExpert.InvoiceType.recibida));
+        }
+
+        [Fact]
         public void BookAccountsGivenForTheEntryTakeThePlaceOfTheSuggestions()
         {
             string book = "<NewDataSet>"
