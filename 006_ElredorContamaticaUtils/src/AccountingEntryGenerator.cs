@@ -1165,13 +1165,13 @@ namespace Elredor.ContamaticaUtils
                 {
                     dr.INCL_340 = 1;
                 }
-                // DateTime.ToString never yields an empty string, so both dates are always copied
-                // when this branch runs.
-                if (!string.IsNullOrEmpty(drAuxDs.FECHA_OP.ToString()))
+                // Each date is copied only when the Contamatica entry has one. Otherwise it stays
+                // null and is later written as an empty attribute.
+                if (!drAuxDs.IsFECHA_OPNull())
                 {
                     dr.FECHA_OP = drAuxDs.FECHA_OP;
                 }
-                if (!string.IsNullOrEmpty(drAuxDs.FECHA_EX.ToString()))
+                if (!drAuxDs.IsFECHA_EXNull())
                 {
                     dr.FECHA_EX = drAuxDs.FECHA_EX;
                 }

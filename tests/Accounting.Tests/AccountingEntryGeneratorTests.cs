@@ -56,6 +56,19 @@ namespace Accounting.Tests
         }
 
         [Fact]
+        public void ContamaticaEntryWithoutDatesGivesItsOperationType()
+        {
+            string contamatica = "<EntriesDS><ASIENTO><TIPOBIEN>1</TIPOBIEN><TIPOOPERACION>3</TIPOOPERACION><INCL_347_349>0</INCL_347_349><INCL_340>1</INCL_340></ASIENTO></EntriesDS>";
+            MemoryStream output = new MemoryStream();
+            new AccountingEntryGenerator().GenerateEntriesContamatica(output, ContextData.Create(), Metadata("1000"), null, null, new MemoryStream(Encoding.UTF8.GetBytes(contamatica)));
+
+            output.Position = 0;
+            XElement entries = XElement.Load(output);
+            Assert.Equal("3", (string)entries.Attribute("TipoOperacion"));
+            Assert.Equal(string.Empty, (string)entries.Attribute("FECHA_OP"));
+        }
+
+        [Fact]
         public void ThirdPartyAccountsOfGroup4SuitTheirInvoiceType()
         {
             Assert.True(AccountingEntryGenerator.checkNaturalezaTerceroCuentaCoherente("430000001", AccountingExpert.InvoiceType.emitida));
