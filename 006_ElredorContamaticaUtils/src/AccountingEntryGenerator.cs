@@ -872,7 +872,7 @@ namespace Elredor.ContamaticaUtils
             {
                 // Only rows of the IVA heading type are kept, and the first remaining row wins.
                 // With no match, the code stays empty.
-                dvCuentasRecargoEquivalencia.RowFilter = "TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
+                dvCuentasRecargoEquivalencia.RowFilter = "(" + dvCuentasRecargoEquivalencia.RowFilter + ") AND TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
                 if (dvCuentasRecargoEquivalencia.Count > 0)
                 {
                     retVal.codSubcta = dvCuentasRecargoEquivalencia[0]["COD_SUBCTA"].ToString().Trim();
@@ -888,7 +888,7 @@ namespace Elredor.ContamaticaUtils
             DataView dvCuentasRetencion = this.accountingExpert.getCuentaRetencion(this._codigoSubcta, argument, _invoicetype);
             if (dvCuentasRetencion != null)
             {
-                dvCuentasRetencion.RowFilter = "TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
+                dvCuentasRetencion.RowFilter = "(" + dvCuentasRetencion.RowFilter + ") AND TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
                 if (dvCuentasRetencion.Count > 0)
                 {
                     retVal.codSubcta = dvCuentasRetencion[0]["COD_SUBCTA"].ToString().Trim();
@@ -917,7 +917,7 @@ namespace Elredor.ContamaticaUtils
                 DataView dvCuentasIVA = this.accountingExpert.getCuentaIVA(this._codigoSubcta, argument.valor, _invoicetype);
                 if (dvCuentasIVA != null)
                 {
-                    dvCuentasIVA.RowFilter = "TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
+                    dvCuentasIVA.RowFilter = "(" + dvCuentasIVA.RowFilter + ") AND TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
                     if (dvCuentasIVA.Count > 0)
                     {
                         retVal.codSubcta = dvCuentasIVA[0]["COD_SUBCTA"].ToString().Trim();
@@ -958,7 +958,7 @@ namespace Elredor.ContamaticaUtils
                 DataView dvTersubctas = this.accountingExpert.getCuentaTercero(cod_subcta_tercero, _invoicetype);
                 if (dvTersubctas != null)
                 {
-                    dvTersubctas.RowFilter = "TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
+                    dvTersubctas.RowFilter = "(" + dvTersubctas.RowFilter + ") AND TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
                     if (dvTersubctas.Count > 0)
                     {
                         retVal.codSubcta = dvTersubctas[0]["COD_SUBCTA"].ToString().Trim();
@@ -988,7 +988,7 @@ namespace Elredor.ContamaticaUtils
             DataView dvCuentasIngresoGasto = this.accountingExpert.getCuentaIngresoGasto(this._codigoSubcta, _invoicetype);
             if (dvCuentasIngresoGasto != null)
             {
-                dvCuentasIngresoGasto.RowFilter = "TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
+                dvCuentasIngresoGasto.RowFilter = "(" + dvCuentasIngresoGasto.RowFilter + ") AND TIPO_EPIGRAFE=" + (int)EntliPlanCta.TIPOEPIASO.iva;
                 if (dvCuentasIngresoGasto.Count > 0)
                 {
                     retVal.codSubcta = dvCuentasIngresoGasto[0]["COD_SUBCTA"].ToString().Trim();

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using Elredor.ContamaticaUtils;
+using Elredor.ContamaticaUtils.Data;
 using Xunit;
 
 namespace Accounting.Tests
@@ -43,6 +44,19 @@ namespace Accounting.Tests
             Assert.Equal(new[] { "0", "1" }, groups.Select(g => (string)g.Attribute("ORIGEN")));
             Assert.Equal(new[] { "APUNTE444:430000001" }, Codes(entries.Element("APUNTES")));
             Assert.Equal("17", (string)entries.Attribute("TipoOperacion"));
+        }
+
+        [Fact]
+        public void VatLineTakesOneOfTheAccountsOfItsRate()
+        {
+            InvoiceContextData context = ContextData.Create();
+            context.SUBCTAIMPUESTO.Rows.Add("472000021", 1, 21m);
+            MemoryStream output = new MemoryStream();
+            new AccountingEntryGenerator().GenerateEntriesContamatica(output, context, Metadata("1000"), null, null, null);
+
+            output.Position = 0;
+            // Both 21% accounts are offered alike, so either may be taken, but no account outside them.
+            Assert.Contains(Codes(XElement.Load(output).Element("AGRUPACION"))[1], new[] { "APUNTE111:477000021", "APUNTE111:472000021" });
         }
 
         [Fact]
