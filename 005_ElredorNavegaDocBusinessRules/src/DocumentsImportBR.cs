@@ -602,7 +602,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 {
                     // current_file_path holds only a file name. It is resolved against the
                     // document's temp folder, where EnqueueImportProccess copied it.
-                    string document_path = control_xml_content.XPathSelectElement(@"/file/configuration/current_file_path").Value;
+                    string document_path = control_xml_content.XPathSelectElement(@"configuration/current_file_path").Value;
                     string current_image_path = string.Format(@"{0}\{1}", temp_current_path, document_path);
                     string opt_ext = Path.GetExtension(document_path).ToUpper();
                     

@@ -93,6 +93,21 @@ namespace BusinessRules.Tests
         }
 
         /// <summary>
+        /// A two-page PDF imported as one document keeps its second page for the deferred import
+        /// (its background program is not here), which stores it and marks the document imported.
+        /// </summary>
+        [Fact]
+        public void CompleteDocumentImport_StoresTheDeferredPagesOfAPdf()
+        {
+            DocumentsImportBR import = new DocumentsImportBR(repository);
+            string id = import.ImportOneDocumentQuickly(WritePdf(new[] { 72, 72 }, new[] { 72, 72 }), null, DateTime.Now, 1, true, "pdf", "cabinet", "master", "account", USER).Single();
+
+            Assert.True(import.CompleteDocumentImport(id));
+
+            Assert.Equal(DocumentEnums.ImportState.Imported, DocumentWraper.GetImportState(repository.Query(id)));
+        }
+
+        /// <summary>
         /// The classifier joins the imported documents selected in its viewer, as its ribbon does;
         /// the work ends on the UI thread, pumped here. The join then stops at the reference
         /// counter (T-SQL that MariaDB can't run), reported in a message box closed here, after
