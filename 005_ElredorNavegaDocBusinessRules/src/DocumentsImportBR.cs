@@ -619,6 +619,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                                 if(current_document_pages > 1)
                                 {
                                     ProcessImportResult import_result = ProcessImportResult.Processing;
+                                    int page_failures = 0;
                                     // Starts at 1 because page 0 was stored when the document was
                                     // created.
                                     for (int i = 1; i < current_document_pages; i++)
@@ -630,6 +631,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                                             bool res = this.CompleteDocumentImport(document_id, i, (Bitmap)image);
                                             if (res)//O(1)
                                             {
+                                                page_failures = 0;
                                                 control_xml_history.Add(new XElement(string.Format("page_{0}", i),"COMPLETED"));//i -> O(1)
                                                 // The whole file is rewritten after each page, so
                                                 // progress survives a crash. The cost grows with the
@@ -638,9 +640,10 @@ namespace Elredor.NavegaDoc.BusinessRules
                                             }
                                             else
                                             {
-                                                // Repeats the same page when it fails. There is no
-                                                // limit, so a page that keeps failing loops here for
-                                                // as long as the document exists.
+                                                // Repeats the same page when it fails, up to 3
+                                                // tries; then the import fails in the error block below.
+                                                if (++page_failures >= 3)
+                                                    throw new Exception(string.Format("Error al guardar la página {0} del documento {1}", i, document_id));
                                                 i -= 1;
                                             }
                                         }
@@ -682,6 +685,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                                 if(current_document_pages > 1)
                                 {
                                     ProcessImportResult import_result = ProcessImportResult.Processing;
+                                    int page_failures = 0;
                                     for (int i = 1; i < current_document_pages; i++)
                                     {
                                         if (WorkingRepository.ExistsDocument(document_id))
@@ -695,11 +699,14 @@ namespace Elredor.NavegaDoc.BusinessRules
                                             current_bitmap = null;
                                             if (res)
                                             {
+                                                page_failures = 0;
                                                 control_xml_history.Add(new XElement(string.Format("page_{0}", i),"COMPLETED"));
                                                 DocumentsImportBR.WriteControlFile(control_xml_content, control_xml_file);//O(n)
                                             }
                                             else
                                             {
+                                                if (++page_failures >= 3)
+                                                    throw new Exception(string.Format("Error al guardar la página {0} del documento {1}", i, document_id));
                                                 i -= 1;
                                             }
                                         }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -105,6 +106,28 @@ namespace BusinessRules.Tests
             Assert.True(import.CompleteDocumentImport(id));
 
             Assert.Equal(DocumentEnums.ImportState.Imported, DocumentWraper.GetImportState(repository.Query(id)));
+        }
+
+        /// <summary>
+        /// The deferred page import of a two-page PDF whose document has no slot for its second
+        /// page gives up on that page and records the import as failed.
+        /// </summary>
+        [Fact]
+        public void CompleteDocumentImport_StopsAtAPageThatCannotBeStored()
+        {
+            DocumentsImportBR import = new DocumentsImportBR(repository);
+            string id = import.ImportOneDocumentQuickly(WritePdf(new[] { 72, 72 }), null, DateTime.Now, 1, false, "pdf", "cabinet", "master", "account", USER).Single();
+            string control = DocumentsImportBR.GetControlFilePath(id);
+            string folder = control.Substring(0, control.Length - "control.xml".Length);
+            File.Copy(WritePdf(new[] { 72, 72 }, new[] { 72, 72 }), folder + "doc.pdf");
+            new XElement("file", new XElement("history", new XElement("status", "PendingPageProcessing")), new XElement("configuration", new XElement("current_file_path", "doc.pdf"))).Save(control);
+
+            Task<bool> run = Task.Run(() => import.CompleteDocumentImport(id));
+
+            Assert.Equal(0, Task.WaitAny(new Task[] { run }, 60000));
+            Assert.True(run.IsFaulted);
+            Assert.Equal("Error", DocumentsImportBR.GetConfigFile(id).Element("history").Element("status").Value);
+            Directory.Delete(folder, true);
         }
 
         /// <summary>
