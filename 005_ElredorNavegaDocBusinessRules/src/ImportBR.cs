@@ -701,7 +701,7 @@ namespace Elredor.NavegaDoc.BusinessRules
 
             if (companyImportedData.Tables.Contains(g.ap(-65743972)) && companyImportedData.Tables[g.ap(-65743972)] != null)
             {
-                UpdateCompanyData(companyImportedData, cod_Impuesto_ejercicio, id_empresa.id, id_ejercicio.id, cod_integracion_ejercicio, companyRow);
+                svalue = UpdateCompanyData(companyImportedData, cod_Impuesto_ejercicio, id_empresa.id, id_ejercicio.id, cod_integracion_ejercicio, companyRow);
             }
             else if (tipoActualizacionTerceros == TipoActualizacionTerceros.tercero_por_empresa)
             {
@@ -717,7 +717,7 @@ namespace Elredor.NavegaDoc.BusinessRules
                 DeletePeriodDataToImport(id_ejercicio.id, user_profile);
             }
 
-            CargarSugerenciasCompany(lcompanyReport, company_name, TipoResultado.todo_ok, operationType, period_row);
+            CargarSugerenciasCompany(lcompanyReport, company_name, svalue ? TipoResultado.todo_ok : TipoResultado.ejercicio_no_actualizado, operationType, period_row);
 
             return svalue;
 
@@ -888,7 +888,7 @@ namespace Elredor.NavegaDoc.BusinessRules
             DataView dvSubctaImpuesto = GetIntegrationTable(companyImportedData, filter, g.ap(-65741301));
 
             #region actualizar códigos integración ejercicio
-            UpdateIntegrationCode(period, empresa, dvTerceroCuentas, dvTerceroTercero, dvTerceros, dvFormatFileInfo, dvSubctaImpuesto, dr, companyImportedData);
+            svalue = UpdateIntegrationCode(period, empresa, dvTerceroCuentas, dvTerceroTercero, dvTerceros, dvFormatFileInfo, dvSubctaImpuesto, dr, companyImportedData);
             #endregion
 
             b.y(period.ToString());
