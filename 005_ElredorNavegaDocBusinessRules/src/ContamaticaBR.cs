@@ -2141,6 +2141,10 @@ namespace Elredor.NavegaDoc.BusinessRules
                     query_guid_list.RemoveAll();
                     query_guid_list = null;
                 }
+                // No document gave a context (for example, none has period data): no batch is
+                // made and the documents keep their state.
+                if (stream_contexto == null)
+                    return false;
                 MemoryStream doc_stream = new MemoryStream();
 
                 XElementToStream(result_list, doc_stream);

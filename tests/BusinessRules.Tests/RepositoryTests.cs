@@ -131,6 +131,32 @@ namespace BusinessRules.Tests
         }
 
         /// <summary>
+        /// Sending to the OCR server a document with no period, so with no context for the batch,
+        /// makes no batch and reports the send as failed.
+        /// </summary>
+        [Fact]
+        public void SendDocumentsToContamaticaServer_FailsWithoutAContext()
+        {
+            string id = new DocumentsImportBR(repository).ImportOneDocumentQuickly(WritePdf(new[] { 72, 72 }), null, DateTime.Now, 1, false, "pdf", "cabinet", "master", "account", USER).Single();
+            ContamaticaBR rules = new ContamaticaBR(repository, null, Database.Parameters);
+            // The missing company and period names are logged in the application's temp folder, made at its start.
+            rules.GetTempDir();
+
+            Assert.False(rules.SendDocumentsToContamaticaServer(new List<string> { id }, new Batches(), null));
+        }
+
+        /// <summary>A batch manager that takes what it is given and keeps nothing.</summary>
+        class Batches : Elredor.Interfaces.IBatchManager.IBatchManager
+        {
+            public string AddLote(Stream entities, string[] images, string key, bool validation, string company, string period) { return "batch"; }
+            public string AddLote(Stream entities, List<Stream> images, string key, bool validation, string company, string period) { return "batch"; }
+            public string AddLote(Stream index, Stream entities, string company, string period) { return "batch"; }
+            public bool AddFicheroTemporal(Stream content, string name) { return true; }
+            public bool ObtenerFicheroDeLoteTerminado(string batch, string name, Stream content) { return false; }
+            public event EventHandler<Elredor.Interfaces.IBatchManager.ArgumentosGestorLoteCambioLote> CambioLote, FinProcesoLote;
+        }
+
+        /// <summary>
         /// The classifier joins the imported documents selected in its viewer, as its ribbon does;
         /// the work ends on the UI thread, pumped here. The join then stops at the reference
         /// counter (T-SQL that MariaDB can't run), reported in a message box closed here, after
