@@ -506,7 +506,8 @@ namespace Elredor.NavegaDoc.BusinessRules
         }
 
         /// <summary>
-        /// Exact string match only. Any value not listed becomes empty text.
+        /// A day/month/year date becomes its month and year, "3/1/2015" giving "Ene 2015". Text
+        /// that is not a date becomes empty text.
         /// </summary>
         private string formatPeriod(string strPeriod) {
             switch (strPeriod)
@@ -548,7 +549,9 @@ namespace Elredor.NavegaDoc.BusinessRules
                     strPeriod = "Dic 2015";
                     break;
                 default:
-                    strPeriod = string.Empty;
+                    DateTime date;
+                    strPeriod = DateTime.TryParse(strPeriod, CultureInfo.GetCultureInfo("es-ES"), DateTimeStyles.None, out date)
+                        ? string.Format("{0} {1}", "Ene Feb Mar Abr May Jun Jul Ago Sep Oct Nov Dic".Split(' ')[date.Month - 1], date.Year) : string.Empty;
                     break;
             }
             return strPeriod;

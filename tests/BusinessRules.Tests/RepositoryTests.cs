@@ -458,5 +458,31 @@ namespace BusinessRules.Tests
                 Database.Execute("DELETE FROM comprob WHERE GUID = ?", guid);
             }
         }
+
+        /// <summary>
+        /// The ECA fiscal export labels the date an invoice was passed to accounting by its month
+        /// and year.
+        /// </summary>
+        [Fact]
+        public void FiscalExportEca_LabelsTheAccountingTransferByMonthAndYear()
+        {
+            XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.FacturaRecibida, Guid.NewGuid().ToString(), "cabinet", "master", USER, 1, "doc", DateTime.Today);
+            Assert.True(repository.AddDocument(document));
+            string guid = DocumentWraper.GetGuid(document);
+            Database.Execute("INSERT INTO Fact (GUID, Serie, Numero, TraspasadaConta) VALUES (?, 'A', '1', '3/1/2024')", guid);
+            Database.Execute("INSERT INTO comprob (GUID, Concepto, TipoComprobante) VALUES (?, 'Compra', 'FR')", guid);
+            try
+            {
+                ExportingRes result = new ExportFiscalBR(Database.Parameters, repository, new Elredor.JalveZo.Session()).ExportarDatosFiscalesECA(new List<string> { guid }, 0);
+
+                result.universalXML.Position = 0;
+                Assert.Equal("Ene 2024", XElement.Load(result.universalXML).Element("NavegaDocDocument").Element("TraspasadaConta").Value);
+            }
+            finally
+            {
+                Database.Execute("DELETE FROM Fact WHERE GUID = ?", guid);
+                Database.Execute("DELETE FROM comprob WHERE GUID = ?", guid);
+            }
+        }
     }
 }
