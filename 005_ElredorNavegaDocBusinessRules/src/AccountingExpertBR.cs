@@ -142,9 +142,10 @@ namespace Elredor.NavegaDoc.BusinessRules
         /// Replaces the document's lines by those of AccountingEntryGenerator's XML (APUNTEnnn elements
         /// with COD_SUBCTA), with the amounts of the metadata: in the n-th AGRUPACION the n-th output
         /// tax's base 000, VAT 111 and surcharge 222 and the withholding 333 of the same base; the
-        /// total 444 under APUNTES. As in the generator, a received invoice (vendor VAT id = the
-        /// company's, LstArchivos type 1) has 000-222 on the debit side and 333-444 on the credit
-        /// side; any other invoice the other way round. The lines take the generator's date (FECHA,
+        /// total 444 under APUNTES; an AGRUPACION past the output taxes holds the next withholding
+        /// whose base matches none of them (its base 000 and withholding 333). As in the generator,
+        /// a received invoice (recipient VAT id = the company's, LstArchivos type 1) has 000-222 on
+        /// the debit side and 333-444 on the credit side; any other invoice the other way round. The lines take the generator's date (FECHA,
         /// the invoice's), else the document's.
         /// </summary>
         private bool StoreEntries(XElement document, Stream entries, InvoiceContextData context_data, Stream accounting_metadata, int id_period)
@@ -161,8 +162,9 @@ namespace Elredor.NavegaDoc.BusinessRules
             List<AccountingTransformer.tipo_Tax> withheld = AccountingTransformer.GetMetadataTaxes(metadata, AccountingTransformer.accountingMetadataListFields.taxWithHeld).ToList();
             DataRow company = context_data.LstArchivos.Select("TipoArchivo=1").FirstOrDefault();
             string company_vat = company == null ? string.Empty : company["VALOR_PARAMETRO"].ToString().ToUpper();
-            bool received = company_vat.Length > 0 && AccountingTransformer.GetAccountingFieldFromMetadata(metadata, AccountingTransformer.accountingMetadataFields.vendorVATID).ToUpper() == company_vat;
+            bool received = company_vat.Length > 0 && AccountingTransformer.GetAccountingFieldFromMetadata(metadata, AccountingTransformer.accountingMetadataFields.recipientVATID).ToUpper() == company_vat;
             List<XElement> groups = xentries.Elements("AGRUPACION").ToList();
+            List<AccountingTransformer.tipo_Tax> own_base = withheld.Where(w => !taxes.Any(t => t.TaxableBase.valor == w.TaxableBase.valor)).ToList();
 
             DeleteEntries(guid_document);
             DateTime date;
@@ -174,7 +176,8 @@ namespace Elredor.NavegaDoc.BusinessRules
             {
                 string type = line.Name.LocalName.Substring("APUNTE".Length);
                 int group = groups.IndexOf(line.Parent);
-                decimal amount = type == "444" ? total : group < 0 || group >= taxes.Count ? 0m
+                decimal amount = type == "444" ? total : group >= taxes.Count && group - taxes.Count < own_base.Count ? (type == "000" ? own_base[group - taxes.Count].TaxableBase.valor : type == "333" ? own_base[group - taxes.Count].TaxAmount.valor : 0m)
+                    : group < 0 || group >= taxes.Count ? 0m
                     : type == "000" ? taxes[group].TaxableBase.valor : type == "111" ? taxes[group].TaxAmount.valor : type == "222" ? taxes[group].TaxAmountRecargo.valor
                     : withheld.Where(w => w.TaxableBase.valor == taxes[group].TaxableBase.valor).Select(w => w.TaxAmount.valor).LastOrDefault();
                 bool credit = received == (type == "333" || type == "444");

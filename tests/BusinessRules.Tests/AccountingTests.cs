@@ -61,10 +61,10 @@ namespace BusinessRules.Tests
             company.TipoArchivo = 1;
             company.VALOR_PARAMETRO = "A22222222";
             context.LstArchivos.AddLstArchivosRow(company);
-            string metadata = "<accountingMetadata><invoice><totalAmount>111.20</totalAmount><vendorVATID>" + (received ? "A22222222" : "B11111111")
-                + "</vendorVATID><recipientVATID>" + (received ? "B11111111" : "A22222222") + "</recipientVATID></invoice>"
+            string metadata = "<accountingMetadata><invoice><totalAmount>111.20</totalAmount><vendorVATID>" + (received ? "B11111111" : "A22222222")
+                + "</vendorVATID><recipientVATID>" + (received ? "A22222222" : "B11111111") + "</recipientVATID></invoice>"
                 + "<taxOutput><tax><TaxableBase>100</TaxableBase><TaxRate>21</TaxRate><TaxAmount>21</TaxAmount><TaxRateRecargo>5.2</TaxRateRecargo><TaxAmountRecargo>5.20</TaxAmountRecargo></tax></taxOutput>"
-                + "<taxWithHeld><tax><TaxableBase>100</TaxableBase><TaxRate>15</TaxRate><TaxAmount>15</TaxAmount></tax></taxWithHeld></accountingMetadata>";
+                + "<taxWithHeld><tax><TaxableBase>100</TaxableBase><TaxRate>15</TaxRate><TaxAmount>15</TaxAmount></tax><tax><TaxableBase>40</TaxableBase><TaxRate>15</TaxRate><TaxAmount>6</TaxAmount></tax></taxWithHeld></accountingMetadata>";
             MemoryStream entries = new MemoryStream();
             Assert.True(new AccountingEntryGenerator().GenerateEntriesContamatica(entries, context, Stream(metadata), null, null, null));
             XElement document = DocumentWraper.CreateDocument(DocumentEnums.Type.Document, document_guid, "cabinet", "master", "user", 1, "factura", DateTime.Today);
@@ -73,11 +73,12 @@ namespace BusinessRules.Tests
                 Assert.True(expert.UpdateEntries(document, entries, context, Stream(metadata), period, null));
                 DataTable lines = expert.GetAccountingEntries(null, new List<string> { document_guid });
 
-                // Debit minus credit of each line, 000 base, 111 VAT, 222 surcharge, 333 withholding, 444 total.
+                // Debit minus credit of each kind of line, 000 base, 111 VAT, 222 surcharge, 333 withholding, 444 total;
+                // the withholding of a base of its own (40) comes with its base.
                 decimal sign = received ? 1m : -1m;
-                Assert.Equal(new[] { "000", "111", "222", "333", "444" }, lines.Rows.Cast<DataRow>().Select(r => (string)r["TIPO_APUNTE"]).OrderBy(t => t));
-                Assert.Equal(new[] { 100m, 21m, 5.2m, -15m, -111.2m }.Select(a => a * sign), lines.Rows.Cast<DataRow>().OrderBy(r => (string)r["TIPO_APUNTE"])
-                    .Select(r => Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_DEBIT_FIELD]) - Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_CREDIT_FIELD])));
+                Assert.Equal(new[] { "000", "000", "111", "222", "333", "333", "444" }, lines.Rows.Cast<DataRow>().Select(r => (string)r["TIPO_APUNTE"]).OrderBy(t => t));
+                Assert.Equal(new[] { 140m, 21m, 5.2m, -21m, -111.2m }.Select(a => a * sign), lines.Rows.Cast<DataRow>().GroupBy(r => (string)r["TIPO_APUNTE"]).OrderBy(g => g.Key)
+                    .Select(g => g.Sum(r => Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_DEBIT_FIELD]) - Convert.ToDecimal(r[AccountingExpertBR.AMOUNT_CREDIT_FIELD]))));
             }
         }
 

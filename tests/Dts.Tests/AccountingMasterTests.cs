@@ -64,7 +64,7 @@ public class AccountingMasterTests
             context.LstArchivos.AddLstArchivosRow(context.LstArchivos.NewLstArchivosRow());
             context.LstArchivos[0].TipoArchivo = 1;
             context.LstArchivos[0].VALOR_PARAMETRO = "A22222222";
-            string metadata = "<accountingMetadata><invoice><date>15/01/2026</date><totalAmount>176</totalAmount><vendorVATID>B11111111</vendorVATID><recipientVATID>A22222222</recipientVATID></invoice>"
+            string metadata = "<accountingMetadata><invoice><date>15/01/2026</date><totalAmount>176</totalAmount><vendorVATID>A22222222</vendorVATID><recipientVATID>B11111111</recipientVATID></invoice>"
                 + "<taxOutput><tax><TaxableBase>100</TaxableBase><TaxRate>21</TaxRate><TaxAmount>21</TaxAmount></tax>"
                 + "<tax><TaxableBase>50</TaxableBase><TaxRate>10</TaxRate><TaxAmount>5</TaxAmount></tax></taxOutput></accountingMetadata>";
             MemoryStream entries = new MemoryStream();
