@@ -176,10 +176,15 @@ namespace Elredor.NavegaDoc.BusinessRules
             {
                 string type = line.Name.LocalName.Substring("APUNTE".Length);
                 int group = groups.IndexOf(line.Parent);
-                decimal amount = type == "444" ? total : group >= taxes.Count && group - taxes.Count < own_base.Count ? (type == "000" ? own_base[group - taxes.Count].TaxableBase.valor : type == "333" ? own_base[group - taxes.Count].TaxAmount.valor : 0m)
-                    : group < 0 || group >= taxes.Count ? 0m
-                    : type == "000" ? taxes[group].TaxableBase.valor : type == "111" ? taxes[group].TaxAmount.valor : type == "222" ? taxes[group].TaxAmountRecargo.valor
-                    : withheld.Where(w => w.TaxableBase.valor == taxes[group].TaxableBase.valor).Select(w => w.TaxAmount.valor).LastOrDefault();
+                int own = group - taxes.Count;
+                decimal amount = 0m;
+                if (type == "444")
+                    amount = total;
+                else if (group >= 0 && own < 0)
+                    amount = type == "000" ? taxes[group].TaxableBase.valor : type == "111" ? taxes[group].TaxAmount.valor : type == "222" ? taxes[group].TaxAmountRecargo.valor
+                        : withheld.Where(w => w.TaxableBase.valor == taxes[group].TaxableBase.valor).Select(w => w.TaxAmount.valor).LastOrDefault();
+                else if (own >= 0 && own < own_base.Count)
+                    amount = type == "000" ? own_base[own].TaxableBase.valor : type == "333" ? own_base[own].TaxAmount.valor : 0m;
                 bool credit = received == (type == "333" || type == "444");
                 result = InsertLine(guid_document, id_period, number, date, (string)line.Attribute("COD_SUBCTA"), type, credit ? 0m : amount, credit ? amount : 0m) && result;
             }

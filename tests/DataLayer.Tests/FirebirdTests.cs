@@ -87,14 +87,7 @@ namespace DataLayer.Tests
             Assert.True(db.startTransaction());
             Assert.True(db.ejecutaCommando("update CLIENTE set NOMBRE = 'Eva'"));
             db.Dispose();
-            // Another connection can change the row at once: nothing holds it any more.
-            using (FbConnection c = new FbConnection(admin))
-            {
-                c.Open();
-                using (FbTransaction t = c.BeginTransaction(new FbTransactionOptions { TransactionBehavior = FbTransactionBehavior.NoWait }))
-                using (FbCommand cmd = new FbCommand("update CLIENTE set NOMBRE = 'Luz' where NOMBRE = 'Ana'", c, t))
-                    Assert.Equal(1, cmd.ExecuteNonQuery());
-            }
+            AssertRowIsFree();
         }
 
         [Fact]
@@ -107,6 +100,12 @@ namespace DataLayer.Tests
             Assert.True(dbf.startTransaction());
             Assert.True(dbf.ejecutaCommando("update CLIENTE set NOMBRE = 'Eva'"));
             dbf.Dispose();
+            AssertRowIsFree();
+        }
+
+        /// <summary>Another connection can change the row at once: nothing holds it any more.</summary>
+        private void AssertRowIsFree()
+        {
             using (FbConnection c = new FbConnection(admin))
             {
                 c.Open();
